@@ -1,0 +1,468 @@
+using System;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+using UnityEngine;
+
+/// <summary>
+/// Holds the selected brick, the touched face and touch hit data, and points the camera at the
+/// selection. Starts disabled.
+/// </summary>
+[Serializable]
+public class BrickSelect : MonoBehaviour
+{
+    public static TaskManagerScript taskMgr;
+    public static AudioManager audioMgr;
+    public static TowerSetUp towerSetUp;
+    public static MasterCamera camMaster;
+    public static GameFlow gameFlow;
+    public static Replace replace;
+    public static Approx approx;
+    public static InputMgr inputMgr;
+    public static ArcadeScript arcadeScript;
+    public int brickSelectedID;
+    public BrickData brickSelected;
+    public Vector3 brickSelectPosition;
+    public int brickFaceSelected;
+    public int brickFaceTouched;
+    public Vector3 brickSelectWorldPosition;
+    public float brickSelectDistance;
+    public Color col;
+    public GameObject TouchCollider;
+    public GameObject[] brickTouchCollider;
+    /// <summary>
+    /// Indexed by brick load, so load must stay within 0 to 3.
+    /// </summary>
+    public static Color[] tightnessColors = new Color[]{new Color(1, 1, 1), new Color(1f, 0.45f, 0.45f), new Color(1f, 0.3f, 0.3f), new Color(1, 0f, 0f)};
+
+    public virtual void Awake()
+    {
+        GameObject gameObject = null;
+        gameObject = GameObject.Find("ApplicationController");
+        if ((bool)gameObject)
+        {
+            taskMgr = (TaskManagerScript)gameObject.GetComponent(typeof(TaskManagerScript));
+            audioMgr = (AudioManager)gameObject.GetComponent(typeof(AudioManager));
+        }
+        gameFlow = (GameFlow)((Component)this).gameObject.GetComponent(typeof(GameFlow));
+        arcadeScript = (ArcadeScript)((Component)this).GetComponent(typeof(ArcadeScript));
+        inputMgr = (InputMgr)((Component)this).gameObject.GetComponent(typeof(InputMgr));
+        towerSetUp = (TowerSetUp)((Component)this).gameObject.GetComponent(typeof(TowerSetUp));
+        approx = (Approx)((Component)this).gameObject.GetComponent(typeof(Approx));
+        replace = (Replace)((Component)this).gameObject.GetComponent(typeof(Replace));
+        camMaster = (MasterCamera)((Component)Camera.main).GetComponent(typeof(MasterCamera));
+        // -10 is the "nothing selected" marker tested by the getters and Clear_Selected.
+        brickSelectedID = -10;
+        ((Behaviour)this).enabled = false;
+    }
+
+    /// <summary>
+    /// One touch collider per brick; 54 must match the length of towerSetUp.newBricks. Colliders
+    /// start inactive.
+    /// </summary>
+    public virtual void CreateTouchColliders()
+    {
+        int index = 0;
+        brickTouchCollider = new GameObject[54];
+        index = 0;
+        for (; index < 54; index++)
+        {
+            BoxCollider boxCollider = null;
+            TouchColliderScript touchColliderScript = null;
+            brickTouchCollider[index] = (GameObject)UnityEngine.Object.Instantiate(TouchCollider, Vector3.zero, Quaternion.identity);
+            ((UnityEngine.Object)brickTouchCollider[index]).name = RuntimeServices.op_Addition("TC", (object)index);
+            touchColliderScript = (TouchColliderScript)brickTouchCollider[index].GetComponent(typeof(TouchColliderScript));
+            touchColliderScript.id = index;
+            touchColliderScript.brick = towerSetUp.newBricks[index];
+            boxCollider = (BoxCollider)brickTouchCollider[index].GetComponent(typeof(BoxCollider));
+            boxCollider.center = new Vector3(0, 0, 0);
+            boxCollider.size = new Vector3(towerSetUp.brickLength, towerSetUp.brickHeight, towerSetUp.brickSize);
+            brickTouchCollider[index].active = false;
+        }
+    }
+
+    /// <summary>
+    /// Realigns every collider with its brick; call before raycasting against them.
+    /// </summary>
+    public virtual void UpdateTouchColliders()
+    {
+        int index = 0;
+        index = 0;
+        for (; index < 54; index++)
+        {
+            brickTouchCollider[index].active = true;
+            brickTouchCollider[index].transform.position = towerSetUp.newBricks[index].obj.transform.position;
+            brickTouchCollider[index].transform.rotation = towerSetUp.newBricks[index].obj.transform.rotation;
+        }
+    }
+
+    public virtual void EndTouchColliders()
+    {
+        int index = 0;
+        index = 0;
+        for (; index < 54; index++) brickTouchCollider[index].active = false;
+    }
+
+    public virtual void Start() => Clear_Selected();
+
+    /// <summary>
+    /// Refreshes load display on the rows below, at and above the selection before dropping it,
+    /// then hides the corner marker and detaches it from the brick.
+    /// </summary>
+    public virtual void Clear_Selected()
+    {
+        if (brickSelectedID != -10)
+        {
+            if ((bool)brickSelected.obj)
+            {
+                if (brickSelected.row > 0)
+                    towerSetUp.Layer_VisualiseLoad(towerSetUp.layers[checked(brickSelected.row - 1)]);
+                if (brickSelected.row > -1)
+                {
+                    towerSetUp.Layer_VisualiseLoad(towerSetUp.layers[brickSelected.row]);
+                    // Reads layers[row + 1], so the selected row must not be the last layer.
+                    towerSetUp.Layer_VisualiseLoad(towerSetUp.layers[checked(brickSelected.row + 1)]);
+                }
+                BrickSelectedScript brickSelectedScript = null;
+                brickSelectedScript = (BrickSelectedScript)brickSelected.obj.GetComponent(typeof(BrickSelectedScript));
+                if ((bool)brickSelectedScript) UnityEngine.Object.Destroy(brickSelectedScript);
+            }
+            brickSelected = (BrickData)null;
+            brickSelectedID = -10;
+            towerSetUp.selectedCornerObj.active = false;
+            towerSetUp.selectedCornerObj.transform.parent = null;
+        }
+    }
+
+    public virtual int GetSelectedBrickDataID() => brickSelectedID;
+
+    /// <summary>
+    /// Returns null whenever the ID is -10, even if brickSelected still holds a value.
+    /// </summary>
+    public virtual BrickData GetSelectedBrickData() => brickSelectedID == -10 ? (BrickData)null : brickSelected;
+
+    public virtual int BrickSelect_GetFaceSelected() => brickSelectedID == -10 ? 0 : brickFaceSelected;
+
+    /// <summary>
+    /// Aims only pitch, height and focus; heading is left as it is.
+    /// </summary>
+    public virtual void BrickSelect_SetCamera()
+    {
+        float heading = 0;
+        float num1 = 0;
+        Transform transform = null;
+        transform = brickSelected.obj.transform;
+        float x = 0;
+        Vector3 vector3;
+        float num2;
+        float num3;
+        vector3 = new Vector3(x, transform.position.y, 0);
+        vector3 = transform.InverseTransformPoint(vector3);
+        num1 = transform.rotation.eulerAngles.y;
+        camMaster.camDestPitch = 20;
+        camMaster.camDestPosition.y = transform.position.y;
+        camMaster.camDestFocalPoint = transform.position;
+    }
+
+    public virtual void BrickSelect_SetCamera2()
+    {
+        float heading = 0;
+        float num1 = 0;
+        Transform transform = null;
+        transform = brickSelected.obj.transform;
+        float x = 0;
+        Vector3 vector3;
+        float num2;
+        float num3;
+        vector3 = new Vector3(x, transform.position.y, 0);
+        vector3 = transform.InverseTransformPoint(vector3);
+        num1 = transform.rotation.eulerAngles.y;
+        camMaster.camDestPitch = 20;
+        // Faces 0 and 2 offset the heading by 60 or 120 degrees depending on which side of the
+        // brick's local z the world axis lies.
+        if (brickFaceSelected == 0)
+            if (!(vector3.z >= 0))
+                heading = num1 - 120;
+            else
+                heading = num1 - 60;
+        else if (brickFaceSelected == 2)
+            if (!(vector3.z <= 0))
+                heading = num1 + 60;
+            else
+                heading = num1 + 120;
+        else if (brickFaceSelected == 3)
+        {
+            // Faces 3 and others pick whichever of the two offsets needs the smaller turn from the
+            // current heading.
+            num2 = camMaster.Cam_AngDiff(num1 + 45);
+            num3 = camMaster.Cam_AngDiff(num1 - 45);
+            if (!(Mathf.Abs(num2) >= Mathf.Abs(num3)))
+                heading = num1 + 45;
+            else
+                heading = num1 - 45;
+        }
+        else
+        {
+            num2 = camMaster.Cam_AngDiff(num1 + 235);
+            num3 = camMaster.Cam_AngDiff(num1 - 235);
+            if (!(Mathf.Abs(num2) >= Mathf.Abs(num3)))
+                heading = num1 + 235;
+            else
+                heading = num1 - 235;
+        }
+        camMaster.camDestHeading = heading;
+        camMaster.camDestPosition.y = transform.position.y;
+        camMaster.camDestFocalPoint = transform.position;
+    }
+
+    public virtual void BrickSelect_SetCamera3()
+    {
+        float heading = 0;
+        float num1 = 0;
+        Transform transform = null;
+        float num2 = 0;
+        float num3 = 0;
+        transform = brickSelected.obj.transform;
+        Vector3 vector3 = new Vector3();
+        vector3 = (Vector3)transform.localToWorldMatrix.GetColumn(0);
+        // Heading of the brick's local x axis in degrees, measured from world x toward -z.
+        num1 = Mathf.Atan2(-vector3.z, vector3.x) * 57.295776f;
+        camMaster.camDestPitch = 30;
+        if (brickFaceSelected == 0)
+            heading = num1 - 90;
+        else if (brickFaceSelected == 2)
+            heading = num1 + 90;
+        else if (brickFaceSelected == 3)
+            heading = num1;
+        else
+            heading = num1 - 180;
+        // With the motion camera on, heading stays under sensor control; only height and focus
+        // change.
+        if (!ProfileManager.GetUseGyroCamera()) camMaster.camDestHeading = heading;
+        // Camera and focus are both lowered 4 units below the brick centre.
+        camMaster.camDestPosition.y = transform.position.y - 4;
+        camMaster.camDestFocalPoint = transform.position;
+        camMaster.camDestFocalPoint.y = camMaster.camDestFocalPoint.y - 4;
+    }
+
+    public virtual void SetSelectedFace(int face) => brickFaceSelected = face;
+
+    /// <summary>
+    /// Local hit point: x above 1.3 is face 0, below -1.3 is face 2, otherwise z decides between 1
+    /// (positive) and 3.
+    /// </summary>
+    public virtual int GetSelectedFaceFromPos()
+    {
+        int num = 0;
+        if (!(brickSelectPosition.x <= 1.3f))
+            num = 0;
+        else if (!(brickSelectPosition.x >= -1.3f))
+            num = 2;
+        else if (!(brickSelectPosition.z <= 0))
+            num = 1;
+        else
+            num = 3;
+        return num;
+    }
+
+    /// <summary>
+    /// Stores the hit in world and brick-local space for face detection and the arcade parameters.
+    /// </summary>
+    public virtual void SetSelection(BrickData brick, RaycastHit hit)
+    {
+        brickSelected = brick;
+        brickSelectedID = brick.id;
+        brickSelectWorldPosition = hit.point;
+        brickSelectPosition = brick.obj.transform.InverseTransformPoint(hit.point);
+        brickSelectDistance = hit.distance;
+
+        AudioManager audioManager = (AudioManager)Camera.main.GetComponent(typeof(AudioManager));
+        if ((bool)taskMgr)
+            if (taskMgr.GetGameModeArcade()) arcadeScript.SetSelectedBlockParameters(brickSelected);
+    }
+
+    public virtual void BrickSelect_SetSelected(BrickData brick)
+    {
+        // Clears first so the previous brick's marker and selected script are removed before
+        // switching.
+        Clear_Selected();
+        brickSelected = brick;
+        if ((BrickData)brick != (BrickData)null)
+        {
+            brickSelectedID = brick.id;
+            MoveRecorder.SetBrick(brickSelectedID);
+        }
+        SetBrickSelected(brick);
+        // Shrinks the marker from the 0.012 set inside SetBrickSelected.
+        towerSetUp.selectedCornerObj.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
+    }
+
+    /// <summary>
+    /// Requires a non-null brick; brickSelectWorldPosition must already hold the last hit so the
+    /// face can be derived.
+    /// </summary>
+    public virtual void SetBrickSelected(BrickData brick)
+    {
+        if (brickSelected != (BrickData)null) Clear_Selected();
+        DebugRigidBody(brick);
+        brickSelected = brick;
+        brickSelectedID = brickSelected.id;
+        brickSelectPosition = brickSelected.obj.transform.InverseTransformPoint(brickSelectWorldPosition);
+        MoveRecorder.SetBrick(brickSelectedID);
+        SetSelectedFace(GetSelectedFaceFromPos());
+        towerSetUp.selectedCornerObj.active = true;
+        towerSetUp.selectedCornerObj.transform.position = brick.obj.transform.position;
+        towerSetUp.selectedCornerObj.transform.rotation = brick.obj.transform.rotation;
+        // Parented so the corner marker moves with the brick while it is pulled.
+        towerSetUp.selectedCornerObj.transform.parent = brick.obj.transform;
+        towerSetUp.selectedCornerObj.transform.localScale = new Vector3(0.012f, 0.012f, 0.012f);
+        towerSetUp.selectedCornerObj.renderer.material.SetColor("_Color", (Color)BrickSelect.tightnessColors[brickSelected.load]);
+        // Adds the per-brick script that drives the sliding sound.
+        brickSelected.obj.AddComponent(typeof(BrickSelectedScript));
+    }
+
+    public virtual void Highlight(BrickData brick)
+    {
+    }
+
+    public virtual void HighlightOff()
+    {
+    }
+
+    /// <summary>
+    /// Ignores pos and always casts from touch 0. Layer mask 256 limits hits to layer 8, where the
+    /// touch colliders sit.
+    /// </summary>
+    public virtual BrickData BrickUnder(Vector3 pos)
+    {
+        RaycastHit hit1 = new RaycastHit();
+        int layerMask = 256;
+        BrickData brickData;
+        if (Physics.Raycast(Camera.main.ScreenPointToRay(inputMgr.InpMgr_GetTouchPos(0)), out hit1, 100, layerMask))
+        {
+            TouchColliderScript touchColliderScript = (TouchColliderScript)((Component)hit1.collider).gameObject.GetComponent(typeof(TouchColliderScript));
+            brickSelectWorldPosition = hit1.point;
+            brickSelectDistance = hit1.distance;
+            brickData = (BrickData)touchColliderScript.brick;
+        }
+        else
+            brickData = (BrickData)null;
+        return brickData;
+    }
+
+    /// <summary>
+    /// Restores full physics for the selected row and its neighbours; rows three or more away are
+    /// kept in the cheaper forced state.
+    /// </summary>
+    public virtual void BS_SetApproxForInteractions()
+    {
+        approx.SuperApprox_RevertAll();
+        towerSetUp.DeApproximateLayer(brickSelected.row);
+        towerSetUp.DeApproximateLayer(checked(brickSelected.row + 1));
+        // Guarded so row 0 never indexes layer -1.
+        if (checked(brickSelected.row - 1) >= 0)
+        {
+            towerSetUp.DeApproximateLayer(checked(brickSelected.row - 1));
+            towerSetUp.Layer_VisualiseLoadSpecific(towerSetUp.layers[checked(brickSelected.row - 1)], 1);
+        }
+        if (brickSelected.load == 0)
+        {
+            // Neighbour load display is cleared only when the selected brick carries no load.
+            if (brickSelected.row < checked(towerSetUp.height - 2))
+                towerSetUp.Layer_VisualiseLoadSpecific2(towerSetUp.layers[checked(brickSelected.row + 1)], 0f);
+            if (brickSelected.row > 0)
+                towerSetUp.Layer_VisualiseLoadSpecific2(towerSetUp.layers[checked(brickSelected.row - 1)], 0f);
+        }
+        checked
+        {
+            approx.SuperApprox_LayersForce(brickSelected.row + 3, towerSetUp.height - 1, 10);
+        }
+        checked
+        {
+            approx.SuperApprox_LayersForce(0, Mathf.Max(brickSelected.row - 3, 0), towerSetUp.height - 1);
+        }
+    }
+
+    /// <summary>
+    /// Moves this object onto the selected brick and casts against the shared pivot collider at the
+    /// given size, updating the touched face, not the selected face.
+    /// </summary>
+    public virtual RaycastHit CheckForCurrentBrick2(Vector3 size)
+    {
+        int num = 0;
+        RaycastHit hitInfo = new RaycastHit();
+        bool flag = false;
+        Vector3 position = new Vector3();
+        Camera camera = FindCamera();
+        BoxCollider boxCollider = null;
+        boxCollider = towerSetUp.pivotCollider;
+        transform.position = brickSelected.obj.transform.position;
+        transform.rotation = brickSelected.obj.transform.rotation;
+        boxCollider.center = Vector3.zero;
+        boxCollider.size = size;
+        position = inputMgr.InpMgr_GetTouchPos(0);
+        flag = ((Collider)boxCollider).Raycast(camera.ScreenPointToRay(position), out hitInfo, 100f);
+        brickSelectWorldPosition = hitInfo.point;
+        brickSelectPosition = brickSelected.obj.transform.InverseTransformPoint(hitInfo.point);
+        brickSelectDistance = hitInfo.distance;
+        num = GetSelectedFaceFromPos();
+        brickFaceTouched = num;
+        return hitInfo;
+    }
+
+    /// <summary>
+    /// Reselects the current brick when a new press lands on a 3 x 0.5 x 1 box around it.
+    /// </summary>
+    public virtual void CheckForCurrentBrick()
+    {
+        Vector3 position = new Vector3();
+        int num1 = 0;
+        RaycastHit hit = new RaycastHit();
+        bool flag1 = false;
+        bool flag2 = false;
+        Camera camera = FindCamera();
+        BoxCollider boxCollider = null;
+        bool flag3 = false;
+        boxCollider = towerSetUp.pivotCollider;
+        transform.position = brickSelected.obj.transform.position;
+        transform.rotation = brickSelected.obj.transform.rotation;
+        boxCollider.center = Vector3.zero;
+        boxCollider.size = new Vector3(3, 0.5f, 1);
+        if (inputMgr.InpMgr_GetTouchPressed(0))
+        {
+            flag2 = false;
+            position = inputMgr.InpMgr_GetTouchPos(0);
+            flag3 = false;
+            if ((BrickData)GetSelectedBrickData() != (BrickData)null)
+            {
+                flag1 = ((Collider)boxCollider).Raycast(camera.ScreenPointToRay(position), out hit, 100);
+                if (flag1)
+                {
+                    flag3 = true;
+                    if (flag3)
+                    {
+                        SetSelection(brickSelected, hit);
+                        return;
+                    }
+                }
+            }
+        }
+        if (inputMgr.InpMgr_GetTouchCount() == 1)
+        {
+            Vector3 vector3 = new Vector3();
+            // A single touch moving more than 12 pixels from the press position counts as a drag.
+            vector3 = inputMgr.InpMgr_GetTouchPos(0) - position;
+            if (!(vector3.magnitude <= 12))
+                flag2 = true;
+        }
+    }
+
+    public virtual Camera FindCamera() => !(bool)camera ? Camera.main : camera;
+
+    public virtual void DebugRigidBody(BrickData brick)
+    {
+    }
+
+    public virtual void Main()
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Disables itself on wake, so it does nothing until enabled elsewhere.
+/// </summary>
+[Serializable]
+public class CamDragView : MonoBehaviour
+{
+    public virtual void Awake() => ((Behaviour)this).enabled = false;
+
+    public virtual void Main()
+    {
+    }
+}

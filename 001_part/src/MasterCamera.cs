@@ -1,0 +1,126 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Each value eases toward its Dest partner every frame; other scripts set only the Dest values.
+/// </summary>
+[Serializable]
+public class MasterCamera : MonoBehaviour
+{
+    public Vector3 camPosition;
+    public Vector3 camDestPosition;
+    public float camHeading;
+    public float camDestHeading;
+    public float camPitch;
+    public float camDestPitch;
+    public float camDistance;
+    public float camDestDistance;
+    public Vector3 camFocalPoint;
+    public Vector3 camDestFocalPoint;
+    public ECamModes camMode;
+
+    public virtual void CamSetMode(ECamModes mode) => camMode = mode;
+
+    public virtual void Update()
+    {
+        float num1 = 7f;
+        float num2 = num1 + 1;
+        float num3 = 0.1f;
+        // Focus height is held between 1 and 30.
+        if (!(camFocalPoint.y <= 30)) camFocalPoint.y = 30;
+        if (!(camDestFocalPoint.y <= 30)) camDestFocalPoint.y = 30;
+        // Eases one eighth of the gap per frame: distance 15 toward 10 gives 14.375.
+        camDistance = (camDistance * num1 + camDestDistance) * (1 / num2);
+        if (!(camDestFocalPoint.y >= 1)) camDestFocalPoint.y = 1;
+        if (!(camFocalPoint.y >= 1)) camFocalPoint.y = 1;
+        camPosition = (camPosition * num1 + camDestPosition) * (1 / num2);
+        camFocalPoint = (camFocalPoint * num1 + camDestFocalPoint) * (1 / num2);
+        if (!(camDestHeading <= 360)) camDestHeading -= 360;
+        if (!(camDestHeading >= 0)) camDestHeading += 360;
+        // Heading turns a tenth of the shortest signed angle per frame, so it never goes the long
+        // way round 360.
+        camHeading += Cam_AngDiff(camDestHeading) * num3;
+        if (!(camHeading <= 360)) camHeading -= 360;
+        if (!(camHeading >= 0)) camHeading += 360;
+        camPitch = (camPitch * num1 + camDestPitch) * (1 / num2);
+        Quaternion rotation;
+        if (camMode == ECamModes.GAME)
+        {
+            rotation = Quaternion.Euler(camPitch, camHeading, 0);
+            Vector3 vector3 = rotation * new Vector3(0, 0, -camDistance) + camFocalPoint;
+            transform.rotation = rotation;
+            transform.position = vector3;
+        }
+        else if (camMode == ECamModes.LOOKAT)
+        {
+            rotation = Quaternion.LookRotation(camFocalPoint - transform.position);
+            transform.rotation = Quaternion.Slerp(transform.rotation, rotation, Time.deltaTime * 6);
+            transform.position = camPosition;
+        }
+    }
+
+    public virtual void Cam_LookToGame()
+    {
+        Vector3 vector3 = camFocalPoint - camPosition;
+        // Atan2 returns radians; the next line converts to degrees.
+        camDestHeading = Mathf.Atan2(vector3.x, vector3.z);
+        camDestHeading *= 57.293823f;
+        camDestDistance = vector3.magnitude;
+        camDistance = camDestDistance;
+        camHeading = camDestHeading;
+    }
+
+    public virtual void Cam_WarpToTarget()
+    {
+        camDistance = camDestDistance;
+        camHeading = camDestHeading;
+        camFocalPoint = camDestFocalPoint;
+        camPosition = camDestPosition;
+    }
+
+    /// <summary>
+    /// True when heading is within 10 degrees, distance 0.5, pitch 2 and height 1 of their targets.
+    /// </summary>
+    public virtual bool Cam_IsAtTarget()
+    {
+        int num;
+        if (!(Mathf.Abs(Cam_AngDiff(camDestHeading)) <= 10))
+            num = 0;
+        else if (!(Mathf.Abs(camDestDistance - camDistance) <= 0.5f))
+            num = 0;
+        else if (!(Mathf.Abs(camDestPitch - camPitch) <= 2))
+            num = 0;
+        else if (!(Mathf.Abs(camDestPosition.y - camPosition.y) <= 1))
+            num = 0;
+        else
+            num = 1;
+        return num != 0;
+    }
+
+    /// <summary>
+    /// Signed shortest turn from camHeading to aTo in -180 to 180; from 350 to 10 gives 20. Expects
+    /// inputs within one turn of the 0 to 360 range.
+    /// </summary>
+    public virtual float Cam_AngDiff(float aTo)
+    {
+        float num = 0;
+        if (!(aTo <= 360)) aTo -= 360;
+        if (!(aTo >= 0)) aTo += 360;
+        num = aTo + 180 - camHeading;
+        if (!(num <= 360)) num -= 360;
+        if (!(num >= 0)) num += 360;
+        num -= 180;
+        return num;
+    }
+
+    public virtual void Start()
+    {
+        camDestDistance = 10;
+        camDistance = 15;
+        camPitch = camDestPitch = 10;
+    }
+
+    public virtual void Main()
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+using System; // System.Serializable
+
+[System.Serializable]
+public class OSD_Elements{
+	//uv left, right, top, bottom
+	public UnityEngine.Vector2 uvBL, uvTR;
+}
