@@ -56,7 +56,7 @@ public class Controls : MonoBehaviour
         return backButton;
     }
     
-    public static Rect CreateRect(int x, int y, int width, int height)
+    public static Rect CreateRect(float x, float y, float width, float height)
     {
         return new Rect
             {
@@ -117,7 +117,7 @@ public class Controls : MonoBehaviour
                 && (point.y <= (position.y + position.height))))));
     }
     
-    public override void Main()
+    public virtual void Main()
     {
     }
 }

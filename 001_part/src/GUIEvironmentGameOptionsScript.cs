@@ -385,8 +385,8 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 					StorePlayerNames();
 				}
 				
-				buttons[4].Check(uiInput.m_position, false);
-				buttons[5].Check(uiInput.m_position, false);
+				if (buttons[4] != null) buttons[4].Check(uiInput.m_position, false);
+				if (buttons[5] != null) buttons[5].Check(uiInput.m_position, false);
 				
 			}
 		}
@@ -468,7 +468,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 				// Player count stays from 2 to 4: add only below 4, remove only above 2, matching
 				// how DrawPassNPlay greys out the buttons.
 				if (	playersInformation.GetNumberPlayers() < 4 &&
-						buttons[4].Check(uiInput.m_position, true))
+						buttons[4] != null && buttons[4].Check(uiInput.m_position, true))
 				{
 					playersInformation.AddPlayer();
 					// Fields are refilled after adding so the new row shows its default name in
@@ -477,7 +477,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 				}
 				
 				if (	playersInformation.GetNumberPlayers() > 2 &&
-						buttons[5].Check(uiInput.m_position, true))
+						buttons[5] != null && buttons[5].Check(uiInput.m_position, true))
 				{
 					playersInformation.RemovePlayer();
 				}
@@ -507,6 +507,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 			// button must be created before a transition starts.
 			for ( i = 0; i < 6; ++i )
 			{	
+				if (buttons[i] == null) { ++doneCount; continue; }
 				buttons[i].SetTransitioningOut(true);
 		
 				//set state

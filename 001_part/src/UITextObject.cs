@@ -380,7 +380,7 @@ public class UITextObject : UIObject
     /// Returns whether the input is over the widget. A click plays sound 1 and, for email fields,
     /// opens the email keyboard with the current text, allowing portrait orientation only.
     /// </summary>
-    public virtual bool Check(Vector3 inputPosition, bool clicked)
+    public virtual bool Check(Vector3 inputPosition, bool clicked = false)
     {
         bool hoveredOver = false;
         if (m_enabled == true)

@@ -21,6 +21,20 @@ public class VerticalScrollList : UIObject
         SetupItems(itemSpacing);
     }
 
+    public VerticalScrollList(Rect position, string[] texts, TextStyle style, TextAnchor anchor, Rect itemDimensions, float itemSpacing)
+    {
+        m_position = position;
+        items = new UIObject[texts.Length];
+        m_totalNumberItems = texts.Length;
+        for (int i = 0; i < m_totalNumberItems; i++)
+        {
+            UITextObject textObject = new UITextObject(itemDimensions, texts[i], style, false);
+            textObject.m_anchor = anchor;
+            items[i] = textObject;
+        }
+        SetupItems(itemSpacing);
+    }
+
     /// <summary>
     /// Stacks items downward from their shared start by the item height plus spacing. Example:
     /// height 50 and spacing 10 put item 2 at +120.

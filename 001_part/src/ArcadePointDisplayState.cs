@@ -1,0 +1,6 @@
+public enum ArcadePointDisplayState
+{
+	Start,
+	Process,
+	End
+}

@@ -1,0 +1,5 @@
+public enum AudioTag
+{
+	AMBIENT,
+	SOUNDFX
+}

@@ -1,0 +1,8 @@
+public enum CameraPhase
+{
+	IDLE,
+	TAKE_PICTURE,
+	DO_FLASH,
+	LOAD_PICTURE,
+	INTERFACE
+}

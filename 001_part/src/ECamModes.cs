@@ -1,0 +1,5 @@
+public enum ECamModes
+{
+	GAME,
+	LOOKAT
+}

@@ -1,0 +1,7 @@
+public enum EFriendPageEditState
+{
+	NONE,
+	EDIT,
+	EDIT_WAITING_CANCEL,
+	CANCEL
+}

@@ -1,0 +1,7 @@
+public enum EFriendPageState
+{
+	INACTIVE,
+	GETTING_FRIEND_IDS,
+	GETTING_FRIEND_NAMES,
+	AVAILABLE
+}

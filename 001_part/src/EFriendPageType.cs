@@ -1,0 +1,7 @@
+// Friends-list tabs, in page order.
+public enum EFriendPageType
+{
+	FENNORO,
+	FACEBOOK,
+	GAMECENTER
+}

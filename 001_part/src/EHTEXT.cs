@@ -1,0 +1,7 @@
+public enum EHTEXT
+{
+	eGreat,
+	eOutstanding,
+	eAwesome,
+	eEleCount
+}

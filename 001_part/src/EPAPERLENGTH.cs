@@ -1,0 +1,7 @@
+public enum EPAPERLENGTH
+{
+	eZERO,
+	eONE,
+	eTWO,
+	eTHREE
+}

@@ -1,0 +1,7 @@
+public enum EPowerUp
+{
+	LAYERMULTIPLIER = 1,
+	BRICKREPLACER,
+	TIMEBOOST,
+	REWINDER
+}

@@ -1,0 +1,10 @@
+public enum EReplayPhase
+{
+	EXTRACT,
+	TRANS,
+	TWEEN,
+	REPLACE,
+	GAMEOVER,
+	TEND,
+	FINISHED
+}

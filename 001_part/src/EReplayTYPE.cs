@@ -1,0 +1,8 @@
+public enum EReplayTYPE
+{
+	FULL,
+	TOPEXT,
+	TOPTRANS,
+	TOPREP,
+	GAMEOVER
+}

@@ -1,0 +1,8 @@
+public enum EStatGameMode
+{
+	MODE_FE,
+	MODE_CLASSIC,
+	MODE_ARCADE,
+	MODE_PNP,
+	MODE_MULTI
+}

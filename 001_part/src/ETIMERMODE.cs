@@ -1,0 +1,5 @@
+public enum ETIMERMODE
+{
+	eUp,
+	eDown
+}

@@ -1,0 +1,6 @@
+public enum EnvironButtonIDs
+{
+	BACK,
+	PLAY,
+	HI_SCORES_TEXT
+}

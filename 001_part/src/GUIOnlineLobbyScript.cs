@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// The online lobby screen (UIStage.MultiPlayerLobby).
+[System.Serializable]
+public class GUIOnlineLobbyScript : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+public enum GameMode
+{
+	NONE,
+	CLASSIC,
+	ARCADE,
+	PASS_AND_PLAY,
+	ONLINE_MULTI_PLAYER
+}

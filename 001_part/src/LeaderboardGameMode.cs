@@ -1,0 +1,6 @@
+public enum LeaderboardGameMode
+{
+	CLASSIC,
+	ARCADE,
+	INVALID
+}

@@ -1,0 +1,7 @@
+public enum LeaderboardType
+{
+	GLOBAL,
+	WEEKLY,
+	LOCAL,
+	INVALID
+}

@@ -1,0 +1,5 @@
+public enum LeaderboardViewMode
+{
+	VIEW_ARCADE,
+	VIEW_CLASSIC
+}

@@ -1,0 +1,10 @@
+public enum MainButtonIDs
+{
+	ONLINE,
+	CLASSIC,
+	ARCADE,
+	PNP,
+	HIGHSCORES,
+	OPTIONS,
+	QUIT
+}

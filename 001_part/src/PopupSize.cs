@@ -1,0 +1,6 @@
+public enum PopupSize
+{
+	SMALL,
+	MEDIUM,
+	LARGE
+}

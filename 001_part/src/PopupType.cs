@@ -1,0 +1,9 @@
+public enum PopupType
+{
+	NONE,
+	NOTICE,
+	OKAY,
+	YES_NO,
+	YES_NO_IMGCONFIRM,
+	SELECTION
+}

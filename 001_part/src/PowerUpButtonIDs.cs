@@ -1,0 +1,5 @@
+public enum PowerUpButtonIDs
+{
+	BACK,
+	PLAY_TEXT
+}

@@ -1,0 +1,8 @@
+public enum PowerUpType
+{
+	None,
+	ExtraTime,
+	Rewind,
+	FreeBrickBonus,
+	LayerMultiplierBonus
+}

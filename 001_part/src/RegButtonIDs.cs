@@ -1,0 +1,6 @@
+public enum RegButtonIDs
+{
+	BACK,
+	REGISTER,
+	NUMBER_ID
+}

@@ -1,0 +1,4 @@
+public enum ReviewPopupIDs
+{
+	NONE
+}

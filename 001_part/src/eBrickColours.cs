@@ -1,0 +1,7 @@
+public enum eBrickColours
+{
+	RED,
+	GREEN,
+	PURPLE,
+	BLUE
+}

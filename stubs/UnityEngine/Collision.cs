@@ -1,0 +1,12 @@
+// Engine stand-in: UnityEngine.Collision (what an OnCollision* receiver learns about the other side).
+namespace UnityEngine
+{
+	public class Collision
+	{
+		public Collider collider;
+		public Rigidbody rigidbody;
+		public Vector3 relativeVelocity;
+		public GameObject gameObject => collider != null ? collider.gameObject : null;
+		public Transform transform => collider != null ? collider.transform : null;
+	}
+}

@@ -1,0 +1,9 @@
+// Engine stand-in: UnityEngine.MeshFilter.
+namespace UnityEngine
+{
+	public class MeshFilter : Component
+	{
+		public Mesh mesh;
+		public Mesh sharedMesh { get => mesh; set => mesh = value; }
+	}
+}

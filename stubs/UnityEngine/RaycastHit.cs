@@ -1,0 +1,11 @@
+// Engine stand-in: UnityEngine.RaycastHit.
+namespace UnityEngine
+{
+	public struct RaycastHit
+	{
+		public Vector3 point;
+		public Vector3 normal;
+		public float distance;
+		public Collider collider;
+	}
+}

@@ -1,0 +1,10 @@
+// Engine stand-in: UnityEngine.Renderer (keeps its material; the 3D scene itself is not drawn).
+namespace UnityEngine
+{
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+		public Material material;
+		public Material sharedMaterial { get => material; set => material = value; }
+	}
+}

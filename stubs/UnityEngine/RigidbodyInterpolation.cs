@@ -1,0 +1,5 @@
+// Engine stand-in: UnityEngine.RigidbodyInterpolation.
+namespace UnityEngine
+{
+	public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
+}

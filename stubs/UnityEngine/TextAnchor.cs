@@ -1,0 +1,5 @@
+// Engine stand-in: UnityEngine.TextAnchor.
+namespace UnityEngine
+{
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+}

@@ -1,0 +1,79 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class AudioTests
+{
+	// Literal indices callers play: game table (OSDPause/OSDGameOver 1, BrickSelectedScript 2, AchievementPopup 4 and 32,
+	// OSDGameOver 7, ArcadeFlash 9-12, OSDArcade 13, BrickReplaceScript 17, OSDCamera 33); menu table (widgets 1,
+	// UIEnvironmentSelectObject 3, AchievementPopup 4).
+	static readonly int[] gameLiterals = { 1, 2, 4, 7, 9, 10, 11, 12, 13, 17, 32, 33 };
+	static readonly int[] menuLiterals = { 1, 3, 4 };
+
+	static T Private<T>(string name)
+	{
+		return (T)typeof(AudioManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+	}
+
+	static int[] Values(Type e)
+	{
+		return Enum.GetValues(e).Cast<object>().Select(v => Convert.ToInt32(v)).Where(v => v != 0).ToArray();
+	}
+
+	[Fact]
+	public void EveryIndexACallerPlaysResolvesToALoadedClip()
+	{
+		ProfileTests.Begin();
+		AudioManager.LoadGameAudio();
+		foreach (int i in gameLiterals.Concat(Values(typeof(SoundEffectsIDs))).Concat(Values(typeof(AudioCue))).Concat(Values(typeof(EAudioGameFX))))
+			Assert.True(AudioManager.GetClipForTag(AudioTag.SOUNDFX, i) != null, "game clip " + i);
+		AudioManager.LoadUIAudio();
+		foreach (int i in menuLiterals.Concat(Values(typeof(UISoundEffectsIDs))))
+			Assert.True(AudioManager.GetClipForTag(AudioTag.SOUNDFX, i) != null, "menu clip " + i);
+		AudioManager.LoadMusic();
+		Assert.True(AudioManager.GetClipForTag(AudioTag.AMBIENT, (int)AmbientEffectsIDs.AMBIENT_MUSIC) != null);
+	}
+
+	[Fact]
+	public void EachEventPlaysTheSoundItNames()
+	{
+		ProfileTests.Begin();
+		AudioManager.LoadGameAudio();
+		var events = new (int index, string clip)[] {
+			(1, "Block_Tap_01"), (2, "Block_PushPull_Loop"), (4, "NewHighScore_level2"), (7, "NewHighScore_level1"),
+			(9, "Congratulations_01"), (12, "Congratulations_04"), (13, "CoinsDropping"), (17, "Block_DropOnTop_01"),
+			(32, "Achievement"), (33, "Camera_Shutter"),
+			((int)SoundEffectsIDs.COMPLETE_NEW_LAYER, "CompleteLayerRender05"), ((int)SoundEffectsIDs.DROP_ON_TILE_TABLE, "Block_DropOntoSurface_Tile_Low_01"),
+			((int)AudioCue.ARCADE_COMBO_COMBO + 2, "RegularScore01_03"), ((int)AudioCue.ARCADE_COMBO_AWESOME, "SpeedCombo_Level3"),
+			((int)AudioCue.ARCADE_SBEC_GREAT, "LevelUp"), ((int)AudioCue.ARCADE_COUNT_DOWN_TIMER, "TickTock_1secLoop"),
+			((int)AudioCue.ARCADE_COUNT_DOWN_ENDED, "OutofTime"), ((int)AudioCue.ARCADE_BOOSTER_WILD_BLOCK, "BonusBlock_WildCard"),
+			((int)AudioCue.ARCADE_BOOSTER_LAYER_COMBO_COMPLETE, "BonusBlock_ComboBonus"), ((int)EAudioGameFX.WELL_DONE, "Congratulations_01") };
+		SfxChannel[] channels = Private<SfxChannel[]>("sfxPlayerChannels");
+		foreach (var e in events)
+		{
+			AudioManager.Play(AudioTag.SOUNDFX, e.index, 1f, 1f, false);
+			SfxChannel ch = channels.First(c => c.m_effectID == e.index);
+			Assert.Equal(e.clip, ch.m_soundSource.clip.name);
+			Assert.True(ch.m_soundSource.isPlaying, e.clip);
+			AudioManager.StopSoundEffect(e.index);
+		}
+	}
+
+	[Fact]
+	public void MusicStartsAtTheSavedVolumeAndFollowsTheSlider()
+	{
+		ProfileTests.Begin();
+		ProfileManager.SetPrefAudioVolume(60);
+		ProfileTests.Restart();
+		AudioManager.LoadMusic();
+		EngineHost.Frame();
+		AudioSource music = Private<AudioSource>("ambientPlayer");
+		Assert.True(music.isPlaying);
+		Assert.Equal(60 * 0.25f * 0.01f, music.volume, 3);	// main menu: a quarter of the music volume
+		ProfileManager.SetPrefAudioVolume(20);
+		EngineHost.Frame();
+		Assert.Equal(20 * 0.25f * 0.01f, music.volume, 3);
+	}
+}

@@ -1,0 +1,338 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class FlowTests
+{
+	static TaskManagerScript task;
+	static GameObject control;
+	static GameFlow flow;
+	static TowerSetUp tower;
+
+	// What TaskManagerScript.Update does every frame (the boot object's script is kept disabled here).
+	public class TaskTick : MonoBehaviour
+	{
+		public virtual void Update() { task.Update(); }
+	}
+
+	static GameObject Prefab(string name, params System.Type[] types)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = new Vector3(500, -500, 500);
+		foreach (System.Type t in types) go.AddComponent(t);
+		return go;
+	}
+
+	static GameObject Marker(string name)
+	{
+		GameObject go = Prefab(name, typeof(Renderer));
+		go.renderer.material = new Material(Shader.Find("Diffuse"));
+		return go;
+	}
+
+	static void GameScene()
+	{
+		GameObject cam = new GameObject("Main Camera");
+		cam.AddComponent(typeof(Camera));
+		foreach (System.Type t in new[] { typeof(MasterCamera), typeof(GyroCam), typeof(UserCamera), typeof(ZoomCamera) }) cam.AddComponent(t);
+		GameObject osd = new GameObject("OSDCamera");
+		((Camera)osd.AddComponent(typeof(Camera))).orthographic = true;
+		osd.AddComponent(typeof(OSDElements));
+		GameObject ground = new GameObject("GroundPlane");
+		((BoxCollider)ground.AddComponent(typeof(BoxCollider))).size = new Vector3(100, 1, 100);
+		ground.transform.position = new Vector3(0, -0.5f, 0);
+		ground.AddComponent(typeof(GroundPlane));
+		new GameObject("Directional light").AddComponent(typeof(Light));
+		new GameObject("CamLight").AddComponent(typeof(Light));
+		control = new GameObject("GameControlObj");
+		tower = (TowerSetUp)control.AddComponent(typeof(TowerSetUp));
+		tower.brickPrefab = Marker("BrickPrefab");
+		tower.brickPrefab.AddComponent(typeof(Rigidbody));
+		tower.brickPrefab.AddComponent(typeof(BoxCollider));
+		tower.boostPrefab = Prefab("BoostPrefab");
+		tower.selectedCornerObj = Marker("Corner");
+		((Approx)control.AddComponent(typeof(Approx))).SATop = Prefab("SATop", typeof(BoxCollider));
+		BrickSelect select = (BrickSelect)control.AddComponent(typeof(BrickSelect));
+		select.TouchCollider = Prefab("TouchCollider", typeof(BoxCollider), typeof(TouchColliderScript));
+		select.TouchCollider.layer = 8;
+		foreach (System.Type t in new[] { typeof(InputMgr), typeof(DragRigidbody), typeof(Replace), typeof(e), typeof(f), typeof(GameTimer),
+			typeof(TowerStateCache), typeof(ArcadeScript), typeof(PassNPlay), typeof(FriendTower), typeof(Intro), typeof(GameFlow) })
+			control.AddComponent(t);
+		flow = (GameFlow)control.GetComponent(typeof(GameFlow));
+		flow.textPrefab = Prefab("GUITextPrefab", typeof(GUIText));
+	}
+
+	// From the menus: the loading card loads the game scene and a tap on it begins the game; the intro
+	// builds the tower and play starts.
+	static void Play(System.Action<TaskManagerScript> mode, bool tutorialDone = true)
+	{
+		GameObject app = ProfileTests.Begin();
+		task = (TaskManagerScript)app.GetComponent(typeof(TaskManagerScript));
+		app.AddComponent(typeof(TaskTick));
+		ProfileManager.SetCompletedTutorial(tutorialDone);
+		mode(task);
+		task.PushUIStage(UIStage.EnvironmentOptions);
+		EngineHost.RegisterScene(1, "MenuScene", () => new GameObject("MenuController"));
+		EngineHost.RegisterScene(2, "GameScene", GameScene);
+		new GameObject("LoadingCard").AddComponent(typeof(TutorialScript));
+		for (int i = 0; i < 20 && !task.gameSceneLoaded; i++) EngineHost.Frame();
+		Assert.True(task.gameSceneLoaded);
+		Assert.Equal(GamePhases.iIDLE, flow.GetGamePhase());
+		EngineHost.Tap(320, 480);
+		Until(() => flow.GetGamePhase() == GamePhases.iINTRO, 5);
+		Assert.Equal(54, tower.BrickGetCount());
+		Until(() => flow.GetGamePhase() != GamePhases.iINTRO, 40);
+	}
+
+	static void Until(System.Func<bool> done, int frames)
+	{
+		for (int i = 0; i < frames && !done(); i++) EngineHost.Frame();
+		Assert.True(done());
+	}
+
+	static Vector3 Screen2(Vector3 world)
+	{
+		Vector3 s = Camera.main.WorldToScreenPoint(world);
+		return new Vector3(s.x, Screen.height - s.y, 0);
+	}
+
+	// Presses the brick and drags it along its length until it is out of its layer.
+	static void Pull(BrickData brick)
+	{
+		Vector3 p = brick.obj.transform.position;
+		Vector3 from = Screen2(p), to = Screen2(p + brick.obj.transform.right * 3.6f);
+		EngineHost.Drag(from.x, from.y, to.x, to.y);
+		Until(() => flow.GetGamePhase() == GamePhases.iREPLACE, 40);
+	}
+
+	// Carries the hovering brick by (dx, dy) pixels and lets go; it falls onto what is below.
+	static void Carry(float dx, float dy)
+	{
+		Vector3 from = Screen2(((BrickSelect)control.GetComponent(typeof(BrickSelect))).GetSelectedBrickData().obj.transform.position);
+		EngineHost.Drag(from.x, from.y, from.x + dx, from.y + dy);
+	}
+
+	static void Move(int brickId)
+	{
+		Pull(tower.newBricks[brickId]);
+		Carry(0, 0);
+		Until(() => flow.GetGamePhase() == GamePhases.iWAITFORSTABLE, 60);
+		Until(() => flow.GetGamePhase() != GamePhases.iWAITFORSTABLE && flow.GetGamePhase() != GamePhases.iMOVEOK, 60);
+	}
+
+	static DrawRecord Drawn(string name) => EngineHost.LastScreen.Last(r => r.Text == name);
+
+	static void TapDrawn(string name)
+	{
+		Rect r = Drawn(name).Rect;
+		EngineHost.Tap(r.x + r.width / 2, r.y + r.height / 2);
+		EngineHost.Frames(2);
+	}
+
+	static bool BrickIcon(int i) => ((bool[])typeof(OSDClassic).GetField("eleStatus", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(OSDManager.classicOSD))[i];
+
+	[Fact]
+	public void ClassicGameStartsFromTheLoadingCardWithTheTowerAndTheClock()
+	{
+		Play(t => t.SetGameModeClassic());
+		Assert.Equal(GamePhases.iEXTRACT, flow.GetGamePhase());
+		Assert.Equal(18, tower.height);
+		Assert.NotNull(OSDManager.classicOSD);
+		float t0 = GameFlow.gameTimer.GetFloatTotalSeconds();
+		EngineHost.Frames(30);
+		Assert.Equal(1f, GameFlow.gameTimer.GetFloatTotalSeconds() - t0, 2);
+		Assert.Null(GameObject.Find("LoadingCard"));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void PulledBrickCarriedToTheTopIsAcceptedAndTheNextTurnStarts()
+	{
+		Play(t => t.SetGameModeClassic());
+		BrickData brick = tower.newBricks[32];
+		EngineHost.Tap(Screen2(brick.obj.transform.position).x, Screen2(brick.obj.transform.position).y);
+		EngineHost.Frames(3);
+		Assert.Equal(32, ((BrickSelect)control.GetComponent(typeof(BrickSelect))).GetSelectedBrickDataID());
+		Assert.Equal(GamePhases.iEXTRACT, flow.GetGamePhase());
+		Pull(brick);
+		Assert.Equal(-1, brick.row);
+		Assert.Equal(2, tower.layers[10].brickCount);
+		Assert.Equal((int)GamePhases.iREPLACE, MoveRecorder.currentMove.phase);
+		Carry(0, -10);
+		Until(() => flow.GetGamePhase() == GamePhases.iWAITFORSTABLE, 60);
+		Assert.Equal(18, brick.row);
+		Assert.Equal(3, MoveRecorder.currentMove.phase);
+		Assert.True(BrickIcon(3) && !BrickIcon(4) && !BrickIcon(5));
+		Until(() => flow.GetGamePhase() == GamePhases.iEXTRACT, 60);
+		Assert.Equal(0, MoveRecorder.currentMove.phase);
+		Move(29);
+		Assert.True(BrickIcon(4) && !BrickIcon(5));
+		Move(26);
+		Assert.Equal(19, tower.height);
+		Assert.True(BrickIcon(3) && BrickIcon(4) && BrickIcon(5));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void BrickDroppedOnTheGroundEndsTheGameOnceAndQuitHandsOnTheScore()
+	{
+		Play(t => t.SetGameModeClassic());
+		Pull(tower.newBricks[32]);
+		Carry(250, 0);
+		Until(() => flow.GetGamePhase() == GamePhases.iTOPPLE, 200);
+		Until(() => flow.GetGamePhase() == GamePhases.iDISPLAYGAMERESULT, 120);
+		EngineHost.Frames(10);
+		Assert.Single(GameObject.Find("OSDCamera").GetComponents(typeof(OSDGameOver)));
+		flow.SetGamePhase_GameOver();
+		EngineHost.Frames(5);
+		Assert.Single(GameObject.Find("OSDCamera").GetComponents(typeof(OSDGameOver)));
+		Assert.Equal(8, MoveRecorder.currentMove.phase);
+		TapDrawn("Quit");
+		Assert.Equal(18, task.GetLastClassicGameScore());
+		Assert.True(task.GetLastClassicGameTime() > 0);
+		Assert.Equal(GamePhases.iIDLE, GameFlow.gamePhase);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void PauseStopsTheClockAndContinueRestartAndQuitWork()
+	{
+		Play(t => t.SetGameModeClassic());
+		Move(32);
+		EngineHost.Key(KeyCode.Escape);
+		EngineHost.Frames(2);
+		Assert.True(flow.IsPaused());
+		float t0 = GameFlow.gameTimer.GetFloatTotalSeconds();
+		EngineHost.Frames(30);
+		Assert.Equal(t0, GameFlow.gameTimer.GetFloatTotalSeconds());
+		TapDrawn("Continue");
+		Assert.Equal(GamePhases.iEXTRACT, flow.GetGamePhase());
+		Assert.Equal(1f, Time.timeScale);
+		EngineHost.Key(KeyCode.Escape);
+		EngineHost.Frames(2);
+		TapDrawn("Restart");
+		Assert.Equal(GamePhases.iINTRO, flow.GetGamePhase());
+		Until(() => flow.GetGamePhase() == GamePhases.iEXTRACT, 40);
+		Assert.Equal(0, tower.layers[18].brickCount);
+		Assert.True(GameFlow.gameTimer.GetFloatTotalSeconds() < 2);
+		EngineHost.Key(KeyCode.Escape);
+		EngineHost.Frames(2);
+		TapDrawn("Quit");
+		EngineHost.Frames(2);
+		Assert.NotNull(GameObject.Find("MenuController"));
+		Assert.Equal(UIStage.MainMenu, task.GetUIStage());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void TutorialStepsAdvanceAsEachMoveIsMade()
+	{
+		Play(t => t.SetGameModeClassic(), false);
+		OSDTutorial tutorial = (OSDTutorial)GameObject.Find("OSDCamera").GetComponent(typeof(OSDTutorial));
+		Assert.True(flow.IsInTutorial());
+		Until(() => tutorial.iCurrentTutorialStage == 3, 300);
+		Assert.False(flow.IsInTutorial());
+		BrickData brick = tower.newBricks[32];
+		EngineHost.Tap(Screen2(brick.obj.transform.position).x, Screen2(brick.obj.transform.position).y);
+		Until(() => tutorial.iCurrentTutorialStage == 4, 5);
+		Pull(brick);
+		Until(() => tutorial.iCurrentTutorialStage == 5, 5);
+		Carry(0, 0);
+		Until(() => tutorial.iCurrentTutorialStage == 6, 60);
+		Until(() => flow.GetGamePhase() == GamePhases.iEXTRACT, 60);
+		brick = tower.newBricks[29];
+		EngineHost.Tap(Screen2(brick.obj.transform.position).x, Screen2(brick.obj.transform.position).y);
+		EngineHost.Frames(4);
+		Assert.True(ProfileManager.GetCompletedTutorial());
+		Assert.False((bool)GameObject.Find("OSDCamera").GetComponent(typeof(OSDTutorial)));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void ArcadeClockRunsOutToTheGameOverScreenWithCoinsSaved()
+	{
+		Play(t => t.SetGameModeArcade());
+		ArcadeScript arcade = (ArcadeScript)control.GetComponent(typeof(ArcadeScript));
+		Assert.True(arcade.enabled);
+		Pull(tower.newBricks[32]);
+		Assert.True(arcade.GetPlayerScore() > 0);
+		arcade.SetArcadeClock(0, 1);
+		Until(() => flow.GetGamePhase() == GamePhases.iDISPLAYGAMERESULT, 60);
+		Assert.Equal("0:00", GameFlow.gameTimer.GetString());
+		Assert.Equal(arcade.totalCoinsEarned, ProfileManager.GetCurrency());
+		Assert.True(ProfileManager.GetCurrency() > 60);
+		Assert.Single(GameObject.Find("OSDCamera").GetComponents(typeof(OSDGameOver)));
+		TapDrawn("Quit");
+		Assert.Equal(arcade.GetPlayerScore(), task.GetLastArcadeGameScore());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void PassAndPlayHandsOverByNameEliminatesAndFindsTheWinner()
+	{
+		Play(t =>
+		{
+			t.SetGameModePassNPlay();
+			t.SetPlayers(3);
+			t.SetPlayerName(0, "Ann"); t.SetPlayerName(1, "Bob"); t.SetPlayerName(2, "Cy");
+		});
+		PassNPlay pnp = (PassNPlay)control.GetComponent(typeof(PassNPlay));
+		Assert.Equal(GamePhases.iMESSAGE, flow.GetGamePhase());
+		Assert.Contains(EngineHost.LastScreen, r => r.Text.Contains("PLAYER 1 Ann"));
+		EngineHost.Tap(320, 900);
+		EngineHost.Frames(2);
+		Assert.Equal(GamePhases.iEXTRACT, flow.GetGamePhase());
+		Move(32);
+		Assert.Equal(GamePhases.iMESSAGE, flow.GetGamePhase());
+		Assert.Contains(EngineHost.LastScreen, r => r.Text.Contains("PLAYER 2 Bob"));
+		EngineHost.Tap(320, 900);
+		EngineHost.Frames(2);
+		// Bob's tower falls: Bob is out and Cy starts on a new tower.
+		flow.SetGamePhase_GameOver();
+		Until(() => flow.GetGamePhase() == GamePhases.iMESSAGE, 200);
+		Assert.Equal(18, tower.height);
+		Assert.Equal(0, tower.layers[18].brickCount);
+		Assert.Contains(EngineHost.LastScreen, r => r.Text.Contains("PLAYER 3 Cy"));
+		Assert.Equal(1, task.playerPlacesPNP[2]);
+		EngineHost.Tap(320, 900);
+		EngineHost.Frames(2);
+		flow.SetGamePhase_GameOver();
+		Until(() => flow.GetGamePhase() == GamePhases.iDISPLAYGAMERESULT, 200);
+		Assert.Equal(0, pnp.PNP_GetWinner());
+		Assert.Equal(0, task.playerPlacesPNP[0]);
+		Assert.Equal(2, task.playerPlacesPNP[1]);
+		Assert.Contains(EngineHost.LastScreen, r => r.Text == "Ann");
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void CameraModeTakesAPictureAndReturnsToPlay()
+	{
+		Play(t => t.SetGameModeClassic());
+		flow.StartCameraMode();
+		Assert.True(flow.IsInCameraMode());
+		Assert.Equal(0f, Time.timeScale);
+		Until(() => EngineHost.LastScreen.Any(r => r.Text == "Button_PlayWithSticker"), 60);
+		Assert.Equal(1, SysInfoLibPlugin.SI_HaveLastScreenshot());
+		TapDrawn("Button_PlayWithSticker");
+		Assert.Equal(GamePhases.iEXTRACT, flow.GetGamePhase());
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void GyroOptionSwitchesTheMotionCamera()
+	{
+		Play(t => t.SetGameModeClassic());
+		GyroCam gyro = (GyroCam)Camera.main.GetComponent(typeof(GyroCam));
+		Assert.False(gyro.enabled);
+		ProfileManager.SetUseGyroCamera(true);
+		EngineHost.Frames(2);
+		Assert.True(gyro.enabled);
+		Assert.True(ProfileManager.GetGyroCameraUsed());
+		ProfileManager.SetUseGyroCamera(false);
+		EngineHost.Frames(2);
+		Assert.False(gyro.enabled);
+		Assert.Empty(EngineHost.Errors);
+	}
+}

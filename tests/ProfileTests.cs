@@ -1,0 +1,176 @@
+using System;
+using System.IO;
+using System.Linq;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using Xunit;
+
+public class ProfileTests
+{
+	// A clean world whose persistent data lives in a new temp folder, with the boot object's managers
+	// (TaskManagerScript kept disabled so its boot sequence does not run).
+	internal static GameObject Begin(string dataDir = null)
+	{
+		EngineHost.Reset();
+		EngineHost.Settings["dataDir"] = dataDir ?? Path.Combine(Path.GetTempPath(), "profile-" + Guid.NewGuid().ToString("N"));
+		EngineHost.Init();
+		GameObject app = new GameObject("ApplicationController");
+		TaskManagerScript task = (TaskManagerScript)app.AddComponent(typeof(TaskManagerScript));
+		task.enabled = false;
+		task.currentUIStage = UIStage.MainMenu;
+		app.AddComponent(typeof(AudioManager));
+		AudioManager.LoadGameAudio();
+		StatLog.Setup();
+		StatLog.SetupInGame();
+		return app;
+	}
+
+	// Quits as the phone would (TaskManagerScript.OnApplicationQuit saves the profile), then starts again
+	// on a copy of the data folder, so everything comes from the saved file.
+	internal static GameObject Restart()
+	{
+		EngineHost.Quit();
+		string from = EngineHost.Settings["dataDir"], to = from + "-restart";
+		Directory.CreateDirectory(to);
+		foreach (string f in Directory.GetFiles(from))
+			File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
+		return Begin(to);
+	}
+
+	[Fact]
+	public void CoinsAndBoostsBoughtInTheShopSurviveARestart()
+	{
+		Begin();
+		ProfileManager.SetPowerupLevel((int)EPowerUp.REWINDER - 1, 1);
+		ProfileManager.SetPowerupLevel((int)EPowerUp.LAYERMULTIPLIER - 1, 2);
+		ProfileManager.SetCurrency(ProfileManager.GetCurrency() + 175);
+		Restart();
+		Assert.Equal(175, ProfileManager.GetCurrency());
+		Assert.Equal(1, ProfileManager.GetPowerupLevel((int)EPowerUp.REWINDER - 1));
+		Assert.Equal(2, ProfileManager.GetPowerupLevel((int)EPowerUp.LAYERMULTIPLIER - 1));
+		Assert.Equal(0, ProfileManager.GetPowerupLevel((int)EPowerUp.TIMEBOOST - 1));
+	}
+
+	[Fact]
+	public void ClassicHighScoreGoesInOrderAndALowerOneAfterAFullTableDoesNot()
+	{
+		Begin();
+		EProfileLeaderboard board = EProfileLeaderboard.CLASSIC_37;
+		Assert.Equal(4, ProfileManager.IsHighScore(board, 25, 6.5f));
+		ProfileManager.SubmitScore(board, "Ann", 25, 6.5f);
+		Assert.Equal(new[] { 30, 27, 25, 24, 21, 18, 15, 12, 9, 6 }, Scores(board));
+		Assert.Equal("Ann", ProfileManager.GetLocalLeaderboardItemName(board, 2));
+		Assert.Equal("Ann", ProfileManager.GetBestNameForLeaderboard(board));
+
+		Assert.Equal(0, ProfileManager.IsHighScore(board, 5, 1f));
+		ProfileManager.SubmitScore(board, "Bob", 5, 1f);
+		Assert.Equal(new[] { 30, 27, 25, 24, 21, 18, 15, 12, 9, 6 }, Scores(board));
+	}
+
+	static int[] Scores(EProfileLeaderboard board)
+	{
+		int[] s = new int[ProfileManager.GetLocalLeaderboardEntryCount()];
+		for (int i = 0; i < s.Length; i++)
+			s[i] = ProfileManager.GetLocalLeaderboardItemScore(board, i);
+		return s;
+	}
+
+	[Fact]
+	public void HighScoreKindAndPlaceFollowScoreThenTime()
+	{
+		Begin();
+		EProfileLeaderboard board = EProfileLeaderboard.ARCADE;
+		Assert.Equal(1, ProfileManager.IsHighScore(board, 1500, 0));		// first score, below the table: personal best only
+		ProfileManager.SubmitScore(board, "Cy", 1500, 0);
+		Assert.Equal(4, ProfileManager.IsHighScore(board, 30000, 0));
+		ProfileManager.SubmitScore(board, "Cy", 30000, 0);			// top place
+		Assert.Equal(2, ProfileManager.IsHighScore(board, 5000, 0));		// in the table, below the personal best
+		ProfileManager.SubmitScore(board, "Cy", 5000, 0);			// last place
+		Assert.Equal(new[] { 30000, 20000, 18000, 16000, 14000, 12000, 10000, 8000, 6000, 5000 }, Scores(board));
+
+		board = EProfileLeaderboard.CLASSIC;
+		ProfileManager.SubmitScore(board, "Di", 27, 5f);			// same height as the default 27 in less time: before it
+		ProfileManager.SubmitScore(board, "Ed", 27, 9f);			// in more time: after it
+		Assert.Equal(new[] { "---", "Di", "---", "Ed" }, new[] { 0, 1, 2, 3 }.Select(i => ProfileManager.GetLocalLeaderboardItemName(board, i)));
+	}
+
+	[Fact]
+	public void ACollapseMilestoneLoggedByStatLogShowsItsBadgeAsEarned()
+	{
+		Begin();
+		ProfileManager.SetTrackerValue(EProfileTrackers.COLLAPSED_TOWER_X_TIMES, 14);
+		StatLog.LogStat(EStatItem.COLLAPSED_TOWER, 0);
+		Assert.Equal(1, ProfileManager.GetAchievementProgress(EProfileAchievement.COLLAPSED_THE_TOWER_X_TIMES));
+		Assert.True(ProfileManager.GetAchievementProgress((EProfileAchievement)0) > 0);	// the grid's test for badge 0
+		Assert.Equal("Lumberjack", ProfileManager.GetAchievementTitle((EProfileAchievement)0));
+		Assert.Equal("You collapsed the tower 15 times.", ProfileManager.GetAchievementDescription((EProfileAchievement)0, true));
+		Assert.True(ProfileManager.RecentlyGotAchievement());
+		for (int i = 0; i < 28; i++)
+			Assert.True(Resources.Load(ProfileManager.GetAchievementResourceName((EProfileAchievement)i), typeof(Texture2D)) != null, "badge " + i);
+	}
+
+	[Fact]
+	public void LocalBoardAchievementsNeedRealEntriesOnBothBoards()
+	{
+		Begin();
+		for (int i = 0; i < ProfileManager.GetLocalLeaderboardEntryCount(); i++)
+			Assert.Equal(ProfileManager.GetDefaultLocalLeaderboardEntryScore(EProfileLeaderboard.TOP_SCORE, i), ProfileManager.GetLocalLeaderboardItemScore(EProfileLeaderboard.TOP_SCORE, i));
+		ProfileManager.SubmitScore(EProfileLeaderboard.CLASSIC, "Fay", 22, 4f);
+		StatLog.LogStat(EStatItem.GOT_LOCAL_LEADERBOARD_ENTRY, 0);
+		Assert.Equal(0, ProfileManager.GetAchievementProgress(EProfileAchievement.GOT_SAME_ENTRY_TWICE_ON_LEADERBOARD));
+		ProfileManager.SubmitScore(EProfileLeaderboard.ARCADE, "Fay", 19000, 0);
+		StatLog.LogStat(EStatItem.GOT_LOCAL_LEADERBOARD_ENTRY, 0);
+		Assert.Equal(1, ProfileManager.GetAchievementProgress(EProfileAchievement.GOT_SAME_ENTRY_TWICE_ON_LEADERBOARD));
+		Assert.Equal(0, ProfileManager.GetAchievementProgress(EProfileAchievement.GOT_TOP_TIME_ARCADE_SCORE));
+	}
+
+	[Fact]
+	public void AnAccountNameOfSpacesComesBackEmpty()
+	{
+		Begin();
+		ProfileManager.SetOnlineUserName(ProfileManager.SanitiseOnlineUserName("     "));	// what the account screen stores
+		Restart();
+		Assert.Equal(string.Empty, ProfileManager.GetOnlineUserName_Display());
+	}
+
+	[Fact]
+	public void SanitisingKeepsOnlyNameAndAddressCharacters()
+	{
+		Assert.Equal("Bob_Smith-2", ProfileManager.SanitiseOnlineUserName(" Bob_Smith -2!?\u00e9"));
+		Assert.Equal("bob.smith+x@mail.example", ProfileManager.SanitiseOnlineEmail(" bob.smith+x @mail.example;"));
+		Assert.Equal(string.Empty, ProfileManager.SanitiseOnlineEmail(null));
+		Assert.True(ProfileManager.ContainsOnlySpaces("   "));
+		Assert.False(ProfileManager.ContainsOnlySpaces(" a "));
+		Assert.False(ProfileManager.ContainsOnlySpaces(string.Empty));
+	}
+
+	[Fact]
+	public void NotificationTimersRunDownTogether()
+	{
+		Begin();
+		ProfileManager.SubmitScore(EProfileLeaderboard.CLASSIC, "Gil", 12, 3f);
+		Assert.True(ProfileManager.RecentlyGotHighScore());
+		float start = ProfileManager.GetRecentAchievementNotificationTime();
+		Assert.True(start > 0 && start == ProfileManager.GetRecentHighScoreNotificationTime());
+		EngineHost.Frame();
+		ProfileManager.UpdateNotificationTimers();
+		Assert.Equal(start - Time.deltaTime, ProfileManager.GetRecentHighScoreNotificationTime(), 4);
+		ProfileManager.ClearRecentlyGotHighScore();
+		Assert.False(ProfileManager.RecentlyGotHighScore());
+		Assert.True(ProfileManager.GetRecentAchievementNotificationTime() > 0);
+		for (int i = 0; i * Time.deltaTime <= start; i++)
+			ProfileManager.UpdateNotificationTimers();
+		Assert.Equal(0f, ProfileManager.GetRecentHighScoreNotificationTime());
+		Assert.Equal(0f, ProfileManager.GetRecentAchievementNotificationTime());
+	}
+
+	[Fact]
+	public void AFriendNotHeldIsFalseAndEqualsMinusOne()
+	{
+		Begin();
+		Assert.False(ProfileManager.HaveFriendID(42));
+		Assert.True(RuntimeServices.EqualityOperator(ProfileManager.HaveFriendID(42), -1));
+		ProfileManager.RecordWinAgainstFriendID(42);
+		Assert.Equal(0, ProfileManager.GetFriendCount());
+	}
+}

@@ -1,0 +1,347 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class TowerTests
+{
+	static GameObject control;
+	static TowerSetUp tower;
+	static Approx approx;
+	static BrickSelect select;
+	static TowerStateCache cache;
+
+	static GameObject Prefab(string name, params System.Type[] types)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = new Vector3(500, -500, 500);
+		foreach (System.Type t in types) go.AddComponent(t);
+		return go;
+	}
+
+	static GameObject Marker(string name)
+	{
+		GameObject go = Prefab(name, typeof(Renderer));
+		go.renderer.material = new Material(Shader.Find("Diffuse"));
+		return go;
+	}
+
+	// The game scene's objects that the tower needs (camera, GameControlObj and its components,
+	// prefabs in their slots), with the tower built as Intro.Sstart builds it.
+	static void World(bool arcade = false, System.Action profile = null)
+	{
+		GameObject app = ProfileTests.Begin();
+		profile?.Invoke();
+		TaskManagerScript task = (TaskManagerScript)app.GetComponent(typeof(TaskManagerScript));
+		if (arcade) task.SetGameModeArcade(); else task.SetGameModeClassic();
+		EngineHost.RegisterScene(2, "GameScene", () =>
+		{
+			GameObject cam = new GameObject("Main Camera");
+			cam.AddComponent(typeof(Camera));
+			foreach (System.Type t in new[] { typeof(MasterCamera), typeof(UserCamera), typeof(ZoomCamera) }) cam.AddComponent(t);
+			control = new GameObject("GameControlObj");
+			tower = (TowerSetUp)control.AddComponent(typeof(TowerSetUp));
+			tower.brickPrefab = Marker("BrickPrefab");
+			tower.brickPrefab.AddComponent(typeof(Rigidbody));
+			tower.brickPrefab.AddComponent(typeof(BoxCollider));
+			tower.boostPrefab = Prefab("BoostPrefab");
+			tower.selectedCornerObj = Marker("Corner");
+			approx = (Approx)control.AddComponent(typeof(Approx));
+			approx.SATop = Prefab("SATop", typeof(BoxCollider));
+			select = (BrickSelect)control.AddComponent(typeof(BrickSelect));
+			select.TouchCollider = Prefab("TouchCollider", typeof(BoxCollider), typeof(TouchColliderScript));
+			select.TouchCollider.layer = 8;
+			cache = (TowerStateCache)control.AddComponent(typeof(TowerStateCache));
+			foreach (System.Type t in new[] { typeof(GameTimer), typeof(InputMgr), typeof(DragRigidbody), typeof(e), typeof(Replace), typeof(f), typeof(ArcadeScript), typeof(GameFlow) })
+				control.AddComponent(t);
+		});
+		Application.LoadLevel(2);
+		EngineHost.Frame();
+		MoveRecorder.currentMove = null;
+		MoveRecorder.Init();
+		if (arcade) ((ArcadeScript)control.GetComponent(typeof(ArcadeScript))).GenerateBrickProperties();
+		tower.ResetTower();
+		while (tower.BrickGetCount() < tower.bricksMax) tower.BrickAdd();
+	}
+
+	static Color Shown(BrickData b) => b.objRender.renderer.material.GetColor("_Color");
+
+	static Vector3 Pose(BrickData b) => b.obj.transform.position;
+
+	[Fact]
+	public void TowerBuildsToFiftyFourBricksInEighteenCrosswiseLayers()
+	{
+		World();
+		Assert.Equal(54, tower.BrickGetCount());
+		Assert.Equal(18, tower.height);
+		for (int i = 0; i < 18; i++)
+		{
+			LayerData l = tower.layers[i];
+			Assert.Equal(3, l.brickCount);
+			Assert.True(l.hasCentreBrick && l.slots.All(s => s));
+			Assert.All(l.bricks, b => Assert.Equal(i, b.row));
+			Assert.Equal(i * 0.58 + 0.29, l.bricks[0].obj.transform.position.y, 3);
+			// Each layer lies across the one below.
+			Assert.Equal(0f, Vector3.Dot(l.bricks[0].obj.transform.right, tower.layers[i + 1 < 18 ? i + 1 : i - 1].bricks[0].obj.transform.right), 3);
+		}
+		Assert.Equal(0, tower.layers[18].brickCount);
+		Assert.All(tower.layers[17].bricks, b => Assert.Equal(0, b.load));
+		Assert.Equal(tower.newBricks[40], tower.BrickGetFromObj(tower.newBricks[40].obj));
+		Assert.Null(tower.BrickGetFromObj(approx.SATop));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void TappingABrickSelectsItAndShowsItsLoad()
+	{
+		World();
+		MasterCamera cam = (MasterCamera)Camera.main.GetComponent(typeof(MasterCamera));
+		cam.camDestDistance = 11f;
+		cam.camDestFocalPoint = new Vector3(0, 6, 0);
+		cam.camDestPitch = 20f;
+		cam.camDestHeading = 225f;
+		cam.Cam_WarpToTarget();
+		EngineHost.Frame();
+		// Seen from heading 225 the +x edge brick of layer 10 is in front.
+		BrickData target = tower.newBricks[32];
+		Vector3 screen = Camera.main.WorldToScreenPoint(target.obj.transform.position);
+		select.CreateTouchColliders();
+		select.UpdateTouchColliders();
+		EngineHost.Tap(screen.x, Screen.height - screen.y);
+		EngineHost.Frame();
+		BrickData picked = select.BrickUnder(Vector3.zero);
+		Assert.Same(target, picked);
+		select.SetBrickSelected(picked);
+		Assert.Equal(32, select.GetSelectedBrickDataID());
+		Assert.Equal(BrickSelect.tightnessColors[target.load], tower.selectedCornerObj.renderer.material.GetColor("_Color"));
+		Assert.Equal(BrickSelect.tightnessColors[target.load], Shown(target));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void ArcadeTowerGetsItsFourColoursAndTheBoughtBoostsOnePerLayer()
+	{
+		World(true, () =>
+		{
+			ProfileManager.SetPowerupLevel((int)EPowerUp.TIMEBOOST - 1, 3);
+			ProfileManager.SetPowerupLevel((int)EPowerUp.REWINDER - 1, 2);
+			ProfileManager.SetPowerupLevel((int)EPowerUp.BRICKREPLACER - 1, 1);
+			ProfileManager.SetPowerupLevel((int)EPowerUp.LAYERMULTIPLIER - 1, 1);
+		});
+		ArcadeScript arcade = (ArcadeScript)control.GetComponent(typeof(ArcadeScript));
+		Assert.Equal(new[] { 9, 18, 12, 15 }, Enumerable.Range(0, 4).Select(c => arcade.arcadeBrickProperties.Count(p => p.colourID == c)));
+		foreach (BrickData b in tower.newBricks)
+			Assert.Equal(tower.brickColours[arcade.GetBrickColor(b.id)] * BrickSelect.tightnessColors[b.load], Shown(b));
+		BrickData[] marked = tower.newBricks.Where(b => b.boostObj.active).ToArray();
+		Assert.Equal(7, marked.Length);
+		Assert.Equal(7, marked.Select(b => b.id / 3).Distinct().Count());
+		Assert.All(marked, b => Assert.NotEqual(PowerUpType.None, arcade.GetBrickType(b.id)));
+		arcade.AssignBrickNormalProperties(marked[0].id, -1);
+		Assert.False(marked[0].boostObj.active);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void StoredTowerStateComesBackAfterTheTowerChanged()
+	{
+		World();
+		cache.StoreTowerStateID(0);
+		Vector3[] before = tower.newBricks.Select(Pose).ToArray();
+		BrickData moved = tower.newBricks[22];
+		tower.BrickRemoveFromLayer(moved);
+		moved.obj.transform.position = new Vector3(0, 11, 0);
+		tower.BrickPlaceOnTop(moved);
+		tower.newBricks[5].obj.transform.position += Vector3.right;
+		Assert.Equal(18, tower.layers[18].id);
+		Assert.Equal(1, tower.layers[18].brickCount);
+		cache.RestoreTowerStateID(0);
+		Assert.Equal(before, tower.newBricks.Select(Pose).ToArray());
+		Assert.Equal(7, moved.row);
+		Assert.Equal(3, tower.layers[7].brickCount);
+		Assert.Contains(moved, tower.layers[7].bricks);
+		Assert.Equal(0, tower.layers[18].brickCount);
+		Assert.Equal(18, tower.height);
+	}
+
+	[Fact]
+	public void MoveSavedToAFileLoadsBackTheSameMoveAndTower()
+	{
+		World();
+		MoveRecorder.currentMove = null;
+		MoveRecorder.Init();
+		cache.StoreTowerStateID(0);
+		BrickData brick = tower.newBricks[13];
+		tower.BrickRemoveFromLayer(brick);
+		brick.obj.transform.position = new Vector3(2, 3, 4);
+		MoveRecorder.SetExtracted(brick);
+		MoveRecorder.SetTopple(GamePhases.iGAMEOVER);
+		MoveRecorder.SetGamePhase(GamePhases.iGAMEOVER);
+		MoveRecorder.SaveMove("TowerTestMove");
+		string saved = Snapshot();
+		MoveRecorder.currentMove = new TMoveData();
+		cache.towerMain[0].brickCache[7].position = Vector3.zero;
+		cache.towerMain[1].layerCache[4].brickCount = 0;
+		MoveRecorder.LoadMove("TowerTestMove");
+		Assert.Equal(saved, Snapshot());
+		Assert.Equal((int)GamePhases.iGAMEOVER, MoveRecorder.currentMove.phase);
+		Assert.Equal(13, MoveRecorder.currentMove.brickID);
+		Assert.Equal(new Vector3(2, 3, 4), MoveRecorder.currentMove.extractPosition);
+		cache.RestoreTowerStateID(1);
+		Assert.Equal(-1, brick.row);
+		Assert.Equal(2, tower.layers[4].brickCount);
+	}
+
+	static string Snapshot() => string.Join(";", cache.towerMain.Select(t => t.height + "," + t.layerBrickCount + "|" +
+		string.Join(" ", t.brickCache.Select(c => c.position + "" + c.rotation + c.row + c.layerIndex + c.edge + c.thickness + c.load)) + "|" +
+		string.Join(" ", t.layerCache.Select(l => l.id + "," + l.approxed + l.brickCount + string.Join(",", l.bricksIDs))))) + MoveRecorder.currentMove.phase +
+		MoveRecorder.currentMove.brickID + MoveRecorder.currentMove.extractPosition + MoveRecorder.currentMove.extractRotation;
+
+	static void SetThickness(LayerData l, params int[] t)
+	{
+		for (int i = 0; i < l.brickCount; i++) l.bricks[i].thickness = t[i];
+		tower.Layer_VisualiseLoad(l);
+	}
+
+	static int[] Loads(LayerData l) => l.bricks.Take(l.brickCount).Select(b => b.load).ToArray();
+
+	[Fact]
+	public void LoadComesFromTheThickestBricksHoldingTheLayerAbove()
+	{
+		World();
+		LayerData l = tower.layers[5];
+		SetThickness(l, 1, 1, 1);
+		Assert.Equal(new[] { 1, 1, 1 }, Loads(l));
+		SetThickness(l, 2, 1, 2);
+		Assert.Equal(new[] { 2, 0, 2 }, Loads(l));
+		SetThickness(l, 0, 2, 1);
+		Assert.Equal(new[] { 0, 3, 0 }, Loads(l));
+		tower.BrickRemoveFromLayer(l.bricks[1]);
+		SetThickness(l, 1, 1);
+		Assert.Equal(new[] { 2, 2 }, Loads(l));
+		tower.BrickRemoveFromLayer(l.bricks[0]);
+		Assert.Equal(new[] { 3 }, Loads(l));
+		SetThickness(tower.layers[17], 1, 1, 1);
+		Assert.Equal(new[] { 0, 0, 0 }, Loads(tower.layers[17]));
+		Assert.Equal(BrickSelect.tightnessColors[3], Shown(l.bricks[0]));
+	}
+
+	static void AssertFree(LayerData l)
+	{
+		Assert.False(l.usingApprox || l.superApprox);
+		Assert.Null(l.parentLayer);
+		Assert.Equal(0, l.approxChildren);
+		foreach (BrickData b in l.bricks.Take(l.brickCount))
+		{
+			Assert.Null(b.obj.transform.parent);
+			Assert.False(b.obj.rigidbody.isKinematic);
+			Assert.True(b.obj.rigidbody.detectCollisions);
+			Assert.Equal(new Vector3(3, 0.58f, 1), ((BoxCollider)b.obj.collider).size);
+		}
+	}
+
+	[Fact]
+	public void DeApproximateLayerFreesALayerFromEachKindOfMerge()
+	{
+		World();
+		// Merged alone.
+		approx.LayerApprox(tower.layers[2]);
+		tower.layers[2].usingApprox = true;
+		Assert.NotNull(tower.layers[2].bricks[0].obj.transform.parent ?? tower.layers[2].bricks[1].obj.transform.parent);
+		tower.DeApproximateLayer(2);
+		AssertFree(tower.layers[2]);
+		// Two-brick layer merged on its first brick.
+		tower.BrickRemoveFromLayer(tower.layers[4].bricks[1]);
+		approx.LayerApprox(tower.layers[4]);
+		tower.layers[4].usingApprox = true;
+		tower.DeApproximateLayer(4);
+		AssertFree(tower.layers[4]);
+		// A super group over layers 6..9: a member is taken out, then the base with the rest.
+		approx.SuperApprox_LayersForce(6, 10, 10);
+		Assert.True(tower.layers[6].superApprox);
+		Assert.Same(tower.layers[6], tower.layers[8].parentLayer);
+		tower.DeApproximateLayer(8);
+		AssertFree(tower.layers[8]);
+		tower.DeApproximateLayer(6);
+		AssertFree(tower.layers[6]);
+		AssertFree(tower.layers[7]);
+		Assert.False(Approx.SATopObj[6].active);
+		// A merged layer hanging in the group is left merged alone, as LayerRevert leaves it.
+		Assert.Same(tower.layers[9], tower.layers[9].parentLayer);
+		tower.DeApproximateLayer(9);
+		AssertFree(tower.layers[9]);
+		tower.DeApproximateLayer(54);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void TimerCarriesSecondsIntoMinutesAndCountsDownToZero()
+	{
+		World();
+		GameTimer timer = (GameTimer)control.GetComponent(typeof(GameTimer));
+		Assert.Same(timer, GameFlow.gameTimer);
+		timer.Set(1, 75);
+		Assert.Equal(2.25, timer.GetFloatMinutes(), 4);
+		Assert.Equal(15, timer.GetFloatSeconds(), 4);
+		Assert.Equal("2:15", timer.GetString());
+		timer.Set(0, 1);
+		timer.SetMode(ETIMERMODE.eDown);
+		timer.Start();
+		EngineHost.Frames(60);
+		Assert.Equal(0f, timer.GetFloatTotalSeconds());
+		Assert.Equal("0:00", timer.GetString());
+		timer.Reset();
+		timer.Start();
+		EngineHost.Frames(45);
+		Assert.Equal(1.5, timer.GetFloatTotalSeconds(), 3);
+		timer.Pause();
+		EngineHost.Frames(10);
+		Assert.Equal("0:01", timer.GetString());
+	}
+
+	[Fact]
+	public void LayerCollapsesOnlyWhenFastAndSpeedingUpLongEnough()
+	{
+		World();
+		LayerData l = tower.layers[9];
+		float dt = 0.05f;
+		// Just below the collapse speed, speeding up: never.
+		for (int i = 0; i < 10; i++)
+		{
+			l.prevVelMagSqr = l.curVelMagSqr;
+			l.curVelMagSqr = 0.9f + i * 0.01f;
+			Assert.False(tower.Layer_CheckCollapse(l, dt));
+		}
+		// Above it but slowing down (settling after a knock): never.
+		for (int i = 0; i < 10; i++)
+		{
+			l.prevVelMagSqr = l.curVelMagSqr;
+			l.curVelMagSqr = 3f - i * 0.1f;
+			Assert.False(tower.Layer_CheckCollapse(l, dt));
+		}
+		// Above it and speeding up: after collapseTime.
+		l.prevVelMagSqr = l.curVelMagSqr = 1.1f;
+		Assert.False(tower.Layer_CheckCollapse(l, dt));
+		l.curVelMagSqr = 1.2f;
+		Assert.False(tower.Layer_CheckCollapse(l, dt));
+		l.prevVelMagSqr = 1.2f; l.curVelMagSqr = 1.4f;
+		Assert.True(tower.Layer_CheckCollapse(l, dt));
+	}
+
+	[Fact]
+	public void FallingLayerToppleTheTowerIntoTheGameOverPhases()
+	{
+		World();
+		GameFlow flow = (GameFlow)control.GetComponent(typeof(GameFlow));
+		f topple = (f)control.GetComponent(typeof(f));
+		flow.SetGamePhase(GamePhases.iEXTRACT);
+		for (int frame = 1; frame <= 8 && flow.GetGamePhase() == GamePhases.iEXTRACT; frame++)
+		{
+			foreach (BrickData b in tower.layers[12].bricks) b.obj.rigidbody.velocity = new Vector3(0.8f * frame, -0.1f * frame, 0);
+			EngineHost.Frame();
+		}
+		Assert.Equal(GamePhases.iTOPPLE, flow.GetGamePhase());
+		Assert.Equal(12, topple.pivotPoint);
+		Assert.Equal(Vector3.right, topple.fallDirection);
+		Assert.False(topple.gavityBoost);
+		Assert.Empty(EngineHost.Errors);
+	}
+}
