@@ -25,8 +25,7 @@ public class AudioTests
 	[Fact]
 	public void EveryIndexACallerPlaysResolvesToALoadedClip()
 	{
-		ProfileTests.Begin();
-		AudioManager.LoadGameAudio();
+		ProfileTests.Begin();	// the game table is loaded
 		foreach (int i in gameLiterals.Concat(Values(typeof(SoundEffectsIDs))).Concat(Values(typeof(AudioCue))).Concat(Values(typeof(EAudioGameFX))))
 			Assert.True(AudioManager.GetClipForTag(AudioTag.SOUNDFX, i) != null, "game clip " + i);
 		AudioManager.LoadUIAudio();
@@ -39,8 +38,7 @@ public class AudioTests
 	[Fact]
 	public void EachEventPlaysTheSoundItNames()
 	{
-		ProfileTests.Begin();
-		AudioManager.LoadGameAudio();
+		ProfileTests.Begin();	// the game table is loaded
 		var events = new (int index, string clip)[] {
 			(1, "Block_Tap_01"), (2, "Block_PushPull_Loop"), (4, "NewHighScore_level2"), (7, "NewHighScore_level1"),
 			(9, "Congratulations_01"), (12, "Congratulations_04"), (13, "CoinsDropping"), (17, "Block_DropOnTop_01"),
@@ -50,6 +48,13 @@ public class AudioTests
 			((int)AudioCue.ARCADE_SBEC_GREAT, "LevelUp"), ((int)AudioCue.ARCADE_COUNT_DOWN_TIMER, "TickTock_1secLoop"),
 			((int)AudioCue.ARCADE_COUNT_DOWN_ENDED, "OutofTime"), ((int)AudioCue.ARCADE_BOOSTER_WILD_BLOCK, "BonusBlock_WildCard"),
 			((int)AudioCue.ARCADE_BOOSTER_LAYER_COMBO_COMPLETE, "BonusBlock_ComboBonus"), ((int)EAudioGameFX.WELL_DONE, "Congratulations_01") };
+		PlayEach(events);
+		AudioManager.LoadUIAudio();
+		PlayEach(new[] { (1, "UI_Click_02"), (3, "UI_Scroll_02"), (4, "NewHighScore_level2") });
+	}
+
+	static void PlayEach((int index, string clip)[] events)
+	{
 		SfxChannel[] channels = Private<SfxChannel[]>("sfxPlayerChannels");
 		foreach (var e in events)
 		{
@@ -75,5 +80,6 @@ public class AudioTests
 		ProfileManager.SetPrefAudioVolume(20);
 		EngineHost.Frame();
 		Assert.Equal(20 * 0.25f * 0.01f, music.volume, 3);
+		Assert.Empty(EngineHost.Errors);
 	}
 }

@@ -9,72 +9,27 @@ public class FlowTests
 	static GameFlow flow;
 	static TowerSetUp tower;
 
-	// What TaskManagerScript.Update does every frame (the boot object's script is kept disabled here).
-	public class TaskTick : MonoBehaviour
-	{
-		public virtual void Update() { task.Update(); }
-	}
-
-	static GameObject Prefab(string name, params System.Type[] types)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.position = new Vector3(500, -500, 500);
-		foreach (System.Type t in types) go.AddComponent(t);
-		return go;
-	}
-
-	static GameObject Marker(string name)
-	{
-		GameObject go = Prefab(name, typeof(Renderer));
-		go.renderer.material = new Material(Shader.Find("Diffuse"));
-		return go;
-	}
-
-	static void GameScene()
-	{
-		GameObject cam = new GameObject("Main Camera");
-		cam.AddComponent(typeof(Camera));
-		foreach (System.Type t in new[] { typeof(MasterCamera), typeof(GyroCam), typeof(UserCamera), typeof(ZoomCamera) }) cam.AddComponent(t);
-		GameObject osd = new GameObject("OSDCamera");
-		((Camera)osd.AddComponent(typeof(Camera))).orthographic = true;
-		osd.AddComponent(typeof(OSDElements));
-		GameObject ground = new GameObject("GroundPlane");
-		((BoxCollider)ground.AddComponent(typeof(BoxCollider))).size = new Vector3(100, 1, 100);
-		ground.transform.position = new Vector3(0, -0.5f, 0);
-		ground.AddComponent(typeof(GroundPlane));
-		new GameObject("Directional light").AddComponent(typeof(Light));
-		new GameObject("CamLight").AddComponent(typeof(Light));
-		control = new GameObject("GameControlObj");
-		tower = (TowerSetUp)control.AddComponent(typeof(TowerSetUp));
-		tower.brickPrefab = Marker("BrickPrefab");
-		tower.brickPrefab.AddComponent(typeof(Rigidbody));
-		tower.brickPrefab.AddComponent(typeof(BoxCollider));
-		tower.boostPrefab = Prefab("BoostPrefab");
-		tower.selectedCornerObj = Marker("Corner");
-		((Approx)control.AddComponent(typeof(Approx))).SATop = Prefab("SATop", typeof(BoxCollider));
-		BrickSelect select = (BrickSelect)control.AddComponent(typeof(BrickSelect));
-		select.TouchCollider = Prefab("TouchCollider", typeof(BoxCollider), typeof(TouchColliderScript));
-		select.TouchCollider.layer = 8;
-		foreach (System.Type t in new[] { typeof(InputMgr), typeof(DragRigidbody), typeof(Replace), typeof(e), typeof(f), typeof(GameTimer),
-			typeof(TowerStateCache), typeof(ArcadeScript), typeof(PassNPlay), typeof(FriendTower), typeof(Intro), typeof(GameFlow) })
-			control.AddComponent(t);
-		flow = (GameFlow)control.GetComponent(typeof(GameFlow));
-		flow.textPrefab = Prefab("GUITextPrefab", typeof(GUIText));
-	}
-
 	// From the menus: the loading card loads the game scene and a tap on it begins the game; the intro
 	// builds the tower and play starts.
 	static void Play(System.Action<TaskManagerScript> mode, bool tutorialDone = true)
 	{
-		GameObject app = ProfileTests.Begin();
-		task = (TaskManagerScript)app.GetComponent(typeof(TaskManagerScript));
-		app.AddComponent(typeof(TaskTick));
+		EngineHost.Reset();
+		EngineHost.Settings["dataDir"] = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "flow-" + System.Guid.NewGuid().ToString("N"));
+		EngineHost.Init();
+		Scenes.Register();
+		Application.LoadLevel(Scenes.Boot);
+		Until(() => (bool)GameObject.Find("MenuController"), 60);
+		task = (TaskManagerScript)GameObject.Find("ApplicationController").GetComponent(typeof(TaskManagerScript));
+		// What the menus do: the mode, then PLAY on the environment screen.
 		ProfileManager.SetCompletedTutorial(tutorialDone);
 		mode(task);
 		task.PushUIStage(UIStage.EnvironmentOptions);
-		EngineHost.RegisterScene(1, "MenuScene", () => new GameObject("MenuController"));
-		EngineHost.RegisterScene(2, "GameScene", GameScene);
-		new GameObject("LoadingCard").AddComponent(typeof(TutorialScript));
+		task.PushUIStage(UIStage.Idle);
+		task.StartCoroutine(task.StartTutorialScene());
+		Until(() => (bool)GameObject.Find("GameControlObj"), 60);
+		control = GameObject.Find("GameControlObj");
+		flow = (GameFlow)control.GetComponent(typeof(GameFlow));
+		tower = (TowerSetUp)control.GetComponent(typeof(TowerSetUp));
 		for (int i = 0; i < 20 && !task.gameSceneLoaded; i++) EngineHost.Frame();
 		Assert.True(task.gameSceneLoaded);
 		Assert.Equal(GamePhases.iIDLE, flow.GetGamePhase());
@@ -141,7 +96,7 @@ public class FlowTests
 		float t0 = GameFlow.gameTimer.GetFloatTotalSeconds();
 		EngineHost.Frames(30);
 		Assert.Equal(1f, GameFlow.gameTimer.GetFloatTotalSeconds() - t0, 2);
-		Assert.Null(GameObject.Find("LoadingCard"));
+		Assert.Null(GameObject.Find("TutorialCard"));
 		Assert.Empty(EngineHost.Errors);
 	}
 
@@ -181,13 +136,16 @@ public class FlowTests
 		Carry(250, 0);
 		Until(() => flow.GetGamePhase() == GamePhases.iTOPPLE, 200);
 		Until(() => flow.GetGamePhase() == GamePhases.iDISPLAYGAMERESULT, 120);
-		EngineHost.Frames(10);
-		Assert.Single(GameObject.Find("OSDCamera").GetComponents(typeof(OSDGameOver)));
+		OSDGameOver shown = OSDManager.gameOverOSD;
+		Assert.True(shown.enabled);
 		flow.SetGamePhase_GameOver();
 		EngineHost.Frames(5);
-		Assert.Single(GameObject.Find("OSDCamera").GetComponents(typeof(OSDGameOver)));
+		Assert.Same(shown, OSDManager.gameOverOSD);
+		Assert.Equal(GamePhases.iDISPLAYGAMERESULT, flow.GetGamePhase());
 		Assert.Equal(8, MoveRecorder.currentMove.phase);
 		TapDrawn("Quit");
+		Assert.NotNull(GameObject.Find("MenuController"));
+		Assert.Equal(UIStage.EnvironmentOptions, task.GetUIStage());
 		Assert.Equal(18, task.GetLastClassicGameScore());
 		Assert.True(task.GetLastClassicGameTime() > 0);
 		Assert.Equal(GamePhases.iIDLE, GameFlow.gamePhase);
@@ -261,7 +219,7 @@ public class FlowTests
 		Assert.Equal("0:00", GameFlow.gameTimer.GetString());
 		Assert.Equal(arcade.totalCoinsEarned, ProfileManager.GetCurrency());
 		Assert.True(ProfileManager.GetCurrency() > 60);
-		Assert.Single(GameObject.Find("OSDCamera").GetComponents(typeof(OSDGameOver)));
+		Assert.True(OSDManager.gameOverOSD.enabled);
 		TapDrawn("Quit");
 		Assert.Equal(arcade.GetPlayerScore(), task.GetLastArcadeGameScore());
 		Assert.Empty(EngineHost.Errors);

@@ -6,33 +6,23 @@ using Xunit;
 
 public class FrontendTests
 {
-	// Boots as the phone would: scene 0 holds the application controller, whose start-up moves to the
-	// front-end scene (1) with the menu controller and its camera; runs until the main menu is up.
+	// Starts the game as the phone does and runs until the main menu is up (first-run hint already seen
+	// unless firstRun).
 	static MenuControllerScript Boot(bool firstRun = false)
 	{
 		EngineHost.Reset();
 		EngineHost.Settings["dataDir"] = Path.Combine(Path.GetTempPath(), "frontend-" + Guid.NewGuid().ToString("N"));
 		EngineHost.Init();
-		EngineHost.RegisterScene(0, "Boot", () =>
-		{
-			GameObject app = new GameObject("ApplicationController");
-			TaskManagerScript task = (TaskManagerScript)app.AddComponent(typeof(TaskManagerScript));
-			task.fennoroSkin = new GUISkin();
-			task.fennoroSkinSmall = new GUISkin();
-			app.AddComponent(typeof(OnlineMultiplayerManagerScript));
-			app.AddComponent(typeof(AudioManager));
-		});
-		EngineHost.RegisterScene(1, "FrontEnd", () =>
-		{
-			GameObject menu = new GameObject("MenuController");
-			foreach (Type t in new[] { typeof(MenuControllerScript), typeof(InputMgr), typeof(Controls), typeof(Background) }) menu.AddComponent(t);
-			new GameObject("FECam").AddComponent(typeof(Camera));
-		});
+		EngineHost.ResourcesRoot = ResourcesRoot();
+		Scenes.Register();
 		Application.LoadLevel(0);
 		if (!firstRun) { EngineHost.Frame(); ProfileManager.SetHasRunFennoroBefore(true); }
 		EngineHost.Frames(60);
 		return (MenuControllerScript)GameObject.Find("MenuController").GetComponent(typeof(MenuControllerScript));
 	}
+
+	static string ResourcesRoot([System.Runtime.CompilerServices.CallerFilePath] string path = "") =>
+		Path.GetFullPath(Path.Combine(Path.GetDirectoryName(path), "..", "001_part", "Resources"));
 
 	static string Screen() => string.Join("\n", EngineHost.LastScreen.Select(r => r.ToString()));
 
@@ -40,6 +30,6 @@ public class FrontendTests
 	public void Dump()
 	{
 		MenuControllerScript menu = Boot();
-		Assert.Equal("", Screen() + "\n" + string.Join("\n", EngineHost.Errors));
+		File.WriteAllText("/tmp/fe-dump.txt", Screen() + "\n" + string.Join("\n", EngineHost.Errors));
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -206,5 +207,155 @@ public class OnlineTests : IDisposable
 		Assert.Equal("ConfirmUserExist:False", Callback("ConfirmUserExist"));
 		Assert.Equal(OnlineMgrErrorCodes.UserMaxNumberGamesReached, mgr.GetError());
 		Assert.Equal("ann", mgr.GetCurrentGameOpponentDisplayName());
+	}
+
+	// A phone as the start joins it: the boot object's managers (the task manager's own boot sequence kept
+	// off), the project's scenes, and the player's account signed in.
+	TaskManagerScript Phone(string name, string device)
+	{
+		EngineHost.Reset();
+		EngineHost.Settings["dataDir"] = Path.Combine(data, device);
+		EngineHost.Settings["deviceId"] = device;
+		EngineHost.Init();
+		Scenes.Register();
+		GameObject app = new GameObject("ApplicationController");
+		TaskManagerScript task = (TaskManagerScript)app.AddComponent(typeof(TaskManagerScript));
+		task.enabled = false;
+		app.AddComponent(typeof(AudioManager));
+		AudioManager.LoadGameAudio();
+		StatLog.Setup();
+		mgr = (OnlineMultiplayerManagerScript)app.AddComponent(typeof(OnlineMultiplayerManagerScript));
+		GameObject menu = new GameObject("MenuController");
+		log = (OnlineCallbackLog)menu.AddComponent(typeof(OnlineCallbackLog));
+		mgr.clientGameObject = menu;
+		Register(name, "", device);
+		Assert.Equal(OnlineMgrErrorCodes.None, Connect(name, "", device));
+		task.SetGameModeOnlineMultiplayer();
+		task.PushUIStage(UIStage.MultiPlayerLobby);
+		return task;
+	}
+
+	// From the lobby into the game scene, as a screen starts it, until the player's turn begins.
+	GameFlow StartGame(TaskManagerScript task)
+	{
+		task.PushUIStage(UIStage.Idle);
+		task.StartCoroutine(task.StartTutorialScene());
+		Until(() => GameObject.Find("GameControlObj") != null && GameFlow.gamePhase == GamePhases.iEXTRACT);
+		return (GameFlow)GameObject.Find("GameControlObj").GetComponent(typeof(GameFlow));
+	}
+
+	static Vector3 OnScreen(Vector3 world)
+	{
+		Vector3 s = Camera.main.WorldToScreenPoint(world);
+		return new Vector3(s.x, Screen.height - s.y, 0);
+	}
+
+	// Pulls the brick out along its length and lets it drop onto the top, dx pixels aside.
+	static void Move(TowerSetUp tower, int brickId, float dx)
+	{
+		Transform brick = tower.newBricks[brickId].obj.transform;
+		Vector3 from = OnScreen(brick.position), to = OnScreen(brick.position + brick.right * 3.6f);
+		EngineHost.Drag(from.x, from.y, to.x, to.y);
+		Until(() => GameFlow.gamePhase == GamePhases.iREPLACE);
+		Vector3 at = OnScreen(brick.position);
+		EngineHost.Drag(at.x, at.y, at.x + dx, at.y);
+	}
+
+	[Fact]
+	public void TurnIsSentAndTheOpponentReplaysItAndAnswersThenResigns()
+	{
+		TaskManagerScript task = Phone("bob", "dev-b");
+		int bob = mgr.GetUserUniqueID();
+		task = Phone("ann", "dev-a");
+		int ann = mgr.GetUserUniqueID();
+		mgr.StartGameAgainstUser(bob);
+		Assert.Equal("ConfirmUserExist:True", Callback("ConfirmUserExist"));
+		GameFlow flow = StartGame(task);
+		TowerSetUp tower = (TowerSetUp)flow.GetComponent(typeof(TowerSetUp));
+		mgr.userOnlineGames.m_currentGameMessage = "ICON:2";
+		Move(tower, 32, 0);
+		Until(() => task.GetUIStage() == UIStage.MultiPlayerLobby && !mgr.IsUpdatingGames());
+		Assert.Equal(OnlineMgrState.Offline, mgr.onlineCurrentState);
+		Assert.Equal(1, mgr.GetNumberGamesWaitingTheirTurn());
+		int gameID = mgr.GetGame(OnlineGameType.THEIR_TURN, 0).m_gameID;
+		Assert.Equal(bob, mgr.GetOpponentIDFromGameID(gameID));
+		Assert.Empty(EngineHost.Errors);
+
+		task = Phone("bob", "dev-b");
+		Until(() => !mgr.IsUpdatingGames());
+		Assert.Equal(1, mgr.GetNumberGamesWaitingMyTurn());
+		Assert.True(mgr.GetGame(OnlineGameType.MY_TURN, 0).m_newChallengeGame);
+		Assert.Equal("just now", mgr.GetGameDurationString(OnlineGameType.MY_TURN, 0));
+		mgr.ResumeGame(gameID);
+		Callback("Resume");
+		Assert.Equal(OnlineMgrErrorCodes.None, mgr.GetError());
+		Assert.Equal("ICON:2", mgr.userOnlineGames.m_currentGameMessage);
+		Assert.Equal("ann", mgr.GetCurrentGameOpponentDisplayName());
+		task.PushUIStage(UIStage.Idle);
+		task.StartCoroutine(task.StartTutorialScene());
+		Until(() => GameFlow.gamePhase == GamePhases.iMOVEREPLAY);
+		Until(() => GameFlow.gamePhase == GamePhases.iEXTRACT);
+		tower = (TowerSetUp)GameObject.Find("GameControlObj").GetComponent(typeof(TowerSetUp));
+		Assert.Equal(18, tower.newBricks[32].row);
+		Move(tower, 29, 0);
+		Until(() => task.GetUIStage() == UIStage.MultiPlayerLobby && !mgr.IsUpdatingGames());
+		Assert.Equal(1, mgr.GetNumberGamesWaitingTheirTurn());
+		lock (Store.Lock)
+		{
+			Game g = Store.Data.Games.Find(x => x.Id == gameID);
+			Assert.Equal(2, g.MoveCount);
+			Assert.Equal(ann, g.Turn);
+		}
+
+		task = Phone("ann", "dev-a");
+		Until(() => !mgr.IsUpdatingGames());
+		Assert.Equal(1, mgr.GetNumberGamesWaitingMyTurn());
+		mgr.ResignGame(gameID);
+		Callback("DataUpdate");
+		Assert.Equal(1, mgr.GetNumberPreviousGames());
+		Assert.Equal(bob, mgr.GetGame(OnlineGameType.PREVIOUS, 0).m_winnerID);
+		Assert.Equal(1, mgr.userOnlineGames.m_userLosses);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	static bool Shown(string start) => EngineHost.LastScreen.Any(r => r.Text != null && r.Text.StartsWith(start));
+
+	[Fact]
+	public void TowerFallingOnAMoveLosesAndTheWinnerWatchesIt()
+	{
+		TaskManagerScript task = Phone("bob", "dev-b");
+		int bob = mgr.GetUserUniqueID();
+		task = Phone("ann", "dev-a");
+		mgr.StartGameAgainstUser(bob);
+		Callback("ConfirmUserExist");
+		TowerSetUp tower = (TowerSetUp)StartGame(task).GetComponent(typeof(TowerSetUp));
+		Move(tower, 32, 250);
+		Until(() => GameFlow.gamePhase == GamePhases.iDISPLAYGAMERESULT);
+		EngineHost.Frames(10);
+		Assert.True(Shown("Unlucky!"));
+		EngineHost.Tap(320, 480);
+		Until(() => task.GetUIStage() == UIStage.MultiPlayerLobby && !mgr.IsUpdatingGames());
+		Assert.Equal(1, mgr.GetNumberPreviousGames());
+		Assert.Equal(1, mgr.userOnlineGames.m_userLosses);
+
+		task = Phone("bob", "dev-b");
+		Until(() => !mgr.IsUpdatingGames());
+		OnlineGame game = mgr.GetGame(OnlineGameType.MY_TURN, 0);
+		Assert.True(game.m_towerCollapsed && game.m_userTwoNeedsNotification);
+		mgr.ResumeGame(game.m_gameID);
+		Callback("Resume");
+		Assert.Equal(OnlineMgrState.ResumeWatchGameOver, mgr.onlineCurrentState);
+		task.PushUIStage(UIStage.Idle);
+		task.StartCoroutine(task.StartTutorialScene());
+		Until(() => GameFlow.gamePhase == GamePhases.iMOVEREPLAY);
+		Until(() => GameFlow.gamePhase == GamePhases.iDISPLAYGAMERESULT);
+		EngineHost.Frames(10);
+		Assert.True(Shown("Congratulations!"));
+		EngineHost.Tap(320, 480);
+		Until(() => task.GetUIStage() == UIStage.MultiPlayerLobby && !mgr.IsUpdatingGames());
+		Assert.Equal(0, mgr.GetNumberGamesWaitingMyTurn());
+		Assert.Equal(1, mgr.GetNumberPreviousGames());
+		Assert.Equal(1, mgr.userOnlineGames.m_userWins);
+		Assert.Empty(EngineHost.Errors);
 	}
 }

@@ -100,6 +100,8 @@ public class ProfileTests
 		Begin();
 		ProfileManager.SetTrackerValue(EProfileTrackers.COLLAPSED_TOWER_X_TIMES, 14);
 		StatLog.LogStat(EStatItem.COLLAPSED_TOWER, 0);
+		EngineHost.Frames(3);		// the popup shows
+		Assert.Empty(EngineHost.Errors);
 		Assert.Equal(1, ProfileManager.GetAchievementProgress(EProfileAchievement.COLLAPSED_THE_TOWER_X_TIMES));
 		Assert.True(ProfileManager.GetAchievementProgress((EProfileAchievement)0) > 0);	// the grid's test for badge 0
 		Assert.Equal("Lumberjack", ProfileManager.GetAchievementTitle((EProfileAchievement)0));
@@ -165,12 +167,55 @@ public class ProfileTests
 	}
 
 	[Fact]
-	public void AFriendNotHeldIsFalseAndEqualsMinusOne()
+	public void FriendRecordKeepsWinsLossesAndASignedStreak()
 	{
 		Begin();
 		Assert.False(ProfileManager.HaveFriendID(42));
-		Assert.True(RuntimeServices.EqualityOperator(ProfileManager.HaveFriendID(42), -1));
+		Assert.True(RuntimeServices.EqualityOperator(ProfileManager.HaveFriendID(42), -1));	// the friends list's test
+		ProfileManager.RecordWinAgainstFriendID(42);						// not held: nothing recorded
+		ProfileManager.AddFriend(42);
+		Assert.True(ProfileManager.HaveFriendID(42));
+		Assert.False(RuntimeServices.EqualityOperator(ProfileManager.HaveFriendID(42), -1));
 		ProfileManager.RecordWinAgainstFriendID(42);
-		Assert.Equal(0, ProfileManager.GetFriendCount());
+		ProfileManager.RecordWinAgainstFriendID(42);
+		Assert.Equal(2, ProfileManager.GetRecordedStreakAgainstFriendID(42));
+		ProfileManager.RecordLossAgainstFriendID(42);
+		ProfileManager.RecordLossAgainstFriendID(42);
+		Assert.Equal(-2, ProfileManager.GetRecordedStreakAgainstFriendID(42));
+		ProfileManager.RecordWinAgainstFriendID(42);
+		Assert.Equal(1, ProfileManager.GetRecordedStreakAgainstFriendID(42));
+		Assert.Equal(3, ProfileManager.GetRecordedWinsAgainstFriendID(42));
+		Assert.Equal(2, ProfileManager.GetRecordedLossesAgainstFriendID(42));
+	}
+
+	[Fact]
+	public void AHighScoreReachesTheLeaderboardHostOnlyWithSubmitHiScoresOn()
+	{
+		Store.Open(null);
+		string server = EngineHost.Settings["server"];
+		EngineHost.Settings["server"] = GameServerHost.Start();
+		try
+		{
+			Begin();
+			ProfileManager.SetReportOnlineScores(false);
+			ProfileManager.SubmitScore(EProfileLeaderboard.ARCADE, "Ann", 9000, 2f);
+			ProfileManager.SetReportOnlineScores(true);
+			ProfileManager.SubmitScore(EProfileLeaderboard.CLASSIC, "Ann", 25, 6.5f);
+			EngineHost.Frame();
+			WWWForm form = new WWWForm();	// what Leaderboard.CollectGlobalLeaderboardData sends
+			form.AddField("type", "classic");
+			form.AddField("deviceID", OnlineMultiplayerManagerScript.EncryptString(SysInfoLibPlugin.SI_GetHardwareID()));
+			form.AddField("startIndex", 0);
+			form.AddField("endIndex", 25);
+			WWW fetch = new WWW(SysInfoLibPlugin.SI_GetLeaderboardHostRoot(0) + "getClassicLeaderboard.php", form);
+			EngineHost.Frame();
+			Assert.StartsWith("1,1,Ann,25,6.5,", fetch.text);
+			Assert.DoesNotContain(GameServerHost.Received, r => r["type"] == "arcade");
+		}
+		finally
+		{
+			GameServerHost.Stop();
+			EngineHost.Settings["server"] = server;
+		}
 	}
 }

@@ -21,7 +21,7 @@ public class TowerTests
 	static GameObject Marker(string name)
 	{
 		GameObject go = Prefab(name, typeof(Renderer));
-		go.renderer.material = new Material(Shader.Find("Diffuse"));
+		go.renderer.material = (Material)Resources.Load("Materials/OSD_Elements", typeof(Material));
 		return go;
 	}
 
@@ -30,6 +30,7 @@ public class TowerTests
 	static void World(bool arcade = false, System.Action profile = null)
 	{
 		GameObject app = ProfileTests.Begin();
+		Object.DontDestroyOnLoad(app);
 		profile?.Invoke();
 		TaskManagerScript task = (TaskManagerScript)app.GetComponent(typeof(TaskManagerScript));
 		if (arcade) task.SetGameModeArcade(); else task.SetGameModeClassic();
@@ -135,6 +136,7 @@ public class TowerTests
 		Assert.Equal(7, marked.Length);
 		Assert.Equal(7, marked.Select(b => b.id / 3).Distinct().Count());
 		Assert.All(marked, b => Assert.NotEqual(PowerUpType.None, arcade.GetBrickType(b.id)));
+		arcade.towerSetUpScript = tower;
 		arcade.AssignBrickNormalProperties(marked[0].id, -1);
 		Assert.False(marked[0].boostObj.active);
 		Assert.Empty(EngineHost.Errors);
@@ -338,10 +340,10 @@ public class TowerTests
 			foreach (BrickData b in tower.layers[12].bricks) b.obj.rigidbody.velocity = new Vector3(0.8f * frame, -0.1f * frame, 0);
 			EngineHost.Frame();
 		}
+		Assert.Empty(EngineHost.Errors);
 		Assert.Equal(GamePhases.iTOPPLE, flow.GetGamePhase());
 		Assert.Equal(12, topple.pivotPoint);
 		Assert.Equal(Vector3.right, topple.fallDirection);
 		Assert.False(topple.gavityBoost);
-		Assert.Empty(EngineHost.Errors);
 	}
 }

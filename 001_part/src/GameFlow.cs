@@ -85,15 +85,14 @@ public class GameFlow : MonoBehaviour
 		gyroCam.enabled = false;
 		gameTimer.Reset();
 		gameOverStarted = gameOverShown = false;
+		// The arcade colours and boosts exist before the bricks are laid, which are skinned from them.
+		if (taskMgr.GetGameModeArcade()) arcadeScript.GenerateBrickProperties();
 		SetGamePhase(GamePhases.iINTRO);
 		intro.enabled = true;
 		intro.Sstart(IsResumingOnline());
 		brickSelect.CreateTouchColliders();
 		if (taskMgr.GetGameModeArcade())
-		{
-			arcadeScript.GenerateBrickProperties();
 			arcadeScript.StartArcade();
-		}
 		else if (taskMgr.GetGameModePassNPlay())
 			pnp.PNP_StartGame(taskMgr.GetNumberPlayers());
 		AddTutorial();

@@ -74,7 +74,7 @@ public static class ProfileManager
 		{ "Reach a height of 21 in a classic game.", "You reached a height of 21 in a classic game." },
 		{ "Reach a height of 24 in a classic game.", "You reached a height of 24 in a classic game." },
 		{ null, null },
-		{ "Have 5 layers resting on a single centre block in a classic game.", "You had 5 layers resting on a single centre block." },
+		{ "Leave 5 layers standing on just their centre block in a classic game.", "You left 5 layers standing on just their centre block." },
 		{ "Score 100,000 points in an arcade game.", "You scored 100,000 points in an arcade game." },
 		{ "Reach a height of 31 in a classic game.", "You reached a height of 31 in a classic game." },
 		{ "Score 10,000 points in an arcade game.", "You scored 10,000 points in an arcade game." },
@@ -96,7 +96,7 @@ public static class ProfileManager
 		{ null, null },
 		{ "Take the top place on both local high-score tables.", "You took the top place on both local high-score tables." },
 		{ "Have 5 friends on your friends list.", "You have 5 friends on your friends list." },
-		{ "Have 10 layers resting on a single centre block in a classic game.", "You had 10 layers resting on a single centre block." },
+		{ "Leave 10 layers standing on just their centre block in a classic game.", "You left 10 layers standing on just their centre block." },
 		{ "Match the colours of 3 layers in an arcade game.", "You matched the colours of 3 layers in an arcade game." } };
 
 	static void P()
@@ -407,6 +407,7 @@ public static class ProfileManager
 	public static int GetFriendCount() { P(); return friends.Count; }
 	public static int GetFriendIDForIndex(int index) { P(); return index >= 0 && index < friends.Count ? friends[index].id : -1; }
 	public static FriendIndex HaveFriendID(int friendID) { P(); return new FriendIndex { index = friends.FindIndex(f => f.id == friendID) }; }
+	public static void AddFriend(int friendID) { if (!HaveFriendID(friendID)) friends.Add(new FriendRecord { id = friendID }); }
 	public static void RemoveFriend(int friendID) { P(); friends.RemoveAll(f => f.id == friendID); }
 	public static int GetRecordedWinsAgainstFriendID(int friendID) { FriendRecord f = Friend(friendID); return f != null ? f.wins : 0; }
 	public static int GetRecordedLossesAgainstFriendID(int friendID) { FriendRecord f = Friend(friendID); return f != null ? f.losses : 0; }

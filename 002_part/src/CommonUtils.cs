@@ -96,6 +96,7 @@ public class CommonUtils : MonoBehaviour
 			}
 		}
 		iProfanityListItems = list_item;
+		Array.Resize( ref aProfanityList, list_item );
 	}
 	
     /// <summary>

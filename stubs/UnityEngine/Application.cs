@@ -26,12 +26,7 @@ namespace UnityEngine
 		public static AsyncOperation LoadLevelAsync(int index) => EngineHost.RequestLoad(index, false);
 		public static AsyncOperation LoadLevelAsync(string levelName) => EngineHost.RequestLoad(levelName, false);
 
-		public static void Quit()
-		{
-			if (EngineHost.QuitRequested) return;
-			EngineHost.QuitRequested = true;
-			EngineHost.Quit();
-		}
+		public static void Quit() => EngineHost.Quit();
 
 		internal static void Reset() { targetFrameRate = -1; loadedLevel = -1; loadedLevelName = ""; }
 	}

@@ -9,7 +9,6 @@ namespace UnityEngine
 		public float farClipPlane = 1000;
 		public bool orthographic;
 		public float orthographicSize = 5;
-		public float depth;
 		float aspectValue = -1;
 
 		public Camera() { Registry<Camera>.Add(this); }
@@ -29,7 +28,6 @@ namespace UnityEngine
 			get => aspectValue > 0 ? aspectValue : Screen.width / (float)Screen.height;
 			set => aspectValue = value;
 		}
-		public void ResetAspect() { aspectValue = -1; }
 
 		float HalfHeight(float depthZ) => orthographic ? orthographicSize : depthZ * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 

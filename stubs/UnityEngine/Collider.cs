@@ -42,7 +42,7 @@ namespace UnityEngine
 			if (!WorldBox(out Vector3 c, out Vector3 a0, out Vector3 a1, out Vector3 a2)) return false;
 			Vector3[] ax = { a0, a1, a2 };
 			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-			Vector3 n = Vector3.zero, p = c - ray.origin;
+			Vector3 p = c - ray.origin;
 			for (int i = 0; i < 3; i++)
 			{
 				float len = ax[i].magnitude;
@@ -52,14 +52,13 @@ namespace UnityEngine
 				if (Mathf.Abs(f) < 1e-9f) { if (Mathf.Abs(e) > len) return false; continue; }
 				float t1 = (e + len) / f, t2 = (e - len) / f;
 				if (t1 > t2) (t1, t2) = (t2, t1);
-				if (t1 > tmin) { tmin = t1; n = f > 0 ? -u : u; }
+				if (t1 > tmin) tmin = t1;
 				if (t2 < tmax) tmax = t2;
 				if (tmin > tmax || tmax < 0) return false;
 			}
 			if (tmin < 0 || tmin > distance) return false;
 			hitInfo.distance = tmin;
 			hitInfo.point = ray.GetPoint(tmin);
-			hitInfo.normal = n;
 			hitInfo.collider = this;
 			return true;
 		}

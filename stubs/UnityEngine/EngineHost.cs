@@ -228,7 +228,7 @@ namespace UnityEngine
 			return methods[(type, name)] = m;
 		}
 
-		public static void Send(Component c, string message, object arg = null)
+		internal static void Send(Component c, string message, object arg = null)
 		{
 			if (!(c is MonoBehaviour b)) return;
 			MethodInfo m = Method(c.GetType(), message);
@@ -281,8 +281,11 @@ namespace UnityEngine
 			while (fixedTime >= Time.fixedDeltaTime * 0.999f && Time.fixedDeltaTime > 0)
 			{
 				fixedTime -= Time.fixedDeltaTime;
+				float dt = Time.deltaTime;
+				Time.deltaTime = Time.fixedDeltaTime;
 				Broadcast(Behaviours(), "FixedUpdate");
 				PhysicsWorld.Step(Time.fixedDeltaTime);
+				Time.deltaTime = dt;
 			}
 
 			List<MonoBehaviour> list = Behaviours();
@@ -365,7 +368,12 @@ namespace UnityEngine
 
 		public static IReadOnlyList<DrawRecord> LastScreen => ScreenRecord.Last;
 
-		public static void Quit() => SendAll("OnApplicationQuit", null);
+		public static void Quit()
+		{
+			if (QuitRequested) return;
+			QuitRequested = true;
+			SendAll("OnApplicationQuit", null);
+		}
 		public static void Pause(bool paused) => SendAll("OnApplicationPause", paused);
 	}
 }

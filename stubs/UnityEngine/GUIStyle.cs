@@ -1,8 +1,6 @@
 // Engine stand-in: UnityEngine.GUIStyle. Text is measured with a fixed-width character model:
 // the font size is the style's fontSize, else the number that ends the font's name (e.g. "FuturBol_16"),
 // else 16; a character is half the size wide and a line 1.25 times the size high.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
 	public class GUIStyle
@@ -37,25 +35,6 @@ namespace UnityEngine
 
 		internal float TextWidth(string line) => line.Length * CharWidth;
 
-		// The lines the text breaks into inside the given content width (when wordWrap is on).
-		internal List<string> Layout(string text, float width)
-		{
-			List<string> result = new List<string>();
-			foreach (string line in Lines(text))
-			{
-				if (!wordWrap || width <= 0 || TextWidth(line) <= width) { result.Add(line); continue; }
-				string cur = "";
-				foreach (string word in line.Split(' '))
-				{
-					string next = cur.Length == 0 ? word : cur + " " + word;
-					if (cur.Length > 0 && TextWidth(next) > width) { result.Add(cur); cur = word; }
-					else cur = next;
-				}
-				result.Add(cur);
-			}
-			return result;
-		}
-
 		public Vector2 CalcSize(GUIContent content)
 		{
 			float w = 0;
@@ -63,9 +42,6 @@ namespace UnityEngine
 			foreach (string l in lines) w = Mathf.Max(w, TextWidth(l));
 			return new Vector2(w + padding.horizontal, lines.Length * LineHeight + padding.vertical);
 		}
-
-		public float CalcHeight(GUIContent content, float width) =>
-			Layout(content?.text, width - padding.horizontal).Count * LineHeight + padding.vertical;
 
 		public void CalcMinMaxWidth(GUIContent content, out float minWidth, out float maxWidth)
 		{

@@ -7,8 +7,6 @@ namespace UnityEngine
 		public TextAnchor anchor = TextAnchor.UpperLeft;
 		public TextAlignment alignment = TextAlignment.Left;
 		public Font font;
-		public int fontSize;
-		public Vector2 pixelOffset;
 		Material mat;
 		public Material material
 		{
@@ -18,9 +16,9 @@ namespace UnityEngine
 
 		public override Rect GetScreenRect()
 		{
-			GUIStyle style = new GUIStyle { font = font, fontSize = fontSize };
+			GUIStyle style = new GUIStyle { font = font, fontSize = font == null ? 16 : 0 };
 			Vector2 size = style.CalcSize(new GUIContent(text));
-			Vector2 p = Anchor + pixelOffset;
+			Vector2 p = Anchor;
 			int a = (int)anchor;
 			float x = p.x - size.x * (a % 3) * 0.5f;
 			float y = p.y - size.y * (2 - a / 3) * 0.5f;

@@ -1,9 +1,5 @@
-// Engine stand-in: UnityEngine.Light (kept settings only; nothing is lit).
+// Engine stand-in: UnityEngine.Light (nothing is lit).
 namespace UnityEngine
 {
-	public class Light : Behaviour
-	{
-		public Color color = Color.white;
-		public float intensity = 1;
-	}
+	public class Light : Behaviour { }
 }

@@ -4,6 +4,5 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		public Mesh mesh;
-		public Mesh sharedMesh { get => mesh; set => mesh = value; }
 	}
 }

@@ -46,8 +46,8 @@ namespace UnityEngine
 			foreach (var (msg, s, t) in events)
 			{
 				Vector3 rel = Vel(s.body) - Vel(t.body);
-				Send(s, msg, new Collision { collider = t.col, rigidbody = t.body, relativeVelocity = rel });
-				Send(t, msg, new Collision { collider = s.col, rigidbody = s.body, relativeVelocity = -rel });
+				Send(s, msg, new Collision { collider = t.col, relativeVelocity = rel });
+				Send(t, msg, new Collision { collider = s.col, relativeVelocity = -rel });
 			}
 		}
 

@@ -5,6 +5,5 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public Material material;
-		public Material sharedMaterial { get => material; set => material = value; }
 	}
 }

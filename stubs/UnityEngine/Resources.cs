@@ -138,10 +138,13 @@ namespace UnityEngine
 		public Texture mainTexture;
 
 		internal Material() { color = Color.white; }
+		public Material(Shader shader) : this() { this.shader = shader; }
+		public Shader shader;
 		public Material(Material source)
 		{
 			foreach (var kv in source.colors) colors[kv.Key] = kv.Value;
 			mainTexture = source.mainTexture;
+			shader = source.shader;
 			name = source.name;
 		}
 
@@ -149,6 +152,11 @@ namespace UnityEngine
 		public void SetColor(string propertyName, Color color) => colors[propertyName] = color;
 		public Color GetColor(string propertyName) => colors.TryGetValue(propertyName, out Color c) ? c : Color.black;
 		internal override Object CloneAsset() => new Material(this);
+	}
+
+	public sealed class Shader : Object
+	{
+		public static Shader Find(string name) => new Shader { name = name };
 	}
 
 	public class PhysicMaterial : Object

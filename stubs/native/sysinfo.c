@@ -2,6 +2,7 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <sys/stat.h>
 #include "phone.h"
 
 static char* server_root(void)
@@ -38,8 +39,10 @@ API void SI_GoToAppPurchaseLink(void) { phone_log("store open http://apps.exampl
 static char* shot_dir; static char* last_shot; static int shot_requested, shot_count;
 static char* open_url;
 
+/* The app's home is the data folder; like every app sandbox it holds a Documents folder. */
 void sysinfo_boot(void)
 {
+	char* docs = data_path("Documents"); mkdir(docs, 0755); free(docs);
 	free(open_url); open_url = ret(S("openUrl", ""));
 	if (!*open_url) { free(open_url); open_url = NULL; }
 	free(last_shot); last_shot = NULL; shot_requested = 0;

@@ -19,7 +19,7 @@ public static class OnlineRoutes
 	{
 		Map("checkUsername.php", CheckUsername, false);
 		Map("registerAccount.php", RegisterAccount, false);
-		Map("connect.php", (r, _) => { var a = ByName(r["userName"]); return a == null ? AccountDoesNotExist : a.DeviceId != r["encyptID"] ? InvalidPassword : "1," + Record(a); }, false);
+		Map("connect.php", Connect, false);
 		Map("getGames.php", GetGames, true);
 		Map("searchUsers.php", SearchUsers, true);
 		Map("findRandomOpponent.php", FindRandomOpponent, false);
@@ -72,6 +72,16 @@ public static class OnlineRoutes
 		for (int n = 1; free.Count < 3 && n < 1000; n++)
 			if (ByName(r["userName"] + n) == null) free.Add(r["userName"] + n);
 		return "1,4," + string.Join("/", free);
+	}
+
+	// An e-mail address added later on the phone is taken on at sign-in, when no one else has it.
+	static string Connect(Request r, Account _)
+	{
+		var a = ByName(r["userName"]);
+		if (a == null) return AccountDoesNotExist;
+		if (a.DeviceId != r["encyptID"]) return InvalidPassword;
+		if (a.Email == null && r["userEmail"] != null && !Store.Data.Accounts.Exists(x => x.Email == r["userEmail"])) a.Email = r["userEmail"];
+		return "1," + Record(a);
 	}
 
 	static string RegisterAccount(Request r, Account _)
