@@ -45,32 +45,56 @@ public class FlowTests
 		Assert.True(done());
 	}
 
+	// Where the brick shows: the middle of its face toward the camera, a little below its centre line.
+	static Vector3 Face(BrickData brick)
+	{
+		Vector3 toCam = Camera.main.transform.position - brick.obj.transform.position;
+		toCam.y = 0;
+		return Screen2(brick.obj.transform.position + toCam.normalized * 0.45f - Vector3.up * 0.1f);
+	}
+
 	static Vector3 Screen2(Vector3 world)
 	{
 		Vector3 s = Camera.main.WorldToScreenPoint(world);
 		return new Vector3(s.x, Screen.height - s.y, 0);
 	}
 
+	// The player turns the view back to the front of the tower, as the intro shows it.
+	static void Overview()
+	{
+		MasterCamera cam = (MasterCamera)Camera.main.GetComponent(typeof(MasterCamera));
+		cam.camDestDistance = 11f;
+		cam.camDestFocalPoint = new Vector3(0, 6, 0);
+		cam.camDestPitch = 20f;
+		cam.camDestHeading = 225f;
+		cam.Cam_WarpToTarget();
+		cam.camPitch = 20f;
+		EngineHost.Frame();
+	}
+
 	// Presses the brick and drags it along its length until it is out of its layer.
 	static void Pull(BrickData brick)
 	{
-		Vector3 p = brick.obj.transform.position;
-		Vector3 from = Screen2(p), to = Screen2(p + brick.obj.transform.right * 3.6f);
+		Overview();
+		Vector3 from = Face(brick), to = from + Screen2(brick.obj.transform.position + brick.obj.transform.right * 3.6f) - Screen2(brick.obj.transform.position);
 		EngineHost.Drag(from.x, from.y, to.x, to.y);
 		Until(() => flow.GetGamePhase() == GamePhases.iREPLACE, 40);
 	}
 
-	// Carries the hovering brick by (dx, dy) pixels and lets go; it falls onto what is below.
-	static void Carry(float dx, float dy)
+	// Carries the hovering brick sideways (across the view) by the given distance and lets go; it falls
+	// onto what is below.
+	static void Carry(float sideways)
 	{
-		Vector3 from = Screen2(((BrickSelect)control.GetComponent(typeof(BrickSelect))).GetSelectedBrickData().obj.transform.position);
-		EngineHost.Drag(from.x, from.y, from.x + dx, from.y + dy);
+		Vector3 p = ((BrickSelect)control.GetComponent(typeof(BrickSelect))).GetSelectedBrickData().obj.transform.position;
+		Vector3 across = Vector3.Cross(Vector3.up, Camera.main.transform.rotation * Vector3.forward).normalized;
+		Vector3 from = Screen2(p), to = Screen2(p + across * sideways);
+		EngineHost.Drag(from.x, from.y, to.x, to.y);
 	}
 
 	static void Move(int brickId)
 	{
 		Pull(tower.newBricks[brickId]);
-		Carry(0, 0);
+		Carry(0);
 		Until(() => flow.GetGamePhase() == GamePhases.iWAITFORSTABLE, 60);
 		Until(() => flow.GetGamePhase() != GamePhases.iWAITFORSTABLE && flow.GetGamePhase() != GamePhases.iMOVEOK, 60);
 	}
@@ -81,7 +105,7 @@ public class FlowTests
 	{
 		Rect r = Drawn(name).Rect;
 		EngineHost.Tap(r.x + r.width / 2, r.y + r.height / 2);
-		EngineHost.Frames(2);
+		EngineHost.Frames(3);
 	}
 
 	static bool BrickIcon(int i) => ((bool[])typeof(OSDClassic).GetField("eleStatus", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(OSDManager.classicOSD))[i];
@@ -105,7 +129,7 @@ public class FlowTests
 	{
 		Play(t => t.SetGameModeClassic());
 		BrickData brick = tower.newBricks[32];
-		EngineHost.Tap(Screen2(brick.obj.transform.position).x, Screen2(brick.obj.transform.position).y);
+		EngineHost.Tap(Face(brick).x, Face(brick).y);
 		EngineHost.Frames(3);
 		Assert.Equal(32, ((BrickSelect)control.GetComponent(typeof(BrickSelect))).GetSelectedBrickDataID());
 		Assert.Equal(GamePhases.iEXTRACT, flow.GetGamePhase());
@@ -113,7 +137,7 @@ public class FlowTests
 		Assert.Equal(-1, brick.row);
 		Assert.Equal(2, tower.layers[10].brickCount);
 		Assert.Equal((int)GamePhases.iREPLACE, MoveRecorder.currentMove.phase);
-		Carry(0, -10);
+		Carry(0.1f);
 		Until(() => flow.GetGamePhase() == GamePhases.iWAITFORSTABLE, 60);
 		Assert.Equal(18, brick.row);
 		Assert.Equal(3, MoveRecorder.currentMove.phase);
@@ -133,7 +157,7 @@ public class FlowTests
 	{
 		Play(t => t.SetGameModeClassic());
 		Pull(tower.newBricks[32]);
-		Carry(250, 0);
+		Carry(5);
 		Until(() => flow.GetGamePhase() == GamePhases.iTOPPLE, 200);
 		Until(() => flow.GetGamePhase() == GamePhases.iDISPLAYGAMERESULT, 120);
 		OSDGameOver shown = OSDManager.gameOverOSD;
@@ -191,15 +215,15 @@ public class FlowTests
 		Until(() => tutorial.iCurrentTutorialStage == 3, 300);
 		Assert.False(flow.IsInTutorial());
 		BrickData brick = tower.newBricks[32];
-		EngineHost.Tap(Screen2(brick.obj.transform.position).x, Screen2(brick.obj.transform.position).y);
+		EngineHost.Tap(Face(brick).x, Face(brick).y);
 		Until(() => tutorial.iCurrentTutorialStage == 4, 5);
 		Pull(brick);
 		Until(() => tutorial.iCurrentTutorialStage == 5, 5);
-		Carry(0, 0);
+		Carry(0);
 		Until(() => tutorial.iCurrentTutorialStage == 6, 60);
 		Until(() => flow.GetGamePhase() == GamePhases.iEXTRACT, 60);
 		brick = tower.newBricks[29];
-		EngineHost.Tap(Screen2(brick.obj.transform.position).x, Screen2(brick.obj.transform.position).y);
+		EngineHost.Tap(Face(brick).x, Face(brick).y);
 		EngineHost.Frames(4);
 		Assert.True(ProfileManager.GetCompletedTutorial());
 		Assert.False((bool)GameObject.Find("OSDCamera").GetComponent(typeof(OSDTutorial)));
@@ -217,8 +241,10 @@ public class FlowTests
 		arcade.SetArcadeClock(0, 1);
 		Until(() => flow.GetGamePhase() == GamePhases.iDISPLAYGAMERESULT, 60);
 		Assert.Equal("0:00", GameFlow.gameTimer.GetString());
-		Assert.Equal(arcade.totalCoinsEarned, ProfileManager.GetCurrency());
-		Assert.True(ProfileManager.GetCurrency() > 60);
+		// The 60 coins a first arcade game starts with, one or more for the brick, and the game-over
+		// screen's 25 for a first score.
+		Assert.True(arcade.totalCoinsEarned > 60);
+		Assert.Equal(arcade.totalCoinsEarned + 25, ProfileManager.GetCurrency());
 		Assert.True(OSDManager.gameOverOSD.enabled);
 		TapDrawn("Quit");
 		Assert.Equal(arcade.GetPlayerScore(), task.GetLastArcadeGameScore());

@@ -18,18 +18,335 @@ public class FrontendTests
 		Application.LoadLevel(0);
 		if (!firstRun) { EngineHost.Frame(); ProfileManager.SetHasRunFennoroBefore(true); }
 		EngineHost.Frames(60);
-		return (MenuControllerScript)GameObject.Find("MenuController").GetComponent(typeof(MenuControllerScript));
+		return Get<MenuControllerScript>();
 	}
 
 	static string ResourcesRoot([System.Runtime.CompilerServices.CallerFilePath] string path = "") =>
 		Path.GetFullPath(Path.Combine(Path.GetDirectoryName(path), "..", "001_part", "Resources"));
 
-	static string Screen() => string.Join("\n", EngineHost.LastScreen.Select(r => r.ToString()));
+	static T Get<T>() where T : Component => (T)GameObject.Find("MenuController")?.GetComponent(typeof(T));
+	static TaskManagerScript Task => (TaskManagerScript)GameObject.Find("ApplicationController").GetComponent(typeof(TaskManagerScript));
+
+	// A tap on the middle of a widget's touch rect, then time for the screen to react and animate.
+	static void Tap(UIObject widget, int frames = 60)
+	{
+		EngineHost.Tap(widget.m_position.x + widget.m_position.width / 2, widget.m_position.y + widget.m_position.height / 2);
+		EngineHost.Frames(frames);
+	}
+
+	static bool Drawn(string textOrTexture) => EngineHost.LastScreen.Any(r => r.Text == textOrTexture);
+
+	static void NoErrors() => Assert.Empty(EngineHost.Errors.Select(e => e.ToString()));
 
 	[Fact]
-	public void Dump()
+	public void ButtonActsOnlyOnAReleaseInsideItsTouchRectWhileEnabled()
+	{
+		Boot();
+		UIButtonObject button = new UIButtonObject(new Rect(0, 0, 10, 10), new Rect(100, 100, 50, 40), 0, "Go", TextStyle.WHITE, null, 12, 0, new Vector2(1, 1));
+		Assert.False(button.Check(new Vector3(120, 120, 0), false));
+		Assert.True(button.m_hoveredOver);
+		Assert.False(button.Check(new Vector3(160, 120, 0), true));
+		Assert.False(button.m_hoveredOver);
+		Assert.True(button.Check(new Vector3(150, 140, 0), true));
+		button.SetEnabled(false);
+		Assert.False(button.Check(new Vector3(120, 120, 0), true));
+	}
+
+	[Fact]
+	public void ExitAnimationOfADisabledButtonFinishes()
+	{
+		EngineHost.Reset();
+		UIButtonObject button = new UIButtonObject(new Rect(0, 0, 100, 100), new Rect(0, 0, 100, 100), 0, "", TextStyle.WHITE, null, 12, 0.2f, new Vector2(0.01f, 0.01f));
+		button.SetEnabled(false);
+		for (int i = 0; i < 30; i++) { EngineHost.Frame(); button.PerformShakeAnimation(); }
+		Assert.True(button.GetAnimationComplete());
+		button.SetTransitioningOut(true);
+		Assert.False(button.GetAnimationComplete());
+		int frames = 0;
+		while (!button.GetAnimationComplete() && frames < 100) { EngineHost.Frame(); button.PerformShrinkAnimation(); frames++; }
+		Assert.Equal(UIAnimationStates.IDLE, button.m_transitionState);
+		Assert.InRange(frames, 2, 30);
+	}
+
+	[Fact]
+	public void PopupShowsTheTableTextOfItsMessageType()
 	{
 		MenuControllerScript menu = Boot();
-		File.WriteAllText("/tmp/fe-dump.txt", Screen() + "\n" + string.Join("\n", EngineHost.Errors));
+		foreach (var (type, text) in new[] {
+			(PopupMessageType.CONNECTING_FENNORO_ONLINE, "Connecting to Fennoro Online..."),
+			(PopupMessageType.INVALID_PASSWORD, "Your details are already linked to a different device."),
+			(PopupMessageType.APPLICATION_OUTDATED, "New update available!\nPlease update."),
+			(PopupMessageType.SERVER_DOWN_MAINTENANCE, "Fennoro Servers undergoing \nmaintenance. Please try again later."),
+			(PopupMessageType.SUGGESTION_TRY_ONLINE_MODE, "Someone wants to play Fennoro Online with you!"),
+			(PopupMessageType.GETTING_FACEBOOK_DETAILS, "Retrieving Facebook details...") })
+		{
+			menu.DefinePopup(type, null, PopupType.OKAY, PopupSize.SMALL);
+			Assert.Equal(text, menu.popupMessage.m_text);
+		}
+		Assert.Equal(MenuControllerScript.PopupMessageString.Length, Enum.GetValues(typeof(PopupMessageType)).Length);
+	}
+
+	[Theory]
+	[InlineData(1, UIStage.EnvironmentOptions, GameMode.CLASSIC, typeof(GUIEvironmentGameOptionsScript))]
+	[InlineData(2, UIStage.EnvironmentOptions, GameMode.ARCADE, typeof(GUIEvironmentGameOptionsScript))]
+	[InlineData(3, UIStage.EnvironmentOptions, GameMode.PASS_AND_PLAY, typeof(GUIEvironmentGameOptionsScript))]
+	[InlineData(5, UIStage.GameOptions, GameMode.NONE, typeof(GUIOptionsScript))]
+	[InlineData(4, UIStage.LeaderBoardOptions, GameMode.NONE, typeof(GUILeaderboadScript))]
+	[InlineData(6, UIStage.MainMenu, GameMode.NONE, typeof(GUIMainMenuScript))]
+	public void MainMenuButtonsLeadWhereTheCodeSays(int button, UIStage stage, GameMode mode, Type screen)
+	{
+		Boot();
+		Tap(Get<GUIMainMenuScript>().buttons[button]);
+		Assert.Equal(stage, Task.currentUIStage);
+		Assert.Equal(mode, Task.gameOptions.m_gameMode);
+		Assert.NotNull(GameObject.Find("MenuController").GetComponent(screen));
+		if (button == 6)
+			Assert.Contains("cross-sell opened", File.ReadAllText(Path.Combine(EngineHost.Settings["dataDir"], "phone.log")));
+		NoErrors();
+	}
+
+	[Fact]
+	public void FirstRunHintIsAnOkPopupThatClosesOnOk()
+	{
+		MenuControllerScript menu = Boot(firstRun: true);
+		Assert.True(menu.GetDisplayPopup());
+		Assert.True(Drawn("New to Fennoro?\nTry Classic mode!"));
+		Tap(menu.popupOKButton);
+		Assert.False(menu.GetDisplayPopup());
+		Assert.False(Drawn("New to Fennoro?\nTry Classic mode!"));
+		Assert.True(ProfileManager.GetHasRunFennoroBefore());
+		NoErrors();
+	}
+
+	[Fact]
+	public void YesNoPopupClosesOnNo()
+	{
+		MenuControllerScript menu = Boot();
+		menu.DefinePopup(PopupMessageType.SUGGESTION_TRY_ONLINE_MODE, null, PopupType.YES_NO, PopupSize.SMALL);
+		EngineHost.Frames(5);
+		Assert.True(Drawn("Accept") && Drawn("Decline"));
+		Tap(menu.popupNoButton);
+		Assert.False(menu.GetDisplayPopup());
+		Assert.Equal(1, ProfileManager.GetTrackerValue(EProfileTrackers.RAN_FENNORO_ONLINE));
+		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
+		NoErrors();
+	}
+
+	static GUIEvironmentGameOptionsScript OpenEnvironmentScreen(int mainMenuButton)
+	{
+		Boot();
+		Tap(Get<GUIMainMenuScript>().buttons[mainMenuButton]);
+		return Get<GUIEvironmentGameOptionsScript>();
+	}
+
+	[Fact]
+	public void ClassicEnvironmentScreenShowsTheLockedPatioWithoutPlayAndGoesBack()
+	{
+		GUIEvironmentGameOptionsScript env = OpenEnvironmentScreen(1);
+		Assert.True(Drawn("EnviroA_image") && Drawn("Button_Play") && !Drawn("padlock"));
+		Tap(env.environmentSelect.m_forwardButton);
+		Assert.Equal(1, env.environmentSelect.GetEnvironmentIndex());
+		Assert.True(Drawn("EnviroB_image") && Drawn("padlock") && Drawn("Build_24_Layers"));
+		Assert.False(Drawn("Button_Play"));
+		Tap(env.buttons[1]);
+		Assert.Equal(UIStage.EnvironmentOptions, Task.currentUIStage);
+		Tap(env.environmentSelect.m_backButton);
+		Assert.Equal(0, env.environmentSelect.GetEnvironmentIndex());
+		Tap(env.buttons[0]);
+		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
+		Assert.NotNull(Get<GUIMainMenuScript>());
+		NoErrors();
+	}
+
+	[Fact]
+	public void ArcadeEnvironmentScreenPlayOpensTheBoostShop()
+	{
+		GUIEvironmentGameOptionsScript env = OpenEnvironmentScreen(2);
+		Tap(env.buttons[1]);
+		Assert.Equal(UIStage.ArcadePowerUp, Task.currentUIStage);
+		Assert.NotNull(Get<GUIPowerUpScript>());
+		NoErrors();
+	}
+
+	[Fact]
+	public void PassAndPlayAddsRemovesAndNamesPlayersThenPlays()
+	{
+		GUIEvironmentGameOptionsScript env = OpenEnvironmentScreen(3);
+		Assert.Equal(2, env.playersInformation.GetNumberPlayers());
+		Tap(env.buttons[5]);
+		Assert.Equal(2, env.playersInformation.GetNumberPlayers());
+		Tap(env.buttons[4]);
+		Tap(env.buttons[4]);
+		Tap(env.buttons[4]);
+		Assert.Equal(4, env.playersInformation.GetNumberPlayers());
+		Tap(env.buttons[5]);
+		Assert.Equal(3, env.playersInformation.GetNumberPlayers());
+		Tap(env.pnpNameTextFields[2], 2);
+		EngineHost.TypeText("Ann");
+		EngineHost.Frames(2);
+		NoErrors();
+		Tap(env.buttons[1], 2);
+		for (int i = 0; i < 30 && Task.currentUIStage != UIStage.Idle; i++) EngineHost.Frame();
+		Assert.Equal(UIStage.Idle, Task.currentUIStage);
+		Assert.Equal(3, Task.GetNumberPlayers());
+		Assert.Equal("Ann", Task.GetPlayerName(2));
+		EngineHost.Frames(2);
+		Assert.NotEqual(Scenes.FrontEnd, Application.loadedLevel);
+	}
+
+	static GUIPowerUpScript OpenBoostShop(int coins)
+	{
+		GUIEvironmentGameOptionsScript env = OpenEnvironmentScreen(2);
+		ProfileManager.SetCurrency(coins);
+		Tap(env.buttons[1]);
+		return Get<GUIPowerUpScript>();
+	}
+
+	[Fact]
+	public void BoostShopBuysRefundsGreysWhatItCannotAffordAndSavesOnBack()
+	{
+		GUIPowerUpScript shop = OpenBoostShop(120);
+		Assert.True(shop.animateCantAffordRewind && shop.animateCantAffordDoubleMultiplier);
+		Tap(shop.buttons[1]);
+		Assert.Equal(120, shop.userCoins);
+		Tap(shop.buttons[4]);
+		Assert.Equal(70, shop.userCoins);
+		Assert.True(shop.animateCantAffordExtraTime);
+		Tap(shop.buttons[4]);
+		Assert.Equal(120, shop.userCoins);
+		Tap(shop.buttons[3]);
+		Assert.Equal(20, shop.userCoins);
+		Assert.Equal(0, ProfileManager.GetPowerupLevel(2));
+		Tap(shop.buttons[0]);
+		Assert.Equal(UIStage.EnvironmentOptions, Task.currentUIStage);
+		Assert.Equal(20, ProfileManager.GetCurrency());
+		Assert.Equal(1, ProfileManager.GetPowerupLevel(2));
+		Assert.Equal(0, ProfileManager.GetPowerupLevel(1));
+		NoErrors();
+	}
+
+	[Fact]
+	public void BoostShopPlayStartsTheArcadeGame()
+	{
+		GUIPowerUpScript shop = OpenBoostShop(60);
+		Tap(shop.buttons[4], 2);
+		Tap(shop.buttons[5], 2);
+		for (int i = 0; i < 30 && Task.currentUIStage != UIStage.Idle; i++) EngineHost.Frame();
+		Assert.Equal(UIStage.Idle, Task.currentUIStage);
+		Assert.Equal(10, ProfileManager.GetCurrency());
+		Assert.Equal(1, ProfileManager.GetPowerupLevel(1));
+		EngineHost.Frames(2);
+		Assert.NotEqual(Scenes.FrontEnd, Application.loadedLevel);
+	}
+
+	// Opens settings from the main menu and then the page of the given slip (0 audio, 1 online,
+	// 2 account, 3 help, 4 credits).
+	static GUIOptionsScript OpenSettingsPage(int slip)
+	{
+		Boot();
+		Tap(Get<GUIMainMenuScript>().buttons[5]);
+		GUIOptionsScript options = Get<GUIOptionsScript>();
+		Tap(options.optionScreenButtons[slip].button);
+		return options;
+	}
+
+	static void DragAcross(Rect r, float fromX, float toX)
+	{
+		EngineHost.Drag(r.x + r.width * fromX, r.y + r.height / 2, r.x + r.width * toX, r.y + r.height / 2);
+		EngineHost.Frames(20);
+	}
+
+	[Fact]
+	public void AudioSlidersSetTheVolumesAndBackReturnsToTheList()
+	{
+		GUIOptionsScript options = OpenSettingsPage(0);
+		Assert.Equal(OptionsScreenType.AUDIO, options.currentScreen);
+		float sfx = ProfileManager.GetPrefSFXVolume(), music = ProfileManager.GetPrefAudioVolume();
+		DragAcross(options.audioSettingsSFXOption.m_position, 0.9f, 0.1f);
+		Assert.True(ProfileManager.GetPrefSFXVolume() < sfx - 20);
+		Assert.Equal(music, ProfileManager.GetPrefAudioVolume());
+		Assert.True(Drawn(Convert.ToInt32(ProfileManager.GetPrefSFXVolume()) + "%"));
+		Tap(options.optionsBackButton);
+		Assert.Equal(OptionsScreenType.NONE, options.currentScreen);
+		Tap(options.optionsBackButton);
+		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
+		NoErrors();
+	}
+
+	[Fact]
+	public void OnlineOptionsToggleStatsAndScoresAndSignInAndOutOfFacebook()
+	{
+		GUIOptionsScript options = OpenSettingsPage(1);
+		Assert.Equal(OptionsScreenType.ONLINE, options.currentScreen);
+		Rect stats = options.onlineOptionsReportStatsSlider.m_position, scores = options.onlineOptionsSubmitHiScoresSlider.m_position;
+		EngineHost.Tap(stats.x + stats.width * 0.8f, stats.center.y);
+		EngineHost.Tap(scores.x + scores.width * 0.8f, scores.center.y);
+		EngineHost.Frames(10);
+		Assert.False(ProfileManager.GetReportStats());
+		Assert.False(ProfileManager.GetReportOnlineScores());
+		EngineHost.Tap(stats.x + stats.width * 0.2f, stats.center.y);
+		EngineHost.Frames(10);
+		Assert.True(ProfileManager.GetReportStats());
+		Assert.False(ProfileManager.GetReportOnlineScores());
+		Assert.True(Drawn("Sign In"));
+		Tap(options.onlineOptionsFacebookConnectButton, 5);
+		Assert.Equal(1, SocialLibPlugin.SL_IsLoggedIntoFacebook());
+		Assert.True(Drawn("Sign Out"));
+		Tap(options.onlineOptionsFacebookConnectButton, 5);
+		Assert.Equal(0, SocialLibPlugin.SL_IsLoggedIntoFacebook());
+		NoErrors();
+	}
+
+	[Fact]
+	public void AccountNameAndEmailAreTypedSavedOnBackAndClearedBySignOut()
+	{
+		GUIOptionsScript options = OpenSettingsPage(2);
+		Assert.Equal(OptionsScreenType.ACCOUNT, options.currentScreen);
+		Tap(options.accountSettingOptions[0], 2);
+		EngineHost.TypeText("Ann B");
+		Tap(options.accountSettingOptions[1], 2);
+		EngineHost.TypeText("ann@example.com");
+		EngineHost.Frames(2);
+		Tap(options.optionsBackButton);
+		Assert.Equal(OptionsScreenType.NONE, options.currentScreen);
+		Assert.Equal("Ann B", ProfileManager.GetOnlineUserName_Display());
+		Assert.Equal("ann@example.com", ProfileManager.GetOnlineEmail());
+		Tap(options.optionScreenButtons[2].button);
+		Assert.Equal("Ann B", options.accountSettingOptions[0].GetText());
+		Tap(options.accountSettingsSignOutButton);
+		Assert.Equal("", options.accountSettingOptions[0].GetText());
+		Assert.True(string.IsNullOrEmpty(ProfileManager.GetOnlineUserName()));
+		Assert.True(string.IsNullOrEmpty(ProfileManager.GetOnlineEmail()));
+		NoErrors();
+	}
+
+	[Fact]
+	public void HelpOpensEachPageAndBackLeadsToTheHelpMenu()
+	{
+		GUIOptionsScript options = OpenSettingsPage(3);
+		Assert.Equal(OptionsScreenType.HELP, options.currentScreen);
+		Assert.Equal(7, options.numOptionScreenButtons);
+		Tap(options.optionScreenButtons[1].button);
+		Assert.Equal(OptionsScreenType.CLASSIC_HELP, options.helpScreenType);
+		Assert.True(Drawn("Help_Classic"));
+		Tap(options.optionsBackButton);
+		Assert.Equal(OptionsScreenType.HELP, options.helpScreenType);
+		Assert.False(Drawn("Help_Classic"));
+		Tap(options.optionsBackButton);
+		Assert.Equal(OptionsScreenType.NONE, options.currentScreen);
+		NoErrors();
+	}
+
+	[Fact]
+	public void CreditsListTheCreditsFileAndScrollWhenDragged()
+	{
+		GUIOptionsScript options = OpenSettingsPage(4);
+		Assert.Equal(OptionsScreenType.CREDITS, options.currentScreen);
+		Assert.True(Drawn("Credits"));
+		float top = options.creditsList.items[0].m_position.y;
+		EngineHost.Drag(320, 700, 320, 300);
+		EngineHost.Frames(3);
+		Assert.True(options.creditsList.items[0].m_position.y < top - 100);
+		NoErrors();
 	}
 }

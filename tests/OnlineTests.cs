@@ -41,6 +41,7 @@ public class OnlineTests : IDisposable
 	{
 		GameServerHost.Stop();
 		OnlineRoutes.Maintenance = false;
+		Auth.ProtocolVersion = "2.2";
 		EngineHost.Reset();
 		if (Directory.Exists(data)) Directory.Delete(data, true);
 	}
@@ -59,7 +60,7 @@ public class OnlineTests : IDisposable
 	static void Until(Func<bool> done)
 	{
 		for (int i = 0; i < 500 && !done(); i++) { EngineHost.Frame(); Thread.Sleep(5); }
-		Assert.True(done(), "timed out");
+		Assert.True(done(), "timed out; " + GameFlow.gamePhase + " " + string.Join(" | ", EngineHost.Errors.Select(x => (x.InnerException ?? x).ToString()).Distinct().Take(3)));
 	}
 
 	OnlineMgrErrorCodes Check(string name, string email, string device)
@@ -143,6 +144,9 @@ public class OnlineTests : IDisposable
 		OnlineRoutes.Maintenance = true;
 		Assert.Equal(OnlineMgrErrorCodes.ServerDownForMaintenance, Connect("ann", "", "dev-a"));
 		OnlineRoutes.Maintenance = false;
+		Auth.ProtocolVersion = "9.9";
+		Assert.Equal(OnlineMgrErrorCodes.AppVersionOutdated, Check("ann", "", "dev-a"));
+		Auth.ProtocolVersion = "2.2";
 		GameServerHost.Stop();
 		Assert.Equal(OnlineMgrErrorCodes.ServerError, Register("ann", "", "dev-a"));
 	}
@@ -209,30 +213,63 @@ public class OnlineTests : IDisposable
 		Assert.Equal("ann", mgr.GetCurrentGameOpponentDisplayName());
 	}
 
-	// A phone as the start joins it: the boot object's managers (the task manager's own boot sequence kept
-	// off), the project's scenes, and the player's account signed in.
-	TaskManagerScript Phone(string name, string device)
+	// A phone started as the start does it: scene 0, the task manager's boot, the main menu.
+	TaskManagerScript Boot(string device)
 	{
 		EngineHost.Reset();
 		EngineHost.Settings["dataDir"] = Path.Combine(data, device);
 		EngineHost.Settings["deviceId"] = device;
 		EngineHost.Init();
 		Scenes.Register();
-		GameObject app = new GameObject("ApplicationController");
-		TaskManagerScript task = (TaskManagerScript)app.AddComponent(typeof(TaskManagerScript));
-		task.enabled = false;
-		app.AddComponent(typeof(AudioManager));
-		AudioManager.LoadGameAudio();
-		StatLog.Setup();
-		mgr = (OnlineMultiplayerManagerScript)app.AddComponent(typeof(OnlineMultiplayerManagerScript));
-		GameObject menu = new GameObject("MenuController");
-		log = (OnlineCallbackLog)menu.AddComponent(typeof(OnlineCallbackLog));
-		mgr.clientGameObject = menu;
+		Application.LoadLevel(Scenes.Boot);
+		EngineHost.Frames(90);
+		GameObject app = GameObject.Find("ApplicationController");
+		mgr = (OnlineMultiplayerManagerScript)app.GetComponent(typeof(OnlineMultiplayerManagerScript));
+		return (TaskManagerScript)app.GetComponent(typeof(TaskManagerScript));
+	}
+
+	// ... with the player's account signed in.
+	TaskManagerScript Phone(string name, string device)
+	{
+		TaskManagerScript task = Boot(device);
 		Register(name, "", device);
 		Assert.Equal(OnlineMgrErrorCodes.None, Connect(name, "", device));
 		task.SetGameModeOnlineMultiplayer();
 		task.PushUIStage(UIStage.MultiPlayerLobby);
+		Listen();
 		return task;
+	}
+
+	static void TapDrawn(string name)
+	{
+		Rect r = EngineHost.LastScreen.Last(d => d.Text == name).Rect;
+		EngineHost.Tap(r.x + r.width / 2, r.y + r.height / 2);
+		EngineHost.Frames(5);
+	}
+
+	[Fact]
+	public void OnlineButtonLeadsToRegistrationWithoutAccountAndToTheLobbyWithOne()
+	{
+		TaskManagerScript task = Boot("dev-a");
+		TapDrawn("OK");
+		TapDrawn("Button_Online");
+		Until(() => task.GetUIStage() == UIStage.MultiPlayerRegistration);
+		Assert.False(mgr.GetSuccessfullyConneted());
+
+		Register("ann", "ann@mail", "dev-a");
+		ProfileManager.SetOnlineUserName("ann");
+		ProfileManager.SetOnlineEmail("ann@mail");
+		EngineHost.Quit();
+		task = Boot("dev-a");
+		TapDrawn("Button_Online");
+		Until(() => task.GetUIStage() == UIStage.MultiPlayerLobby);
+		Assert.True(mgr.GetSuccessfullyConneted());
+		Assert.Equal("ann", Store.FindAccount(mgr.GetUserUniqueID()).Name);
+	}
+
+	void Listen()
+	{
+		log = (OnlineCallbackLog)GameObject.Find("MenuController").AddComponent(typeof(OnlineCallbackLog));
 	}
 
 	// From the lobby into the game scene, as a screen starts it, until the player's turn begins.

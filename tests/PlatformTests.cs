@@ -11,6 +11,7 @@ public class PlatformTests : IDisposable
 {
 	readonly string data = Path.Combine(Path.GetTempPath(), "platform-" + Guid.NewGuid().ToString("N"));
 	readonly string today = DateTime.UtcNow.Year + "-" + DateTime.UtcNow.Month + "-" + DateTime.UtcNow.Day;
+	readonly Dictionary<string, string> settings = new Dictionary<string, string>(EngineHost.Settings);
 
 	// A fresh phone (data folder, device) and web server on a free port, the retention hosts mapped onto it.
 	public PlatformTests()
@@ -31,6 +32,7 @@ public class PlatformTests : IDisposable
 	{
 		GameServerHost.Stop();
 		EngineHost.Reset();
+		EngineHost.Settings = settings;
 		if (Directory.Exists(data)) Directory.Delete(data, true);
 	}
 
@@ -92,12 +94,10 @@ public class PlatformTests : IDisposable
 	// CommonUtils keeps its list in statics for the whole process: put them back as at a fresh launch.
 	static void FreshCommonUtils()
 	{
-		var t = typeof(CommonUtils);
-		foreach (var f in new[] { "pProfanityFilterGrabberWWW", "aProfanityList" }) t.GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		t.GetField("bHaveProfanityList", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		t.GetField("bProfanityListOutDated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		t.GetField("iProfanityListItems", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
-		t.GetField("sProfanityFile", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/Documents/Profanity");
+		void Set(string field, object value) => typeof(CommonUtils).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
+		Set("pProfanityFilterGrabberWWW", null); Set("aProfanityList", null); Set("iProfanityListItems", 0);
+		Set("bHaveProfanityList", false); Set("bProfanityListOutDated", false);
+		Set("sProfanityFile", System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/Documents/Profanity");
 	}
 
 	[Fact]

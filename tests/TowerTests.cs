@@ -10,58 +10,31 @@ public class TowerTests
 	static BrickSelect select;
 	static TowerStateCache cache;
 
-	static GameObject Prefab(string name, params System.Type[] types)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.position = new Vector3(500, -500, 500);
-		foreach (System.Type t in types) go.AddComponent(t);
-		return go;
-	}
-
-	static GameObject Marker(string name)
-	{
-		GameObject go = Prefab(name, typeof(Renderer));
-		go.renderer.material = (Material)Resources.Load("Materials/OSD_Elements", typeof(Material));
-		return go;
-	}
-
-	// The game scene's objects that the tower needs (camera, GameControlObj and its components,
-	// prefabs in their slots), with the tower built as Intro.Sstart builds it.
+	// The program's start up to the first turn: boot, then the mode the menu would set, the loading
+	// card (tapped away) and the game scene, whose intro builds the tower.
 	static void World(bool arcade = false, System.Action profile = null)
 	{
-		GameObject app = ProfileTests.Begin();
-		Object.DontDestroyOnLoad(app);
+		EngineHost.Reset();
+		EngineHost.Settings["dataDir"] = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tower-" + System.Guid.NewGuid().ToString("N"));
+		EngineHost.Init();
+		Scenes.Register();
+		Application.LoadLevel(Scenes.Boot);
+		for (int i = 0; i < 300 && Application.loadedLevel != Scenes.FrontEnd; i++) EngineHost.Frame();
+		ProfileManager.SetCompletedTutorial(true);
 		profile?.Invoke();
-		TaskManagerScript task = (TaskManagerScript)app.GetComponent(typeof(TaskManagerScript));
+		TaskManagerScript task = (TaskManagerScript)GameObject.Find("ApplicationController").GetComponent(typeof(TaskManagerScript));
 		if (arcade) task.SetGameModeArcade(); else task.SetGameModeClassic();
-		EngineHost.RegisterScene(2, "GameScene", () =>
-		{
-			GameObject cam = new GameObject("Main Camera");
-			cam.AddComponent(typeof(Camera));
-			foreach (System.Type t in new[] { typeof(MasterCamera), typeof(UserCamera), typeof(ZoomCamera) }) cam.AddComponent(t);
-			control = new GameObject("GameControlObj");
-			tower = (TowerSetUp)control.AddComponent(typeof(TowerSetUp));
-			tower.brickPrefab = Marker("BrickPrefab");
-			tower.brickPrefab.AddComponent(typeof(Rigidbody));
-			tower.brickPrefab.AddComponent(typeof(BoxCollider));
-			tower.boostPrefab = Prefab("BoostPrefab");
-			tower.selectedCornerObj = Marker("Corner");
-			approx = (Approx)control.AddComponent(typeof(Approx));
-			approx.SATop = Prefab("SATop", typeof(BoxCollider));
-			select = (BrickSelect)control.AddComponent(typeof(BrickSelect));
-			select.TouchCollider = Prefab("TouchCollider", typeof(BoxCollider), typeof(TouchColliderScript));
-			select.TouchCollider.layer = 8;
-			cache = (TowerStateCache)control.AddComponent(typeof(TowerStateCache));
-			foreach (System.Type t in new[] { typeof(GameTimer), typeof(InputMgr), typeof(DragRigidbody), typeof(e), typeof(Replace), typeof(f), typeof(ArcadeScript), typeof(GameFlow) })
-				control.AddComponent(t);
-		});
-		Application.LoadLevel(2);
-		EngineHost.Frame();
-		MoveRecorder.currentMove = null;
-		MoveRecorder.Init();
-		if (arcade) ((ArcadeScript)control.GetComponent(typeof(ArcadeScript))).GenerateBrickProperties();
-		tower.ResetTower();
-		while (tower.BrickGetCount() < tower.bricksMax) tower.BrickAdd();
+		task.StartCoroutine(task.StartTutorialScene());
+		for (int i = 0; i < 300 && !task.gameSceneLoaded; i++) EngineHost.Frame();
+		EngineHost.Tap(320, 480);
+		for (int i = 0; i < 300 && GameFlow.gamePhase != GamePhases.iEXTRACT; i++) EngineHost.Frame();
+		Assert.Empty(EngineHost.Errors);
+		control = GameObject.Find("GameControlObj");
+		tower = (TowerSetUp)control.GetComponent(typeof(TowerSetUp));
+		approx = (Approx)control.GetComponent(typeof(Approx));
+		select = (BrickSelect)control.GetComponent(typeof(BrickSelect));
+		cache = (TowerStateCache)control.GetComponent(typeof(TowerStateCache));
+		Assert.Equal(GamePhases.iEXTRACT, GameFlow.gamePhase);
 	}
 
 	static Color Shown(BrickData b) => b.objRender.renderer.material.GetColor("_Color");
@@ -88,6 +61,15 @@ public class TowerTests
 		Assert.All(tower.layers[17].bricks, b => Assert.Equal(0, b.load));
 		Assert.Equal(tower.newBricks[40], tower.BrickGetFromObj(tower.newBricks[40].obj));
 		Assert.Null(tower.BrickGetFromObj(approx.SATop));
+		// The HUD shows height 18 as the digit quads 1 and 8 of the atlas, and the clock.
+		OSDClassic hud = OSDManager.classicOSD;
+		EngineHost.Frames(31);
+		Assert.Equal(18, hud.score);
+		Rect one = OSDMeshUtils.ELEGetRect(hud.mesh.material, OSDElements.eles[27]), eight = OSDMeshUtils.ELEGetRect(hud.mesh.material, OSDElements.eles[34]);
+		Assert.Equal(new Vector2(one.x, one.y), hud.mesh.uvs[6 * 4 + 2]);
+		Assert.Equal(new Vector2(eight.x, eight.y), hud.mesh.uvs[7 * 4 + 2]);
+		Assert.Equal("0:01", hud.scoreOSDTime.guiText.text);
+		Assert.Contains(EngineHost.LastScreen, r => r.Kind == "text" && r.Text == "0:01");
 		Assert.Empty(EngineHost.Errors);
 	}
 
@@ -95,26 +77,18 @@ public class TowerTests
 	public void TappingABrickSelectsItAndShowsItsLoad()
 	{
 		World();
-		MasterCamera cam = (MasterCamera)Camera.main.GetComponent(typeof(MasterCamera));
-		cam.camDestDistance = 11f;
-		cam.camDestFocalPoint = new Vector3(0, 6, 0);
-		cam.camDestPitch = 20f;
-		cam.camDestHeading = 225f;
-		cam.Cam_WarpToTarget();
-		EngineHost.Frame();
-		// Seen from heading 225 the +x edge brick of layer 10 is in front.
+		// The intro leaves the camera at heading 225, where the +x edge brick of layer 10 is in front.
 		BrickData target = tower.newBricks[32];
+		SetThickness(tower.layers[10], 0, 0, 1);
+		Assert.Equal(3, target.load);
 		Vector3 screen = Camera.main.WorldToScreenPoint(target.obj.transform.position);
-		select.CreateTouchColliders();
-		select.UpdateTouchColliders();
 		EngineHost.Tap(screen.x, Screen.height - screen.y);
-		EngineHost.Frame();
-		BrickData picked = select.BrickUnder(Vector3.zero);
-		Assert.Same(target, picked);
-		select.SetBrickSelected(picked);
-		Assert.Equal(32, select.GetSelectedBrickDataID());
-		Assert.Equal(BrickSelect.tightnessColors[target.load], tower.selectedCornerObj.renderer.material.GetColor("_Color"));
-		Assert.Equal(BrickSelect.tightnessColors[target.load], Shown(target));
+		EngineHost.Frames(2);
+		Assert.Same(target, select.GetSelectedBrickData());
+		Assert.Equal(BrickSelect.tightnessColors[3], tower.selectedCornerObj.renderer.material.GetColor("_Color"));
+		Assert.Equal(BrickSelect.tightnessColors[3], Shown(target));
+		// The layer it rests on shows the load it takes.
+		Assert.All(tower.layers[9].bricks, b => Assert.Equal(BrickSelect.tightnessColors[1], Shown(b)));
 		Assert.Empty(EngineHost.Errors);
 	}
 
@@ -136,7 +110,6 @@ public class TowerTests
 		Assert.Equal(7, marked.Length);
 		Assert.Equal(7, marked.Select(b => b.id / 3).Distinct().Count());
 		Assert.All(marked, b => Assert.NotEqual(PowerUpType.None, arcade.GetBrickType(b.id)));
-		arcade.towerSetUpScript = tower;
 		arcade.AssignBrickNormalProperties(marked[0].id, -1);
 		Assert.False(marked[0].boostObj.active);
 		Assert.Empty(EngineHost.Errors);
@@ -168,8 +141,6 @@ public class TowerTests
 	public void MoveSavedToAFileLoadsBackTheSameMoveAndTower()
 	{
 		World();
-		MoveRecorder.currentMove = null;
-		MoveRecorder.Init();
 		cache.StoreTowerStateID(0);
 		BrickData brick = tower.newBricks[13];
 		tower.BrickRemoveFromLayer(brick);
@@ -334,7 +305,6 @@ public class TowerTests
 		World();
 		GameFlow flow = (GameFlow)control.GetComponent(typeof(GameFlow));
 		f topple = (f)control.GetComponent(typeof(f));
-		flow.SetGamePhase(GamePhases.iEXTRACT);
 		for (int frame = 1; frame <= 8 && flow.GetGamePhase() == GamePhases.iEXTRACT; frame++)
 		{
 			foreach (BrickData b in tower.layers[12].bricks) b.obj.rigidbody.velocity = new Vector3(0.8f * frame, -0.1f * frame, 0);

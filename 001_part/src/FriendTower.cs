@@ -8,8 +8,8 @@ using UnityEngine;
 [Serializable]
 public class FriendTower : MonoBehaviour
 {
-	public GameObject marker;
-	public OSD_TextElement label;
+	private GameObject marker;
+	private OSD_TextElement label;
 	public int targetHeight;
 	public string friendName;
 

@@ -21,6 +21,8 @@ public class OSDElements : MonoBehaviour
 	private OSD_ImageElement[] paper;
 	private OSD_Mesh cautionMesh;
 	private bool cautionShown;
+	private BrickSelect brickSelect;
+	private InputMgr inputMgr;
 
 	public virtual void Init_SourceElements()
 	{
@@ -68,16 +70,18 @@ public class OSDElements : MonoBehaviour
 		int i;
 		Init_SourceElements();
 		OSDCam = (Camera)GetComponent(typeof(Camera));
+		brickSelect = (BrickSelect)GameObject.Find("GameControlObj").GetComponent(typeof(BrickSelect));
+		inputMgr = (InputMgr)GameObject.Find("GameControlObj").GetComponent(typeof(InputMgr));
 		taskMgrScript = (TaskManagerScript)GameObject.Find("ApplicationController").GetComponent(typeof(TaskManagerScript));
 		if (!material)
 			material = (Material)Resources.Load("Materials/OSD_Elements");
 		if (!font)
 			font = taskMgrScript.UIFont;
-		paper = new OSD_ImageElement[5];
+		paper = new OSD_ImageElement[6];
 		paper[0] = OSDMeshUtils.CreateImage(taskMgrScript.paperTop, OSDLayer, TaskManagerScript.uiScaleFactor);
-		for (i = 1; i < 4; i++)
+		for (i = 1; i < 5; i++)
 			paper[i] = OSDMeshUtils.CreateImage(taskMgrScript.paperMiddle, OSDLayer, TaskManagerScript.uiScaleFactor);
-		paper[4] = OSDMeshUtils.CreateImage(taskMgrScript.paperBottom, OSDLayer, TaskManagerScript.uiScaleFactor);
+		paper[5] = OSDMeshUtils.CreateImage(taskMgrScript.paperBottom, OSDLayer, TaskManagerScript.uiScaleFactor);
 		OSDPaper_Hide();
 		cautionMesh = OSDMeshUtils.CreateMesh(1, material);
 		OSDMeshUtils.SetQuad(cautionMesh, 0, eles[10]);
@@ -101,17 +105,17 @@ public class OSDElements : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows the paper centred on position.y with its left edge at position.x: a top, length
-	/// middle sections and a bottom.
+	/// Shows the paper centred on position.y with its left edge at position.x: a top, one middle
+	/// section more than the length (eZERO has one) and a bottom.
 	/// </summary>
 	public virtual void OSDPaper_Set(Vector3 position, EPAPERLENGTH length, bool flag)
 	{
 		int i;
-		int middles = (int)length;
-		float y = position.y + (PaperHeight(0) + middles * PaperHeight(1) + PaperHeight(4)) * .5f;
+		int middles = (int)length + 1;
+		float y = position.y + (PaperHeight(0) + middles * PaperHeight(1) + PaperHeight(5)) * .5f;
 		for (i = 0; i < paper.Length; i++)
 		{
-			bool used = i == 0 || i == 4 || i <= middles;
+			bool used = i == 0 || i == 5 || i <= middles;
 			paper[i].go.active = used;
 			if (!used)
 				continue;
@@ -143,9 +147,6 @@ public class OSDElements : MonoBehaviour
 	/// </summary>
 	public virtual void OSD_CautionUpdate(Vector3 position)
 	{
-		GameObject control = GameObject.Find("GameControlObj");
-		BrickSelect brickSelect = (BrickSelect)control.GetComponent(typeof(BrickSelect));
-		InputMgr inputMgr = (InputMgr)control.GetComponent(typeof(InputMgr));
 		BrickData brick = brickSelect.GetSelectedBrickData();
 		if (ProfileManager.GetSeenCautionLink())
 			return;

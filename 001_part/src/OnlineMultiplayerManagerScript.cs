@@ -42,6 +42,7 @@ public class OnlineMultiplayerManagerScript : MonoBehaviour
 	private PushStackEntry[] m_noticeStack = new PushStackEntry[0];
 	private GameFlow gameFlow;
 	private TowerSetUp towerSetUp;
+	private TowerStateCache towerStateCache;
 
 	public virtual void Awake()
 	{
@@ -97,6 +98,17 @@ public class OnlineMultiplayerManagerScript : MonoBehaviour
 			form.AddField("userEmail", EncryptString(m_userEmail));
 		form.AddField("encyptID", encryptedID);
 		form.AddField("hash", EncryptString(uniqueID + m_userName + encryptedID + ProfileManager.GetSecretKey()));
+		return form;
+	}
+
+	// With the player's ids on the social networks, so friends there can be found.
+	protected virtual WWWForm CreateAccountForm()
+	{
+		WWWForm form = CreateForm();
+		if (SocialLibPlugin.SL_IsLoggedIntoFacebook() == 1 && SocialLibPlugin.SL_GetFacebookID() != null)
+			form.AddField("fbID", SocialLibPlugin.SL_GetFacebookID());
+		if (GCLibPlugin.GCLib_CheckSupported() == 1 && GCLibPlugin.GCLib_IsAuthenticated() == 1 && GCLibPlugin.GCLib_GetLocalPlayerPlayerID() != null)
+			form.AddField("gcID", GCLibPlugin.GCLib_GetLocalPlayerPlayerID());
 		return form;
 	}
 
@@ -158,7 +170,7 @@ public class OnlineMultiplayerManagerScript : MonoBehaviour
 		m_registrationInProgress = true;
 		m_error = OnlineMgrErrorCodes.None;
 		SetCredentials(userName, email, deviceID);
-		WWW www = Post("registerAccount.php", CreateForm());
+		WWW www = Post("registerAccount.php", CreateAccountForm());
 		yield return www;
 		string[] fields = ParseReply(www);
 		if (fields != null)
@@ -172,7 +184,7 @@ public class OnlineMultiplayerManagerScript : MonoBehaviour
 		userOnlineGames.m_successfullyOnline = false;
 		SetCredentials(userName, email, deviceID);
 		userOnlineGames.m_uniqueUserID = -1;
-		WWW www = Post("connect.php", CreateForm());
+		WWW www = Post("connect.php", CreateAccountForm());
 		yield return www;
 		string[] fields = ParseReply(www);
 		if (fields != null)
@@ -526,6 +538,7 @@ public class OnlineMultiplayerManagerScript : MonoBehaviour
 			return;
 		gameFlow = (GameFlow)gameControl.GetComponent(typeof(GameFlow));
 		towerSetUp = (TowerSetUp)gameControl.GetComponent(typeof(TowerSetUp));
+		towerStateCache = (TowerStateCache)gameControl.GetComponent(typeof(TowerStateCache));
 		if (GetTaskManager().GetGameModeOnlineMultiplayer() && userOnlineGames.m_resumingGame)
 		{
 			MoveRecorder.Init();
@@ -538,13 +551,15 @@ public class OnlineMultiplayerManagerScript : MonoBehaviour
 		return (TaskManagerScript)GetComponent(typeof(TaskManagerScript));
 	}
 
-	// A finished move (iMOVEOK) is sent; the in-flight states are the ones OSDClassic shows as "Sending".
+	// A finished move (iMOVEOK) is sent with the tower as it now stands (state 1, where the opponent's
+	// replay takes the bricks); the in-flight states are the ones OSDClassic shows as "Sending".
 	public virtual void Update()
 	{
 		if (gameFlow == null || m_posting || m_error != OnlineMgrErrorCodes.None)
 			return;
 		if (onlineCurrentState == OnlineMgrState.Process && gameFlow.GetGamePhase() == GamePhases.iMOVEOK)
 		{
+			towerStateCache.StoreTowerStateID(1);
 			MoveRecorder.SaveMove(MOVE_FILE);
 			onlineCurrentState = userOnlineGames.m_createNewGame ? OnlineMgrState.CreateGame : OnlineMgrState.PostTowerData;
 		}

@@ -264,9 +264,9 @@ public static class ProfileManager
 	// ---- preferences and flags
 
 	public static float GetPrefSFXVolume() { P(); return sfxVolume; }
-	public static void SetPrefSFXVolume(float volume) { P(); sfxVolume = Mathf.Clamp(volume, 0, 100); }
+	public static void SetPrefSFXVolume(float volume) { P(); sfxVolume = volume; }
 	public static float GetPrefAudioVolume() { P(); return musicVolume; }
-	public static void SetPrefAudioVolume(float volume) { P(); musicVolume = Mathf.Clamp(volume, 0, 100); }
+	public static void SetPrefAudioVolume(float volume) { P(); musicVolume = volume; }
 	public static int GetPrefDefaultEnvironment() { P(); return defaultEnvironment; }
 	public static bool GetUseGyroCamera() { P(); return useGyro; }
 	public static void SetUseGyroCamera(bool use) { P(); useGyro = use; }
@@ -294,8 +294,8 @@ public static class ProfileManager
 	public static void SetCurrency(int coins) { P(); currency = coins; }
 
 	/// <summary>The slot is zero-based: (int)EPowerUp.X - 1.</summary>
-	public static int GetPowerupLevel(int powerup) { P(); return powerup >= 0 && powerup < BOOSTS ? boosts[powerup] : 0; }
-	public static void SetPowerupLevel(int powerup, int level) { P(); if (powerup >= 0 && powerup < BOOSTS) boosts[powerup] = level; }
+	public static int GetPowerupLevel(int powerup) { P(); return boosts[powerup]; }
+	public static void SetPowerupLevel(int powerup, int level) { P(); boosts[powerup] = level; }
 
 	public static int GetTrackerValue(EProfileTrackers tracker) { P(); return trackers[(int)tracker]; }
 	public static void SetTrackerValue(EProfileTrackers tracker, int value) { P(); trackers[(int)tracker] = value; }
@@ -310,20 +310,17 @@ public static class ProfileManager
 
 	public static string GetAchievementTitle(EProfileAchievement id)
 	{
-		return (int)id >= 0 && (int)id < badgeNames.Length ? badgeNames[(int)id] : string.Empty;
+		return badgeNames[(int)id];
 	}
 
 	public static string GetAchievementDescription(EProfileAchievement id, bool acquired)
 	{
-		if ((int)id < 0 || (int)id >= badgeNames.Length)
-			return string.Empty;
 		return badgeTexts[(int)id, acquired ? 1 : 0] ?? "This badge cannot be earned yet.";
 	}
 
 	public static string GetAchievementResourceName(EProfileAchievement id)
 	{
-		string title = GetAchievementTitle(id);
-		return title.Length == 0 ? null : "Textures/Achievements/" + title.Replace(" ", string.Empty).Replace("'", string.Empty);
+		return "Textures/Achievements/" + badgeNames[(int)id].Replace(" ", string.Empty).Replace("'", string.Empty);
 	}
 
 	// ---- notices

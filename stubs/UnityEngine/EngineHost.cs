@@ -53,7 +53,8 @@ namespace UnityEngine
 
 		static string FindResources()
 		{
-			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+			string src = typeof(Object).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().FirstOrDefault(a => a.Key == "SourceDir")?.Value;
+			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory(), src ?? "/" })
 				for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
 					if (Directory.Exists(Path.Combine(d.FullName, "001_part"))) return Path.Combine(d.FullName, "001_part", "Resources");
 			return Path.Combine(Directory.GetCurrentDirectory(), "Resources");
@@ -192,7 +193,9 @@ namespace UnityEngine
 		internal static bool SerializableClass(Type t) => t.IsClass && !t.IsAbstract && !t.IsArray && (t.Attributes & TypeAttributes.Serializable) != 0 && !typeof(Object).IsAssignableFrom(t) &&
 			!typeof(Delegate).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
 
-		// A new component's null public fields of a serialisable class type (and GUIStyle) get a fresh instance.
+		// What the engine's deserialiser does to a component of a scene or prefab (not one added by code while playing):
+		// its null public fields of a serialisable class type (and GUIStyle) get a fresh instance.
+		internal static bool Deserialising(GameObject go) => building > 0 || !go.inScene;
 		internal static void InitSerializable(object o, int depth)
 		{
 			if (depth > 7) return;

@@ -64,11 +64,16 @@ namespace UnityEngine
 			var c = (Component)Activator.CreateInstance(componentType, true);
 			c.gameObject = this;
 			comps.Add(c);
-			EngineHost.InitSerializable(c, 0);
+			if (EngineHost.Deserialising(this)) EngineHost.InitSerializable(c, 0);
 			if (inScene && activeSelf && !destroyed) EngineHost.Wake(c);
 			return c;
 		}
-		public Component AddComponent(string className) => AddComponent(EngineHost.FindType(className));
+		public Component AddComponent(string className)
+		{
+			Type t = EngineHost.FindType(className);
+			if (t == null) Debug.LogError("AddComponent: no script class named '" + className + "'");
+			return t == null ? null : AddComponent(t);
+		}
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
 		public void SendMessage(string methodName, object value = null)

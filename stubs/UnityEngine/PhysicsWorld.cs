@@ -1,6 +1,7 @@
 // Engine stand-in: the contact pass, once a frame. Box colliders that overlap (or touch within 1 cm), with at
 // least one non-kinematic rigidbody between them, get OnCollisionEnter / OnCollisionStay / OnCollisionExit
-// with the bodies' relative velocity, sent to the collider's object and to its body's object.
+// with the bodies' relative velocity, sent to the collider's object and to its body's object (no Stay while
+// both bodies sleep, as in the engine).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -37,7 +38,8 @@ namespace UnityEngine
 					if (!Overlap(s, t)) continue;
 					var key = (s.col, t.col);
 					now.Add(key);
-					events.Add((contacts.Contains(key) ? "OnCollisionStay" : "OnCollisionEnter", s, t));
+					if (!contacts.Contains(key)) events.Add(("OnCollisionEnter", s, t));
+					else if (Awake(s.body) || Awake(t.body)) events.Add(("OnCollisionStay", s, t));
 				}
 			foreach (var key in contacts)
 				if (!now.Contains(key) && key.Item1 && key.Item2)
@@ -53,14 +55,15 @@ namespace UnityEngine
 
 		static float Ext(float a, float b, float c) => Mathf.Abs(a) + Mathf.Abs(b) + Mathf.Abs(c);
 		static bool Dynamic(Rigidbody r) => r != null && !r.isKinematic;
+		static bool Awake(Rigidbody r) => r != null && !r.IsSleeping();
 		static Vector3 Vel(Rigidbody r) => r != null ? r.velocity : Vector3.zero;
 
 		static void Send(Shape s, string msg, Collision c)
 		{
 			if (!s.col) return;
 			GameObject go = s.col.gameObject;
-			go.SendMessage(msg, c);
-			if (s.body != null && s.body.gameObject != go) s.body.gameObject.SendMessage(msg, c);
+			if (go.active) go.SendMessage(msg, c);
+			if (s.body != null && s.body.gameObject != go && s.body.gameObject.active) s.body.gameObject.SendMessage(msg, c);
 		}
 
 		// Separating-axis test of two boxes (face axes of both, then their edge cross products).

@@ -1,11 +1,12 @@
 // Engine stand-in: UnityEngine.Rigidbody. Not simulated: the body keeps what code sets and moves only when
-// code moves it. It falls asleep after 0.4 s without velocity, as the engine's bodies do.
+// code moves it. It falls asleep after 0.4 s without velocity or movement, as the engine's bodies do.
 namespace UnityEngine
 {
 	public class Rigidbody : Component
 	{
-		Vector3 vel, angVel;
-		internal float awakeTime = 0.4f;
+		Vector3 vel, angVel, lastPos;
+		Quaternion lastRot;
+		float awakeTime = 0.4f;
 		public Vector3 centerOfMass;
 		public Vector3 inertiaTensor = Vector3.one;
 		public bool isKinematic;
@@ -22,13 +23,16 @@ namespace UnityEngine
 
 		public bool IsSleeping() => awakeTime <= 0 && Still;
 		public void WakeUp() { awakeTime = 0.4f; }
-		public void Sleep() { awakeTime = 0; vel = angVel = Vector3.zero; }
 		internal bool Still => vel.sqrMagnitude < 1e-6f && angVel.sqrMagnitude < 1e-6f;
 
+		// Moving a body (its transform) wakes it, as in the engine.
 		internal void Tick(float dt)
 		{
-			if (Still) awakeTime -= dt;
+			Vector3 p = transform.position;
+			Quaternion q = transform.rotation;
+			if (Still && p == lastPos && Mathf.Abs(Quaternion.Dot(q, lastRot)) > 0.999999f) awakeTime -= dt;
 			else awakeTime = 0.4f;
+			lastPos = p; lastRot = q;
 		}
 	}
 }

@@ -23,17 +23,18 @@ const char* S(const char* key, const char* def)
 	return e && *e ? e : def;
 }
 
-/* Setting a key boots the part of the phone it configures afresh. */
+/* Setting a key boots the part of the phone it configures afresh; a data folder is a whole new phone. */
 API void NS_SetSetting(const char* key, const char* value)
 {
 	int i = 0;
 	while (i < nset && strcmp(keys[i], key)) i++;
 	if (i == nset) { if (nset == 64) return; keys[nset++] = strdup(key); } else free(vals[i]);
 	vals[i] = strdup(value ? value : "");
-	if (!strncmp(key, "fb", 2)) social_boot();
-	else if (!strncmp(key, "gc", 2)) gc_boot();
-	else if (!strcmp(key, "push")) pns_boot();
-	else if (!strcmp(key, "openUrl") || !strcmp(key, "dataDir")) sysinfo_boot();
+	int all = !strcmp(key, "dataDir");
+	if (all || !strncmp(key, "fb", 2)) social_boot(all);
+	if (all || !strncmp(key, "gc", 2)) gc_boot();
+	if (all || !strcmp(key, "push")) pns_boot();
+	if (all || !strcmp(key, "openUrl")) sysinfo_boot(all);
 }
 
 static void mkdirs(char* p)
@@ -72,17 +73,23 @@ static uint32_t crc32(const unsigned char* b, size_t n)
 
 static void be32(unsigned char* p, uint32_t v) { p[0] = v >> 24; p[1] = v >> 16; p[2] = v >> 8; p[3] = v; }
 
-int write_blank_png(const char* path, int w, int h)
+int blank_png(unsigned char* b, int w, int h)
 {
-	unsigned char b[45] = { 0x89, 'P', 'N', 'G', '\r', '\n', 0x1A, '\n', 0, 0, 0, 13, 'I', 'H', 'D', 'R' };
+	static const unsigned char head[16] = { 0x89, 'P', 'N', 'G', '\r', '\n', 0x1A, '\n', 0, 0, 0, 13, 'I', 'H', 'D', 'R' };
+	memset(b, 0, 45); memcpy(b, head, 16);
 	be32(b + 16, w); be32(b + 20, h); b[24] = 8; b[25] = 6;           /* 8-bit RGBA */
 	be32(b + 29, crc32(b + 12, 17));
 	memcpy(b + 37, "IEND", 4); be32(b + 41, crc32(b + 37, 4));
-	if (!path) return sizeof b;
+	return 45;
+}
+
+int write_blank_png(const char* path, int w, int h)
+{
+	unsigned char b[45];
 	FILE* f = fopen(path, "wb");
 	if (!f) return 0;
-	fwrite(b, 1, sizeof b, f); fclose(f);
-	return sizeof b;
+	fwrite(b, 1, blank_png(b, w, h), f); fclose(f);
+	return 45;
 }
 
 int split_pairs(const char* list, char ids[][64], char names[][64], int max)

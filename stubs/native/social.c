@@ -9,8 +9,9 @@ static char fb_ids[MAXF][64], fb_names[MAXF][64];
 static int fb_count, fb_logged_in, fb_details, fb_friends, fb_published, rate_count;
 static unsigned char fb_pic[MAXF];
 
-void social_boot(void)
+void social_boot(int phone)
 {
+	if (phone) rate_count = 0;
 	fb_count = split_pairs(S("fbFriends", ""), fb_ids, fb_names, MAXF);
 	fb_logged_in = fb_details = fb_friends = fb_published = 0;
 	memset(fb_pic, 0, sizeof fb_pic);
@@ -18,7 +19,7 @@ void social_boot(void)
 
 static int fb_ok(int i) { return fb_friends && i >= 0 && i < fb_count; }
 
-API void SL_Init(void) { social_boot(); }
+API void SL_Init(void) {}
 API void SL_Shutdown(void) {}
 API int SL_GetNewCrossSellCount(void) { return 0; }
 API void SL_LaunchCrossSell(void) { phone_log("cross-sell opened"); }
@@ -44,25 +45,17 @@ API void SL_RequestFacebookFriendProfilePic(int i) { if (fb_ok(i)) fb_pic[i] = 1
 API int SL_RequestingFacebookFriendProfilePic(int i) { return 0; }
 API int SL_FacebookFriendProfilePicRequestFailed(int i) { return !fb_ok(i); }
 API int SL_HaveFacebookFriendProfilePic(int i) { return fb_ok(i) && fb_pic[i]; }
-API int SL_GetFacebookFriendProfilePicPNGByteSize(int i) { return write_blank_png(NULL, 50, 50); }
+API int SL_GetFacebookFriendProfilePicPNGByteSize(int i) { return 45; }
 API int SL_GetFacebookFriendProfilePicPNGWidth(int i) { return 50; }
 API int SL_GetFacebookFriendProfilePicPNGHeight(int i) { return 50; }
-API int SL_GetFacebookFriendProfilePicPNG(int i, unsigned char* dest)
-{
-	char* tmp = data_path("fbpic.png");
-	int n = write_blank_png(tmp, 50, 50);
-	FILE* f = fopen(tmp, "rb");
-	if (f) { n = (int)fread(dest, 1, n, f); fclose(f); }
-	remove(tmp); free(tmp);
-	return n;
-}
+API int SL_GetFacebookFriendProfilePicPNG(int i, unsigned char* dest) { return blank_png(dest, 50, 50); }
 API void SL_ClearFacebookFriendProfilePic(int i) { if (i >= 0 && i < MAXF) fb_pic[i] = 0; }
 API int SL_HaveFacebookDetails(void) { return fb_details; }
 API char* SL_GetFacebookName(void) { return fb_details ? ret(S("fbName", "Pat Doe")) : NULL; }
 API char* SL_GetFacebookID(void) { return fb_details ? ret("100000000000001") : NULL; }
 API char* SL_GetFacebookEmail(void) { return fb_details ? ret(S("fbEmail", "pat@mail.example")) : NULL; }
 API void SL_LoginToFacebook(void) { fb_logged_in = 1; phone_log("facebook login"); }
-API void SL_LogoutOfFacebook(void) { social_boot(); phone_log("facebook logout"); }
+API void SL_LogoutOfFacebook(void) { social_boot(0); phone_log("facebook logout"); }
 API void SL_PostToFacebook(const char* title, const char* url, const char* caption, const char* desc, const char* img, const char* imgLink)
 { if (fb_logged_in) { fb_published = 1; phone_log("facebook post %s", title ? title : ""); } }
 API void SL_PublishImageToFacebook(const char* file)
@@ -79,14 +72,15 @@ API int SL_GetRankMeDialogShowCount(void) { return rate_count; }
 API void SL_ResetRankMeDialogShowCount(void) { rate_count = 0; }
 API void SL_ShowRankMeDialog(void) { rate_count++; phone_log("rate-me dialog shown"); }
 
-/* Game Center: supported and signed in at init; friends from the optional gcFriends setting. */
+/* Game Center: supported and signed in; friends from the optional gcFriends setting. */
 static char gc_ids[MAXF][64], gc_names[MAXF][64], gc_ach[64][128];
 static float gc_prog[64];
 static int gc_count, gc_auth, gc_boards, gc_achs, gc_best[8], gc_submit, gc_ach_result, gc_reset_result, gc_lb_result, gc_items, gc_item_board;
 
-void gc_boot(void) { gc_count = split_pairs(S("gcFriends", ""), gc_ids, gc_names, MAXF); gc_auth = 0; }
+/* The phone's game-network account is signed in. */
+void gc_boot(void) { gc_count = split_pairs(S("gcFriends", ""), gc_ids, gc_names, MAXF); gc_auth = 1; }
 
-API void GCLib_Init(void) { gc_boot(); gc_auth = 1; gc_boards = gc_achs = 0; memset(gc_best, 0, sizeof gc_best); memset(gc_prog, 0, sizeof gc_prog); }
+API void GCLib_Init(void) { gc_boot(); gc_boards = gc_achs = 0; memset(gc_best, 0, sizeof gc_best); memset(gc_prog, 0, sizeof gc_prog); }
 API void GCLib_Shutdown(void) {}
 API int GCLib_CheckSupported(void) { return 1; }
 API int GCLib_GetAuthenticationResult(void) { return gc_auth ? 1 : 4; }   /* SUCCESS / NOTAUTHENTICATED */

@@ -38,14 +38,18 @@ API void SI_GoToAppPurchaseLink(void) { phone_log("store open http://apps.exampl
 /* Screenshots: a request is taken when the game next polls it, as the device takes it at the end of the frame. */
 static char* shot_dir; static char* last_shot; static int shot_requested, shot_count;
 static char* open_url;
+static int mail_result, contacts_result, metrics_on = 1, mot_init, mot_running;
 
 /* The app's home is the data folder; like every app sandbox it holds a Documents folder. */
-void sysinfo_boot(void)
+void sysinfo_boot(int phone)
 {
-	char* docs = data_path("Documents"); mkdir(docs, 0755); free(docs);
+	if (phone) {
+		char* docs = data_path("Documents"); mkdir(docs, 0755); free(docs);
+		free(last_shot); free(shot_dir); last_shot = shot_dir = NULL;
+		shot_requested = mail_result = contacts_result = mot_init = mot_running = 0; metrics_on = 1;
+	}
 	free(open_url); open_url = ret(S("openUrl", ""));
 	if (!*open_url) { free(open_url); open_url = NULL; }
-	free(last_shot); last_shot = NULL; shot_requested = 0;
 }
 
 API void SI_SetScreenshotPath(const char* path) { free(shot_dir); shot_dir = ret(path); }
@@ -63,7 +67,7 @@ API void SI_PutLastScreenshotInAlbum(void)
 {
 	if (!last_shot) return;
 	char name[64]; snprintf(name, sizeof name, "Album/Photo%d.png", shot_count);
-	char* album = data_path("Album"); free(album);
+	char* album = data_path("Album"); mkdir(album, 0755); free(album);
 	char* p = data_path(name); write_blank_png(p, 640, 960); phone_log("album %s", p); free(p);
 }
 API void SI_RemoveLastScreenshot(void) { if (last_shot) remove(last_shot); free(last_shot); last_shot = NULL; }
@@ -76,7 +80,6 @@ API int SI_HaveOpenURLReq(void) { return open_url != NULL; }
 API void SI_AcknowledgeOpenURLReq(void) { free(open_url); open_url = NULL; }
 
 /* Mail composer: the user saves the mail as a draft. Contact picker: the user cancels. */
-static int mail_result, contacts_result;
 API void CL_Init(void) {}
 API void CL_Shutdown(void) {}
 API int CL_IsComposeMailSupported(void) { return 1; }
@@ -93,7 +96,6 @@ API int CL_GetTriggerOpenContactsResult(void) { return contacts_result; }
 API char* CL_GetTriggerOpenContactsValue(void) { return ret(""); }
 API void CL_AcknowledgeTriggerOpenContactsResult(void) { contacts_result = 0; }
 
-static int metrics_on = 1;
 API void MP_StartSession(void) { phone_log("metric session start"); }
 API void MP_RestartSession(void) { phone_log("metric session restart"); }
 API void MP_EndSession(void) { phone_log("metric session end"); }
@@ -108,7 +110,6 @@ API void Log(const char* s) { fprintf(stderr, "%s\n", s ? s : ""); }
 /* Motion: the phone lies still, screen up; it reports the identity attitude once started. */
 typedef struct { float x, y, z; } Vec3;
 typedef struct { float m[16]; } Mat4;
-static int mot_init, mot_running;
 API void MotLib_Init(void) { mot_init = 1; }
 API void MotLib_Shutdown(void) { mot_init = mot_running = 0; }
 API int MotLib_IsAccelSupported(void) { return 1; }

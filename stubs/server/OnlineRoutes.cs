@@ -81,7 +81,14 @@ public static class OnlineRoutes
 		if (a == null) return AccountDoesNotExist;
 		if (a.DeviceId != r["encyptID"]) return InvalidPassword;
 		if (a.Email == null && r["userEmail"] != null && !Store.Data.Accounts.Exists(x => x.Email == r["userEmail"])) a.Email = r["userEmail"];
+		KeepSocialIds(a, r);
 		return "1," + Record(a);
+	}
+
+	static void KeepSocialIds(Account a, Request r)
+	{
+		foreach (string network in new[] { "fb", "gc" })
+			if (!string.IsNullOrEmpty(r[network + "ID"])) a.Social[network] = r[network + "ID"];
 	}
 
 	static string RegisterAccount(Request r, Account _)
@@ -92,7 +99,7 @@ public static class OnlineRoutes
 		if (a != null) return a.DeviceId == r["encyptID"] ? "0,2" : InvalidPassword;
 		if (r["userEmail"] != null && Store.Data.Accounts.Exists(x => x.Email == r["userEmail"])) return "0,5";
 		a = new Account { Id = Store.Data.NextId++, Name = name, Email = r["userEmail"], DeviceId = r["encyptID"], Rank = RankNames[0], RankValue = 1 };
-		if (name.StartsWith("gc_")) a.Social["gc"] = name.Substring(3);
+		KeepSocialIds(a, r);
 		Store.Data.Accounts.Add(a);
 		return "1," + a.Id;
 	}
