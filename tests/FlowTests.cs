@@ -36,6 +36,8 @@ public class FlowTests
 		EngineHost.Tap(320, 480);
 		Until(() => flow.GetGamePhase() == GamePhases.iINTRO, 5);
 		Assert.Equal(54, tower.BrickGetCount());
+		EngineHost.Frame();
+		Assert.Contains(EngineHost.LastScreen, r => r.Text == "ready");
 		Until(() => flow.GetGamePhase() != GamePhases.iINTRO, 40);
 	}
 
@@ -305,18 +307,75 @@ public class FlowTests
 	}
 
 	[Fact]
-	public void GyroOptionSwitchesTheMotionCamera()
+	public void GyroOptionSwitchesTheMotionCameraThatHoldsTheHeadingAgainstTheOrbitDrag()
 	{
 		Play(t => t.SetGameModeClassic());
 		GyroCam gyro = (GyroCam)Camera.main.GetComponent(typeof(GyroCam));
+		MasterCamera cam = (MasterCamera)Camera.main.GetComponent(typeof(MasterCamera));
 		Assert.False(gyro.enabled);
+		// A drag across the sky beside the tower orbits the view.
+		float heading = cam.camDestHeading;
+		EngineHost.Drag(40, 100, 240, 100);
+		EngineHost.Frames(12);
+		Assert.Equal(heading + 200 * 0.3f, cam.camDestHeading, 1);
 		ProfileManager.SetUseGyroCamera(true);
 		EngineHost.Frames(2);
 		Assert.True(gyro.enabled);
 		Assert.True(ProfileManager.GetGyroCameraUsed());
+		heading = cam.camDestHeading;
+		EngineHost.Drag(40, 100, 240, 100);
+		EngineHost.Frames(12);
+		Assert.Equal(heading, cam.camDestHeading);
 		ProfileManager.SetUseGyroCamera(false);
 		EngineHost.Frames(2);
 		Assert.False(gyro.enabled);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void HeightPanelTapShowsAndHidesTheFriendsTower()
+	{
+		Play(t =>
+		{
+			t.SetGameModeClassic();
+			// Zed's entry in the local table is the friend's; the player's own best is Me's.
+			ProfileManager.SubmitScore(EProfileLeaderboard.CLASSIC, "Zed", 25, 3f);
+			ProfileManager.SubmitScore(EProfileLeaderboard.CLASSIC, "Me", 40, 9f);
+		});
+		FriendTower friend = (FriendTower)control.GetComponent(typeof(FriendTower));
+		EngineHost.Tap(20, 20);
+		EngineHost.Frames(3);
+		Assert.True(friend.enabled);
+		Assert.Contains(EngineHost.LastScreen, r => r.Text == "Zed: 25");
+		EngineHost.Tap(20, 20);
+		EngineHost.Frames(3);
+		Assert.False(friend.enabled);
+		Assert.DoesNotContain(EngineHost.LastScreen, r => r.Text == "Zed: 25");
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void ArmedArcadeRewindPutsTheTowerBackInsteadOfEndingTheGame()
+	{
+		Play(t => t.SetGameModeArcade());
+		ArcadeScript arcade = (ArcadeScript)control.GetComponent(typeof(ArcadeScript));
+		// As a placed rewind brick leaves it (ArcadeScript.ApplyBrickPowerUpProperty).
+		arcade.rewindBonuseActivated = true;
+		arcade.rewindBonusBrickID = 5;
+		BrickData brick = tower.newBricks[32];
+		Vector3 before = brick.obj.transform.position;
+		Pull(brick);
+		Carry(5);
+		Until(() => flow.GetGamePhase() == GamePhases.iEXTRACT, 60);
+		Assert.Equal(10, brick.row);
+		Assert.Equal(before, brick.obj.transform.position);
+		Assert.False(arcade.GetRewindPowerUp());
+		Assert.Null(OSDManager.gameOverOSD);
+		Assert.True(arcade.enabled);
+		// Without it the next fall is the end.
+		Pull(brick);
+		Carry(5);
+		Until(() => flow.GetGamePhase() == GamePhases.iDISPLAYGAMERESULT, 200);
 		Assert.Empty(EngineHost.Errors);
 	}
 }

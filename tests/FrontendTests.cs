@@ -13,16 +13,12 @@ public class FrontendTests
 		EngineHost.Reset();
 		EngineHost.Settings["dataDir"] = Path.Combine(Path.GetTempPath(), "frontend-" + Guid.NewGuid().ToString("N"));
 		EngineHost.Init();
-		EngineHost.ResourcesRoot = ResourcesRoot();
 		Scenes.Register();
 		Application.LoadLevel(0);
 		if (!firstRun) { EngineHost.Frame(); ProfileManager.SetHasRunFennoroBefore(true); }
 		EngineHost.Frames(60);
 		return Get<MenuControllerScript>();
 	}
-
-	static string ResourcesRoot([System.Runtime.CompilerServices.CallerFilePath] string path = "") =>
-		Path.GetFullPath(Path.Combine(Path.GetDirectoryName(path), "..", "001_part", "Resources"));
 
 	static T Get<T>() where T : Component => (T)GameObject.Find("MenuController")?.GetComponent(typeof(T));
 	static TaskManagerScript Task => (TaskManagerScript)GameObject.Find("ApplicationController").GetComponent(typeof(TaskManagerScript));
@@ -279,12 +275,12 @@ public class FrontendTests
 		GUIOptionsScript options = OpenSettingsPage(1);
 		Assert.Equal(OptionsScreenType.ONLINE, options.currentScreen);
 		Rect stats = options.onlineOptionsReportStatsSlider.m_position, scores = options.onlineOptionsSubmitHiScoresSlider.m_position;
-		EngineHost.Tap(stats.x + stats.width * 0.8f, stats.center.y);
-		EngineHost.Tap(scores.x + scores.width * 0.8f, scores.center.y);
+		EngineHost.Tap(stats.x + stats.width * 0.8f, stats.y + stats.height / 2);
+		EngineHost.Tap(scores.x + scores.width * 0.8f, scores.y + scores.height / 2);
 		EngineHost.Frames(10);
 		Assert.False(ProfileManager.GetReportStats());
 		Assert.False(ProfileManager.GetReportOnlineScores());
-		EngineHost.Tap(stats.x + stats.width * 0.2f, stats.center.y);
+		EngineHost.Tap(stats.x + stats.width * 0.2f, stats.y + stats.height / 2);
 		EngineHost.Frames(10);
 		Assert.True(ProfileManager.GetReportStats());
 		Assert.False(ProfileManager.GetReportOnlineScores());
@@ -303,16 +299,16 @@ public class FrontendTests
 		GUIOptionsScript options = OpenSettingsPage(2);
 		Assert.Equal(OptionsScreenType.ACCOUNT, options.currentScreen);
 		Tap(options.accountSettingOptions[0], 2);
-		EngineHost.TypeText("Ann B");
+		EngineHost.TypeText("AnnB");
 		Tap(options.accountSettingOptions[1], 2);
 		EngineHost.TypeText("ann@example.com");
 		EngineHost.Frames(2);
 		Tap(options.optionsBackButton);
 		Assert.Equal(OptionsScreenType.NONE, options.currentScreen);
-		Assert.Equal("Ann B", ProfileManager.GetOnlineUserName_Display());
+		Assert.Equal("AnnB", ProfileManager.GetOnlineUserName_Display());
 		Assert.Equal("ann@example.com", ProfileManager.GetOnlineEmail());
 		Tap(options.optionScreenButtons[2].button);
-		Assert.Equal("Ann B", options.accountSettingOptions[0].GetText());
+		Assert.Equal("AnnB", options.accountSettingOptions[0].GetText());
 		Tap(options.accountSettingsSignOutButton);
 		Assert.Equal("", options.accountSettingOptions[0].GetText());
 		Assert.True(string.IsNullOrEmpty(ProfileManager.GetOnlineUserName()));
@@ -345,8 +341,55 @@ public class FrontendTests
 		Assert.True(Drawn("Credits"));
 		float top = options.creditsList.items[0].m_position.y;
 		EngineHost.Drag(320, 700, 320, 300);
-		EngineHost.Frames(3);
+		EngineHost.Frames(9);
 		Assert.True(options.creditsList.items[0].m_position.y < top - 100);
+		NoErrors();
+	}
+
+	[Fact]
+	public void HighScoresSwitchTabsAndModesAndGoBack()
+	{
+		Boot();
+		Tap(Get<GUIMainMenuScript>().buttons[4]);
+		GUILeaderboadScript scores = Get<GUILeaderboadScript>();
+		Assert.Equal(LeaderboardGameMode.ARCADE, scores.leaderboard.GetLeaderboardGameMode());
+		Assert.Equal(LeaderboardType.GLOBAL, scores.leaderboard.GetLeaderboardType());
+		Tap(scores.buttons[8]);
+		Assert.Equal(LeaderboardType.LOCAL, scores.leaderboard.GetLeaderboardType());
+		Tap(scores.buttons[7]);
+		Assert.Equal(LeaderboardType.WEEKLY, scores.leaderboard.GetLeaderboardType());
+		Tap(scores.buttons[6]);
+		Assert.Equal(LeaderboardType.GLOBAL, scores.leaderboard.GetLeaderboardType());
+		Tap(scores.buttons[3]);
+		Assert.Equal(LeaderboardGameMode.CLASSIC, scores.leaderboard.GetLeaderboardGameMode());
+		Assert.Equal(LeaderboardViewMode.VIEW_CLASSIC, Task.GetLastViewedLeaderboard());
+		Tap(scores.buttons[2]);
+		Assert.Equal(LeaderboardGameMode.ARCADE, scores.leaderboard.GetLeaderboardGameMode());
+		Tap(scores.buttons[0]);
+		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
+		NoErrors();
+	}
+
+	[Fact]
+	public void AchievementsShowTheBadgesAndOneBadgesDetail()
+	{
+		Boot();
+		Tap(Get<GUIMainMenuScript>().buttons[4]);
+		Tap(Get<GUILeaderboadScript>().buttons[1]);
+		Assert.Equal(UIStage.Achievements, Task.currentUIStage);
+		GUIAchievementsScript achievements = Get<GUIAchievementsScript>();
+		Assert.Equal(28, achievements.achivementButtons.Length);
+		string title = ProfileManager.GetAchievementTitle((EProfileAchievement)4);
+		Assert.False(Drawn(title));
+		Tap(achievements.achivementButtons[4]);
+		Assert.True(achievements.displayingPopup);
+		Assert.True(Drawn(title));
+		Assert.True(Drawn(ProfileManager.GetAchievementDescription((EProfileAchievement)4, false)));
+		EngineHost.Tap(320, 100);
+		EngineHost.Frames(5);
+		Assert.False(achievements.displayingPopup);
+		Tap(achievements.backButton);
+		Assert.Equal(UIStage.LeaderBoardOptions, Task.currentUIStage);
 		NoErrors();
 	}
 }

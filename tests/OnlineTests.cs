@@ -102,28 +102,12 @@ public class OnlineTests : IDisposable
 	}
 
 	[Fact]
-	public void RegisterThenTakenNameGetsSuggestionsAndTakenEmailIsRefused()
+	public void UnknownAccountAndAccountOnAnotherDeviceAreRefused()
 	{
 		Assert.Equal(OnlineMgrErrorCodes.AccountDoesNotExist, Connect("ann", "ann@mail", "dev-a"));
-		Assert.Equal(OnlineMgrErrorCodes.AccountDoesNotExist, Check("ann", "ann@mail", "dev-a"));
-		Assert.Equal(OnlineMgrErrorCodes.None, Register("ann", "ann@mail", "dev-a"));
-		Assert.Equal(OnlineMgrErrorCodes.None, Connect("ann", "ann@mail", "dev-a"));
-		Assert.True(mgr.GetUserUniqueID() > 0);
-		Assert.Equal("Rookie", mgr.GetUserRank());
-		Assert.Equal(OnlineMgrErrorCodes.AccountAlreadyExists, Check("ann", "ann@mail", "dev-a"));
-
-		NewPhone();
-		Assert.Equal(OnlineMgrErrorCodes.UsernameAlreadyUsed, Check("ann", "bob@mail", "dev-b"));
-		Assert.Equal(3, mgr.GetNumberSuggestedUsernames());
-		Assert.Equal("ann1", mgr.GetSuggestedUsername(0));
-		Assert.Equal(OnlineMgrErrorCodes.EmailAddressAlreadyUsed, Register("bob", "ann@mail", "dev-b"));
-		Assert.Equal(OnlineMgrErrorCodes.None, Register(mgr.GetSuggestedUsername(0), "bob@mail", "dev-b"));
-	}
-
-	[Fact]
-	public void AccountOnAnotherDeviceIsRefused()
-	{
 		SignUp("ann", "ann@mail", "dev-a");
+		Assert.Equal(OnlineMgrErrorCodes.AccountAlreadyExists, Check("ann", "ann@mail", "dev-a"));
+		Assert.Equal(OnlineMgrErrorCodes.AccountAlreadyExists, Register("ann", "ann@mail", "dev-a"));
 		NewPhone();
 		Assert.Equal(OnlineMgrErrorCodes.InvalidPassword, Connect("ann", "ann@mail", "dev-b"));
 		Assert.False(mgr.GetSuccessfullyConneted());
@@ -214,10 +198,13 @@ public class OnlineTests : IDisposable
 	}
 
 	// A phone started as the start does it: scene 0, the task manager's boot, the main menu.
-	TaskManagerScript Boot(string device)
+	TaskManagerScript Boot(string device, string dir = null, string facebookName = "", string facebookEmail = "")
 	{
 		EngineHost.Reset();
-		EngineHost.Settings["dataDir"] = Path.Combine(data, device);
+		EngineHost.Settings["fbName"] = facebookName;
+		EngineHost.Settings["fbEmail"] = facebookEmail;
+		EngineHost.Settings["gcAlias"] = "Ann";
+		EngineHost.Settings["dataDir"] = Path.Combine(data, dir ?? device);
 		EngineHost.Settings["deviceId"] = device;
 		EngineHost.Init();
 		Scenes.Register();
@@ -247,9 +234,47 @@ public class OnlineTests : IDisposable
 		EngineHost.Frames(5);
 	}
 
+	// The online button on a phone whose Game Center name is taken: the registration form, filled from
+	// Facebook, then Register.
+	void RegisterOnTheForm(string device, string facebookName, string facebookEmail)
+	{
+		Boot(device, null, facebookName, facebookEmail);
+		TapDrawn("OK");
+		TapDrawn("Button_Online");
+		Until(() => Shown("This Game Center account"));
+		TapDrawn("OK");
+		TapDrawn("Yes");
+		EngineHost.Frames(30);
+		TapDrawn("Button_register");
+		EngineHost.Frames(120);
+	}
+
+	[Fact]
+	public void RegisteringOnTheFormThenTakenNameGetsSuggestionsAndTakenEmailIsRefused()
+	{
+		lock (Store.Lock)
+			Store.Data.Accounts.Add(new Account { Id = Store.Data.NextId++, Name = "gc_Ann", DeviceId = Auth.Encrypt("dev-gc") });
+		RegisterOnTheForm("dev-a", "ann", "ann@mail");
+		Until(() => mgr.GetSuccessfullyConneted());
+		Assert.Equal(UIStage.MultiPlayerLobby, ((TaskManagerScript)mgr.GetComponent(typeof(TaskManagerScript))).GetUIStage());
+		Assert.Equal(Auth.Encrypt("ann@mail"), Store.FindAccount(mgr.GetUserUniqueID()).Email);
+		Assert.Equal("ann", ProfileManager.GetOnlineUserName());
+
+		RegisterOnTheForm("dev-b", "ann", "bob@mail");
+		Assert.True(Shown("Sorry! That username is already in"));
+		TapDrawn("View");
+		Assert.True(Shown("ann1"));
+
+		RegisterOnTheForm("dev-c", "bob", "ann@mail");
+		Assert.True(Shown("Sorry! That e-mail has already been used"));
+		Assert.False(mgr.GetSuccessfullyConneted());
+	}
+
 	[Fact]
 	public void OnlineButtonLeadsToRegistrationWithoutAccountAndToTheLobbyWithOne()
 	{
+		lock (Store.Lock)
+			Store.Data.Accounts.Add(new Account { Id = Store.Data.NextId++, Name = "gc_Ann", DeviceId = Auth.Encrypt("dev-gc") });
 		TaskManagerScript task = Boot("dev-a");
 		TapDrawn("OK");
 		TapDrawn("Button_Online");
@@ -260,7 +285,10 @@ public class OnlineTests : IDisposable
 		ProfileManager.SetOnlineUserName("ann");
 		ProfileManager.SetOnlineEmail("ann@mail");
 		EngineHost.Quit();
-		task = Boot("dev-a");
+		Directory.CreateDirectory(Path.Combine(data, "restarted"));
+		foreach (string f in Directory.GetFiles(Path.Combine(data, "dev-a")))
+			File.Copy(f, Path.Combine(data, "restarted", Path.GetFileName(f)));
+		task = Boot("dev-a", "restarted");
 		TapDrawn("Button_Online");
 		Until(() => task.GetUIStage() == UIStage.MultiPlayerLobby);
 		Assert.True(mgr.GetSuccessfullyConneted());

@@ -47,10 +47,17 @@ public class PlatformTests : IDisposable
 		return false;
 	}
 
-	// Launches as the game does on resume; the upload is fire and forget, so wait until the server has the posts expected.
-	static List<Request> Launch(int times, int posts)
+	static void Boot()
 	{
-		for (int i = 0; i < times; i++) SysInfoLibPlugin.UpdateRetentionData();
+		Scenes.Register();
+		Application.LoadLevel(Scenes.Boot);
+		EngineHost.Frames(2);
+	}
+
+	// The game counts a launch each time it comes back to the front; the upload is fire and forget, so wait for the posts expected.
+	static List<Request> Resume(int times, int posts)
+	{
+		for (int i = 0; i < times; i++) { EngineHost.Pause(true); EngineHost.Pause(false); }
 		Until(() => Received("submitRetentionData").Count >= posts);
 		return Received("submitRetentionData");
 	}
@@ -58,7 +65,8 @@ public class PlatformTests : IDisposable
 	[Fact]
 	public void RetentionCountsLaunchesInTheFileAndPostsTheHistory()
 	{
-		var posts = Launch(1, 1);
+		Boot();
+		var posts = Resume(1, 1);
 		Assert.True(File.Exists(Path.Combine(data, "Documents", "Retention.bin")));
 		Assert.Single(posts);
 		var first = posts[0].Form;
@@ -71,7 +79,7 @@ public class PlatformTests : IDisposable
 		Assert.False(first.ContainsKey("startDay2"));
 
 		// launches 2 to 4 only count; the 5th of the day posts again, read back from the file
-		posts = Launch(4, 2);
+		posts = Resume(4, 2);
 		Assert.Equal(2, posts.Count);
 		Assert.Equal("5", posts[1]["startCount1"]);
 		Assert.Equal(today, posts[1]["firstRun"]);
@@ -80,13 +88,14 @@ public class PlatformTests : IDisposable
 	[Fact]
 	public void RetentionFileWithBrokenCrcStartsAfresh()
 	{
-		Launch(2, 1);
+		Boot();
+		Resume(2, 1);
 		string file = Path.Combine(data, "Documents", "Retention.bin");
 		byte[] bytes = File.ReadAllBytes(file);
 		bytes[bytes.Length - 1] ^= 0x55;
 		File.WriteAllBytes(file, bytes);
 
-		var posts = Launch(1, 2);
+		var posts = Resume(1, 2);
 		Assert.Equal(2, posts.Count);
 		Assert.Equal("1", posts[1]["startCount1"]);
 	}
@@ -107,7 +116,7 @@ public class PlatformTests : IDisposable
 		FreshCommonUtils();
 		Assert.Equal(line, CommonUtils.FilterStringForProfanity(line));
 
-		new GameObject("ApplicationController").AddComponent(typeof(CommonUtils));
+		Boot();
 		Assert.True(Until(() => CommonUtils.FilterStringForProfanity(line) != line));
 		Assert.Equal("you ****** *****, hello", CommonUtils.FilterStringForProfanity(line));
 		Assert.Single(Received("profanity"));

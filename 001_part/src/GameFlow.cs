@@ -375,6 +375,11 @@ public class GameFlow : MonoBehaviour
 			case GamePhases.iMOVEREPLAY:
 				ReplayMove.cr();
 				break;
+			case GamePhases.iREPLAYSHOULDTOPPLE:
+				// The replayed move brought the tower down; without bricks reaching the ground first
+				// (GroundPlane), its collapse follows once the tower has had time to fall.
+				if (phaseTimer >= settleTime) SetGamePhase_GameOver();
+				break;
 			case GamePhases.iTOPPLE:
 				topple.Topple();
 				if (phaseTimer >= toppleTime) SetGamePhase(GamePhases.iCHECKGAMERESULT);

@@ -65,6 +65,8 @@ public class e : MonoBehaviour
 			pressedOffBrick = false;
 			if (selected != null)
 			{
+				// A press on the selected brick renews its hit (arcade parameters), then grabs it.
+				brickSelect.CheckForCurrentBrick();
 				RaycastHit hit = brickSelect.CheckForCurrentBrick2(BrickBox());
 				if (hit.collider != null)
 				{

@@ -6,7 +6,6 @@ namespace UnityEngine
 	{
 		public float fieldOfView = 60;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000;
 		public bool orthographic;
 		public float orthographicSize = 5;
 		float aspectValue = -1;
@@ -38,13 +37,6 @@ namespace UnityEngine
 			float hh = HalfHeight(orthographic ? 1 : v.z), hw = hh * aspect;
 			if (hh == 0) return new Vector3(0, 0, v.z);
 			return new Vector3((v.x / hw + 1) * 0.5f * Screen.width, (v.y / hh + 1) * 0.5f * Screen.height, v.z);
-		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			float hh = HalfHeight(orthographic ? 1 : position.z), hw = hh * aspect;
-			Vector3 v = new Vector3((position.x / Screen.width * 2 - 1) * hw, (position.y / Screen.height * 2 - 1) * hh, position.z);
-			return transform.position + transform.rotation * v;
 		}
 
 		public Ray ScreenPointToRay(Vector3 position)

@@ -79,6 +79,7 @@ namespace UnityEngine
 			}
 			IntPtr h = Native();
 			if (h == IntPtr.Zero || !NativeLibrary.TryGetExport(h, "NS_SetSetting", out IntPtr fn)) return;
+			SetNative(fn, "", "");	// the phone forgets settings pushed before
 			foreach (var kv in Settings.ToArray()) SetNative(fn, kv.Key, kv.Value ?? "");
 		}
 
@@ -115,7 +116,8 @@ namespace UnityEngine
 		internal static AsyncOperation RequestLoad(string name, bool additive)
 		{
 			foreach (var kv in scenes) if (kv.Value.name == name) return RequestLoad(kv.Key, additive);
-			return RequestLoad(-1, additive);
+			Debug.LogError("Level '" + name + "' couldn't be loaded because it has not been added to the build settings.");
+			return new AsyncOperation { isDone = true };
 		}
 
 		static void DoLoads()
@@ -131,7 +133,6 @@ namespace UnityEngine
 					destroyQueue.RemoveAll(o => o.destroyed);
 				}
 				Application.loadedLevel = index;
-				Application.loadedLevelName = scenes[index].name;
 				building++;
 				try { scenes[index].build(); }
 				catch (Exception e) { Report(e); }
@@ -174,8 +175,8 @@ namespace UnityEngine
 			foreach (Component c in go.comps.ToArray()) KillComponent(c);
 			go.destroyed = true;
 			go.transform.destroyed = true;
-			go.transform.m_parent?.children.Remove(go.transform);
-			objects.Remove(go);
+			if ((object)go.transform.m_parent != null) RemoveRef(go.transform.m_parent.children, go.transform);
+			RemoveRef(objects, go);
 		}
 
 		static void KillComponent(Component c)
@@ -185,8 +186,15 @@ namespace UnityEngine
 			if (on && c is Behaviour b && b.m_enabled) Send(c, "OnDisable");
 			if (c.awoken) Send(c, "OnDestroy");
 			c.destroyed = true;
-			if (!(c is Transform)) c.gameObject.comps.Remove(c);
+			if (!(c is Transform)) RemoveRef(c.gameObject.comps, c);
 			foreach (Coroutine r in routines) if (r.owner == (object)c) r.done = true;
+		}
+
+		// By reference: two destroyed objects compare equal, as in the engine.
+		internal static void RemoveRef<T>(List<T> list, T item) where T : class
+		{
+			int i = list.FindIndex(x => ReferenceEquals(x, item));
+			if (i >= 0) list.RemoveAt(i);
 		}
 
 		// ---- serialised-field rule ----
@@ -210,11 +218,13 @@ namespace UnityEngine
 			}
 		}
 
+		static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
 		internal static Type FindType(string name)
 		{
+			if (typeCache.TryGetValue(name, out Type found)) return found;
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 				foreach (Type t in SafeTypes(a))
-					if ((t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t)) return t;
+					if ((t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t)) return typeCache[name] = t;
 			return null;
 		}
 		static Type[] SafeTypes(Assembly a) { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } }
@@ -341,24 +351,23 @@ namespace UnityEngine
 			Screen.Reset();
 			Application.Reset();
 			Resources.Reset();
-			PlayerPrefs.Reset();
 			RestState.Reset();
 		}
 
 		// ---- input fed by the host: screen pixels, y down ----
 		public static void Tap(float x, float y)
 		{
-			Input.Queue(new InputFrame { touch = Input.MakeTouch(TouchPhase.Began, x, y, 0, 0) });
-			Input.Queue(new InputFrame { touch = Input.MakeTouch(TouchPhase.Ended, x, y, 0, 0) });
+			Input.Queue(new InputFrame { touch = Input.MakeTouch(TouchPhase.Began, x, y) });
+			Input.Queue(new InputFrame { touch = Input.MakeTouch(TouchPhase.Ended, x, y) });
 		}
 
 		public static void Drag(float x1, float y1, float x2, float y2)
 		{
 			const int steps = 8;
-			Input.Queue(new InputFrame { touch = Input.MakeTouch(TouchPhase.Began, x1, y1, 0, 0) });
+			Input.Queue(new InputFrame { touch = Input.MakeTouch(TouchPhase.Began, x1, y1) });
 			for (int i = 1; i <= steps; i++)
-				Input.Queue(new InputFrame { touch = Input.MakeTouch(TouchPhase.Moved, x1 + (x2 - x1) * i / steps, y1 + (y2 - y1) * i / steps, (x2 - x1) / steps, (y2 - y1) / steps) });
-			Input.Queue(new InputFrame { touch = Input.MakeTouch(TouchPhase.Ended, x2, y2, 0, 0) });
+				Input.Queue(new InputFrame { touch = Input.MakeTouch(TouchPhase.Moved, x1 + (x2 - x1) * i / steps, y1 + (y2 - y1) * i / steps) });
+			Input.Queue(new InputFrame { touch = Input.MakeTouch(TouchPhase.Ended, x2, y2) });
 		}
 
 		public static void TypeText(string text) => Input.Queue(new InputFrame { typed = text });

@@ -7,9 +7,7 @@ namespace UnityEngine
 		public GUIElement() { Registry<GUIElement>.Add(this); }
 
 		public virtual Rect GetScreenRect() => new Rect(0, 0, 0, 0);
-		public Rect GetScreenRect(Camera camera) => GetScreenRect();
-		public bool HitTest(Vector3 screenPosition) => GetScreenRect().Contains(screenPosition) && Shown;
-		public bool HitTest(Vector3 screenPosition, Camera camera) => HitTest(screenPosition);
+		public bool HitTest(Vector3 screenPosition, Camera camera) => Shown && GetScreenRect().Contains(screenPosition);
 
 		internal bool Shown => enabled && gameObject.active && gameObject.inScene && !destroyed;
 		internal Vector2 Anchor => new Vector2(transform.position.x * Screen.width, transform.position.y * Screen.height);

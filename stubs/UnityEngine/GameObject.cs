@@ -57,7 +57,6 @@ namespace UnityEngine
 			foreach (Component c in comps) if (c.GetType().Name == type || c.GetType().FullName == type) return c;
 			return null;
 		}
-		public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
 
 		public Component AddComponent(Type componentType)
 		{
@@ -74,7 +73,6 @@ namespace UnityEngine
 			if (t == null) Debug.LogError("AddComponent: no script class named '" + className + "'");
 			return t == null ? null : AddComponent(t);
 		}
-		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
 		public void SendMessage(string methodName, object value = null)
 		{

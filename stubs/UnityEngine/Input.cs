@@ -9,11 +9,7 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; internal set; }
 		public Vector2 position { get; internal set; }
-		public Vector2 deltaPosition { get; internal set; }
-		public float deltaTime { get; internal set; }
-		public int tapCount { get; internal set; }
 		public TouchPhase phase { get; internal set; }
 	}
 
@@ -43,7 +39,6 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition { get; private set; }
 		public static Vector3 acceleration => new Vector3(0, -1, 0);
-		public static string inputString { get; private set; } = "";
 		public static int touchCount => touches.Length;
 		public static Touch GetTouch(int index) => touches[index];
 
@@ -61,8 +56,7 @@ namespace UnityEngine
 
 		internal static Vector2 GuiMouse => new Vector2(mousePosition.x, Screen.height - mousePosition.y);
 
-		internal static Touch MakeTouch(TouchPhase phase, float x, float y, float dx, float dy) =>
-			new Touch { phase = phase, position = new Vector2(x, Screen.height - y), deltaPosition = new Vector2(dx, -dy), deltaTime = EngineHost.Step, tapCount = 1 };
+		internal static Touch MakeTouch(TouchPhase phase, float x, float y) => new Touch { phase = phase, position = new Vector2(x, Screen.height - y) };
 
 		internal static void Queue(InputFrame f) => queue.Enqueue(f);
 
@@ -80,15 +74,14 @@ namespace UnityEngine
 				mouseUp = t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled;
 				mouseHeld = !mouseUp;
 				EventType type = mouseDown ? EventType.MouseDown : mouseUp ? EventType.MouseUp : EventType.MouseDrag;
-				events.Add(new Event(type) { mousePosition = GuiMouse, delta = new Vector2(t.deltaPosition.x, -t.deltaPosition.y), clickCount = 1 });
+				events.Add(new Event(type) { mousePosition = GuiMouse });
 			}
 			else mouseHeld = false;
 			down = f.keyDown; up = f.keyUp;
 			held.Remove(up);
-			if (down != KeyCode.None) { held.Add(down); events.Add(new Event(EventType.KeyDown) { keyCode = down, mousePosition = GuiMouse }); }
-			if (up != KeyCode.None) events.Add(new Event(EventType.KeyUp) { keyCode = up, mousePosition = GuiMouse });
-			inputString = f.typed ?? "";
-			foreach (char c in inputString) events.Add(new Event(EventType.KeyDown) { character = c, keyCode = c == '\b' ? KeyCode.Backspace : KeyCode.None, mousePosition = GuiMouse });
+			if (down != KeyCode.None) { held.Add(down); events.Add(new Event(EventType.KeyDown) { mousePosition = GuiMouse }); }
+			if (up != KeyCode.None) events.Add(new Event(EventType.KeyUp) { mousePosition = GuiMouse });
+			foreach (char c in f.typed ?? "") events.Add(new Event(EventType.KeyDown) { character = c, mousePosition = GuiMouse });
 			if (f.typed != null) iPhoneKeyboard.Typed(f.typed);
 		}
 
@@ -96,7 +89,7 @@ namespace UnityEngine
 		{
 			queue.Clear(); touches = new Touch[0]; held.Clear(); events.Clear();
 			down = up = KeyCode.None; mouseHeld = mouseDown = mouseUp = false;
-			mousePosition = Vector3.zero; inputString = "";
+			mousePosition = Vector3.zero;
 			iPhoneKeyboard.Reset();
 		}
 	}
@@ -111,11 +104,7 @@ namespace UnityEngine
 	{
 		public EventType type;
 		public Vector2 mousePosition;
-		public Vector2 delta;
-		public KeyCode keyCode;
 		public char character;
-		public int button;
-		public int clickCount;
 		public static Event current { get; internal set; }
 		public Event() { }
 		internal Event(EventType type) { this.type = type; }

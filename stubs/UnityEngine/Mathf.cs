@@ -21,7 +21,6 @@ namespace UnityEngine
 		public static float Ceil(float f) => M.Ceiling(f);
 		public static float Round(float f) => M.Round(f);
 		public static int FloorToInt(float f) => (int)M.Floor(f);
-		public static int RoundToInt(float f) => (int)M.Round(f);
 		public static int CeilToInt(float f) => (int)M.Ceiling(f);
 		public static float Min(float a, float b) => a < b ? a : b;
 		public static int Min(int a, int b) => a < b ? a : b;

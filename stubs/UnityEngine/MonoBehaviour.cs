@@ -13,17 +13,15 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Coroutine.Start(this, routine);
 		public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
-		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-		public Coroutine StartCoroutine(string methodName, object value)
+		public Coroutine StartCoroutine(string methodName)
 		{
 			for (Type t = GetType(); t != null; t = t.BaseType)
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (m.Name == methodName && typeof(IEnumerator).IsAssignableFrom(m.ReturnType) && m.GetParameters().Length == (value == null ? 0 : 1))
-						return StartCoroutine((IEnumerator)m.Invoke(this, value == null ? null : new[] { value }));
+					if (m.Name == methodName && typeof(IEnumerator).IsAssignableFrom(m.ReturnType) && m.GetParameters().Length == 0)
+						return StartCoroutine((IEnumerator)m.Invoke(this, null));
 			Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 			return null;
 		}
-		public void StopAllCoroutines() => EngineHost.routines.ForEach(r => { if (r.owner == (object)this) r.done = true; });
 	}
 
 	public class YieldInstruction { }

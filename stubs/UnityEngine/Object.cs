@@ -127,7 +127,6 @@ namespace UnityEngine
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		public Component GetComponent(Type type) => gameObject.GetComponent(type);
 		public Component GetComponent(string type) => gameObject.GetComponent(type);
-		public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
 		public Rigidbody rigidbody => gameObject.rigidbody;
 		public Camera camera => gameObject.camera;
 		public Renderer renderer => gameObject.renderer;

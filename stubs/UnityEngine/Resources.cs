@@ -40,7 +40,7 @@ namespace UnityEngine
 			{
 				case ".png": case ".jpg": case ".jpeg": case ".tga": case ".psd":
 					var t = new Texture2D(0, 0); t.LoadImage(File.ReadAllBytes(file)); o = t; break;
-				case ".wav": case ".mp3": case ".ogg": case ".aif": case ".aiff": o = new AudioClip(); break;
+				case ".wav": case ".mp3": case ".ogg": case ".aif": case ".aiff": o = new AudioClip { length = WavLength(File.ReadAllBytes(file)) }; break;
 				case ".ttf": case ".otf": case ".fontsettings": o = new Font(); break;
 				case ".mat": o = new Material(); break;
 				case ".physicmaterial": o = new PhysicMaterial(); break;
@@ -68,6 +68,16 @@ namespace UnityEngine
 			return go;
 		}
 
+		// Seconds of sound in a PCM WAV file (data size / bytes per second); 0 if it is no WAV.
+		static float WavLength(byte[] d)
+		{
+			if (d.Length < 44 || Encoding.ASCII.GetString(d, 0, 4) != "RIFF") return 0;
+			int rate = BitConverter.ToInt32(d, 28);
+			for (int i = 12, n; i + 8 <= d.Length && (n = BitConverter.ToInt32(d, i + 4)) >= 0; i += 8 + n)
+				if (Encoding.ASCII.GetString(d, i, 4) == "data") return rate > 0 ? (float)n / rate : 0;
+			return 0;
+		}
+
 		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true };
 
 		internal static void Reset() => cache.Clear();
@@ -90,7 +100,6 @@ namespace UnityEngine
 
 		public void SetPixels(Color[] colors) => SetPixels(colors, 0);
 		public void SetPixels(Color[] colors, int miplevel) { if (miplevel == 0) pixels = (Color[])colors.Clone(); }
-		public Color[] GetPixels() => pixels != null ? (Color[])pixels.Clone() : Enumerable.Repeat(Color.white, w * h).ToArray();
 		public void Apply() { }
 		public void Compress(bool highQuality) { }
 
@@ -117,7 +126,7 @@ namespace UnityEngine
 
 	public sealed class AudioClip : Object
 	{
-		public float length => 1;
+		public float length { get; internal set; }
 	}
 
 	public sealed class Font : Object
@@ -161,17 +170,19 @@ namespace UnityEngine
 
 	public class PhysicMaterial : Object
 	{
-		public float dynamicFriction = 0.6f, staticFriction = 0.6f, bounciness;
-		public PhysicMaterial() { }
-		public PhysicMaterial(string name) { this.name = name; }
+		public float dynamicFriction = 0.6f, staticFriction = 0.6f;
 	}
 
+	// The mesh keeps its own copies of the arrays, as the engine does (later edits of the caller's array don't reach it).
 	public sealed class Mesh : Object
 	{
-		public Vector3[] vertices { get; set; } = new Vector3[0];
-		public Vector2[] uv { get; set; } = new Vector2[0];
-		public int[] triangles { get; set; } = new int[0];
-		public int vertexCount => vertices.Length;
+		Vector3[] v = new Vector3[0];
+		Vector2[] t = new Vector2[0];
+		int[] tri = new int[0];
+		public Vector3[] vertices { get => (Vector3[])v.Clone(); set => v = (Vector3[])value?.Clone() ?? new Vector3[0]; }
+		public Vector2[] uv { get => (Vector2[])t.Clone(); set => t = (Vector2[])value?.Clone() ?? new Vector2[0]; }
+		public int[] triangles { get => (int[])tri.Clone(); set => tri = (int[])value?.Clone() ?? new int[0]; }
+		public int vertexCount => v.Length;
 		public void RecalculateBounds() { }
 	}
 }

@@ -13,9 +13,7 @@ namespace UnityEngine
 		internal Transform() { }
 
 		public Vector3 localPosition { get => lp; set => lp = value; }
-		public Quaternion localRotation { get => lr; set => lr = value; }
 		public Vector3 localScale { get => ls; set => ls = value; }
-		public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
 
 		// Setting the parent keeps the world pose, as the engine does.
 		public Transform parent
@@ -26,7 +24,7 @@ namespace UnityEngine
 				for (Transform p = value; (object)p != null; p = p.m_parent) if ((object)p == this) return;
 				Vector3 pos = position, s = lossyScale;
 				Quaternion rot = rotation;
-				m_parent?.children.Remove(this);
+				if ((object)m_parent != null) EngineHost.RemoveRef(m_parent.children, this);
 				m_parent = value;
 				value?.children.Add(this);
 				position = pos; rotation = rot;
@@ -62,7 +60,5 @@ namespace UnityEngine
 
 		public Vector3 TransformPoint(Vector3 position) => localToWorldMatrix.MultiplyPoint3x4(position);
 		public Vector3 InverseTransformPoint(Vector3 position) => worldToLocalMatrix.MultiplyPoint3x4(position);
-		public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-		public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
 	}
 }

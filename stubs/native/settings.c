@@ -23,9 +23,11 @@ const char* S(const char* key, const char* def)
 	return e && *e ? e : def;
 }
 
-/* Setting a key boots the part of the phone it configures afresh; a data folder is a whole new phone. */
+/* Setting a key boots the part of the phone it configures afresh; a data folder is a whole new phone.
+   An empty key forgets every setting pushed before. */
 API void NS_SetSetting(const char* key, const char* value)
 {
+	if (!key || !*key) { while (nset) { nset--; free(keys[nset]); free(vals[nset]); } return; }
 	int i = 0;
 	while (i < nset && strcmp(keys[i], key)) i++;
 	if (i == nset) { if (nset == 64) return; keys[nset++] = strdup(key); } else free(vals[i]);
