@@ -67,17 +67,15 @@ public class AudioTests
 	}
 
 	[Fact]
-	public void MusicStartsAtTheSavedVolumeAndFollowsTheSlider()
+	public void MusicStartsOnTheMainMenuAtTheSavedVolumeAndFollowsTheSlider()
 	{
 		ProfileTests.Begin();
 		ProfileManager.SetPrefAudioVolume(60);
-		ProfileTests.Restart();
-		AudioManager.LoadMusic();
-		EngineHost.Frame();
+		ProfileTests.Restart();								// the game starts again and reaches the main menu
 		AudioSource music = Private<AudioSource>("ambientPlayer");
 		Assert.True(music.isPlaying);
-		Assert.Equal(60 * 0.25f * 0.01f, music.volume, 3);	// main menu: a quarter of the music volume
-		ProfileManager.SetPrefAudioVolume(20);
+		Assert.Equal(60 * 0.25f * 0.01f, music.volume, 3);	// in the menus: a quarter of the music volume
+		ProfileManager.SetPrefAudioVolume(20);				// what the slider does
 		EngineHost.Frame();
 		Assert.Equal(20 * 0.25f * 0.01f, music.volume, 3);
 		Assert.Empty(EngineHost.Errors);

@@ -372,10 +372,17 @@ public class FlowTests
 		Assert.False(arcade.GetRewindPowerUp());
 		Assert.Null(OSDManager.gameOverOSD);
 		Assert.True(arcade.enabled);
-		// Without it the next fall is the end.
+		// Without it the next fall is the end; "Play again" starts a new round.
 		Pull(brick);
 		Carry(5);
 		Until(() => flow.GetGamePhase() == GamePhases.iDISPLAYGAMERESULT, 200);
+		TapDrawn("PlayAgain");
+		Assert.Null(OSDManager.gameOverOSD);
+		Until(() => flow.GetGamePhase() == GamePhases.iEXTRACT, 40);
+		Assert.True(arcade.enabled);
+		Assert.Equal(0, arcade.GetPlayerScore());
+		Assert.Equal("2:00", GameFlow.gameTimer.GetString());
+		Assert.Equal(Physics.gravity, new Vector3(0, -9.81f, 0));
 		Assert.Empty(EngineHost.Errors);
 	}
 }

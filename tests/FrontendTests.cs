@@ -14,7 +14,7 @@ public class FrontendTests
 		EngineHost.Settings["dataDir"] = Path.Combine(Path.GetTempPath(), "frontend-" + Guid.NewGuid().ToString("N"));
 		EngineHost.Init();
 		Scenes.Register();
-		Application.LoadLevel(0);
+		Application.LoadLevel(Scenes.Boot);
 		if (!firstRun) { EngineHost.Frame(); ProfileManager.SetHasRunFennoroBefore(true); }
 		EngineHost.Frames(60);
 		return Get<MenuControllerScript>();
@@ -390,6 +390,23 @@ public class FrontendTests
 		Assert.False(achievements.displayingPopup);
 		Tap(achievements.backButton);
 		Assert.Equal(UIStage.LeaderBoardOptions, Task.currentUIStage);
+		NoErrors();
+	}
+
+	[Fact]
+	public void LaunchScreenShowsTheLogoThenTheMainMenuWithNothingToGoBackTo()
+	{
+		MenuControllerScript menu = Boot();
+		Get<GUIMainMenuScript>().EndScene();
+		menu.NavigateToUIStage(UIStage.Launch);
+		EngineHost.Frames(2);
+		Assert.NotNull(Get<GUILaunchScript>());
+		Assert.True(Drawn("Fennoro_logoFE") && !Drawn("Button_Classic"));
+		EngineHost.Frames(40);
+		Assert.Null(Get<GUILaunchScript>());
+		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
+		Assert.Equal(UIStage.Invalid, Task.PopUIStage());
+		Assert.True(Drawn("Button_Classic"));
 		NoErrors();
 	}
 }

@@ -21,6 +21,7 @@ public class OnlineCallbackLog : MonoBehaviour
 public class OnlineTests : IDisposable
 {
 	readonly string data = Path.Combine(Path.GetTempPath(), "online-" + Guid.NewGuid().ToString("N"));
+	readonly Dictionary<string, string> settings = new Dictionary<string, string>(EngineHost.Settings);
 	OnlineMultiplayerManagerScript mgr;
 	OnlineCallbackLog log;
 
@@ -43,6 +44,7 @@ public class OnlineTests : IDisposable
 		OnlineRoutes.Maintenance = false;
 		Auth.ProtocolVersion = "2.2";
 		EngineHost.Reset();
+		EngineHost.Settings = settings;
 		if (Directory.Exists(data)) Directory.Delete(data, true);
 	}
 
@@ -338,7 +340,13 @@ public class OnlineTests : IDisposable
 		GameFlow flow = StartGame(task);
 		TowerSetUp tower = (TowerSetUp)flow.GetComponent(typeof(TowerSetUp));
 		mgr.userOnlineGames.m_currentGameMessage = "ICON:2";
+		OnlineRoutes.Maintenance = true;
 		Move(tower, 32, 0);
+		Until(() => mgr.GetError() == OnlineMgrErrorCodes.ServerDownForMaintenance);
+		EngineHost.Frames(2);
+		Assert.Equal(OnlineMgrState.WaitCreateGameCompleted, mgr.onlineCurrentState);
+		OnlineRoutes.Maintenance = false;
+		TapDrawn("Continue");
 		Until(() => task.GetUIStage() == UIStage.MultiPlayerLobby && !mgr.IsUpdatingGames());
 		Assert.Equal(OnlineMgrState.Offline, mgr.onlineCurrentState);
 		Assert.Equal(1, mgr.GetNumberGamesWaitingTheirTurn());
@@ -362,6 +370,7 @@ public class OnlineTests : IDisposable
 		Until(() => GameFlow.gamePhase == GamePhases.iEXTRACT);
 		tower = (TowerSetUp)GameObject.Find("GameControlObj").GetComponent(typeof(TowerSetUp));
 		Assert.Equal(18, tower.newBricks[32].row);
+		EngineHost.Frames(60);
 		Move(tower, 29, 0);
 		Until(() => task.GetUIStage() == UIStage.MultiPlayerLobby && !mgr.IsUpdatingGames());
 		Assert.Equal(1, mgr.GetNumberGamesWaitingTheirTurn());

@@ -33,6 +33,7 @@ public class PlatformTests : IDisposable
 		GameServerHost.Stop();
 		EngineHost.Reset();
 		EngineHost.Settings = settings;
+		for (int i = 0; i < utils.Length; i++) UtilsField(utilsFields[i]).SetValue(null, utils[i]);
 		if (Directory.Exists(data)) Directory.Delete(data, true);
 	}
 
@@ -49,6 +50,7 @@ public class PlatformTests : IDisposable
 
 	static void Boot()
 	{
+		FreshCommonUtils();
 		Scenes.Register();
 		Application.LoadLevel(Scenes.Boot);
 		EngineHost.Frames(2);
@@ -100,13 +102,16 @@ public class PlatformTests : IDisposable
 		Assert.Equal("1", posts[1]["startCount1"]);
 	}
 
-	// CommonUtils keeps its list in statics for the whole process: put them back as at a fresh launch.
+	// CommonUtils keeps its list and the path of its cached copy in statics for the whole process: a test starts them as at a fresh
+	// launch and gives them back as it found them, so later tests don't use a deleted data folder.
+	static readonly string[] utilsFields = { "pProfanityFilterGrabberWWW", "aProfanityList", "iProfanityListItems", "bHaveProfanityList", "bProfanityListOutDated", "sProfanityFile" };
+	static FieldInfo UtilsField(string name) => typeof(CommonUtils).GetField(name, BindingFlags.NonPublic | BindingFlags.Static);
+	readonly object[] utils = utilsFields.Select(f => UtilsField(f).GetValue(null)).ToArray();
+
 	static void FreshCommonUtils()
 	{
-		void Set(string field, object value) => typeof(CommonUtils).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
-		Set("pProfanityFilterGrabberWWW", null); Set("aProfanityList", null); Set("iProfanityListItems", 0);
-		Set("bHaveProfanityList", false); Set("bProfanityListOutDated", false);
-		Set("sProfanityFile", System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/Documents/Profanity");
+		object[] fresh = { null, null, 0, false, false, System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/Documents/Profanity" };
+		for (int i = 0; i < fresh.Length; i++) UtilsField(utilsFields[i]).SetValue(null, fresh[i]);
 	}
 
 	[Fact]

@@ -7,12 +7,14 @@ using Xunit;
 
 public class ProfileTests
 {
+	internal static string NewDir() => Path.Combine(Path.GetTempPath(), "profile-" + Guid.NewGuid().ToString("N"));
+
 	// A clean world whose persistent data lives in a new temp folder, with the boot object's managers
-	// (TaskManagerScript kept disabled so its boot sequence does not run).
-	internal static GameObject Begin(string dataDir = null)
+	// (TaskManagerScript kept disabled so its boot sequence does not run) and the game's sound table.
+	internal static void Begin()
 	{
 		EngineHost.Reset();
-		EngineHost.Settings["dataDir"] = dataDir ?? Path.Combine(Path.GetTempPath(), "profile-" + Guid.NewGuid().ToString("N"));
+		EngineHost.Settings["dataDir"] = NewDir();
 		EngineHost.Init();
 		GameObject app = new GameObject("ApplicationController");
 		TaskManagerScript task = (TaskManagerScript)app.AddComponent(typeof(TaskManagerScript));
@@ -22,33 +24,56 @@ public class ProfileTests
 		AudioManager.LoadGameAudio();
 		StatLog.Setup();
 		StatLog.SetupInGame();
-		return app;
 	}
 
-	// Quits as the phone would (TaskManagerScript.OnApplicationQuit saves the profile), then starts again
-	// on a copy of the data folder, so everything comes from the saved file.
-	internal static GameObject Restart()
+	// Starts the game as the phone does (scene 0) and runs to the main menu (first-run hint already seen).
+	internal static void Boot(string dataDir)
+	{
+		EngineHost.Reset();
+		EngineHost.Settings["dataDir"] = dataDir;
+		EngineHost.Init();
+		Scenes.Register();
+		Application.LoadLevel(Scenes.Boot);
+		EngineHost.Frame();
+		ProfileManager.SetHasRunFennoroBefore(true);
+		EngineHost.Frames(60);
+	}
+
+	// Quits as the phone would (TaskManagerScript.OnApplicationQuit saves the profile), then starts the game
+	// again on a copy of the data folder, so everything comes from the saved file.
+	internal static void Restart()
 	{
 		EngineHost.Quit();
 		string from = EngineHost.Settings["dataDir"], to = from + "-restart";
 		Directory.CreateDirectory(to);
 		foreach (string f in Directory.GetFiles(from))
 			File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
-		return Begin(to);
+		Boot(to);
 	}
+
+	static T Menu<T>() where T : Component => (T)GameObject.Find("MenuController").GetComponent(typeof(T));
+
+	static void Tap(UIObject widget)
+	{
+		EngineHost.Tap(widget.m_position.x + widget.m_position.width / 2, widget.m_position.y + widget.m_position.height / 2);
+		EngineHost.Frames(60);
+	}
+
+	static bool Drawn(string text) => EngineHost.LastScreen.Any(r => r.Text == text);
 
 	[Fact]
 	public void CoinsAndBoostsBoughtInTheShopSurviveARestart()
 	{
-		Begin();
-		ProfileManager.SetPowerupLevel((int)EPowerUp.REWINDER - 1, 1);
+		Boot(NewDir());
+		ProfileManager.SetPowerupLevel((int)EPowerUp.REWINDER - 1, 1);		// what the shop saves on leaving
 		ProfileManager.SetPowerupLevel((int)EPowerUp.LAYERMULTIPLIER - 1, 2);
-		ProfileManager.SetCurrency(ProfileManager.GetCurrency() + 175);
+		ProfileManager.SetCurrency(175);
 		Restart();
 		Assert.Equal(175, ProfileManager.GetCurrency());
 		Assert.Equal(1, ProfileManager.GetPowerupLevel((int)EPowerUp.REWINDER - 1));
 		Assert.Equal(2, ProfileManager.GetPowerupLevel((int)EPowerUp.LAYERMULTIPLIER - 1));
 		Assert.Equal(0, ProfileManager.GetPowerupLevel((int)EPowerUp.TIMEBOOST - 1));
+		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -95,20 +120,25 @@ public class ProfileTests
 	}
 
 	[Fact]
-	public void ACollapseMilestoneLoggedByStatLogShowsItsBadgeAsEarned()
+	public void ACollapseMilestoneLoggedByStatLogShowsAsEarnedOnTheAchievementsGrid()
 	{
-		Begin();
+		Boot(NewDir());
+		StatLog.SetupInGame();
 		ProfileManager.SetTrackerValue(EProfileTrackers.COLLAPSED_TOWER_X_TIMES, 14);
-		StatLog.LogStat(EStatItem.COLLAPSED_TOWER, 0);
-		EngineHost.Frames(3);		// the popup shows
-		Assert.Empty(EngineHost.Errors);
+		StatLog.LogStat(EStatItem.COLLAPSED_TOWER, 0);		// the 15th collapse
 		Assert.Equal(1, ProfileManager.GetAchievementProgress(EProfileAchievement.COLLAPSED_THE_TOWER_X_TIMES));
-		Assert.True(ProfileManager.GetAchievementProgress((EProfileAchievement)0) > 0);	// the grid's test for badge 0
-		Assert.Equal("Lumberjack", ProfileManager.GetAchievementTitle((EProfileAchievement)0));
-		Assert.Equal("You collapsed the tower 15 times.", ProfileManager.GetAchievementDescription((EProfileAchievement)0, true));
-		Assert.True(ProfileManager.RecentlyGotAchievement());
+		EngineHost.Frames(150);							// the popup shows and goes
+		Tap(Menu<GUIMainMenuScript>().buttons[4]);
+		Tap(Menu<GUILeaderboadScript>().buttons[1]);
+		GUIAchievementsScript grid = Menu<GUIAchievementsScript>();
+		Assert.True(grid.achivementAcquired[0]);
+		Assert.False(grid.achivementAcquired[1]);
+		Tap(grid.achivementButtons[0]);
+		Assert.True(Drawn("Lumberjack"));
+		Assert.True(Drawn("You collapsed the tower 15 times."));
 		for (int i = 0; i < 28; i++)
-			Assert.True(Resources.Load(ProfileManager.GetAchievementResourceName((EProfileAchievement)i), typeof(Texture2D)) != null, "badge " + i);
+			Assert.True(grid.achievement_texture[i] != null, "badge " + i);
+		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -127,12 +157,26 @@ public class ProfileTests
 	}
 
 	[Fact]
-	public void AnAccountNameOfSpacesComesBackEmpty()
+	public void AnAccountNameTypedAsSpacesComesBackEmptyAfterARestart()
 	{
-		Begin();
-		ProfileManager.SetOnlineUserName(ProfileManager.SanitiseOnlineUserName("     "));	// what the account screen stores
+		Boot(NewDir());
+		GUIOptionsScript options = AccountPage();
+		Tap(options.accountSettingOptions[0]);
+		EngineHost.TypeText("     ");
+		EngineHost.Frames(2);
+		Tap(options.optionsBackButton);
 		Restart();
+		Assert.Equal(string.Empty, AccountPage().accountSettingOptions[0].GetText());
 		Assert.Equal(string.Empty, ProfileManager.GetOnlineUserName_Display());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	static GUIOptionsScript AccountPage()
+	{
+		Tap(Menu<GUIMainMenuScript>().buttons[5]);
+		GUIOptionsScript options = Menu<GUIOptionsScript>();
+		Tap(options.optionScreenButtons[2].button);
+		return options;
 	}
 
 	[Fact]

@@ -41,6 +41,7 @@ public class GameFlow : MonoBehaviour
 	public bool gameOverStarted;
 	public bool gameOverShown;
 	public float phaseTimer;
+	public int introFrame;
 
 	public virtual void Awake()
 	{
@@ -88,9 +89,12 @@ public class GameFlow : MonoBehaviour
 		// The arcade colours and boosts exist before the bricks are laid, which are skinned from them.
 		if (taskMgr.GetGameModeArcade()) arcadeScript.GenerateBrickProperties();
 		SetGamePhase(GamePhases.iINTRO);
+		introFrame = Time.frameCount;
 		intro.enabled = true;
 		intro.Sstart(IsResumingOnline());
 		brickSelect.CreateTouchColliders();
+		// Enabled now, so its Start (which clears the selection) runs before any replay selects.
+		brickSelect.enabled = true;
 		if (taskMgr.GetGameModeArcade())
 			arcadeScript.StartArcade();
 		else if (taskMgr.GetGameModePassNPlay())
@@ -221,6 +225,7 @@ public class GameFlow : MonoBehaviour
 		gameOverStarted = gameOverShown = false;
 		AddTutorial();
 		SetGamePhase(GamePhases.iINTRO);
+		introFrame = Time.frameCount;
 		intro.enabled = true;
 		intro.Sstart(false);
 	}
@@ -348,7 +353,9 @@ public class GameFlow : MonoBehaviour
 		switch (gamePhase)
 		{
 			case GamePhases.iINTRO:
-				if (intro.enabled) intro.Process();
+				// From the next frame, once the scene's components have started (BrickSelect's Start
+				// clears the selection a replay makes).
+				if (intro.enabled && Time.frameCount > introFrame) intro.Process();
 				break;
 			case GamePhases.iMESSAGE:
 				if (inputMgr.InpMgr_GetTouchReleased(0))

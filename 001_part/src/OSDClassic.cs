@@ -687,7 +687,7 @@ public class OSDClassic : MonoBehaviour
             {   // hide any received message
                 if (pMessengerSmileyReceivedImage)
                     pMessengerSmileyReceivedImage = null;
-                if (this.pMessengerSmileyReceivedElement != null && this.pMessengerSmileyReceivedElement.go)
+                if (this.pMessengerSmileyReceivedElement != null)
                 {
                     pMessengerSmileyReceivedElement.go.active = false;
                     Destroy(pMessengerSmileyReceivedElement.go);

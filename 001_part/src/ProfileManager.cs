@@ -99,7 +99,7 @@ public static class ProfileManager
 		{ "Leave 10 layers standing on just their centre block in a classic game.", "You left 10 layers standing on just their centre block." },
 		{ "Match the colours of 3 layers in an arcade game.", "You matched the colours of 3 layers in an arcade game." } };
 
-	static void P()
+	static void Load()
 	{
 		string path = GetPersistentPath();
 		if (loadedFrom == path)
@@ -213,7 +213,7 @@ public static class ProfileManager
 
 	static void Save()
 	{
-		P();
+		Load();
 		Directory.CreateDirectory(loadedFrom);
 		string file = loadedFrom + FILE_NAME;
 		using (BinaryWriter w = new BinaryWriter(File.Create(file + ".tmp")))
@@ -263,50 +263,52 @@ public static class ProfileManager
 
 	// ---- preferences and flags
 
-	public static float GetPrefSFXVolume() { P(); return sfxVolume; }
-	public static void SetPrefSFXVolume(float volume) { P(); sfxVolume = volume; }
-	public static float GetPrefAudioVolume() { P(); return musicVolume; }
-	public static void SetPrefAudioVolume(float volume) { P(); musicVolume = volume; }
-	public static int GetPrefDefaultEnvironment() { P(); return defaultEnvironment; }
-	public static bool GetUseGyroCamera() { P(); return useGyro; }
-	public static void SetUseGyroCamera(bool use) { P(); useGyro = use; }
-	public static bool GetGyroCameraUsed() { P(); return gyroUsed; }
-	public static void SetGyroCameraUsed(bool used) { P(); gyroUsed = used; }
-	public static bool GetReportStats() { P(); return reportStats; }
-	public static void SetReportStats(bool flag) { P(); reportStats = flag; }
-	public static bool GetReportOnlineScores() { P(); return reportOnlineScores; }
-	public static void SetReportOnlineScores(bool flag) { P(); reportOnlineScores = flag; }
-	public static void SetShowTutorial(bool flag) { P(); showTutorial = flag; }
-	public static bool GetCompletedTutorial() { P(); return completedTutorial; }
-	public static void SetCompletedTutorial(bool flag) { P(); completedTutorial = flag; }
-	public static bool GetSeenCautionLink() { P(); return seenCautionLink; }
-	public static void SetSeenCautionLink(bool flag) { P(); seenCautionLink = flag; }
-	public static bool GetHasRunFennoroBefore() { P(); return hasRunBefore; }
-	public static void SetHasRunFennoroBefore(bool flag) { P(); hasRunBefore = flag; }
-	public static bool GetUsedOnline() { P(); return usedOnline; }
-	public static void SetUsedOnline(bool flag) { P(); usedOnline = flag; }
-	public static void SetEmailMessageDisplayed(bool flag) { P(); emailMessageDisplayed = flag; }
-	public static bool GetRemindedAboutRematch() { P(); return remindedAboutRematch; }
+	public static float GetPrefSFXVolume() { Load(); return sfxVolume; }
+	public static void SetPrefSFXVolume(float volume) { Load(); sfxVolume = volume; }
+	public static float GetPrefAudioVolume() { Load(); return musicVolume; }
+	public static void SetPrefAudioVolume(float volume) { Load(); musicVolume = volume; }
+	public static int GetPrefDefaultEnvironment() { Load(); return defaultEnvironment; }
+	public static bool GetUseGyroCamera() { Load(); return useGyro; }
+	public static void SetUseGyroCamera(bool use) { Load(); useGyro = use; }
+	public static bool GetGyroCameraUsed() { Load(); return gyroUsed; }
+	public static void SetGyroCameraUsed(bool used) { Load(); gyroUsed = used; }
+	public static bool GetReportStats() { Load(); return reportStats; }
+	public static void SetReportStats(bool flag) { Load(); reportStats = flag; }
+	public static bool GetReportOnlineScores() { Load(); return reportOnlineScores; }
+	public static void SetReportOnlineScores(bool flag) { Load(); reportOnlineScores = flag; }
+	public static void SetShowTutorial(bool flag) { Load(); showTutorial = flag; }
+	public static bool GetCompletedTutorial() { Load(); return completedTutorial; }
+	public static void SetCompletedTutorial(bool flag) { Load(); completedTutorial = flag; }
+	public static bool GetSeenCautionLink() { Load(); return seenCautionLink; }
+	public static void SetSeenCautionLink(bool flag) { Load(); seenCautionLink = flag; }
+	public static bool GetHasRunFennoroBefore() { Load(); return hasRunBefore; }
+	public static void SetHasRunFennoroBefore(bool flag) { Load(); hasRunBefore = flag; }
+	public static bool GetUsedOnline() { Load(); return usedOnline; }
+	public static void SetUsedOnline(bool flag) { Load(); usedOnline = flag; }
+	public static bool GetEmailMessageDisplayed() { Load(); return emailMessageDisplayed; }
+	public static void SetEmailMessageDisplayed(bool flag) { Load(); emailMessageDisplayed = flag; }
+	public static bool GetRemindedAboutRematch() { Load(); return remindedAboutRematch; }
+	public static void SetRemindedAboutRematch(bool flag) { Load(); remindedAboutRematch = flag; }
 
 	// ---- coins, boosts, trackers, unlockables
 
-	public static int GetCurrency() { P(); return currency; }
-	public static void SetCurrency(int coins) { P(); currency = coins; }
+	public static int GetCurrency() { Load(); return currency; }
+	public static void SetCurrency(int coins) { Load(); currency = coins; }
 
 	/// <summary>The slot is zero-based: (int)EPowerUp.X - 1.</summary>
-	public static int GetPowerupLevel(int powerup) { P(); return boosts[powerup]; }
-	public static void SetPowerupLevel(int powerup, int level) { P(); boosts[powerup] = level; }
+	public static int GetPowerupLevel(int powerup) { Load(); return boosts[powerup]; }
+	public static void SetPowerupLevel(int powerup, int level) { Load(); boosts[powerup] = level; }
 
-	public static int GetTrackerValue(EProfileTrackers tracker) { P(); return trackers[(int)tracker]; }
-	public static void SetTrackerValue(EProfileTrackers tracker, int value) { P(); trackers[(int)tracker] = value; }
+	public static int GetTrackerValue(EProfileTrackers tracker) { Load(); return trackers[(int)tracker]; }
+	public static void SetTrackerValue(EProfileTrackers tracker, int value) { Load(); trackers[(int)tracker] = value; }
 
-	public static bool IsItemUnlocked(int itemID) { P(); return itemID >= 0 && itemID < unlocked.Length && unlocked[itemID]; }
-	public static void SetItemUnlocked(int itemID, bool isUnlocked) { P(); if (itemID >= 0 && itemID < unlocked.Length) unlocked[itemID] = isUnlocked; }
+	public static bool IsItemUnlocked(int itemID) { Load(); return itemID >= 0 && itemID < unlocked.Length && unlocked[itemID]; }
+	public static void SetItemUnlocked(int itemID, bool isUnlocked) { Load(); if (itemID >= 0 && itemID < unlocked.Length) unlocked[itemID] = isUnlocked; }
 
 	// ---- achievements
 
-	public static int GetAchievementProgress(EProfileAchievement id) { P(); return achievements[(int)id]; }
-	public static void SetAchievementProgress(EProfileAchievement id, int progress) { P(); achievements[(int)id] = progress; }
+	public static int GetAchievementProgress(EProfileAchievement id) { Load(); return achievements[(int)id]; }
+	public static void SetAchievementProgress(EProfileAchievement id, int progress) { Load(); achievements[(int)id] = progress; }
 
 	public static string GetAchievementTitle(EProfileAchievement id)
 	{
@@ -325,19 +327,19 @@ public static class ProfileManager
 
 	// ---- notices
 
-	public static bool RecentlyGotHighScore() { P(); return recentHighScore; }
-	public static bool RecentlyGotAchievement() { P(); return recentAchievement; }
-	public static void ClearRecentlyGotHighScore() { P(); recentHighScore = false; }
-	public static void ClearRecentlyGotAchievement() { P(); recentAchievement = false; }
-	public static float GetRecentHighScoreNotificationTime() { P(); return highScoreTimer; }
-	public static float GetRecentAchievementNotificationTime() { P(); return achievementTimer; }
+	public static bool RecentlyGotHighScore() { Load(); return recentHighScore; }
+	public static bool RecentlyGotAchievement() { Load(); return recentAchievement; }
+	public static void ClearRecentlyGotHighScore() { Load(); recentHighScore = false; }
+	public static void ClearRecentlyGotAchievement() { Load(); recentAchievement = false; }
+	public static float GetRecentHighScoreNotificationTime() { Load(); return highScoreTimer; }
+	public static float GetRecentAchievementNotificationTime() { Load(); return achievementTimer; }
 
 	/// <summary>
 	/// Either notice restarts both timers: the menus stop the pulse once either timer has run out.
 	/// </summary>
 	public static void SetRecentlyGotAchievement(bool flag)
 	{
-		P();
+		Load();
 		recentAchievement = flag;
 		if (flag)
 			highScoreTimer = achievementTimer = NOTIFICATION_TIME;
@@ -345,22 +347,22 @@ public static class ProfileManager
 
 	public static void UpdateNotificationTimers()
 	{
-		P();
+		Load();
 		highScoreTimer = Mathf.Max(0, highScoreTimer - Time.deltaTime);
 		achievementTimer = Mathf.Max(0, achievementTimer - Time.deltaTime);
 	}
 
 	// ---- online account
 
-	public static string GetOnlineUserName() { P(); return onlineName; }
-	public static void SetOnlineUserName(string name) { P(); onlineName = name ?? string.Empty; }
-	public static string GetOnlineEmail() { P(); return onlineEmail; }
-	public static void SetOnlineEmail(string email) { P(); onlineEmail = email ?? string.Empty; }
+	public static string GetOnlineUserName() { Load(); return onlineName; }
+	public static void SetOnlineUserName(string name) { Load(); onlineName = name ?? string.Empty; }
+	public static string GetOnlineEmail() { Load(); return onlineEmail; }
+	public static void SetOnlineEmail(string email) { Load(); onlineEmail = email ?? string.Empty; }
 
 	/// <summary>The stored name without the Game Center "gc_" marker.</summary>
 	public static string GetOnlineUserName_Display()
 	{
-		P();
+		Load();
 		return onlineName.StartsWith("gc_", StringComparison.Ordinal) ? onlineName.Substring(3) : onlineName;
 	}
 
@@ -397,15 +399,15 @@ public static class ProfileManager
 
 	static FriendRecord Friend(int friendID)
 	{
-		P();
+		Load();
 		return friends.Find(f => f.id == friendID);
 	}
 
-	public static int GetFriendCount() { P(); return friends.Count; }
-	public static int GetFriendIDForIndex(int index) { P(); return index >= 0 && index < friends.Count ? friends[index].id : -1; }
-	public static FriendIndex HaveFriendID(int friendID) { P(); return new FriendIndex { index = friends.FindIndex(f => f.id == friendID) }; }
+	public static int GetFriendCount() { Load(); return friends.Count; }
+	public static int GetFriendIDForIndex(int index) { Load(); return index >= 0 && index < friends.Count ? friends[index].id : -1; }
+	public static FriendIndex HaveFriendID(int friendID) { Load(); return new FriendIndex { index = friends.FindIndex(f => f.id == friendID) }; }
 	public static void AddFriend(int friendID) { if (!HaveFriendID(friendID)) friends.Add(new FriendRecord { id = friendID }); }
-	public static void RemoveFriend(int friendID) { P(); friends.RemoveAll(f => f.id == friendID); }
+	public static void RemoveFriend(int friendID) { Load(); friends.RemoveAll(f => f.id == friendID); }
 	public static int GetRecordedWinsAgainstFriendID(int friendID) { FriendRecord f = Friend(friendID); return f != null ? f.wins : 0; }
 	public static int GetRecordedLossesAgainstFriendID(int friendID) { FriendRecord f = Friend(friendID); return f != null ? f.losses : 0; }
 
@@ -432,7 +434,7 @@ public static class ProfileManager
 
 	static ScoreEntry FriendTarget(EProfileLeaderboard board, int height)
 	{
-		P();
+		Load();
 		ScoreEntry above = null, top = null;
 		for (int i = 0; i < LOCAL_ENTRIES; i++)
 		{
@@ -463,9 +465,9 @@ public static class ProfileManager
 	// ---- local high scores
 
 	public static int GetLocalLeaderboardEntryCount() { return LOCAL_ENTRIES; }
-	public static string GetLocalLeaderboardItemName(EProfileLeaderboard board, int index) { P(); return tables[(int)board][index].name; }
-	public static int GetLocalLeaderboardItemScore(EProfileLeaderboard board, int index) { P(); return tables[(int)board][index].score; }
-	public static float GetLocalLeaderboardItemTime(EProfileLeaderboard board, int index) { P(); return tables[(int)board][index].time; }
+	public static string GetLocalLeaderboardItemName(EProfileLeaderboard board, int index) { Load(); return tables[(int)board][index].name; }
+	public static int GetLocalLeaderboardItemScore(EProfileLeaderboard board, int index) { Load(); return tables[(int)board][index].score; }
+	public static float GetLocalLeaderboardItemTime(EProfileLeaderboard board, int index) { Load(); return tables[(int)board][index].time; }
 
 	static ScoreEntry DefaultEntry(EProfileLeaderboard board, int index)
 	{
@@ -484,9 +486,9 @@ public static class ProfileManager
 		return board == EProfileLeaderboard.CLASSIC ? GetDefaultLocalLeaderboardEntryScore(board, index) * 0.25f : 0;
 	}
 
-	public static string GetBestNameForLeaderboard(EProfileLeaderboard board) { P(); return best[(int)board].name; }
-	public static int GetBestScoreForLeaderboard(EProfileLeaderboard board) { P(); return best[(int)board].score; }
-	public static float GetBestTimeForLeaderboard(EProfileLeaderboard board) { P(); return best[(int)board].time; }
+	public static string GetBestNameForLeaderboard(EProfileLeaderboard board) { Load(); return best[(int)board].name; }
+	public static int GetBestScoreForLeaderboard(EProfileLeaderboard board) { Load(); return best[(int)board].score; }
+	public static float GetBestTimeForLeaderboard(EProfileLeaderboard board) { Load(); return best[(int)board].time; }
 
 	/// <summary>A higher score wins; an equal score wins with less time.</summary>
 	static bool Beats(int score, float time, ScoreEntry e)
@@ -515,7 +517,7 @@ public static class ProfileManager
 	/// </summary>
 	public static int IsHighScore(EProfileLeaderboard board, int score, float time)
 	{
-		P();
+		Load();
 		int b = (int)board;
 		bool personal = BeatsBest(best[b], score, time);
 		bool local = Beats(score, time, tables[b][LOCAL_ENTRIES - 1]);
@@ -532,7 +534,7 @@ public static class ProfileManager
 	/// </summary>
 	public static void SubmitScore(EProfileLeaderboard board, string name, int score, float time)
 	{
-		P();
+		Load();
 		int b = (int)board;
 		ScoreEntry entry = new ScoreEntry { name = name ?? string.Empty, score = score, time = time };
 		int at = tables[b].FindIndex(e => Beats(score, time, e));

@@ -31,7 +31,8 @@ namespace UnityEngine
 		internal static readonly List<Object> destroyQueue = new List<Object>();
 		internal static readonly List<Coroutine> routines = new List<Coroutine>();
 		static readonly Dictionary<int, (string name, Action build)> scenes = new Dictionary<int, (string, Action)>();
-		static readonly List<(int index, bool additive, AsyncOperation op)> loads = new List<(int, bool, AsyncOperation)>();
+		static readonly List<(int index, bool additive, AsyncOperation op, bool host)> loads = new List<(int, bool, AsyncOperation, bool)>();
+		static bool inFrame;
 		static readonly List<Component> wakeQueue = new List<Component>();
 		static int building;
 		static float fixedTime;
@@ -110,7 +111,7 @@ namespace UnityEngine
 		{
 			var op = new AsyncOperation();
 			if (!scenes.ContainsKey(index)) { Debug.LogError("Level '" + index + "' couldn't be loaded because it has not been added to the build settings."); op.isDone = true; return op; }
-			loads.Add((index, additive, op));
+			loads.Add((index, additive, op, !inFrame));
 			return op;
 		}
 		internal static AsyncOperation RequestLoad(string name, bool additive)
@@ -120,12 +121,14 @@ namespace UnityEngine
 			return new AsyncOperation { isDone = true };
 		}
 
-		static void DoLoads()
+		// A level asked for during a frame loads at the end of that frame (the new scene starts on the next one); one asked
+		// for between frames (by the host) loads at the start of the next frame.
+		static void DoLoads(bool hostOnly)
 		{
-			while (loads.Count > 0)
+			var batch = loads.Where(l => l.host || !hostOnly).ToArray();
+			loads.RemoveAll(l => l.host || !hostOnly);
+			foreach (var (index, additive, op, _) in batch)
 			{
-				var (index, additive, op) = loads[0];
-				loads.RemoveAt(0);
 				if (!additive)
 				{
 					foreach (GameObject go in objects.ToArray())
@@ -287,7 +290,8 @@ namespace UnityEngine
 			Time.realtimeSinceStartup += Step;
 			Time.deltaTime = Step * Time.timeScale;
 			Time.time += Time.deltaTime;
-			DoLoads();
+			DoLoads(true);
+			inFrame = true;
 			WWW.WaitPending();
 
 			fixedTime += Time.deltaTime;
@@ -325,7 +329,8 @@ namespace UnityEngine
 			finally { ScreenRecord.EndRepaint(); }
 			Event.current = null;
 			FlushDestroys();
-			DoLoads();
+			DoLoads(false);
+			inFrame = false;
 		}
 
 		static void Gui(List<MonoBehaviour> gui, Event e)
@@ -342,7 +347,7 @@ namespace UnityEngine
 			Init();
 			foreach (GameObject go in objects.ToArray()) { go.destroyed = true; foreach (Component c in go.comps) c.destroyed = true; }
 			objects.Clear(); destroyQueue.Clear(); routines.Clear(); scenes.Clear(); loads.Clear(); wakeQueue.Clear();
-			building = 0; fixedTime = 0;
+			building = 0; fixedTime = 0; inFrame = false;
 			Errors.Clear();
 			QuitRequested = false;
 			Event.current = null;
