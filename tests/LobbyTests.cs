@@ -102,6 +102,13 @@ public class LobbyTests : IDisposable
 	void PlayTurn(int brickId)
 	{
 		TowerSetUp tower = (TowerSetUp)GameObject.Find("GameControlObj").GetComponent(typeof(TowerSetUp));
+		MasterCamera cam = (MasterCamera)Camera.main.GetComponent(typeof(MasterCamera));
+		cam.camDestDistance = 11f;
+		cam.camDestFocalPoint = new Vector3(0, 6, 0);
+		cam.camDestPitch = cam.camPitch = 20f;
+		cam.camDestHeading = 225f;
+		cam.Cam_WarpToTarget();
+		EngineHost.Frame();
 		Transform brick = tower.newBricks[brickId].obj.transform;
 		Vector3 from = OnScreen(brick.position), to = OnScreen(brick.position + brick.right * 3.6f);
 		EngineHost.Drag(from.x, from.y, to.x, to.y);

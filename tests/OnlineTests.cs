@@ -317,14 +317,14 @@ public class OnlineTests : IDisposable
 		return new Vector3(s.x, Screen.height - s.y, 0);
 	}
 
-	// Pulls the brick out along its length and lets it drop onto the top, dx pixels aside.
+	// Pulls the brick (or the one in front of it) out along its length and lets it drop onto the top, dx pixels aside.
 	static void Move(TowerSetUp tower, int brickId, float dx)
 	{
 		Transform brick = tower.newBricks[brickId].obj.transform;
 		Vector3 from = OnScreen(brick.position), to = OnScreen(brick.position + brick.right * 3.6f);
 		EngineHost.Drag(from.x, from.y, to.x, to.y);
 		Until(() => GameFlow.gamePhase == GamePhases.iREPLACE);
-		Vector3 at = OnScreen(brick.position);
+		Vector3 at = OnScreen(((BrickSelect)tower.GetComponent(typeof(BrickSelect))).GetSelectedBrickData().obj.transform.position);
 		EngineHost.Drag(at.x, at.y, at.x + dx, at.y);
 	}
 

@@ -63,7 +63,6 @@ public class GUIOnlineLobbyScript : MonoBehaviour
 	public string searchName = string.Empty;
 	public int resignGameID;
 	public string resignName;
-	public static bool emailPromptShown; //PENDING-PROFILE
 
 	public virtual void Awake()
 	{
@@ -365,14 +364,13 @@ public class GUIOnlineLobbyScript : MonoBehaviour
 		{
 			if (notice.m_type == PushNotificationType.REMATCH_REMINDER)
 			{
-				//PENDING-PROFILE ProfileManager.SetRemindedAboutRematch(true);
+				ProfileManager.SetRemindedAboutRematch(true);
 				parentScript.DefinePopup(PopupMessageType.REMATCH_REMINDER, notice.m_message, PopupType.OKAY, PopupSize.SMALL);
 			}
 			return;
 		}
-		if (string.IsNullOrEmpty(ProfileManager.GetOnlineEmail()) && !emailPromptShown /*PENDING-PROFILE !ProfileManager.GetEmailMessageDisplayed()*/)
+		if (string.IsNullOrEmpty(ProfileManager.GetOnlineEmail()) && !ProfileManager.GetEmailMessageDisplayed())
 		{
-			emailPromptShown = true;
 			ProfileManager.SetEmailMessageDisplayed(true);
 			parentScript.DefinePopup(PopupMessageType.FILL_USER_EMAIL, null, PopupType.YES_NO, PopupSize.MEDIUM);
 		}
