@@ -110,7 +110,10 @@ public class LobbyTests : IDisposable
 		cam.Cam_WarpToTarget();
 		EngineHost.Frame();
 		Transform brick = tower.newBricks[brickId].obj.transform;
-		Vector3 from = OnScreen(brick.position), to = OnScreen(brick.position + brick.right * 3.6f);
+		Vector3 toCam = Camera.main.transform.position - brick.position;
+		toCam.y = 0;
+		Vector3 from = OnScreen(brick.position + toCam.normalized * 0.45f - Vector3.up * 0.1f);
+		Vector3 to = from + OnScreen(brick.position + brick.right * 3.6f) - OnScreen(brick.position);
 		EngineHost.Drag(from.x, from.y, to.x, to.y);
 		Until(() => GameFlow.gamePhase == GamePhases.iREPLACE);
 		Vector3 at = OnScreen(brick.position);

@@ -1,9 +1,11 @@
-// Engine stand-in: UnityEngine.Renderer (keeps its material; the 3D scene itself is not drawn).
+// Engine stand-in: UnityEngine.Renderer (keeps its material; the screen recorder records it as the main camera sees it).
 namespace UnityEngine
 {
 	public class Renderer : Component
 	{
 		public bool enabled = true;
 		public Material material;
+
+		public Renderer() { Registry<Renderer>.Add(this); }
 	}
 }
