@@ -15,7 +15,7 @@ public static class Program
 		string line;
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 		{
-			if (!Run(line.Trim())) break;
+			if (!Run(line.TrimStart())) break;
 			Print();
 		}
 		EngineHost.Pause(true);

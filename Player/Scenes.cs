@@ -81,7 +81,8 @@ public static class Scenes
 		TowerSetUp tower = (TowerSetUp)control.GetComponent(typeof(TowerSetUp));
 		tower.brickPrefab = Marker("Brick", typeof(Rigidbody), typeof(BoxCollider));
 		tower.boostPrefab = Prefab("Boost");
-		tower.selectedCornerObj = Marker("SelectedCorner");
+		tower.selectedCornerObj = Object("SelectedCorner", typeof(Renderer));
+		tower.selectedCornerObj.renderer.material = new Material(Shader.Find("Diffuse"));
 		((Approx)control.GetComponent(typeof(Approx))).SATop = Prefab("SATop", typeof(BoxCollider));
 		BrickSelect select = (BrickSelect)control.GetComponent(typeof(BrickSelect));
 		select.TouchCollider = Prefab("TouchCollider", typeof(BoxCollider), typeof(TouchColliderScript));

@@ -185,6 +185,20 @@ public class LobbyTests : IDisposable
 	}
 
 	[Fact]
+	public void OpponentWithoutFreeGameSlotsIsNotPlayed()
+	{
+		int bob = Account("Bob");
+		lock (Store.Lock)
+			for (int i = 0; i < OnlineRoutes.MaxActiveGames; i++)
+				Store.Data.Games.Add(new Game { Id = 100 + i, PlayerOne = bob, PlayerTwo = 1000 + i, Turn = bob, LastMove = DateTime.UtcNow });
+		Phone("Ann");
+		Search("Bob");
+		Until(() => Shown("Bob has no more free game slots."));
+		TapDrawn("OK");
+		Assert.Equal(UIStage.MultiPlayerLobby, task.GetUIStage());
+	}
+
+	[Fact]
 	public void GameOnMyTurnOpensFromTheLobbyAndIsPlayed()
 	{
 		Account("Bob");

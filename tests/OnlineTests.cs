@@ -400,6 +400,9 @@ public class OnlineTests : IDisposable
 		TaskManagerScript task = Phone("bob", "dev-b");
 		int bob = mgr.GetUserUniqueID();
 		task = Phone("ann", "dev-a");
+		mgr.FindSpecifiedOpponent("bob");
+		Callback("FindSpecified");
+		ProfileManager.AddFriend(mgr.GetSearchResultUserID(0));
 		mgr.StartGameAgainstUser(bob);
 		Callback("ConfirmUserExist");
 		TowerSetUp tower = (TowerSetUp)StartGame(task).GetComponent(typeof(TowerSetUp));
@@ -411,6 +414,12 @@ public class OnlineTests : IDisposable
 		Until(() => task.GetUIStage() == UIStage.MultiPlayerLobby && !mgr.IsUpdatingGames());
 		Assert.Equal(1, mgr.GetNumberPreviousGames());
 		Assert.Equal(1, mgr.userOnlineGames.m_userLosses);
+		Until(() => Shown("Don't forget: You can always"));
+		TapDrawn("OK");
+		Until(() => Shown("Enter your email"));
+		TapDrawn("Nah");
+		TapDrawn("Button_Add_player");
+		Until(() => Shown("bob") && Shown("1 Game Lost"));
 
 		task = Phone("bob", "dev-b");
 		Until(() => !mgr.IsUpdatingGames());
@@ -431,5 +440,25 @@ public class OnlineTests : IDisposable
 		Assert.Equal(1, mgr.GetNumberPreviousGames());
 		Assert.Equal(1, mgr.userOnlineGames.m_userWins);
 		Assert.Empty(EngineHost.Errors);
+	}
+
+	static int Row(string name) => EngineHost.LastScreen.ToList().FindIndex(d => d.Text != null && d.Text.Contains(name));
+
+	[Fact]
+	public void LeaderboardTabsShowTheScoresOfTwoPhonesInOrder()
+	{
+		Boot("dev-a");
+		ProfileManager.SubmitScore(EProfileLeaderboard.ARCADE, "Ann", 5000, 3f);
+		Boot("dev-b");
+		ProfileManager.SubmitScore(EProfileLeaderboard.ARCADE, "Bob", 9000, 4f);
+		Until(() => { lock (Store.Lock) return Store.Data.Scores.Count == 2; });
+		TapDrawn("OK");
+		TapDrawn("Button_HiScores");
+		Until(() => Row("Bob") >= 0 && Row("Ann") >= 0);
+		Assert.True(Row("Bob") < Row("Ann"));
+		TapDrawn("Week");
+		Until(() => Shown("Retrieving data"));
+		Until(() => Row("Bob") >= 0 && Row("Ann") >= 0);
+		Assert.True(Row("Bob") < Row("Ann"));
 	}
 }

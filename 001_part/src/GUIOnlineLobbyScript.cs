@@ -324,7 +324,7 @@ public class GUIOnlineLobbyScript : MonoBehaviour
 			searchName = searchTextObject.GetText().Trim();
 			if (searchName == string.Empty)
 				return true;
-			if (searchName.ToLower() == ProfileManager.GetOnlineUserName_Display().ToLower() || searchName.ToLower() == ProfileManager.GetOnlineEmail().ToLower())
+			if (string.Compare(searchName, ProfileManager.GetOnlineUserName_Display(), true) == 0 || string.Compare(searchName, ProfileManager.GetOnlineEmail(), true) == 0)
 			{
 				parentScript.DefinePopup(PopupMessageType.CANNOT_PLAY_YOURSELF, null, PopupType.OKAY, PopupSize.SMALL);
 				return true;

@@ -222,6 +222,7 @@ public class GameFlow : MonoBehaviour
 		userCamera.enabled = true;
 		zoomCamera.enabled = true;
 		friendTower.Hide();
+		OSDManager.ClassicSetBricks(0);
 		gameOverStarted = gameOverShown = false;
 		AddTutorial();
 		SetGamePhase(GamePhases.iINTRO);

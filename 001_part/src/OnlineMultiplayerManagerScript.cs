@@ -534,12 +534,12 @@ public class OnlineMultiplayerManagerScript : MonoBehaviour
 	{
 		GameObject gameControl = GameObject.Find("GameControlObj");
 		gameFlow = null;
-		if (gameControl == null)
+		if (gameControl == null || !GetTaskManager().GetGameModeOnlineMultiplayer())
 			return;
 		gameFlow = (GameFlow)gameControl.GetComponent(typeof(GameFlow));
 		towerSetUp = (TowerSetUp)gameControl.GetComponent(typeof(TowerSetUp));
 		towerStateCache = (TowerStateCache)gameControl.GetComponent(typeof(TowerStateCache));
-		if (GetTaskManager().GetGameModeOnlineMultiplayer() && userOnlineGames.m_resumingGame)
+		if (userOnlineGames.m_resumingGame)
 		{
 			MoveRecorder.Init();
 			MoveRecorder.LoadMove(MOVE_FILE);

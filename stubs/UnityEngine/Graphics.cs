@@ -1,6 +1,6 @@
 // Engine stand-in: UnityEngine.Graphics. DrawTexture records the texture (through GUI.matrix, as inside OnGUI);
 // DrawMesh records each visible quad (4 vertices) of the mesh projected by the camera, named by the
-// material's texture.
+// material's texture (and, for an atlas quad, where its uv starts).
 namespace UnityEngine
 {
 	public static class Graphics
@@ -24,20 +24,28 @@ namespace UnityEngine
 			if (mesh == null || material == null || camera == null) return;
 			Vector3[] v = mesh.vertices;
 			if (v == null || v.Length == 0) return;
-			string name = material.mainTexture != null ? material.mainTexture.name : material.name;
+			Texture tex = material.mainTexture;
+			string name = tex != null ? tex.name : material.name;
+			Vector2[] uv = mesh.uv;
 			int step = v.Length % 4 == 0 ? 4 : v.Length;
 			for (int i = 0; i < v.Length; i += step)
 			{
-				float x0 = float.MaxValue, y0 = float.MaxValue, x1 = float.MinValue, y1 = float.MinValue;
+				float x0 = float.MaxValue, y0 = float.MaxValue, x1 = float.MinValue, y1 = float.MinValue, u0 = float.MaxValue, w0 = float.MaxValue;
 				bool behind = false;
+				Vector3[] s = new Vector3[step];
 				for (int k = i; k < i + step; k++)
 				{
-					Vector3 s = camera.WorldToScreenPoint(matrix.MultiplyPoint3x4(v[k]));
-					if (s.z <= 0 && !camera.orthographic) behind = true;
-					x0 = Mathf.Min(x0, s.x); x1 = Mathf.Max(x1, s.x); y0 = Mathf.Min(y0, s.y); y1 = Mathf.Max(y1, s.y);
+					s[k - i] = camera.WorldToScreenPoint(matrix.MultiplyPoint3x4(v[k]));
+					if (s[k - i].z <= 0 && !camera.orthographic) behind = true;
+					x0 = Mathf.Min(x0, s[k - i].x); x1 = Mathf.Max(x1, s[k - i].x); y0 = Mathf.Min(y0, s[k - i].y); y1 = Mathf.Max(y1, s[k - i].y);
+					if (uv != null && uv.Length == v.Length) { u0 = Mathf.Min(u0, uv[k].x); w0 = Mathf.Min(w0, uv[k].y); }
 				}
 				if (behind || x1 - x0 < 0.5f || y1 - y0 < 0.5f || x1 < 0 || y1 < 0 || x0 > Screen.width || y0 > Screen.height) continue;
-				ScreenRecord.Queue("mesh", name, new Rect(x0, Screen.height - y1, x1 - x0, y1 - y0));
+				// A quad seen from the back (counter-clockwise on screen) is culled, as the engine's shaders do.
+				if (step == 4 && (s[1].x - s[0].x) * (s[2].y - s[0].y) - (s[1].y - s[0].y) * (s[2].x - s[0].x) > 0) continue;
+				// An atlas quad is also named by the lower-left corner of its uv (texels when the material has a texture).
+				string at = step == 4 && u0 != float.MaxValue && (u0 != 0 || w0 != 0) ? " " + Mathf.Round(u0 * (tex != null ? tex.width : 1)) + "," + Mathf.Round(w0 * (tex != null ? tex.height : 1)) : "";
+				ScreenRecord.Queue("mesh", name + at, new Rect(x0, Screen.height - y1, x1 - x0, y1 - y0));
 			}
 		}
 	}
