@@ -10,7 +10,9 @@ public static class Program
 	{
 		Scenes.Register();
 		Application.LoadLevel(Scenes.Boot);
-		EngineHost.Frames(90);
+		EngineHost.Frame();
+		EngineHost.Pause(false);	// the phone makes the app active once it has launched
+		EngineHost.Frames(89);
 		Print();
 		string line;
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)

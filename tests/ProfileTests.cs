@@ -238,6 +238,7 @@ public class ProfileTests
 		Store.Open(null);
 		string server = EngineHost.Settings["server"];
 		EngineHost.Settings["server"] = GameServerHost.Start();
+		lock (Store.Lock) GameServerHost.Received.Clear();
 		try
 		{
 			Begin();

@@ -35,9 +35,9 @@ namespace UnityEngine
 				Vector3[] s = new Vector3[step];
 				for (int k = i; k < i + step; k++)
 				{
-					s[k - i] = camera.WorldToScreenPoint(matrix.MultiplyPoint3x4(v[k]));
-					if (s[k - i].z <= 0 && !camera.orthographic) behind = true;
-					x0 = Mathf.Min(x0, s[k - i].x); x1 = Mathf.Max(x1, s[k - i].x); y0 = Mathf.Min(y0, s[k - i].y); y1 = Mathf.Max(y1, s[k - i].y);
+					Vector3 p = s[k - i] = camera.WorldToScreenPoint(matrix.MultiplyPoint3x4(v[k]));
+					if (p.z <= 0 && !camera.orthographic) behind = true;
+					x0 = Mathf.Min(x0, p.x); x1 = Mathf.Max(x1, p.x); y0 = Mathf.Min(y0, p.y); y1 = Mathf.Max(y1, p.y);
 					if (uv != null && uv.Length == v.Length) { u0 = Mathf.Min(u0, uv[k].x); w0 = Mathf.Min(w0, uv[k].y); }
 				}
 				if (behind || x1 - x0 < 0.5f || y1 - y0 < 0.5f || x1 < 0 || y1 < 0 || x0 > Screen.width || y0 > Screen.height) continue;
