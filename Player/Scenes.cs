@@ -80,7 +80,7 @@ public static class Scenes
 			typeof(ArcadeScript), typeof(PassNPlay), typeof(FriendTower), typeof(Intro), typeof(GameFlow));
 		TowerSetUp tower = (TowerSetUp)control.GetComponent(typeof(TowerSetUp));
 		tower.brickPrefab = Marker("Brick", typeof(Rigidbody), typeof(BoxCollider));
-		tower.boostPrefab = Prefab("Boost");
+		tower.boostPrefab = Marker("Boost");
 		tower.selectedCornerObj = Object("SelectedCorner", typeof(Renderer));
 		tower.selectedCornerObj.renderer.material = new Material(Shader.Find("Diffuse"));
 		((Approx)control.GetComponent(typeof(Approx))).SATop = Prefab("SATop", typeof(BoxCollider));

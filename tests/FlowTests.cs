@@ -198,6 +198,7 @@ public class FlowTests
 		Assert.Equal(GamePhases.iINTRO, flow.GetGamePhase());
 		Until(() => flow.GetGamePhase() == GamePhases.iEXTRACT, 40);
 		Assert.Equal(0, tower.layers[18].brickCount);
+		Assert.True(BrickIcon(3) && BrickIcon(4) && BrickIcon(5));
 		Assert.True(GameFlow.gameTimer.GetFloatTotalSeconds() < 2);
 		EngineHost.Key(KeyCode.Escape);
 		EngineHost.Frames(2);
@@ -243,6 +244,7 @@ public class FlowTests
 		arcade.SetArcadeClock(0, 1);
 		Until(() => flow.GetGamePhase() == GamePhases.iDISPLAYGAMERESULT, 60);
 		Assert.Equal("0:00", GameFlow.gameTimer.GetString());
+		Assert.Contains(EngineHost.LastScreen, r => r.Text == "0:00");
 		// The 60 coins a first arcade game starts with, one or more for the brick, and the game-over
 		// screen's 25 for a first score.
 		Assert.True(arcade.totalCoinsEarned > 60);

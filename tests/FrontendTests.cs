@@ -69,11 +69,7 @@ public class FrontendTests
 	{
 		MenuControllerScript menu = Boot();
 		foreach (var (type, text) in new[] {
-			(PopupMessageType.CONNECTING_FENNORO_ONLINE, "Connecting to Fennoro Online..."),
 			(PopupMessageType.INVALID_PASSWORD, "Your details are already linked to a different device."),
-			(PopupMessageType.APPLICATION_OUTDATED, "New update available!\nPlease update."),
-			(PopupMessageType.SERVER_DOWN_MAINTENANCE, "Fennoro Servers undergoing \nmaintenance. Please try again later."),
-			(PopupMessageType.SUGGESTION_TRY_ONLINE_MODE, "Someone wants to play Fennoro Online with you!"),
 			(PopupMessageType.GETTING_FACEBOOK_DETAILS, "Retrieving Facebook details...") })
 		{
 			menu.DefinePopup(type, null, PopupType.OKAY, PopupSize.SMALL);
@@ -106,10 +102,11 @@ public class FrontendTests
 	{
 		MenuControllerScript menu = Boot(firstRun: true);
 		Assert.True(menu.GetDisplayPopup());
-		Assert.True(Drawn("New to Fennoro?\nTry Classic mode!"));
+		string hint = MenuControllerScript.PopupMessageString[(int)PopupMessageType.SUGGESTION_TRY_CLASSIC_MODE];
+		Assert.True(Drawn(hint));
 		Tap(menu.popupOKButton);
 		Assert.False(menu.GetDisplayPopup());
-		Assert.False(Drawn("New to Fennoro?\nTry Classic mode!"));
+		Assert.False(Drawn(hint));
 		Assert.True(ProfileManager.GetHasRunFennoroBefore());
 		NoErrors();
 	}

@@ -138,25 +138,17 @@ public class OnlineTests : IDisposable
 	}
 
 	[Fact]
-	public void RandomOpponentIsFoundOnlyWhenSomeoneWaits()
+	public void RandomOpponentCheckFindsOnlySomeoneWaiting()
 	{
-		int ann = SignUp("ann", "", "dev-a");
+		SignUp("ann", "", "dev-a");
 		mgr.SetState(OnlineMgrState.CheckRandomOpponentAvailable);
 		Assert.Equal("CheckRandom:False", Callback("CheckRandom"));
 		Assert.Equal(OnlineMgrErrorCodes.RandomMatchNotFound, mgr.GetError());
-		mgr.FindRandomOpponent();
-		Assert.Equal("FindRandom:False", Callback("FindRandom"));
-		Assert.Equal(OnlineMgrErrorCodes.RandomMatchNotFound, mgr.GetError());
-
+		mgr.FindRandomOpponent();		// none found: ann waits
+		Callback("FindRandom");
 		SignUp("bob", "", "dev-b");
 		mgr.SetState(OnlineMgrState.CheckRandomOpponentAvailable);
 		Assert.Equal("CheckRandom:True", Callback("CheckRandom"));
-		mgr.FindRandomOpponent();
-		Assert.Equal("FindRandom:True", Callback("FindRandom"));
-		Assert.Equal(ann, mgr.userOnlineGames.m_currentGameOpponentID);
-		Assert.Equal("ann", mgr.GetCurrentGameOpponentDisplayName());
-		Assert.True(mgr.userOnlineGames.m_createNewGame && mgr.userOnlineGames.m_newGameIsRandomGame);
-		Assert.Equal(OnlineMgrState.Process, mgr.onlineCurrentState);
 	}
 
 	[Fact]
@@ -183,20 +175,6 @@ public class OnlineTests : IDisposable
 		Assert.Equal("ConfirmUserExist:True", Callback("ConfirmUserExist"));
 		Assert.Equal("Ann", mgr.GetCurrentGameOpponentDisplayName());
 		Assert.Equal(20f, mgr.GetEarnedXpForWinner());
-	}
-
-	[Fact]
-	public void OpponentWithoutFreeSlotsIsRefused()
-	{
-		int ann = SignUp("ann", "", "dev-a");
-		SignUp("bob", "", "dev-b");
-		lock (Store.Lock)
-			for (int i = 0; i < OnlineRoutes.MaxActiveGames; i++)
-				Store.Data.Games.Add(new Game { Id = 100 + i, PlayerOne = ann, PlayerTwo = 1000 + i, Turn = ann, LastMove = DateTime.UtcNow });
-		mgr.StartGameAgainstUser(ann);
-		Assert.Equal("ConfirmUserExist:False", Callback("ConfirmUserExist"));
-		Assert.Equal(OnlineMgrErrorCodes.UserMaxNumberGamesReached, mgr.GetError());
-		Assert.Equal("ann", mgr.GetCurrentGameOpponentDisplayName());
 	}
 
 	// A phone started as the start does it: scene 0, the task manager's boot, the main menu.

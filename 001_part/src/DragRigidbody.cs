@@ -90,8 +90,4 @@ public class DragRigidbody : MonoBehaviour
 		float t = Vector3.Dot(grab - ray.origin, planeNormal) / denom;
 		return ray.origin + ray.direction * t + grabOffset;
 	}
-
-	public virtual void Main()
-	{
-	}
 }

@@ -49,8 +49,4 @@ public class FriendTower : MonoBehaviour
 		Vector3 screen = Camera.main.WorldToScreenPoint(marker.transform.position);
 		label.go.transform.position = OSDMeshUtils.FontCoord(new Vector3(screen.x * 320 / Screen.width, screen.y * 480 / Screen.height, 5));
 	}
-
-	public virtual void Main()
-	{
-	}
 }

@@ -10,7 +10,7 @@ public class GUILaunchScript : MonoBehaviour
 {
 	public MenuControllerScript parentScript;
 	public TaskManagerScript taskMgrScript;
-	public Texture2D fennoroLogoTexture;
+	public Texture2D logoTexture;
 	public UIInputData uiInput;
 	public float launchDuration = 1.0f;
 	public float launchTime;
@@ -21,7 +21,7 @@ public class GUILaunchScript : MonoBehaviour
 		if (dataController)
 			taskMgrScript = (TaskManagerScript) dataController.GetComponent(typeof(TaskManagerScript));
 		parentScript = (MenuControllerScript) GetComponent(typeof(MenuControllerScript));
-		fennoroLogoTexture = (Texture2D)Resources.Load("Textures/Fennoro_logoFE", typeof(Texture2D));
+		logoTexture = (Texture2D)Resources.Load("Textures/Fennoro_logoFE", typeof(Texture2D));
 		launchTime = 0;
 	}
 
@@ -38,20 +38,18 @@ public class GUILaunchScript : MonoBehaviour
 
 	public virtual void OnGUI()
 	{
-		if (Event.current.type == EventType.Repaint && fennoroLogoTexture)
+		if (Event.current.type == EventType.Repaint && logoTexture)
 		{
-			float width = fennoroLogoTexture.width * TaskManagerScript.uiScaleFactor.x;
-			Rect logoRect = new Rect((taskMgrScript.UIWidth - width) / 2, 300 * TaskManagerScript.uiScaleFactor.y, width, fennoroLogoTexture.height * TaskManagerScript.uiScaleFactor.y);
-			Graphics.DrawTexture(logoRect, fennoroLogoTexture);
+			float width = logoTexture.width * TaskManagerScript.uiScaleFactor.x;
+			Rect logoRect = new Rect((taskMgrScript.UIWidth - width) / 2, 300 * TaskManagerScript.uiScaleFactor.y, width, logoTexture.height * TaskManagerScript.uiScaleFactor.y);
+			Graphics.DrawTexture(logoRect, logoTexture);
 		}
 	}
 
 	public virtual void EndScene()
 	{
-		fennoroLogoTexture = null;
+		logoTexture = null;
 		UnityEngine.Object.Destroy(this);
 		Resources.UnloadUnusedAssets();
 	}
-
-	public virtual void Main() {}
 }

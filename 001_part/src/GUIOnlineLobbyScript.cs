@@ -345,13 +345,21 @@ public class GUIOnlineLobbyScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Once the lists are in and nothing else is shown: a random game asked for before the lobby
-	/// opened, then the pending notices, then (once) the prompt for an e-mail address.
+	/// Once the lists are in and nothing else is shown: a game a link asked to play or a random game
+	/// asked for before the lobby opened, then the pending notices, then (once) the prompt for an e-mail address.
 	/// </summary>
 	public virtual void UpdateNotices()
 	{
 		if (!dataReady)
 			return;
+		int linkedGameID = onlineMgrScript.TakeAutoChallengeOpponent();
+		if (linkedGameID != -1)
+		{
+			resuming = true;
+			onlineMgrScript.ResumeGame(linkedGameID);
+			parentScript.DefinePopup(PopupMessageType.LOADING_GAME, null, PopupType.NOTICE, PopupSize.SMALL);
+			return;
+		}
 		if (onlineMgrScript.TakeAutoCreateGameForNewUser())
 		{
 			findingRandom = true;
@@ -636,9 +644,5 @@ public class GUIOnlineLobbyScript : MonoBehaviour
 			ShowError(challengeName);
 		addedFriend = false;
 		challengeName = null;
-	}
-
-	public virtual void Main()
-	{
 	}
 }

@@ -433,8 +433,4 @@ public class GameFlow : MonoBehaviour
 	{
 		if (gamePhase == GamePhases.iMESSAGE) pnp.PNP_Message();
 	}
-
-	public virtual void Main()
-	{
-	}
 }

@@ -80,12 +80,12 @@ public class GameTimer : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Minutes and two-digit seconds, e.g. "2:05". A count-down shows the seconds rounded up, so it
-	/// reads 0:00 only when the time is out.
+	/// Minutes and two-digit seconds, e.g. "2:05": whole seconds, as the HUD caches them (OSDArcade
+	/// rebuilds its text when (int) of the total changes).
 	/// </summary>
 	public virtual string GetString()
 	{
-		int seconds = mode == ETIMERMODE.eDown ? Mathf.CeilToInt(totalSeconds) : (int)totalSeconds;
+		int seconds = (int)totalSeconds;
 		return (seconds / 60) + ":" + (seconds % 60).ToString("00");
 	}
 }

@@ -344,7 +344,6 @@ public class OnlineMultiplayerManagerScript : MonoBehaviour
 	public virtual void SetAutoChallengeOpponent(int gameID) { m_autoChallengeGameID = gameID; }
 	public virtual void SetAutoCreateGameForNewUser(bool flag) { m_autoCreateGameForNewUser = flag; }
 
-	// What was asked before the lobby opened (a URL's game, an accepted random game); reading clears it.
 	public virtual int TakeAutoChallengeOpponent()
 	{
 		int gameID = m_autoChallengeGameID;

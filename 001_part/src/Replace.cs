@@ -170,8 +170,4 @@ public class Replace : MonoBehaviour
 		brickSelect.Clear_Selected();
 		gameFlow.SetGamePhase(GamePhases.iWAITFORSTABLE);
 	}
-
-	public virtual void Main()
-	{
-	}
 }

@@ -50,8 +50,4 @@ public class UserCamera : MonoBehaviour
 		camMaster.camDestFocalPoint.y -= delta.y * heightPerPixel;
 		camMaster.camDestPosition.y -= delta.y * heightPerPixel;
 	}
-
-	public virtual void Main()
-	{
-	}
 }

@@ -40,8 +40,4 @@ public class ZoomCamera : MonoBehaviour
 		pinching = true;
 		lastSpread = spread;
 	}
-
-	public virtual void Main()
-	{
-	}
 }

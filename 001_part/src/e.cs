@@ -149,8 +149,4 @@ public class e : MonoBehaviour
 			replace.Replace_Start();
 		}
 	}
-
-	public virtual void Main()
-	{
-	}
 }

@@ -66,7 +66,6 @@ namespace UnityEngine
 		public static void Log(object message) => Console.Error.WriteLine(message);
 		public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
 		public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
-		public static void LogException(Exception exception) => EngineHost.Report(exception);
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 	}
 }

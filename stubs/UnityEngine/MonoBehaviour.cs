@@ -1,4 +1,4 @@
-// Engine stand-in: UnityEngine.MonoBehaviour and the coroutine types (Coroutine, YieldInstruction, WaitForSeconds,
+// Engine stand-in: UnityEngine.MonoBehaviour and the coroutine types (Coroutine, YieldInstruction,
 // AsyncOperation). Coroutines are resumed by the frame loop in EngineHost.
 using System;
 using System.Collections;
@@ -26,16 +26,9 @@ namespace UnityEngine
 
 	public class YieldInstruction { }
 
-	public sealed class WaitForSeconds : YieldInstruction
-	{
-		internal float seconds;
-		public WaitForSeconds(float seconds) { this.seconds = seconds; }
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress => isDone ? 1 : 0;
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -43,7 +36,6 @@ namespace UnityEngine
 		internal MonoBehaviour owner;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object wait;
-		internal float until;
 		internal int frame;
 		internal bool done;
 
@@ -59,7 +51,6 @@ namespace UnityEngine
 
 		internal bool Ready => wait switch
 		{
-			WaitForSeconds _ => Time.time >= until,
 			AsyncOperation a => a.isDone,
 			WWW w => w.isDone,
 			Coroutine c => c.done,
@@ -80,7 +71,6 @@ namespace UnityEngine
 				object y = e.Current;
 				if (y is IEnumerator inner) { stack.Push(inner); continue; }
 				wait = y;
-				if (y is WaitForSeconds w) until = Time.time + w.seconds;
 				return;
 			}
 			done = true;

@@ -92,11 +92,10 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		public TextureFormat format { get; private set; }
 		Color[] pixels;
 
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { w = width; h = height; this.format = format; }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { w = width; h = height; }
 
 		public void SetPixels(Color[] colors) => SetPixels(colors, 0);
 		public void SetPixels(Color[] colors, int miplevel) { if (miplevel == 0) pixels = (Color[])colors.Clone(); }
@@ -147,13 +146,11 @@ namespace UnityEngine
 		public Texture mainTexture;
 
 		internal Material() { color = Color.white; }
-		public Material(Shader shader) : this() { this.shader = shader; }
-		public Shader shader;
+		public Material(Shader shader) : this() { }
 		public Material(Material source)
 		{
 			foreach (var kv in source.colors) colors[kv.Key] = kv.Value;
 			mainTexture = source.mainTexture;
-			shader = source.shader;
 			name = source.name;
 		}
 

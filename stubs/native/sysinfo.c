@@ -27,38 +27,32 @@ API char* SI_GetHardwareIDSHA1HashDigest(void) { char h[41]; sha1_hex(hardware_i
 API int SI_IsConnectedToWeb(void) { return 1; }
 API char* SI_GetLeaderboardHostRoot(int sandbox) { return server_root(); }
 API char* SI_GetAsynchHostRoot(int sandbox) { return server_root(); }
-API char* SI_GetPNSHostRoot(int sandbox) { return server_root(); }
-API char* SI_GetBuildDate(void) { return ret(__DATE__); }
-API char* SI_GetBuildTime(void) { return ret(__TIME__); }
-API int SI_GetAppType(void) { return 0; }
 API int SI_AppIsHD(void) { return 0; }
 API char* SI_GetAppPurchaseLink(void) { return ret("http://apps.example/tower"); }
 API void SI_GoToAppPurchaseLink(void) { phone_log("store open http://apps.example/tower"); }
 
 /* Screenshots: a request is taken when the game next polls it, as the device takes it at the end of the frame. */
-static char* shot_dir; static char* last_shot; static int shot_requested, shot_count;
+static char* last_shot; static int shot_requested, shot_count;
 static char* open_url;
-static int mail_result, contacts_result, metrics_on = 1, mot_init, mot_running;
+static int mot_init;
 
 /* The app's home is the data folder; like every app sandbox it holds a Documents folder. */
 void sysinfo_boot(int phone)
 {
 	if (phone) {
 		char* docs = data_path("Documents"); mkdir(docs, 0755); free(docs);
-		free(last_shot); free(shot_dir); last_shot = shot_dir = NULL;
-		shot_requested = mail_result = contacts_result = mot_init = mot_running = 0; metrics_on = 1;
+		free(last_shot); last_shot = NULL;
+		shot_requested = mot_init = 0;
 	}
 	free(open_url); open_url = ret(S("openUrl", ""));
 	if (!*open_url) { free(open_url); open_url = NULL; }
 }
 
-API void SI_SetScreenshotPath(const char* path) { free(shot_dir); shot_dir = ret(path); }
-API void SI_GetScreenshot(void)
+static void take_screenshot(void)
 {
 	char name[64]; snprintf(name, sizeof name, "Screenshot%d.png", ++shot_count);
 	free(last_shot);
-	if (shot_dir) { last_shot = malloc(strlen(shot_dir) + 70); sprintf(last_shot, "%s/%s", shot_dir, name); }
-	else last_shot = data_path(name);
+	last_shot = data_path(name);
 	write_blank_png(last_shot, 640, 960);
 }
 API int SI_HaveLastScreenshot(void) { return last_shot != NULL; }
@@ -70,62 +64,36 @@ API void SI_PutLastScreenshotInAlbum(void)
 	char* album = data_path("Album"); mkdir(album, 0755); free(album);
 	char* p = data_path(name); write_blank_png(p, 640, 960); phone_log("album %s", p); free(p);
 }
-API void SI_RemoveLastScreenshot(void) { if (last_shot) remove(last_shot); free(last_shot); last_shot = NULL; }
 API void SI_RequestScreenshot(void) { shot_requested = 1; }
-API int SI_ScreenshotRequested(void) { if (!shot_requested) return 0; SI_GetScreenshot(); shot_requested = 0; return 1; }
-API void SI_ClearScreenshotRequest(void) { shot_requested = 0; }
+API int SI_ScreenshotRequested(void) { if (!shot_requested) return 0; take_screenshot(); shot_requested = 0; return 1; }
 
 API char* SI_GetOpenURLReq(void) { return ret(open_url); }
 API int SI_HaveOpenURLReq(void) { return open_url != NULL; }
 API void SI_AcknowledgeOpenURLReq(void) { free(open_url); open_url = NULL; }
 
-/* Mail composer: the user saves the mail as a draft. Contact picker: the user cancels. */
+/* Mail composer: the user saves the mail as a draft. */
 API void CL_Init(void) {}
 API void CL_Shutdown(void) {}
 API int CL_IsComposeMailSupported(void) { return 1; }
 API int CL_CanComposeMail(void) { return 1; }
 API void CL_TriggerComposeMail(const char* to, const char* cc, const char* bcc, const char* subject, const char* body, int html, const char* file, const char* mime, const char* title)
-{
-	phone_log("mail saved to=%s subject=%s attachment=%s", to ? to : "", subject ? subject : "", file ? file : "");
-	mail_result = 5;                                            /* ECLResult.CL_RESULT_SAVED */
-}
-API int CL_GetTriggerComposeMailResult(void) { return mail_result; }
-API void CL_AcknowledgeTriggerComposeMailResult(void) { mail_result = 0; }
-API void CL_TriggerOpenContacts(void) { contacts_result = 4; }  /* CL_RESULT_CANCELLED */
-API int CL_GetTriggerOpenContactsResult(void) { return contacts_result; }
-API char* CL_GetTriggerOpenContactsValue(void) { return ret(""); }
-API void CL_AcknowledgeTriggerOpenContactsResult(void) { contacts_result = 0; }
+{ phone_log("mail saved to=%s subject=%s attachment=%s", to ? to : "", subject ? subject : "", file ? file : ""); }
 
-API void MP_StartSession(void) { phone_log("metric session start"); }
-API void MP_RestartSession(void) { phone_log("metric session restart"); }
-API void MP_EndSession(void) { phone_log("metric session end"); }
 API void MP_LogEvent(const char* name, const char* params, int timed)
-{ if (metrics_on) phone_log("metric %s [%s]%s", name ? name : "", params ? params : "", timed ? " timed" : ""); }
+{ phone_log("metric %s [%s]%s", name ? name : "", params ? params : "", timed ? " timed" : ""); }
 API void MP_EndTimedLogEvent(const char* name, const char* params)
-{ if (metrics_on) phone_log("metric end %s [%s]", name ? name : "", params ? params : ""); }
-API void MP_SetEventLogging(int on) { metrics_on = on; }
+{ phone_log("metric end %s [%s]", name ? name : "", params ? params : ""); }
 
 API void Log(const char* s) { fprintf(stderr, "%s\n", s ? s : ""); }
 
 /* Motion: the phone lies still, screen up; it reports the identity attitude once started. */
-typedef struct { float x, y, z; } Vec3;
 typedef struct { float m[16]; } Mat4;
 API void MotLib_Init(void) { mot_init = 1; }
-API void MotLib_Shutdown(void) { mot_init = mot_running = 0; }
-API int MotLib_IsAccelSupported(void) { return 1; }
 API int MotLib_IsFullMotionSupported(void) { return 1; }
-API void MotLib_StartAccel(float interval) { mot_running = 1; }
-API void MotLib_StartFullMotion(float interval) { mot_running = 1; }
-API void MotLib_Stop(void) { mot_running = 0; }
-API int MotLib_Running(void) { return mot_running; }
-API Vec3 MotLib_GetAccel(int i) { Vec3 g = { 0, 0, -1 }; return g; }
 API Mat4 MotLib_GetRotation(int i) { Mat4 r = { { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 } }; return r; }
-API void MotLib_ResetGravity(void) {}
 API int MotLib_DataAvailable(void) { return mot_init; }
 
 /* Trackpad ("MacPlugin"): nothing moves. */
 API void Init(void) {}
 API float GetSwipeInternal(void) { return 0; }
-API float GetPinch(void) { return 0; }
-API float GetScrollHorizontal(void) { return 0; }
 API float GetScrollVerticalInternal(void) { return 0; }
