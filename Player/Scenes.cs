@@ -79,7 +79,11 @@ public static class Scenes
 			typeof(DragRigidbody), typeof(Replace), typeof(e), typeof(f), typeof(GameTimer), typeof(TowerStateCache),
 			typeof(ArcadeScript), typeof(PassNPlay), typeof(FriendTower), typeof(Intro), typeof(GameFlow));
 		TowerSetUp tower = (TowerSetUp)control.GetComponent(typeof(TowerSetUp));
-		tower.brickPrefab = Marker("Brick", typeof(Rigidbody), typeof(BoxCollider));
+		tower.brickPrefab = Prefab("Brick", typeof(Rigidbody), typeof(BoxCollider));
+		// The brick's look is its first child (TowerSetUp.objRender), a box of the brick's size.
+		GameObject look = Marker("BrickMesh");
+		look.transform.parent = tower.brickPrefab.transform;
+		look.transform.localScale = new Vector3(tower.brickLength, tower.brickHeight, tower.brickSize);
 		tower.boostPrefab = Marker("Boost");
 		tower.selectedCornerObj = Object("SelectedCorner", typeof(Renderer));
 		tower.selectedCornerObj.renderer.material = new Material(Shader.Find("Diffuse"));

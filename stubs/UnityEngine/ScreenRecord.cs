@@ -1,7 +1,7 @@
 // Engine stand-in: the renderer. What the frame draws is recorded (texture name or text, rect in screen
 // pixels, y down): the scene's enabled renderers as the main camera sees them (kind "object", the object's
-// name, the screen rect of its box collider or transform), meshes queued by Graphics.DrawMesh, enabled
-// GUITexture/GUIText elements, then the Repaint pass of OnGUI.
+// name after its parent's, "Brick7/BrickMesh"; the screen rect of its box collider or transform), meshes
+// queued by Graphics.DrawMesh, enabled GUITexture/GUIText elements, then the Repaint pass of OnGUI.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -21,7 +21,7 @@ namespace UnityEngine
 			if (cam != null)
 				foreach (Renderer r in Registry<Renderer>.Live())
 					if (r.enabled && r.gameObject.active && Project(cam, r.transform, out Rect rect))
-						current.Add(new DrawRecord { Kind = "object", Text = r.gameObject.name, Rect = rect });
+						current.Add(new DrawRecord { Kind = "object", Text = (r.transform.parent != null ? r.transform.parent.name + "/" : "") + r.gameObject.name, Rect = rect });
 			current.AddRange(queued);
 			queued.Clear();
 			GUIElement.RecordAll();
