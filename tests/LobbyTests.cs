@@ -118,6 +118,8 @@ public class LobbyTests : IDisposable
 		Until(() => GameFlow.gamePhase == GamePhases.iREPLACE);
 		Vector3 at = OnScreen(brick.position);
 		EngineHost.Drag(at.x, at.y, at.x, at.y);
+		Until(() => Shown("Mess_Skip"));
+		TapDrawn("Mess_Skip");
 		Until(() => Lobby != null && Lobby.dataReady);
 		EngineHost.Frames(30);
 	}

@@ -306,6 +306,14 @@ public class OnlineTests : IDisposable
 		EngineHost.Drag(at.x, at.y, at.x + dx, at.y);
 	}
 
+	// The messenger shown after a move: tap a smiley, Skip or the chat button (then the typed line).
+	static void Send(string tap, string typed = null)
+	{
+		Until(() => Shown("Mess_Skip"));
+		TapDrawn(tap);
+		if (typed != null) EngineHost.TypeText(typed);
+	}
+
 	[Fact]
 	public void TurnIsSentAndTheOpponentReplaysItAndAnswersThenResigns()
 	{
@@ -317,9 +325,9 @@ public class OnlineTests : IDisposable
 		Assert.Equal("ConfirmUserExist:True", Callback("ConfirmUserExist"));
 		GameFlow flow = StartGame(task);
 		TowerSetUp tower = (TowerSetUp)flow.GetComponent(typeof(TowerSetUp));
-		mgr.userOnlineGames.m_currentGameMessage = "ICON:2";
 		OnlineRoutes.Maintenance = true;
 		Move(tower, 32, 0);
+		Send("Mess_Smiley2");
 		Until(() => mgr.GetError() == OnlineMgrErrorCodes.ServerDownForMaintenance);
 		EngineHost.Frames(2);
 		Assert.Equal(OnlineMgrState.WaitCreateGameCompleted, mgr.onlineCurrentState);
@@ -345,11 +353,13 @@ public class OnlineTests : IDisposable
 		task.PushUIStage(UIStage.Idle);
 		task.StartCoroutine(task.StartTutorialScene());
 		Until(() => GameFlow.gamePhase == GamePhases.iMOVEREPLAY);
+		Until(() => Shown("Mess_Smiley2"));
 		Until(() => GameFlow.gamePhase == GamePhases.iEXTRACT);
 		tower = (TowerSetUp)GameObject.Find("GameControlObj").GetComponent(typeof(TowerSetUp));
 		Assert.Equal(18, tower.newBricks[32].row);
 		EngineHost.Frames(60);
 		Move(tower, 29, 0);
+		Send("Button_Chat_player", "you idiot!");
 		Until(() => task.GetUIStage() == UIStage.MultiPlayerLobby && !mgr.IsUpdatingGames());
 		Assert.Equal(1, mgr.GetNumberGamesWaitingTheirTurn());
 		lock (Store.Lock)
@@ -362,6 +372,14 @@ public class OnlineTests : IDisposable
 		task = Phone("ann", "dev-a");
 		Until(() => !mgr.IsUpdatingGames());
 		Assert.Equal(1, mgr.GetNumberGamesWaitingMyTurn());
+		mgr.ResumeGame(gameID);
+		Callback("Resume");
+		task.PushUIStage(UIStage.Idle);
+		task.StartCoroutine(task.StartTutorialScene());
+		Until(() => Shown("you *****!"));
+
+		task = Phone("ann", "dev-a");
+		Until(() => !mgr.IsUpdatingGames());
 		mgr.ResignGame(gameID);
 		Callback("DataUpdate");
 		Assert.Equal(1, mgr.GetNumberPreviousGames());

@@ -142,6 +142,17 @@ public class ProfileTests
 	}
 
 	[Fact]
+	public void AScoreSubmittedAndABadgeEarnedReachTheGameNetwork()
+	{
+		Boot(NewDir());		// the boot registers the boards and badges and signs in
+		ProfileManager.SubmitScore(EProfileLeaderboard.ARCADE, "Ann", 9000, 2f);
+		StatLog.TriggerGotAchievement(EProfileAchievement.GOT_5_FRIENDS);
+		string log = File.ReadAllText(Path.Combine(EngineHost.Settings["dataDir"], "phone.log"));
+		Assert.Contains("game center score 9000 submitted to board 1", log);
+		Assert.Contains("game center achievement 25 submitted at 100%", log);	// Friends in High Places, the 26th badge
+	}
+
+	[Fact]
 	public void LocalBoardAchievementsNeedRealEntriesOnBothBoards()
 	{
 		Begin();

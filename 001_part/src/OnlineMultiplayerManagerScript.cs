@@ -27,6 +27,7 @@ public class OnlineMultiplayerManagerScript : MonoBehaviour
 	private bool m_registrationInProgress;
 	private bool m_updatingGames;
 	private bool m_posting;
+	private bool m_messengerShown;
 	private float m_gamesRefreshTime;
 	private string m_userName = string.Empty;
 	private string m_userEmail;
@@ -558,6 +559,13 @@ public class OnlineMultiplayerManagerScript : MonoBehaviour
 			return;
 		if (onlineCurrentState == OnlineMgrState.Process && gameFlow.GetGamePhase() == GamePhases.iMOVEOK)
 		{
+			// The move goes out with the smiley or message chosen in the messenger (or none on Skip).
+			if (!m_messengerShown)
+				OSDManager.classicOSD.StartMessenger();
+			m_messengerShown = true;
+			if (OSDManager.classicOSD.bMessengerEnabled)
+				return;
+			m_messengerShown = false;
 			towerStateCache.StoreTowerStateID(1);
 			MoveRecorder.SaveMove(MOVE_FILE);
 			onlineCurrentState = userOnlineGames.m_createNewGame ? OnlineMgrState.CreateGame : OnlineMgrState.PostTowerData;

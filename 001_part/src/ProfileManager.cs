@@ -308,7 +308,19 @@ public static class ProfileManager
 	// ---- achievements
 
 	public static int GetAchievementProgress(EProfileAchievement id) { Load(); return achievements[(int)id]; }
-	public static void SetAchievementProgress(EProfileAchievement id, int progress) { Load(); achievements[(int)id] = progress; }
+	public static void SetAchievementProgress(EProfileAchievement id, int progress)
+	{
+		Load();
+		achievements[(int)id] = progress;
+		if (OnGameNetwork())
+			GCLibPlugin.GCLib_SubmitAchievement((int)id, progress * 100f);	// progress 1 = earned; the game network counts percent
+	}
+
+	/// <summary>The phone's game network is there and the player is signed in (badges and boards share the registration order).</summary>
+	static bool OnGameNetwork()
+	{
+		return GCLibPlugin.GCLib_CheckSupported() != 0 && GCLibPlugin.GCLib_IsAuthenticated() != 0;
+	}
 
 	public static string GetAchievementTitle(EProfileAchievement id)
 	{
@@ -530,7 +542,8 @@ public static class ProfileManager
 
 	/// <summary>
 	/// Inserts the score in order (the last entry drops off), keeps the personal and weekly bests, starts
-	/// the high-score notice and, with "Submit hi-scores" on, posts the score to the leaderboard host.
+	/// the high-score notice and, with "Submit hi-scores" on, posts the score to the leaderboard host; signed in to
+	/// the game network, it submits it to that board there too.
 	/// </summary>
 	public static void SubmitScore(EProfileLeaderboard board, string name, int score, float time)
 	{
@@ -554,6 +567,8 @@ public static class ProfileManager
 		highScoreTimer = achievementTimer = NOTIFICATION_TIME;
 		if (reportOnlineScores)
 			PostScore(board, entry);
+		if (OnGameNetwork())
+			GCLibPlugin.GCLib_SubmitScore(score, b);
 	}
 
 	static void PostScore(EProfileLeaderboard board, ScoreEntry entry)

@@ -73,9 +73,11 @@ API int GCLib_IsAuthenticated(void) { return gc_auth; }
 API char* GCLib_GetLocalPlayerPlayerID(void) { return gc_auth ? ret("G:1000000001") : NULL; }
 API int GCLib_IsLocalPlayerLoaded(void) { return gc_auth; }
 API char* GCLib_GetLocalPlayerAlias(void) { return gc_auth ? ret(S("gcAlias", "Player")) : NULL; }
+API void GCLib_SubmitScore(int score, int board) { phone_log("game center score %d submitted to board %d", score, board); }
 API int GCLib_GetNumRequestedLeaderboardItems(void) { return 0; }
 API int GCLib_AddLeaderboardDefinition(const char* id) { if (gc_boards == 8) return 0; gc_boards++; return 1; }
 API int GCLib_AddAchievementDefinition(const char* id) { if (gc_achs == 64) return 0; gc_achs++; return 1; }
+API void GCLib_SubmitAchievement(int i, float progress) { phone_log("game center achievement %d submitted at %.0f%%", i, progress); }
 API int GCLib_GetFriendCount(void) { return gc_auth ? gc_count : 0; }
 API char* GCLib_GetFriendAlias(int i) { return i >= 0 && i < gc_count ? ret(gc_names[i]) : NULL; }
 API char* GCLib_GetFriendPlayerID(int i) { return i >= 0 && i < gc_count ? ret(gc_ids[i]) : NULL; }
