@@ -81,8 +81,9 @@ namespace UnityEngine
 			held.Remove(up);
 			if (down != KeyCode.None) { held.Add(down); events.Add(new Event(EventType.KeyDown) { mousePosition = GuiMouse }); }
 			if (up != KeyCode.None) events.Add(new Event(EventType.KeyUp) { mousePosition = GuiMouse });
-			foreach (char c in f.typed ?? "") events.Add(new Event(EventType.KeyDown) { character = c, mousePosition = GuiMouse });
-			if (f.typed != null) iPhoneKeyboard.Typed(f.typed);
+			// Typed text goes to the open on-screen keyboard, else to the GUI's focused field as key events.
+			if (f.typed != null && !iPhoneKeyboard.Typed(f.typed))
+				foreach (char c in f.typed) events.Add(new Event(EventType.KeyDown) { character = c, mousePosition = GuiMouse });
 		}
 
 		internal static void Reset()
@@ -129,11 +130,12 @@ namespace UnityEngine
 			return open = new iPhoneKeyboard { text = text ?? "", active = true };
 		}
 
-		internal static void Typed(string typed)
+		internal static bool Typed(string typed)
 		{
-			if (open == null) return;
+			if (open == null) return false;
 			foreach (char c in typed) open.text = c == '\b' ? (open.text.Length > 0 ? open.text.Substring(0, open.text.Length - 1) : "") : open.text + c;
 			open.done = true; open.active = false; open = null;
+			return true;
 		}
 
 		internal static void Reset()

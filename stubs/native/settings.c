@@ -99,7 +99,8 @@ int split_pairs(const char* list, char ids[][64], char names[][64], int max)
 	int n = 0;
 	for (const char* p = list; p && *p && n < max; ) {
 		const char* end = strchr(p, ';'); if (!end) end = p + strlen(p);
-		const char* colon = memchr(p, ':', end - p);
+		const char* colon = NULL;   /* the last colon: game-network ids hold one themselves */
+		for (const char* c = p; c < end; c++) if (*c == ':') colon = c;
 		if (colon) {
 			snprintf(ids[n], 64, "%.*s", (int)(colon - p), p);
 			snprintf(names[n], 64, "%.*s", (int)(end - colon - 1), colon + 1);

@@ -44,7 +44,7 @@ API int SL_GetFacebookFriendProfilePicPNG(int i, unsigned char* dest) { return b
 API void SL_ClearFacebookFriendProfilePic(int i) { if (i >= 0 && i < MAXF) fb_pic[i] = 0; }
 API int SL_HaveFacebookDetails(void) { return fb_details; }
 API char* SL_GetFacebookName(void) { return fb_details ? ret(S("fbName", "Pat Doe")) : NULL; }
-API char* SL_GetFacebookID(void) { return fb_details ? ret("100000000000001") : NULL; }
+API char* SL_GetFacebookID(void) { return fb_details ? ret(S("fbId", "100000000000001")) : NULL; }
 API char* SL_GetFacebookEmail(void) { return fb_details ? ret(S("fbEmail", "pat@mail.example")) : NULL; }
 API void SL_LoginToFacebook(void) { fb_logged_in = 1; phone_log("facebook login"); }
 API void SL_LogoutOfFacebook(void) { social_boot(0); phone_log("facebook logout"); }
@@ -70,7 +70,7 @@ API int GCLib_CheckSupported(void) { return 1; }
 API int GCLib_GetAuthenticationResult(void) { return gc_auth ? 1 : 4; }   /* SUCCESS / NOTAUTHENTICATED */
 API void GCLib_AuthenticateUser(void) { gc_auth = 1; }
 API int GCLib_IsAuthenticated(void) { return gc_auth; }
-API char* GCLib_GetLocalPlayerPlayerID(void) { return gc_auth ? ret("G:1000000001") : NULL; }
+API char* GCLib_GetLocalPlayerPlayerID(void) { return gc_auth ? ret(S("gcId", "G:1000000001")) : NULL; }
 API int GCLib_IsLocalPlayerLoaded(void) { return gc_auth; }
 API char* GCLib_GetLocalPlayerAlias(void) { return gc_auth ? ret(S("gcAlias", "Player")) : NULL; }
 API void GCLib_SubmitScore(int score, int board) { phone_log("game center score %d submitted to board %d", score, board); }
