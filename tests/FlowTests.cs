@@ -11,14 +11,10 @@ public class FlowTests
 
 	// From the menus: the loading card loads the game scene and a tap on it begins the game; the intro
 	// builds the tower and play starts.
-	static void Play(System.Action<TaskManagerScript> mode, bool tutorialDone = true)
+	internal static void Play(System.Action<TaskManagerScript> mode, bool tutorialDone = true)
 	{
-		EngineHost.Reset();
-		EngineHost.Settings["dataDir"] = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "flow-" + System.Guid.NewGuid().ToString("N"));
-		EngineHost.Init();
-		Scenes.Register();
-		Application.LoadLevel(Scenes.Boot);
-		Until(() => (bool)GameObject.Find("MenuController"), 60);
+		ProfileTests.Boot(ProfileTests.NewDir());
+		Assert.True((bool)GameObject.Find("MenuController"));
 		task = (TaskManagerScript)GameObject.Find("ApplicationController").GetComponent(typeof(TaskManagerScript));
 		// What the menus do: the mode, then PLAY on the environment screen.
 		ProfileManager.SetCompletedTutorial(tutorialDone);

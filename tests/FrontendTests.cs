@@ -10,13 +10,7 @@ public class FrontendTests
 	// unless firstRun).
 	static MenuControllerScript Boot(bool firstRun = false)
 	{
-		EngineHost.Reset();
-		EngineHost.Settings["dataDir"] = Path.Combine(Path.GetTempPath(), "frontend-" + Guid.NewGuid().ToString("N"));
-		EngineHost.Init();
-		Scenes.Register();
-		Application.LoadLevel(Scenes.Boot);
-		if (!firstRun) { EngineHost.Frame(); ProfileManager.SetHasRunFennoroBefore(true); }
-		EngineHost.Frames(60);
+		ProfileTests.Boot(ProfileTests.NewDir(), firstRun);
 		return Get<MenuControllerScript>();
 	}
 

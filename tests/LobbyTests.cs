@@ -63,19 +63,12 @@ public class LobbyTests : IDisposable
 	// A new phone signed into Game Center as alias, from the online button to the lobby with its lists in.
 	void Phone(string alias, string fbFriends = "", string gcFriends = "", bool keepEmailPrompt = false)
 	{
-		EngineHost.Reset();
-		EngineHost.Settings["dataDir"] = Path.Combine(data, alias + "-" + Guid.NewGuid().ToString("N"));
 		EngineHost.Settings["server"] = server;
 		EngineHost.Settings["gcAlias"] = alias;
 		EngineHost.Settings["deviceId"] = "dev-" + alias;
 		EngineHost.Settings["fbFriends"] = fbFriends;
 		EngineHost.Settings["gcFriends"] = gcFriends;
-		EngineHost.Init();
-		Scenes.Register();
-		Application.LoadLevel(Scenes.Boot);
-		EngineHost.Frame();
-		ProfileManager.SetHasRunFennoroBefore(true);
-		EngineHost.Frames(60);
+		ProfileTests.Boot(Path.Combine(data, alias + "-" + Guid.NewGuid().ToString("N")));
 		GameObject app = GameObject.Find("ApplicationController");
 		mgr = (OnlineMultiplayerManagerScript)app.GetComponent(typeof(OnlineMultiplayerManagerScript));
 		task = (TaskManagerScript)app.GetComponent(typeof(TaskManagerScript));

@@ -26,16 +26,16 @@ public class ProfileTests
 		StatLog.SetupInGame();
 	}
 
-	// Starts the game as the phone does (scene 0) and runs to the main menu (first-run hint already seen).
-	internal static void Boot(string dataDir)
+	// Starts the game as the phone does (scene 0) and runs to the main menu (first-run hint already seen,
+	// unless firstRun). Settings other than the data folder are kept as the caller set them.
+	internal static void Boot(string dataDir, bool firstRun = false)
 	{
 		EngineHost.Reset();
 		EngineHost.Settings["dataDir"] = dataDir;
 		EngineHost.Init();
 		Scenes.Register();
 		Application.LoadLevel(Scenes.Boot);
-		EngineHost.Frame();
-		ProfileManager.SetHasRunFennoroBefore(true);
+		if (!firstRun) { EngineHost.Frame(); ProfileManager.SetHasRunFennoroBefore(true); }
 		EngineHost.Frames(60);
 	}
 

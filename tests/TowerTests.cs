@@ -14,20 +14,11 @@ public class TowerTests
 	// card (tapped away) and the game scene, whose intro builds the tower.
 	static void World(bool arcade = false, System.Action profile = null)
 	{
-		EngineHost.Reset();
-		EngineHost.Settings["dataDir"] = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tower-" + System.Guid.NewGuid().ToString("N"));
-		EngineHost.Init();
-		Scenes.Register();
-		Application.LoadLevel(Scenes.Boot);
-		for (int i = 0; i < 300 && Application.loadedLevel != Scenes.FrontEnd; i++) EngineHost.Frame();
-		ProfileManager.SetCompletedTutorial(true);
-		profile?.Invoke();
-		TaskManagerScript task = (TaskManagerScript)GameObject.Find("ApplicationController").GetComponent(typeof(TaskManagerScript));
-		if (arcade) task.SetGameModeArcade(); else task.SetGameModeClassic();
-		task.StartCoroutine(task.StartTutorialScene());
-		for (int i = 0; i < 300 && !task.gameSceneLoaded; i++) EngineHost.Frame();
-		EngineHost.Tap(320, 480);
-		for (int i = 0; i < 300 && GameFlow.gamePhase != GamePhases.iEXTRACT; i++) EngineHost.Frame();
+		FlowTests.Play(task =>
+		{
+			profile?.Invoke();
+			if (arcade) task.SetGameModeArcade(); else task.SetGameModeClassic();
+		});
 		Assert.Empty(EngineHost.Errors);
 		control = GameObject.Find("GameControlObj");
 		tower = (TowerSetUp)control.GetComponent(typeof(TowerSetUp));
