@@ -1,6 +1,5 @@
 // Engine stand-in: UnityEngine.Application, Time, Screen, Resolution, and Debug.
 using System;
-using System.IO;
 
 namespace UnityEngine
 {
@@ -10,10 +9,8 @@ namespace UnityEngine
 		public static string unityVersion => "3.5.7f6";
 		public static int loadedLevel { get; internal set; } = -1;
 
-		public static string persistentDataPath
-		{
-			get { string d = EngineHost.Settings["dataDir"]; Directory.CreateDirectory(d); return d; }
-		}
+		// The data folder, which EngineHost.Init creates.
+		public static string persistentDataPath => EngineHost.Settings["dataDir"];
 
 		public static void LoadLevel(int index) => EngineHost.RequestLoad(index, false);
 		public static void LoadLevel(string name) => EngineHost.RequestLoad(name, false);
