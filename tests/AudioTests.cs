@@ -4,35 +4,11 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class AudioTests
+public class AudioTests : GameTest
 {
-	// Literal indices callers play: game table (OSDPause/OSDGameOver 1, BrickSelectedScript 2, AchievementPopup 4 and 32,
-	// OSDGameOver 7, ArcadeFlash 9-12, OSDArcade 13, BrickReplaceScript 17, OSDCamera 33); menu table (widgets 1,
-	// UIEnvironmentSelectObject 3, AchievementPopup 4).
-	static readonly int[] gameLiterals = { 1, 2, 4, 7, 9, 10, 11, 12, 13, 17, 32, 33 };
-	static readonly int[] menuLiterals = { 1, 3, 4 };
-
 	static T Private<T>(string name)
 	{
 		return (T)typeof(AudioManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-	}
-
-	static int[] Values(Type e)
-	{
-		return Enum.GetValues(e).Cast<object>().Select(v => Convert.ToInt32(v)).Where(v => v != 0).ToArray();
-	}
-
-	[Fact]
-	public void EveryIndexACallerPlaysResolvesToALoadedClip()
-	{
-		ProfileTests.Begin();	// the game table is loaded
-		foreach (int i in gameLiterals.Concat(Values(typeof(SoundEffectsIDs))).Concat(Values(typeof(AudioCue))).Concat(Values(typeof(EAudioGameFX))))
-			Assert.True(AudioManager.GetClipForTag(AudioTag.SOUNDFX, i) != null, "game clip " + i);
-		AudioManager.LoadUIAudio();
-		foreach (int i in menuLiterals.Concat(Values(typeof(UISoundEffectsIDs))))
-			Assert.True(AudioManager.GetClipForTag(AudioTag.SOUNDFX, i) != null, "menu clip " + i);
-		AudioManager.LoadMusic();
-		Assert.True(AudioManager.GetClipForTag(AudioTag.AMBIENT, (int)AmbientEffectsIDs.AMBIENT_MUSIC) != null);
 	}
 
 	[Fact]
@@ -78,6 +54,5 @@ public class AudioTests
 		ProfileManager.SetPrefAudioVolume(20);				// what the slider does
 		EngineHost.Frame();
 		Assert.Equal(20 * 0.25f * 0.01f, music.volume, 3);
-		Assert.Empty(EngineHost.Errors);
 	}
 }

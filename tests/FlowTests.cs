@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class FlowTests
+public class FlowTests : GameTest
 {
 	static TaskManagerScript task;
 	static GameObject control;
@@ -13,7 +13,7 @@ public class FlowTests
 	// builds the tower and play starts.
 	internal static void Play(System.Action<TaskManagerScript> mode, bool tutorialDone = true)
 	{
-		ProfileTests.Boot(ProfileTests.NewDir());
+		ProfileTests.Boot(NewDir());
 		Assert.True((bool)GameObject.Find("MenuController"));
 		task = (TaskManagerScript)GameObject.Find("ApplicationController").GetComponent(typeof(TaskManagerScript));
 		// What the menus do: the mode, then PLAY on the environment screen.
@@ -119,7 +119,6 @@ public class FlowTests
 		EngineHost.Frames(30);
 		Assert.Equal(1f, GameFlow.gameTimer.GetFloatTotalSeconds() - t0, 2);
 		Assert.Null(GameObject.Find("TutorialCard"));
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -147,7 +146,6 @@ public class FlowTests
 		Move(26);
 		Assert.Equal(19, tower.height);
 		Assert.True(BrickIcon(3) && BrickIcon(4) && BrickIcon(5));
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -171,7 +169,6 @@ public class FlowTests
 		Assert.Equal(18, task.GetLastClassicGameScore());
 		Assert.True(task.GetLastClassicGameTime() > 0);
 		Assert.Equal(GamePhases.iIDLE, GameFlow.gamePhase);
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -202,7 +199,6 @@ public class FlowTests
 		EngineHost.Frames(2);
 		Assert.NotNull(GameObject.Find("MenuController"));
 		Assert.Equal(UIStage.MainMenu, task.GetUIStage());
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -226,7 +222,6 @@ public class FlowTests
 		EngineHost.Frames(4);
 		Assert.True(ProfileManager.GetCompletedTutorial());
 		Assert.False((bool)GameObject.Find("OSDCamera").GetComponent(typeof(OSDTutorial)));
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -248,7 +243,6 @@ public class FlowTests
 		Assert.True(OSDManager.gameOverOSD.enabled);
 		TapDrawn("Quit");
 		Assert.Equal(arcade.GetPlayerScore(), task.GetLastArcadeGameScore());
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -286,7 +280,6 @@ public class FlowTests
 		Assert.Equal(0, task.playerPlacesPNP[0]);
 		Assert.Equal(2, task.playerPlacesPNP[1]);
 		Assert.Contains(EngineHost.LastScreen, r => r.Text == "Ann");
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -301,7 +294,6 @@ public class FlowTests
 		TapDrawn("Button_PlayWithSticker");
 		Assert.Equal(GamePhases.iEXTRACT, flow.GetGamePhase());
 		Assert.Equal(1f, Time.timeScale);
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -327,7 +319,6 @@ public class FlowTests
 		ProfileManager.SetUseGyroCamera(false);
 		EngineHost.Frames(2);
 		Assert.False(gyro.enabled);
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -349,7 +340,6 @@ public class FlowTests
 		EngineHost.Frames(3);
 		Assert.False(friend.enabled);
 		Assert.DoesNotContain(EngineHost.LastScreen, r => r.Text == "Zed: 25");
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -381,6 +371,5 @@ public class FlowTests
 		Assert.Equal(0, arcade.GetPlayerScore());
 		Assert.Equal("2:00", GameFlow.gameTimer.GetString());
 		Assert.Equal(Physics.gravity, new Vector3(0, -9.81f, 0));
-		Assert.Empty(EngineHost.Errors);
 	}
 }

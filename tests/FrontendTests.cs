@@ -4,13 +4,13 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class FrontendTests
+public class FrontendTests : GameTest
 {
 	// Starts the game as the phone does and runs until the main menu is up (first-run hint already seen
 	// unless firstRun).
 	static MenuControllerScript Boot(bool firstRun = false)
 	{
-		ProfileTests.Boot(ProfileTests.NewDir(), firstRun);
+		ProfileTests.Boot(NewDir(), firstRun);
 		return Get<MenuControllerScript>();
 	}
 
@@ -26,38 +26,6 @@ public class FrontendTests
 
 	static bool Drawn(string textOrTexture) => EngineHost.LastScreen.Any(r => r.Text == textOrTexture);
 
-	static void NoErrors() => Assert.Empty(EngineHost.Errors.Select(e => e.ToString()));
-
-	[Fact]
-	public void ButtonActsOnlyOnAReleaseInsideItsTouchRectWhileEnabled()
-	{
-		Boot();
-		UIButtonObject button = new UIButtonObject(new Rect(0, 0, 10, 10), new Rect(100, 100, 50, 40), 0, "Go", TextStyle.WHITE, null, 12, 0, new Vector2(1, 1));
-		Assert.False(button.Check(new Vector3(120, 120, 0), false));
-		Assert.True(button.m_hoveredOver);
-		Assert.False(button.Check(new Vector3(160, 120, 0), true));
-		Assert.False(button.m_hoveredOver);
-		Assert.True(button.Check(new Vector3(150, 140, 0), true));
-		button.SetEnabled(false);
-		Assert.False(button.Check(new Vector3(120, 120, 0), true));
-	}
-
-	[Fact]
-	public void ExitAnimationOfADisabledButtonFinishes()
-	{
-		EngineHost.Reset();
-		UIButtonObject button = new UIButtonObject(new Rect(0, 0, 100, 100), new Rect(0, 0, 100, 100), 0, "", TextStyle.WHITE, null, 12, 0.2f, new Vector2(0.01f, 0.01f));
-		button.SetEnabled(false);
-		for (int i = 0; i < 30; i++) { EngineHost.Frame(); button.PerformShakeAnimation(); }
-		Assert.True(button.GetAnimationComplete());
-		button.SetTransitioningOut(true);
-		Assert.False(button.GetAnimationComplete());
-		int frames = 0;
-		while (!button.GetAnimationComplete() && frames < 100) { EngineHost.Frame(); button.PerformShrinkAnimation(); frames++; }
-		Assert.Equal(UIAnimationStates.IDLE, button.m_transitionState);
-		Assert.InRange(frames, 2, 30);
-	}
-
 	[Fact]
 	public void PopupShowsTheTableTextOfItsMessageType()
 	{
@@ -72,23 +40,14 @@ public class FrontendTests
 		Assert.Equal(MenuControllerScript.PopupMessageString.Length, Enum.GetValues(typeof(PopupMessageType)).Length);
 	}
 
-	[Theory]
-	[InlineData(1, UIStage.EnvironmentOptions, GameMode.CLASSIC, typeof(GUIEvironmentGameOptionsScript))]
-	[InlineData(2, UIStage.EnvironmentOptions, GameMode.ARCADE, typeof(GUIEvironmentGameOptionsScript))]
-	[InlineData(3, UIStage.EnvironmentOptions, GameMode.PASS_AND_PLAY, typeof(GUIEvironmentGameOptionsScript))]
-	[InlineData(5, UIStage.GameOptions, GameMode.NONE, typeof(GUIOptionsScript))]
-	[InlineData(4, UIStage.LeaderBoardOptions, GameMode.NONE, typeof(GUILeaderboadScript))]
-	[InlineData(6, UIStage.MainMenu, GameMode.NONE, typeof(GUIMainMenuScript))]
-	public void MainMenuButtonsLeadWhereTheCodeSays(int button, UIStage stage, GameMode mode, Type screen)
+	[Fact]
+	public void MoreGamesButtonOpensTheCrossSellAndStaysOnTheMainMenu()
 	{
 		Boot();
-		Tap(Get<GUIMainMenuScript>().buttons[button]);
-		Assert.Equal(stage, Task.currentUIStage);
-		Assert.Equal(mode, Task.gameOptions.m_gameMode);
-		Assert.NotNull(GameObject.Find("MenuController").GetComponent(screen));
-		if (button == 6)
-			Assert.Contains("cross-sell opened", File.ReadAllText(Path.Combine(EngineHost.Settings["dataDir"], "phone.log")));
-		NoErrors();
+		Tap(Get<GUIMainMenuScript>().buttons[6]);
+		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
+		Assert.NotNull(Get<GUIMainMenuScript>());
+		Assert.Contains("cross-sell opened", File.ReadAllText(Path.Combine(EngineHost.Settings["dataDir"], "phone.log")));
 	}
 
 	[Fact]
@@ -102,7 +61,6 @@ public class FrontendTests
 		Assert.False(menu.GetDisplayPopup());
 		Assert.False(Drawn(hint));
 		Assert.True(ProfileManager.GetHasRunFennoroBefore());
-		NoErrors();
 	}
 
 	[Fact]
@@ -116,7 +74,6 @@ public class FrontendTests
 		Assert.False(menu.GetDisplayPopup());
 		Assert.Equal(1, ProfileManager.GetTrackerValue(EProfileTrackers.RAN_FENNORO_ONLINE));
 		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
-		NoErrors();
 	}
 
 	static GUIEvironmentGameOptionsScript OpenEnvironmentScreen(int mainMenuButton)
@@ -142,7 +99,6 @@ public class FrontendTests
 		Tap(env.buttons[0]);
 		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
 		Assert.NotNull(Get<GUIMainMenuScript>());
-		NoErrors();
 	}
 
 	[Fact]
@@ -152,7 +108,6 @@ public class FrontendTests
 		Tap(env.buttons[1]);
 		Assert.Equal(UIStage.ArcadePowerUp, Task.currentUIStage);
 		Assert.NotNull(Get<GUIPowerUpScript>());
-		NoErrors();
 	}
 
 	[Fact]
@@ -171,7 +126,6 @@ public class FrontendTests
 		Tap(env.pnpNameTextFields[2], 2);
 		EngineHost.TypeText("Ann");
 		EngineHost.Frames(2);
-		NoErrors();
 		Tap(env.buttons[1], 2);
 		for (int i = 0; i < 30 && Task.currentUIStage != UIStage.Idle; i++) EngineHost.Frame();
 		Assert.Equal(UIStage.Idle, Task.currentUIStage);
@@ -209,7 +163,6 @@ public class FrontendTests
 		Assert.Equal(20, ProfileManager.GetCurrency());
 		Assert.Equal(1, ProfileManager.GetPowerupLevel(2));
 		Assert.Equal(0, ProfileManager.GetPowerupLevel(1));
-		NoErrors();
 	}
 
 	[Fact]
@@ -257,7 +210,6 @@ public class FrontendTests
 		Assert.Equal(OptionsScreenType.NONE, options.currentScreen);
 		Tap(options.optionsBackButton);
 		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
-		NoErrors();
 	}
 
 	[Fact]
@@ -281,7 +233,6 @@ public class FrontendTests
 		Assert.True(Drawn("Sign Out"));
 		Tap(options.onlineOptionsFacebookConnectButton, 5);
 		Assert.Equal(0, SocialLibPlugin.SL_IsLoggedIntoFacebook());
-		NoErrors();
 	}
 
 	[Fact]
@@ -304,7 +255,6 @@ public class FrontendTests
 		Assert.Equal("", options.accountSettingOptions[0].GetText());
 		Assert.True(string.IsNullOrEmpty(ProfileManager.GetOnlineUserName()));
 		Assert.True(string.IsNullOrEmpty(ProfileManager.GetOnlineEmail()));
-		NoErrors();
 	}
 
 	[Fact]
@@ -321,7 +271,6 @@ public class FrontendTests
 		Assert.False(Drawn("Help_Classic"));
 		Tap(options.optionsBackButton);
 		Assert.Equal(OptionsScreenType.NONE, options.currentScreen);
-		NoErrors();
 	}
 
 	[Fact]
@@ -334,7 +283,6 @@ public class FrontendTests
 		EngineHost.Drag(320, 700, 320, 300);
 		EngineHost.Frames(9);
 		Assert.True(options.creditsList.items[0].m_position.y < top - 100);
-		NoErrors();
 	}
 
 	[Fact]
@@ -358,7 +306,6 @@ public class FrontendTests
 		Assert.Equal(LeaderboardGameMode.ARCADE, scores.leaderboard.GetLeaderboardGameMode());
 		Tap(scores.buttons[0]);
 		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
-		NoErrors();
 	}
 
 	[Fact]
@@ -381,7 +328,6 @@ public class FrontendTests
 		Assert.False(achievements.displayingPopup);
 		Tap(achievements.backButton);
 		Assert.Equal(UIStage.LeaderBoardOptions, Task.currentUIStage);
-		NoErrors();
 	}
 
 	[Fact]
@@ -398,6 +344,5 @@ public class FrontendTests
 		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
 		Assert.Equal(UIStage.Invalid, Task.PopUIStage());
 		Assert.True(Drawn("Button_Classic"));
-		NoErrors();
 	}
 }

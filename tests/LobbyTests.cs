@@ -7,7 +7,7 @@ using Xunit;
 
 // The online lobby as the program reaches it: a phone boots, the main menu's online button signs in
 // (registering a Game Center name on first use) and MenuControllerScript builds the lobby.
-public class LobbyTests : IDisposable
+public class LobbyTests : GameTest
 {
 	readonly string data = Path.Combine(Path.GetTempPath(), "lobby-" + Guid.NewGuid().ToString("N"));
 	readonly string server;
@@ -16,18 +16,7 @@ public class LobbyTests : IDisposable
 
 	public LobbyTests()
 	{
-		EngineHost.Reset();
-		Store.Open(null);
-		GameServerHost.Secret = "local-secret";
-		EngineHost.Settings["secret"] = "local-secret";
 		server = GameServerHost.Start();
-	}
-
-	public void Dispose()
-	{
-		GameServerHost.Stop();
-		EngineHost.Reset();
-		if (Directory.Exists(data)) Directory.Delete(data, true);
 	}
 
 	static GUIOnlineLobbyScript Lobby => (GUIOnlineLobbyScript)GameObject.Find("MenuController")?.GetComponent(typeof(GUIOnlineLobbyScript));
@@ -144,7 +133,6 @@ public class LobbyTests : IDisposable
 		Assert.True(ProfileManager.GetRemindedAboutRematch());
 		TapDrawn("OK");
 		Assert.False(Shown("Don't forget"));
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -161,7 +149,6 @@ public class LobbyTests : IDisposable
 		UntilGameStarts();
 		Assert.Equal(bob, mgr.userOnlineGames.m_currentGameOpponentID);
 		Assert.True(mgr.userOnlineGames.m_newGameIsRandomGame);
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -212,7 +199,6 @@ public class LobbyTests : IDisposable
 		PlayTurn(29);
 		Assert.True(Shown("Their Turn"));
 		Assert.False(Shown("Your Turn"));
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -256,7 +242,6 @@ public class LobbyTests : IDisposable
 		TapDrawn("Button_Back");
 		Until(() => Lobby != null && Lobby.dataReady && !Shown("Connecting"));
 		Assert.Equal(UIStage.MultiPlayerLobby, task.GetUIStage());
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]

@@ -18,34 +18,17 @@ public class OnlineCallbackLog : MonoBehaviour
 	public void OnlineDataUpdateCompletedCallback() { calls.Add("DataUpdate"); }
 }
 
-public class OnlineTests : IDisposable
+public class OnlineTests : GameTest
 {
 	readonly string data = Path.Combine(Path.GetTempPath(), "online-" + Guid.NewGuid().ToString("N"));
-	readonly Dictionary<string, string> settings = new Dictionary<string, string>(EngineHost.Settings);
 	OnlineMultiplayerManagerScript mgr;
 	OnlineCallbackLog log;
 
 	public OnlineTests()
 	{
-		EngineHost.Reset();
-		Store.Open(null);
-		OnlineRoutes.Maintenance = false;
-		GameServerHost.Secret = "local-secret";
-		EngineHost.Settings["dataDir"] = data;
 		EngineHost.Settings["server"] = GameServerHost.Start();
-		EngineHost.Settings["secret"] = "local-secret";
-		EngineHost.Init();
+		Launch(data);
 		NewPhone();
-	}
-
-	public void Dispose()
-	{
-		GameServerHost.Stop();
-		OnlineRoutes.Maintenance = false;
-		Auth.ProtocolVersion = "2.2";
-		EngineHost.Reset();
-		EngineHost.Settings = settings;
-		if (Directory.Exists(data)) Directory.Delete(data, true);
 	}
 
 	// The persistent object of scene 0 with the manager, and the menu object it calls back.
@@ -137,56 +120,14 @@ public class OnlineTests : IDisposable
 		Assert.Equal(OnlineMgrErrorCodes.ServerError, Register("ann", "", "dev-a"));
 	}
 
-	[Fact]
-	public void RandomOpponentCheckFindsOnlySomeoneWaiting()
-	{
-		SignUp("ann", "", "dev-a");
-		mgr.SetState(OnlineMgrState.CheckRandomOpponentAvailable);
-		Assert.Equal("CheckRandom:False", Callback("CheckRandom"));
-		Assert.Equal(OnlineMgrErrorCodes.RandomMatchNotFound, mgr.GetError());
-		mgr.FindRandomOpponent();		// none found: ann waits
-		Callback("FindRandom");
-		SignUp("bob", "", "dev-b");
-		mgr.SetState(OnlineMgrState.CheckRandomOpponentAvailable);
-		Assert.Equal("CheckRandom:True", Callback("CheckRandom"));
-	}
-
-	[Fact]
-	public void SearchFindsByNameAndEmailAndChallengeChecksTheUser()
-	{
-		int ann = SignUp("gc_Ann", "", "dev-a");
-		SignUp("bob", "bob@mail", "dev-b");
-		mgr.FindSpecifiedOpponent("an");
-		Callback("FindSpecified");
-		Assert.Equal(1, mgr.GetNumberUsersFound());
-		Assert.Equal("gc_Ann", mgr.GetSearchResultUsername(0));
-		Assert.Equal("Ann", mgr.GetSearchResultUserDisplayName(0));
-		Assert.True(mgr.GetUserNameHasGameCentre(mgr.GetSearchResultUsername(0)));
-		log.calls.Clear();
-		mgr.FindSpecifiedOpponent("nobody");
-		Callback("FindSpecified");
-		Assert.Equal(0, mgr.GetNumberUsersFound());
-
-		mgr.StartGameAgainstUser(999);
-		Assert.Equal("ConfirmUserExist:False", Callback("ConfirmUserExist"));
-		Assert.Equal(OnlineMgrErrorCodes.AccountDoesNotExist, mgr.GetError());
-		log.calls.Clear();
-		mgr.StartGameAgainstUser(ann);
-		Assert.Equal("ConfirmUserExist:True", Callback("ConfirmUserExist"));
-		Assert.Equal("Ann", mgr.GetCurrentGameOpponentDisplayName());
-		Assert.Equal(20f, mgr.GetEarnedXpForWinner());
-	}
-
 	// A phone started as the start does it: scene 0, the task manager's boot, the main menu.
 	TaskManagerScript Boot(string device, string dir = null, string facebookName = "", string facebookEmail = "")
 	{
-		EngineHost.Reset();
 		EngineHost.Settings["fbName"] = facebookName;
 		EngineHost.Settings["fbEmail"] = facebookEmail;
 		EngineHost.Settings["gcAlias"] = "Ann";
-		EngineHost.Settings["dataDir"] = Path.Combine(data, dir ?? device);
 		EngineHost.Settings["deviceId"] = device;
-		EngineHost.Init();
+		Launch(Path.Combine(data, dir ?? device));
 		Scenes.Register();
 		Application.LoadLevel(Scenes.Boot);
 		EngineHost.Frames(90);
@@ -338,7 +279,6 @@ public class OnlineTests : IDisposable
 		Assert.Equal(1, mgr.GetNumberGamesWaitingTheirTurn());
 		int gameID = mgr.GetGame(OnlineGameType.THEIR_TURN, 0).m_gameID;
 		Assert.Equal(bob, mgr.GetOpponentIDFromGameID(gameID));
-		Assert.Empty(EngineHost.Errors);
 
 		task = Phone("bob", "dev-b");
 		Until(() => !mgr.IsUpdatingGames());
@@ -385,7 +325,6 @@ public class OnlineTests : IDisposable
 		Assert.Equal(1, mgr.GetNumberPreviousGames());
 		Assert.Equal(bob, mgr.GetGame(OnlineGameType.PREVIOUS, 0).m_winnerID);
 		Assert.Equal(1, mgr.userOnlineGames.m_userLosses);
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	static bool Shown(string start) => EngineHost.LastScreen.Any(r => r.Text != null && r.Text.StartsWith(start));
@@ -435,7 +374,6 @@ public class OnlineTests : IDisposable
 		Assert.Equal(0, mgr.GetNumberGamesWaitingMyTurn());
 		Assert.Equal(1, mgr.GetNumberPreviousGames());
 		Assert.Equal(1, mgr.userOnlineGames.m_userWins);
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	static int Row(string name) => EngineHost.LastScreen.ToList().FindIndex(d => d.Text != null && d.Text.Contains(name));

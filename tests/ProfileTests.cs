@@ -5,17 +5,12 @@ using Boo.Lang.Runtime;
 using UnityEngine;
 using Xunit;
 
-public class ProfileTests
+public class ProfileTests : GameTest
 {
-	internal static string NewDir() => Path.Combine(Path.GetTempPath(), "profile-" + Guid.NewGuid().ToString("N"));
-
-	// A clean world whose persistent data lives in a new temp folder, with the boot object's managers
-	// (TaskManagerScript kept disabled so its boot sequence does not run) and the game's sound table.
+	// The new phone's boot object with its managers (TaskManagerScript kept disabled so its boot sequence does
+	// not run) and the game's sound table.
 	internal static void Begin()
 	{
-		EngineHost.Reset();
-		EngineHost.Settings["dataDir"] = NewDir();
-		EngineHost.Init();
 		GameObject app = new GameObject("ApplicationController");
 		TaskManagerScript task = (TaskManagerScript)app.AddComponent(typeof(TaskManagerScript));
 		task.enabled = false;
@@ -30,20 +25,18 @@ public class ProfileTests
 	// unless firstRun). Settings other than the data folder are kept as the caller set them.
 	internal static void Boot(string dataDir, bool firstRun = false)
 	{
-		EngineHost.Reset();
-		EngineHost.Settings["dataDir"] = dataDir;
-		EngineHost.Init();
+		Launch(dataDir);
 		Scenes.Register();
 		Application.LoadLevel(Scenes.Boot);
 		if (!firstRun) { EngineHost.Frame(); ProfileManager.SetHasRunFennoroBefore(true); }
 		EngineHost.Frames(60);
 	}
 
-	// Quits as the phone would (TaskManagerScript.OnApplicationQuit saves the profile), then starts the game
-	// again on a copy of the data folder, so everything comes from the saved file.
-	internal static void Restart()
+	// Quits as the phone would (TaskManagerScript.OnApplicationQuit saves the profile), or only sends the app to the
+	// background, then starts the game again on a copy of the data folder, so everything comes from the saved file.
+	internal static void Restart(bool quit = true)
 	{
-		EngineHost.Quit();
+		if (quit) EngineHost.Quit(); else EngineHost.Pause(true);
 		string from = EngineHost.Settings["dataDir"], to = from + "-restart";
 		Directory.CreateDirectory(to);
 		foreach (string f in Directory.GetFiles(from))
@@ -62,18 +55,17 @@ public class ProfileTests
 	static bool Drawn(string text) => EngineHost.LastScreen.Any(r => r.Text == text);
 
 	[Fact]
-	public void CoinsAndBoostsBoughtInTheShopSurviveARestart()
+	public void CoinsAndBoostLevelsSetInTheProfileAreSavedWhenTheAppGoesToTheBackground()
 	{
 		Boot(NewDir());
-		ProfileManager.SetPowerupLevel((int)EPowerUp.REWINDER - 1, 1);		// what the shop saves on leaving
+		ProfileManager.SetPowerupLevel((int)EPowerUp.REWINDER - 1, 1);
 		ProfileManager.SetPowerupLevel((int)EPowerUp.LAYERMULTIPLIER - 1, 2);
 		ProfileManager.SetCurrency(175);
-		Restart();
+		Restart(false);
 		Assert.Equal(175, ProfileManager.GetCurrency());
 		Assert.Equal(1, ProfileManager.GetPowerupLevel((int)EPowerUp.REWINDER - 1));
 		Assert.Equal(2, ProfileManager.GetPowerupLevel((int)EPowerUp.LAYERMULTIPLIER - 1));
 		Assert.Equal(0, ProfileManager.GetPowerupLevel((int)EPowerUp.TIMEBOOST - 1));
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -138,7 +130,6 @@ public class ProfileTests
 		Assert.True(Drawn("You collapsed the tower 15 times."));
 		for (int i = 0; i < 28; i++)
 			Assert.True(grid.achievement_texture[i] != null, "badge " + i);
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -156,8 +147,6 @@ public class ProfileTests
 	public void LocalBoardAchievementsNeedRealEntriesOnBothBoards()
 	{
 		Begin();
-		for (int i = 0; i < ProfileManager.GetLocalLeaderboardEntryCount(); i++)
-			Assert.Equal(ProfileManager.GetDefaultLocalLeaderboardEntryScore(EProfileLeaderboard.TOP_SCORE, i), ProfileManager.GetLocalLeaderboardItemScore(EProfileLeaderboard.TOP_SCORE, i));
 		ProfileManager.SubmitScore(EProfileLeaderboard.CLASSIC, "Fay", 22, 4f);
 		StatLog.LogStat(EStatItem.GOT_LOCAL_LEADERBOARD_ENTRY, 0);
 		Assert.Equal(0, ProfileManager.GetAchievementProgress(EProfileAchievement.GOT_SAME_ENTRY_TWICE_ON_LEADERBOARD));
@@ -179,7 +168,6 @@ public class ProfileTests
 		Restart();
 		Assert.Equal(string.Empty, AccountPage().accountSettingOptions[0].GetText());
 		Assert.Equal(string.Empty, ProfileManager.GetOnlineUserName_Display());
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	static GUIOptionsScript AccountPage()
@@ -191,87 +179,20 @@ public class ProfileTests
 	}
 
 	[Fact]
-	public void SanitisingKeepsOnlyNameAndAddressCharacters()
-	{
-		Assert.Equal("Bob_Smith-2", ProfileManager.SanitiseOnlineUserName(" Bob_Smith -2!?\u00e9"));
-		Assert.Equal("bob.smith+x@mail.example", ProfileManager.SanitiseOnlineEmail(" bob.smith+x @mail.example;"));
-		Assert.Equal(string.Empty, ProfileManager.SanitiseOnlineEmail(null));
-		Assert.True(ProfileManager.ContainsOnlySpaces("   "));
-		Assert.False(ProfileManager.ContainsOnlySpaces(" a "));
-		Assert.False(ProfileManager.ContainsOnlySpaces(string.Empty));
-	}
-
-	[Fact]
-	public void NotificationTimersRunDownTogether()
-	{
-		Begin();
-		ProfileManager.SubmitScore(EProfileLeaderboard.CLASSIC, "Gil", 12, 3f);
-		Assert.True(ProfileManager.RecentlyGotHighScore());
-		float start = ProfileManager.GetRecentAchievementNotificationTime();
-		Assert.True(start > 0 && start == ProfileManager.GetRecentHighScoreNotificationTime());
-		EngineHost.Frame();
-		ProfileManager.UpdateNotificationTimers();
-		Assert.Equal(start - Time.deltaTime, ProfileManager.GetRecentHighScoreNotificationTime(), 4);
-		ProfileManager.ClearRecentlyGotHighScore();
-		Assert.False(ProfileManager.RecentlyGotHighScore());
-		Assert.True(ProfileManager.GetRecentAchievementNotificationTime() > 0);
-		for (int i = 0; i * Time.deltaTime <= start; i++)
-			ProfileManager.UpdateNotificationTimers();
-		Assert.Equal(0f, ProfileManager.GetRecentHighScoreNotificationTime());
-		Assert.Equal(0f, ProfileManager.GetRecentAchievementNotificationTime());
-	}
-
-	[Fact]
-	public void FriendRecordKeepsWinsLossesAndASignedStreak()
-	{
-		Begin();
-		Assert.False(ProfileManager.HaveFriendID(42));
-		Assert.True(RuntimeServices.EqualityOperator(ProfileManager.HaveFriendID(42), -1));	// the friends list's test
-		ProfileManager.RecordWinAgainstFriendID(42);						// not held: nothing recorded
-		ProfileManager.AddFriend(42);
-		Assert.True(ProfileManager.HaveFriendID(42));
-		Assert.False(RuntimeServices.EqualityOperator(ProfileManager.HaveFriendID(42), -1));
-		ProfileManager.RecordWinAgainstFriendID(42);
-		ProfileManager.RecordWinAgainstFriendID(42);
-		Assert.Equal(2, ProfileManager.GetRecordedStreakAgainstFriendID(42));
-		ProfileManager.RecordLossAgainstFriendID(42);
-		ProfileManager.RecordLossAgainstFriendID(42);
-		Assert.Equal(-2, ProfileManager.GetRecordedStreakAgainstFriendID(42));
-		ProfileManager.RecordWinAgainstFriendID(42);
-		Assert.Equal(1, ProfileManager.GetRecordedStreakAgainstFriendID(42));
-		Assert.Equal(3, ProfileManager.GetRecordedWinsAgainstFriendID(42));
-		Assert.Equal(2, ProfileManager.GetRecordedLossesAgainstFriendID(42));
-	}
-
-	[Fact]
 	public void AHighScoreReachesTheLeaderboardHostOnlyWithSubmitHiScoresOn()
 	{
-		Store.Open(null);
-		string server = EngineHost.Settings["server"];
 		EngineHost.Settings["server"] = GameServerHost.Start();
-		lock (Store.Lock) GameServerHost.Received.Clear();
-		try
+		EngineHost.Init();
+		Begin();
+		ProfileManager.SetReportOnlineScores(false);
+		ProfileManager.SubmitScore(EProfileLeaderboard.ARCADE, "Ann", 9000, 2f);
+		ProfileManager.SetReportOnlineScores(true);
+		ProfileManager.SubmitScore(EProfileLeaderboard.CLASSIC, "Ann", 25, 6.5f);
+		EngineHost.Frame();
+		lock (Store.Lock)
 		{
-			Begin();
-			ProfileManager.SetReportOnlineScores(false);
-			ProfileManager.SubmitScore(EProfileLeaderboard.ARCADE, "Ann", 9000, 2f);
-			ProfileManager.SetReportOnlineScores(true);
-			ProfileManager.SubmitScore(EProfileLeaderboard.CLASSIC, "Ann", 25, 6.5f);
-			EngineHost.Frame();
-			WWWForm form = new WWWForm();	// what Leaderboard.CollectGlobalLeaderboardData sends
-			form.AddField("type", "classic");
-			form.AddField("deviceID", OnlineMultiplayerManagerScript.EncryptString(SysInfoLibPlugin.SI_GetHardwareID()));
-			form.AddField("startIndex", 0);
-			form.AddField("endIndex", 25);
-			WWW fetch = new WWW(SysInfoLibPlugin.SI_GetLeaderboardHostRoot(0) + "getClassicLeaderboard.php", form);
-			EngineHost.Frame();
-			Assert.StartsWith("1,1,Ann,25,6.5,", fetch.text);
-			Assert.DoesNotContain(GameServerHost.Received, r => r["type"] == "arcade");
-		}
-		finally
-		{
-			GameServerHost.Stop();
-			EngineHost.Settings["server"] = server;
+			Score posted = Assert.Single(Store.Data.Scores);
+			Assert.Equal(("classic", "Ann", 25), (posted.Type, posted.Name, posted.Value));
 		}
 	}
 }

@@ -4,15 +4,12 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class StartTests
+public class StartTests : GameTest
 {
 	// The start on a short command script: the main menu's buttons and the first-run popup, which OK closes.
 	[Fact]
 	public void StartShowsTheMainMenuAndOkClosesTheFirstRunPopup()
 	{
-		EngineHost.Reset();
-		EngineHost.Settings["dataDir"] = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
-		EngineHost.Init();
 		TextWriter stdout = Console.Out;
 		TextReader stdin = Console.In;
 		StringWriter output = new StringWriter();

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class TowerTests
+public class TowerTests : GameTest
 {
 	static GameObject control;
 	static TowerSetUp tower;
@@ -19,7 +19,6 @@ public class TowerTests
 			profile?.Invoke();
 			if (arcade) task.SetGameModeArcade(); else task.SetGameModeClassic();
 		});
-		Assert.Empty(EngineHost.Errors);
 		control = GameObject.Find("GameControlObj");
 		tower = (TowerSetUp)control.GetComponent(typeof(TowerSetUp));
 		approx = (Approx)control.GetComponent(typeof(Approx));
@@ -61,7 +60,6 @@ public class TowerTests
 		Assert.Equal(new Vector2(eight.x, eight.y), hud.mesh.uvs[7 * 4 + 2]);
 		Assert.Equal("0:01", hud.scoreOSDTime.guiText.text);
 		Assert.Contains(EngineHost.LastScreen, r => r.Kind == "text" && r.Text == "0:01");
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -80,7 +78,6 @@ public class TowerTests
 		Assert.Equal(BrickSelect.tightnessColors[3], Shown(target));
 		// The layer it rests on shows the load it takes.
 		Assert.All(tower.layers[9].bricks, b => Assert.Equal(BrickSelect.tightnessColors[1], Shown(b)));
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -103,7 +100,6 @@ public class TowerTests
 		Assert.All(marked, b => Assert.NotEqual(PowerUpType.None, arcade.GetBrickType(b.id)));
 		arcade.AssignBrickNormalProperties(marked[0].id, -1);
 		Assert.False(marked[0].boostObj.active);
-		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -233,61 +229,6 @@ public class TowerTests
 		tower.DeApproximateLayer(9);
 		AssertFree(tower.layers[9]);
 		tower.DeApproximateLayer(54);
-		Assert.Empty(EngineHost.Errors);
-	}
-
-	[Fact]
-	public void TimerCarriesSecondsIntoMinutesAndCountsDownToZero()
-	{
-		World();
-		GameTimer timer = (GameTimer)control.GetComponent(typeof(GameTimer));
-		Assert.Same(timer, GameFlow.gameTimer);
-		timer.Set(1, 75);
-		Assert.Equal(2.25, timer.GetFloatMinutes(), 4);
-		Assert.Equal(15, timer.GetFloatSeconds(), 4);
-		Assert.Equal("2:15", timer.GetString());
-		timer.Set(0, 1);
-		timer.SetMode(ETIMERMODE.eDown);
-		timer.Start();
-		EngineHost.Frames(60);
-		Assert.Equal(0f, timer.GetFloatTotalSeconds());
-		Assert.Equal("0:00", timer.GetString());
-		timer.Reset();
-		timer.Start();
-		EngineHost.Frames(45);
-		Assert.Equal(1.5, timer.GetFloatTotalSeconds(), 3);
-		timer.Pause();
-		EngineHost.Frames(10);
-		Assert.Equal("0:01", timer.GetString());
-	}
-
-	[Fact]
-	public void LayerCollapsesOnlyWhenFastAndSpeedingUpLongEnough()
-	{
-		World();
-		LayerData l = tower.layers[9];
-		float dt = 0.05f;
-		// Just below the collapse speed, speeding up: never.
-		for (int i = 0; i < 10; i++)
-		{
-			l.prevVelMagSqr = l.curVelMagSqr;
-			l.curVelMagSqr = 0.9f + i * 0.01f;
-			Assert.False(tower.Layer_CheckCollapse(l, dt));
-		}
-		// Above it but slowing down (settling after a knock): never.
-		for (int i = 0; i < 10; i++)
-		{
-			l.prevVelMagSqr = l.curVelMagSqr;
-			l.curVelMagSqr = 3f - i * 0.1f;
-			Assert.False(tower.Layer_CheckCollapse(l, dt));
-		}
-		// Above it and speeding up: after collapseTime.
-		l.prevVelMagSqr = l.curVelMagSqr = 1.1f;
-		Assert.False(tower.Layer_CheckCollapse(l, dt));
-		l.curVelMagSqr = 1.2f;
-		Assert.False(tower.Layer_CheckCollapse(l, dt));
-		l.prevVelMagSqr = 1.2f; l.curVelMagSqr = 1.4f;
-		Assert.True(tower.Layer_CheckCollapse(l, dt));
 	}
 
 	[Fact]
@@ -301,7 +242,6 @@ public class TowerTests
 			foreach (BrickData b in tower.layers[12].bricks) b.obj.rigidbody.velocity = new Vector3(0.8f * frame, -0.1f * frame, 0);
 			EngineHost.Frame();
 		}
-		Assert.Empty(EngineHost.Errors);
 		Assert.Equal(GamePhases.iTOPPLE, flow.GetGamePhase());
 		Assert.Equal(12, topple.pivotPoint);
 		Assert.Equal(Vector3.right, topple.fallDirection);

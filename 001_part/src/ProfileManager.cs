@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// The player's saved profile. It is read from Profile.dat in the persistent data folder on first use
-/// (and again if that folder changes) and written only by SaveForExit and RequestFlush.
+/// and written only by SaveForExit and RequestFlush.
 /// </summary>
 public static class ProfileManager
 {
@@ -101,9 +101,9 @@ public static class ProfileManager
 
 	static void Load()
 	{
-		string path = GetPersistentPath();
-		if (loadedFrom == path)
+		if (loadedFrom != null)
 			return;
+		string path = GetPersistentPath();
 		loadedFrom = path;
 		trackers = new int[(int)EProfileTrackers.TRACKER_MAX];
 		achievements = new int[(int)EProfileAchievement.ACHIEVEMENT_MAX];

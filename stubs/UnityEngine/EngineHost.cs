@@ -348,7 +348,6 @@ namespace UnityEngine
 			foreach (GameObject go in objects.ToArray()) { go.destroyed = true; foreach (Component c in go.comps) c.destroyed = true; }
 			objects.Clear(); destroyQueue.Clear(); routines.Clear(); scenes.Clear(); loads.Clear(); wakeQueue.Clear();
 			building = 0; fixedTime = 0; inFrame = false;
-			Errors.Clear();
 			QuitRequested = false;
 			Event.current = null;
 			Time.Reset();
