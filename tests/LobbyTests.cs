@@ -19,7 +19,6 @@ public class LobbyTests : IDisposable
 		EngineHost.Reset();
 		Store.Open(null);
 		GameServerHost.Secret = "local-secret";
-		EngineHost.Settings["secret"] = "local-secret";
 		server = GameServerHost.Start();
 	}
 

@@ -33,7 +33,6 @@ public class OnlineTests : IDisposable
 		GameServerHost.Secret = "local-secret";
 		EngineHost.Settings["dataDir"] = data;
 		EngineHost.Settings["server"] = GameServerHost.Start();
-		EngineHost.Settings["secret"] = "local-secret";
 		EngineHost.Init();
 		NewPhone();
 	}
@@ -124,9 +123,9 @@ public class OnlineTests : IDisposable
 	[Fact]
 	public void BadHashMaintenanceAndLostServerAreReported()
 	{
-		EngineHost.Settings["secret"] = "not-the-server-secret";
+		GameServerHost.Secret = "not-the-game-secret";
 		Assert.Equal(OnlineMgrErrorCodes.ServerError, Check("ann", "", "dev-a"));
-		EngineHost.Settings["secret"] = "local-secret";
+		GameServerHost.Secret = "local-secret";
 		OnlineRoutes.Maintenance = true;
 		Assert.Equal(OnlineMgrErrorCodes.ServerDownForMaintenance, Connect("ann", "", "dev-a"));
 		OnlineRoutes.Maintenance = false;

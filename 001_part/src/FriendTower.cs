@@ -10,8 +10,6 @@ public class FriendTower : MonoBehaviour
 {
 	private GameObject marker;
 	private OSD_TextElement label;
-	public int targetHeight;
-	public string friendName;
 
 	public virtual void Awake()
 	{
@@ -20,8 +18,6 @@ public class FriendTower : MonoBehaviour
 
 	public virtual void Show(int score, string name)
 	{
-		targetHeight = score;
-		friendName = name;
 		if (!(bool)marker) marker = (GameObject)Instantiate(Resources.Load("models/FriendTarget"), Vector3.zero, Quaternion.identity);
 		if (label == null)
 		{

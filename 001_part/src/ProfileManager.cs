@@ -42,6 +42,7 @@ public static class ProfileManager
 	const float NOTIFICATION_TIME = 60f;
 	const string FILE_NAME = "Profile.dat";
 	const int FILE_VERSION = 1;
+	const string SECRET_KEY = "local-secret";
 
 	static string loadedFrom;
 	static int[] trackers;
@@ -123,8 +124,8 @@ public static class ProfileManager
 		for (int b = 0; b < tables.Length; b++)
 		{
 			tables[b] = new List<ScoreEntry>();
-			best[b] = new ScoreEntry { name = string.Empty };
-			weekBest[b] = new ScoreEntry { name = string.Empty };
+			best[b] = NewEntry(string.Empty, 0, 0);
+			weekBest[b] = NewEntry(string.Empty, 0, 0);
 		}
 		friends = new List<FriendRecord>();
 		highScoreTimer = achievementTimer = 0;
@@ -180,9 +181,11 @@ public static class ProfileManager
 		}
 		n = r.ReadInt32();
 		for (int i = 0; i < n; i++)
-			friends.Add(new FriendRecord { id = r.ReadInt32(), wins = r.ReadInt32(), losses = r.ReadInt32(), streak = r.ReadInt32() });
-		recentHighScore = r.ReadBoolean(); highScoreTimer = r.ReadSingle();
-		recentAchievement = r.ReadBoolean(); achievementTimer = r.ReadSingle();
+		{
+			FriendRecord f = new FriendRecord();
+			f.id = r.ReadInt32(); f.wins = r.ReadInt32(); f.losses = r.ReadInt32(); f.streak = r.ReadInt32();
+			friends.Add(f);
+		}
 	}
 
 	static void ReadInts(BinaryReader r, int[] into)
@@ -197,7 +200,14 @@ public static class ProfileManager
 
 	static ScoreEntry ReadEntry(BinaryReader r)
 	{
-		return new ScoreEntry { name = r.ReadString(), score = r.ReadInt32(), time = r.ReadSingle() };
+		return NewEntry(r.ReadString(), r.ReadInt32(), r.ReadSingle());
+	}
+
+	static ScoreEntry NewEntry(string name, int score, float time)
+	{
+		ScoreEntry e = new ScoreEntry();
+		e.name = name; e.score = score; e.time = time;
+		return e;
 	}
 
 	static void WriteInts(BinaryWriter w, int[] values)
@@ -208,7 +218,7 @@ public static class ProfileManager
 
 	static void WriteEntry(BinaryWriter w, ScoreEntry e)
 	{
-		w.Write(e.name ?? string.Empty); w.Write(e.score); w.Write(e.time);
+		w.Write(e.name); w.Write(e.score); w.Write(e.time);
 	}
 
 	static void Save()
@@ -228,8 +238,8 @@ public static class ProfileManager
 			foreach (bool v in new bool[] { useGyro, gyroUsed, reportStats, reportOnlineScores, showTutorial, completedTutorial, hasRunBefore,
 				seenCautionLink, usedOnline, emailMessageDisplayed, remindedAboutRematch })
 				w.Write(v);
-			w.Write(onlineName ?? string.Empty);
-			w.Write(onlineEmail ?? string.Empty);
+			w.Write(onlineName);
+			w.Write(onlineEmail);
 			w.Write(tables.Length);
 			for (int b = 0; b < tables.Length; b++)
 			{
@@ -239,8 +249,6 @@ public static class ProfileManager
 			}
 			w.Write(friends.Count);
 			foreach (FriendRecord f in friends) { w.Write(f.id); w.Write(f.wins); w.Write(f.losses); w.Write(f.streak); }
-			w.Write(recentHighScore); w.Write(highScoreTimer);
-			w.Write(recentAchievement); w.Write(achievementTimer);
 		}
 		File.Copy(file + ".tmp", file, true);
 		File.Delete(file + ".tmp");
@@ -255,11 +263,7 @@ public static class ProfileManager
 
 	public static void RequestFlush() { Save(); }
 
-	public static string GetSecretKey()
-	{
-		string key;
-		return EngineHost.Settings != null && EngineHost.Settings.TryGetValue("secret", out key) ? key : string.Empty;
-	}
+	public static string GetSecretKey() { return SECRET_KEY; }
 
 	// ---- preferences and flags
 
@@ -329,7 +333,8 @@ public static class ProfileManager
 
 	public static string GetAchievementDescription(EProfileAchievement id, bool acquired)
 	{
-		return badgeTexts[(int)id, acquired ? 1 : 0] ?? "This badge cannot be earned yet.";
+		string text = badgeTexts[(int)id, acquired ? 1 : 0];
+		return text != null ? text : "This badge cannot be earned yet.";
 	}
 
 	public static string GetAchievementResourceName(EProfileAchievement id)
@@ -367,9 +372,9 @@ public static class ProfileManager
 	// ---- online account
 
 	public static string GetOnlineUserName() { Load(); return onlineName; }
-	public static void SetOnlineUserName(string name) { Load(); onlineName = name ?? string.Empty; }
+	public static void SetOnlineUserName(string name) { Load(); onlineName = name != null ? name : string.Empty; }
 	public static string GetOnlineEmail() { Load(); return onlineEmail; }
-	public static void SetOnlineEmail(string email) { Load(); onlineEmail = email ?? string.Empty; }
+	public static void SetOnlineEmail(string email) { Load(); onlineEmail = email != null ? email : string.Empty; }
 
 	/// <summary>The stored name without the Game Center "gc_" marker.</summary>
 	public static string GetOnlineUserName_Display()
@@ -409,17 +414,34 @@ public static class ProfileManager
 
 	// ---- friends
 
-	static FriendRecord Friend(int friendID)
+	static int FindFriend(int friendID)
 	{
 		Load();
-		return friends.Find(f => f.id == friendID);
+		for (int i = 0; i < friends.Count; i++)
+			if (friends[i].id == friendID)
+				return i;
+		return -1;
+	}
+
+	static FriendRecord Friend(int friendID)
+	{
+		int i = FindFriend(friendID);
+		return i >= 0 ? friends[i] : null;
 	}
 
 	public static int GetFriendCount() { Load(); return friends.Count; }
 	public static int GetFriendIDForIndex(int index) { Load(); return index >= 0 && index < friends.Count ? friends[index].id : -1; }
-	public static FriendIndex HaveFriendID(int friendID) { Load(); return new FriendIndex { index = friends.FindIndex(f => f.id == friendID) }; }
-	public static void AddFriend(int friendID) { if (!HaveFriendID(friendID)) friends.Add(new FriendRecord { id = friendID }); }
-	public static void RemoveFriend(int friendID) { Load(); friends.RemoveAll(f => f.id == friendID); }
+	public static FriendIndex HaveFriendID(int friendID) { FriendIndex f = new FriendIndex(); f.index = FindFriend(friendID); return f; }
+	public static void AddFriend(int friendID) { if (HaveFriendID(friendID)) return; FriendRecord f = new FriendRecord(); f.id = friendID; friends.Add(f); }
+
+	public static void RemoveFriend(int friendID)
+	{
+		Load();
+		for (int i = friends.Count - 1; i >= 0; i--)
+			if (friends[i].id == friendID)
+				friends.RemoveAt(i);
+	}
+
 	public static int GetRecordedWinsAgainstFriendID(int friendID) { FriendRecord f = Friend(friendID); return f != null ? f.wins : 0; }
 	public static int GetRecordedLossesAgainstFriendID(int friendID) { FriendRecord f = Friend(friendID); return f != null ? f.losses : 0; }
 
@@ -456,7 +478,7 @@ public static class ProfileManager
 			if (top == null || e.score > top.score) top = e;
 			if (e.score > height && (above == null || e.score < above.score)) above = e;
 		}
-		return above ?? top;
+		return above != null ? above : top;
 	}
 
 	static bool IsDefault(EProfileLeaderboard board, int index, ScoreEntry e)
@@ -483,7 +505,7 @@ public static class ProfileManager
 
 	static ScoreEntry DefaultEntry(EProfileLeaderboard board, int index)
 	{
-		return new ScoreEntry { name = "---", score = GetDefaultLocalLeaderboardEntryScore(board, index), time = GetDefaultLocalLeaderboardEntryTime(board, index) };
+		return NewEntry("---", GetDefaultLocalLeaderboardEntryScore(board, index), GetDefaultLocalLeaderboardEntryTime(board, index));
 	}
 
 	/// <summary>Classic boards count layers (30 down to 3), arcade boards points (20,000 down to 2,000).</summary>
@@ -549,13 +571,14 @@ public static class ProfileManager
 	{
 		Load();
 		int b = (int)board;
-		ScoreEntry entry = new ScoreEntry { name = name ?? string.Empty, score = score, time = time };
-		int at = tables[b].FindIndex(e => Beats(score, time, e));
-		if (at >= 0)
-		{
-			tables[b].Insert(at, entry);
-			tables[b].RemoveAt(LOCAL_ENTRIES);
-		}
+		ScoreEntry entry = NewEntry(name != null ? name : string.Empty, score, time);
+		for (int at = 0; at < tables[b].Count; at++)
+			if (Beats(score, time, tables[b][at]))
+			{
+				tables[b].Insert(at, entry);
+				tables[b].RemoveAt(LOCAL_ENTRIES);
+				break;
+			}
 		if (BeatsBest(best[b], score, time))
 			best[b] = entry;
 		if (BeatsWeek(b, score, time))

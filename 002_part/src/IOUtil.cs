@@ -22,19 +22,12 @@ public static class IOUtil
 	}
 
 	/// <summary>
-	/// Reads straight from the given bytes; a write mode starts from a copy that grows as it is written.
+	/// Reads straight from the given bytes.
 	/// </summary>
 	public static void IOU_OpenMemoryFile(byte[] aData, EIOUMode eMode)
 	{
 		IOU_CloseFile();
-		if(eMode == EIOUMode.IO_WRITEMEMFILE)
-		{
-			pIOUStream = new MemoryStream();
-			pIOUStream.Write(aData, 0, aData.Length);
-			pIOUStream.Position = 0;
-		}
-		else
-			pIOUStream = new MemoryStream(aData, false);
+		pIOUStream = new MemoryStream(aData, false);
 	}
 
 	public static void IOU_CloseFile()

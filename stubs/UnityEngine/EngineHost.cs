@@ -44,7 +44,6 @@ namespace UnityEngine
 			{
 				["dataDir"] = E("TOWER_DATA_DIR") ?? Path.Combine(Directory.GetCurrentDirectory(), ".data"),
 				["server"] = E("TOWER_SERVER") ?? "http://127.0.0.1:8642/",
-				["secret"] = E("TOWER_SECRET") ?? "local-secret",
 			};
 			foreach (var (k, n) in new[] { ("hostMap", "TOWER_HOST_MAP"), ("deviceId", "TOWER_DEVICE_ID"), ("gcAlias", "TOWER_GC_ALIAS"), ("fbName", "TOWER_FB_NAME"),
 				("fbEmail", "TOWER_FB_EMAIL"), ("fbFriends", "TOWER_FB_FRIENDS"), ("openUrl", "TOWER_OPEN_URL"), ("push", "TOWER_PUSH") })

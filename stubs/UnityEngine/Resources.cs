@@ -38,14 +38,13 @@ namespace UnityEngine
 			Object o;
 			switch (Path.GetExtension(file).ToLowerInvariant())
 			{
-				case ".png": case ".jpg": case ".jpeg": case ".tga": case ".psd":
+				case ".png":
 					var t = new Texture2D(0, 0); t.LoadImage(File.ReadAllBytes(file)); o = t; break;
-				case ".wav": case ".mp3": case ".ogg": case ".aif": case ".aiff": o = new AudioClip { length = WavLength(File.ReadAllBytes(file)) }; break;
-				case ".ttf": case ".otf": case ".fontsettings": o = new Font(); break;
+				case ".wav": o = new AudioClip { length = WavLength(File.ReadAllBytes(file)) }; break;
+				case ".ttf": o = new Font(); break;
 				case ".mat": o = new Material(); break;
-				case ".physicmaterial": o = new PhysicMaterial(); break;
-				case ".prefab": case ".fbx": case ".obj": o = Prefab(file, name); break;
-				case ".txt": case ".bytes": case ".xml": case ".json": case ".csv": case ".html": o = new TextAsset { bytes = File.ReadAllBytes(file) }; break;
+				case ".prefab": o = Prefab(file, name); break;
+				case ".bytes": o = new TextAsset { bytes = File.ReadAllBytes(file) }; break;
 				default: return null;
 			}
 			o.name = name;

@@ -19,7 +19,7 @@ public class Request
 
 public static class GameServerHost
 {
-	public static string Secret = Environment.GetEnvironmentVariable("TOWER_SECRET") is { Length: > 0 } s ? s : "local-secret";
+	public static string Secret = "local-secret";
 	public static readonly List<Request> Received = new List<Request>();
 	static HttpListener listener;
 

@@ -165,7 +165,7 @@ public static class OnlineRoutes
 		if (open == null)
 		{
 			if (!Store.Data.Games.Exists(g => IsOpenRequest(g) && g.PlayerOne == me.Id))
-				Store.Data.Games.Add(new Game { Id = NextGameId(), PlayerOne = me.Id, Random = true, Created = DateTime.UtcNow, LastMove = DateTime.UtcNow });
+				Store.Data.Games.Add(new Game { Id = NextGameId(), PlayerOne = me.Id, Random = true, LastMove = DateTime.UtcNow });
 			return NoRandomMatch;
 		}
 		Store.Data.Games.Remove(open);
@@ -179,7 +179,7 @@ public static class OnlineRoutes
 	{
 		string refused = Challenge(me, Store.FindAccount(r.Int("opponentID", -1)), 0);
 		if (refused[0] == '0') return refused;
-		var g = new Game { Id = NextGameId(), PlayerOne = me.Id, PlayerTwo = r.Int("opponentID"), Turn = me.Id, Random = r["random"] == "1", Created = DateTime.UtcNow };
+		var g = new Game { Id = NextGameId(), PlayerOne = me.Id, PlayerTwo = r.Int("opponentID"), Turn = me.Id, Random = r["random"] == "1" };
 		Store.Data.Games.Add(g);
 		Store.Data.Games.RemoveAll(x => IsOpenRequest(x) && x.PlayerOne == me.Id);
 		TakeTurn(g, me, r);
@@ -210,7 +210,6 @@ public static class OnlineRoutes
 		g.TowerHeight = r.Int("height");
 		g.LastMove = DateTime.UtcNow;
 		g.Turn = Opponent(g, me.Id);
-		Store.Data.Moves.Add(new Move { GameId = g.Id, UserId = me.Id, Index = g.MoveCount, Data = g.Tower, Message = g.Message, When = g.LastMove });
 		if (r["collapsed"] == "1") { g.Collapsed = true; End(g, Store.FindAccount(g.Turn), me); }
 	}
 

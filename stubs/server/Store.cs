@@ -1,4 +1,4 @@
-// Stand-in for the game's web servers: what they keep (accounts, friends, games, moves, scores, retention
+// Stand-in for the game's web servers: what they keep (accounts, friends, games, scores, retention
 // uploads, the word list), in memory and, when a file is given, saved as JSON after every request.
 using System;
 using System.Collections.Generic;
@@ -34,7 +34,6 @@ public class Store
 	public List<Account> Accounts = new List<Account>();
 	public Dictionary<int, List<int>> Friends = new Dictionary<int, List<int>>();
 	public List<Game> Games = new List<Game>();
-	public List<Move> Moves = new List<Move>();
 	public List<Score> Scores = new List<Score>();
 	public Dictionary<string, Dictionary<string, string>> Retention = new Dictionary<string, Dictionary<string, string>>();  // by deviceID
 	public List<string> Profanity = new List<string> { "darn", "heck", "stupid", "idiot", "l#ser", "*" };
