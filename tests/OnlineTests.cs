@@ -107,9 +107,9 @@ public class OnlineTests : GameTest
 	[Fact]
 	public void BadHashMaintenanceAndLostServerAreReported()
 	{
-		EngineHost.Settings["secret"] = "not-the-server-secret";
+		GameServerHost.Secret = "not-the-game-secret";
 		Assert.Equal(OnlineMgrErrorCodes.ServerError, Check("ann", "", "dev-a"));
-		EngineHost.Settings["secret"] = "local-secret";
+		GameServerHost.Secret = "local-secret";
 		OnlineRoutes.Maintenance = true;
 		Assert.Equal(OnlineMgrErrorCodes.ServerDownForMaintenance, Connect("ann", "", "dev-a"));
 		OnlineRoutes.Maintenance = false;
