@@ -82,7 +82,15 @@ namespace UnityEngine
 			if (h == IntPtr.Zero || !NativeLibrary.TryGetExport(h, "NS_SetSetting", out IntPtr fn)) return;
 			SetNative(fn, "", "");	// the phone forgets settings pushed before
 			foreach (var kv in Settings.ToArray()) SetNative(fn, kv.Key, kv.Value ?? "");
+			if (NativeLibrary.TryGetExport(h, "NS_SetMessageHandler", out IntPtr set))
+				unsafe { ((delegate* unmanaged<delegate* unmanaged<byte*, byte*, byte*, void>, void>)set)(&PhoneMessage); }
 		}
+
+		// A message the phone's native side sends to a game object by name; the engine delivers it on the next frame.
+		static readonly List<string[]> phoneMessages = new List<string[]>();
+		[UnmanagedCallersOnly]
+		static unsafe void PhoneMessage(byte* obj, byte* method, byte* arg) =>
+			phoneMessages.Add(new[] { Marshal.PtrToStringUTF8((IntPtr)obj), Marshal.PtrToStringUTF8((IntPtr)method), Marshal.PtrToStringUTF8((IntPtr)arg) });
 
 		static unsafe void SetNative(IntPtr fn, string key, string value)
 		{
@@ -293,6 +301,9 @@ namespace UnityEngine
 			DoLoads(true);
 			inFrame = true;
 			WWW.WaitPending();
+			string[][] messages = phoneMessages.ToArray();
+			phoneMessages.Clear();
+			foreach (string[] m in messages) GameObject.Find(m[0])?.SendMessage(m[1], m[2]);
 
 			fixedTime += Time.deltaTime;
 			while (fixedTime >= Time.fixedDeltaTime * 0.999f && Time.fixedDeltaTime > 0)
@@ -346,7 +357,7 @@ namespace UnityEngine
 		{
 			Init();
 			foreach (GameObject go in objects.ToArray()) { go.destroyed = true; foreach (Component c in go.comps) c.destroyed = true; }
-			objects.Clear(); destroyQueue.Clear(); routines.Clear(); scenes.Clear(); loads.Clear(); wakeQueue.Clear();
+			objects.Clear(); destroyQueue.Clear(); routines.Clear(); scenes.Clear(); loads.Clear(); wakeQueue.Clear(); phoneMessages.Clear();
 			building = 0; fixedTime = 0; inFrame = false;
 			Errors.Clear();
 			QuitRequested = false;

@@ -9,6 +9,7 @@ void phone_log(const char* fmt, ...);                      /* appends a line to 
 int blank_png(unsigned char* out45, int w, int h);          /* a PNG with header only (45 bytes): blank image of w x h */
 int write_blank_png(const char* path, int w, int h);
 int split_pairs(const char* list, char ids[][64], char names[][64], int max); /* "id:name;id:name" */
+void send_message(const char* obj, const char* method, const char* arg); /* to a game object by name; the engine delivers it next frame */
 void sha1_hex(const char* s, char out[41]);
 void social_boot(int phone); void gc_boot(void); void pns_boot(void); void sysinfo_boot(int phone);  /* phone: the whole phone boots */
 #endif

@@ -1,4 +1,4 @@
-/* Phone stand-in: settings (NS_SetSetting, pushed by EngineHost.Init), data folder, log, blank PNGs, SHA-1. */
+/* Phone stand-in: settings (NS_SetSetting, pushed by EngineHost.Init), messages to the game, data folder, log, blank PNGs, SHA-1. */
 #include <ctype.h>
 #include <stdarg.h>
 #include <stdint.h>
@@ -38,6 +38,10 @@ API void NS_SetSetting(const char* key, const char* value)
 	if (all || !strcmp(key, "push")) pns_boot();
 	if (all || !strcmp(key, "openUrl")) sysinfo_boot(all);
 }
+
+static void (*message_handler)(const char*, const char*, const char*);
+API void NS_SetMessageHandler(void (*fn)(const char*, const char*, const char*)) { message_handler = fn; }
+void send_message(const char* obj, const char* method, const char* arg) { if (message_handler) message_handler(obj, method, arg); }
 
 static void mkdirs(char* p)
 {

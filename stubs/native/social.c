@@ -11,7 +11,11 @@ static unsigned char fb_pic[MAXF];
 
 void social_boot(int phone)
 {
-	if (phone) rate_count = 0;
+	if (phone) {	/* the rate-me dialog's shown-count, kept in the data folder */
+		char* p = data_path("rate-me-count"); FILE* f = fopen(p, "r"); free(p);
+		rate_count = 0;
+		if (f) { fscanf(f, "%d", &rate_count); fclose(f); }
+	}
 	fb_count = split_pairs(S("fbFriends", ""), fb_ids, fb_names, MAXF);
 	fb_logged_in = fb_details = fb_friends = 0;
 	memset(fb_pic, 0, sizeof fb_pic);
@@ -55,7 +59,14 @@ API int SL_IsLoggingIntoFacebook(void) { return 0; }
 API void SL_ClearLoggingIntoFacebook(void) {}
 API int SL_IsLoggedIntoFacebook(void) { return fb_logged_in; }
 API int SL_GetRankMeDialogShowCount(void) { return rate_count; }
-API void SL_ShowRankMeDialog(void) { rate_count++; phone_log("rate-me dialog shown"); }
+/* The shown-count is kept in the data folder; the player answers from the rateMe setting ("rate"; else the dialog is closed). */
+API void SL_ShowRankMeDialog(void)
+{
+	char* p = data_path("rate-me-count"); FILE* f = fopen(p, "w"); free(p);
+	if (f) { fprintf(f, "%d\n", ++rate_count); fclose(f); }
+	phone_log("rate-me dialog shown");
+	if (!strcmp(S("rateMe", ""), "rate")) send_message("ApplicationController", "RespondToMessage", "GiveRatingCoins");
+}
 
 /* Game Center: supported and signed in; friends from the optional gcFriends setting. */
 static char gc_ids[MAXF][64], gc_names[MAXF][64];
