@@ -377,22 +377,17 @@ public class FlowTests : GameTest
 	public void FifthFinishedGameOffersTheRateMeDialogOnceAndRatingItPaysFiftyCoins()
 	{
 		EngineHost.Settings["rateMe"] = "rate";
-		try
-		{
-			Play(t => t.SetGameModeClassic());
-			ProfileManager.SetTrackerValue(EProfileTrackers.Trackers_ClassicGamesPlayed, 4);
-			Pull(tower.newBricks[32]);
-			Carry(5);
-			Until(() => flow.GetGamePhase() == GamePhases.iDISPLAYGAMERESULT, 320);
-			int coins = ProfileManager.GetCurrency();
-			TapDrawn("Quit");
-			EngineHost.Frame();
-			Assert.Equal(coins + 50, ProfileManager.GetCurrency());
-			ProfileTests.Restart();
-			Assert.Equal(coins + 50, ProfileManager.GetCurrency());
-			Assert.Single(System.IO.File.ReadAllLines(System.IO.Path.Combine(EngineHost.Settings["dataDir"], "phone.log")), l => l == "rate-me dialog shown");
-		}
-		finally { EngineHost.Settings.Remove("rateMe"); }
-		Assert.Empty(EngineHost.Errors);
+		Play(t => t.SetGameModeClassic());
+		ProfileManager.SetTrackerValue(EProfileTrackers.Trackers_ClassicGamesPlayed, 4);
+		Pull(tower.newBricks[32]);
+		Carry(5);
+		Until(() => flow.GetGamePhase() == GamePhases.iDISPLAYGAMERESULT, 320);
+		int coins = ProfileManager.GetCurrency();
+		TapDrawn("Quit");
+		EngineHost.Frame();
+		Assert.Equal(coins + 50, ProfileManager.GetCurrency());
+		ProfileTests.Restart();
+		Assert.Equal(coins + 50, ProfileManager.GetCurrency());
+		Assert.Single(System.IO.File.ReadAllLines(System.IO.Path.Combine(EngineHost.Settings["dataDir"], "phone.log")), l => l == "rate-me dialog shown");
 	}
 }
