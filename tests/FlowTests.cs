@@ -179,8 +179,14 @@ public class FlowTests
 	{
 		Play(t => t.SetGameModeClassic());
 		Move(32);
-		EngineHost.Key(KeyCode.Escape);
-		EngineHost.Frames(2);
+		// With a brick selected, the HUD's pause button and then Continue keep it; a tap on empty space drops it.
+		BrickSelect select = (BrickSelect)control.GetComponent(typeof(BrickSelect));
+		Overview();
+		EngineHost.Tap(Face(tower.newBricks[29]).x, Face(tower.newBricks[29]).y);
+		EngineHost.Frames(3);
+		Assert.Equal(29, select.GetSelectedBrickDataID());
+		EngineHost.Tap(576, 40);
+		EngineHost.Frames(3);
 		Assert.True(flow.IsPaused());
 		float t0 = GameFlow.gameTimer.GetFloatTotalSeconds();
 		EngineHost.Frames(30);
@@ -188,6 +194,10 @@ public class FlowTests
 		TapDrawn("Continue");
 		Assert.Equal(GamePhases.iEXTRACT, flow.GetGamePhase());
 		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(29, select.GetSelectedBrickDataID());
+		EngineHost.Tap(40, 600);
+		EngineHost.Frames(2);
+		Assert.Equal(-10, select.GetSelectedBrickDataID());
 		EngineHost.Key(KeyCode.Escape);
 		EngineHost.Frames(2);
 		TapDrawn("Restart");
@@ -241,10 +251,15 @@ public class FlowTests
 		Until(() => flow.GetGamePhase() == GamePhases.iDISPLAYGAMERESULT, 60);
 		Assert.Equal("0:00", GameFlow.gameTimer.GetString());
 		Assert.Contains(EngineHost.LastScreen, r => r.Text == "0:00");
-		// The 60 coins a first arcade game starts with, one or more for the brick, and the game-over
-		// screen's 25 for a first score.
+		// The 60 coins a first arcade game starts with and one or more for the brick. The game's end is
+		// counted before the game-over screen, as a collapse's is, so the mode's games-played tracker (which
+		// the 60 starting coins and the screen's first-score coins check) has moved on.
 		Assert.True(arcade.totalCoinsEarned > 60);
-		Assert.Equal(arcade.totalCoinsEarned + 25, ProfileManager.GetCurrency());
+		Assert.Equal(arcade.totalCoinsEarned, ProfileManager.GetCurrency());
+		Assert.Equal(1, ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE_X_TIMES));
+		string log = System.IO.File.ReadAllText(System.IO.Path.Combine(EngineHost.Settings["dataDir"], "phone.log"));
+		Assert.Contains("Finished Game [Mode|Arcade]", log);
+		Assert.Contains("1st Arcade Game", log);
 		Assert.True(OSDManager.gameOverOSD.enabled);
 		TapDrawn("Quit");
 		Assert.Equal(arcade.GetPlayerScore(), task.GetLastArcadeGameScore());

@@ -83,8 +83,9 @@ public class e : MonoBehaviour
 				Select(touched);
 				Pull(touched, brickSelect.brickSelectWorldPosition);
 			}
-			else
-				pressedOffBrick = true;
+			else	// a press on a HUD element (the OSD's own hit test) is not a tap off the brick
+				pressedOffBrick = OSDMeshUtils.PointInQuad(taskMgr.GetGameModeArcade() ? OSDManager.arcadeOSD.mesh : OSDManager.classicOSD.mesh,
+					Vector3.Scale(inputMgr.InpMgr_GetTouchPos(0), TaskManagerScript.resolutionScale)) < 0;
 		}
 		else if (inputMgr.InpMgr_GetTouchReleased(0) && pressedOffBrick)
 		{
