@@ -22,6 +22,11 @@ public class FlowTests : GameTest
 		task.PushUIStage(UIStage.EnvironmentOptions);
 		task.PushUIStage(UIStage.Idle);
 		task.StartCoroutine(task.StartTutorialScene());
+		BeginFromTheLoadingCard();
+	}
+
+	static void BeginFromTheLoadingCard()
+	{
 		Until(() => (bool)GameObject.Find("GameControlObj"), 60);
 		control = GameObject.Find("GameControlObj");
 		flow = (GameFlow)control.GetComponent(typeof(GameFlow));
@@ -99,7 +104,7 @@ public class FlowTests : GameTest
 
 	static DrawRecord Drawn(string name) => EngineHost.LastScreen.Last(r => r.Text == name);
 
-	static void TapDrawn(string name)
+	internal static void TapDrawn(string name)
 	{
 		Rect r = Drawn(name).Rect;
 		EngineHost.Tap(r.x + r.width / 2, r.y + r.height / 2);
@@ -149,7 +154,7 @@ public class FlowTests : GameTest
 	}
 
 	[Fact]
-	public void BrickDroppedOnTheGroundEndsTheGameOnceAndQuitHandsOnTheScore()
+	public void BrickDroppedOnTheGroundEndsTheGameOnceAndItsHighScoreIsEnteredUnderTheTypedName()
 	{
 		Play(t => t.SetGameModeClassic());
 		Pull(tower.newBricks[32]);
@@ -169,6 +174,39 @@ public class FlowTests : GameTest
 		Assert.Equal(18, task.GetLastClassicGameScore());
 		Assert.True(task.GetLastClassicGameTime() > 0);
 		Assert.Equal(GamePhases.iIDLE, GameFlow.gamePhase);
+		// The environment screen asks for the high score's name; Play enters it and starts the next game.
+		EngineHost.Frames(30);
+		Assert.Contains(EngineHost.LastScreen, r => r.Text == "Hi-score: 18");
+		EnterHighScoreName("Zoe");
+		TapDrawn("Button_Play");
+		BeginFromTheLoadingCard();
+		Assert.Single(HighScoreNames(), "Zoe");
+		// A name of only spaces (typed over the one it shows) is entered under the best name.
+		DropToGameOver();
+		TapDrawn("Quit");
+		EngineHost.Frames(30);
+		EnterHighScoreName("\b\b\b   ");
+		TapDrawn("Button_Back");
+		EngineHost.Frames(30);
+		Assert.Equal(2, HighScoreNames().Count(n => n == "Zoe"));
+	}
+
+	static string[] HighScoreNames() => Enumerable.Range(0, 10).Select(i => ProfileManager.GetLocalLeaderboardItemName(EProfileLeaderboard.CLASSIC_37, i)).ToArray();
+
+	static void EnterHighScoreName(string name)
+	{
+		Rect field = EngineHost.LastScreen.Last(r => r.Kind == "field").Rect;
+		EngineHost.Tap(field.x + field.width / 2, field.y + field.height / 2);
+		EngineHost.Frames(3);
+		EngineHost.TypeText(name);
+		EngineHost.Frames(3);
+	}
+
+	internal static void DropToGameOver()
+	{
+		Pull(tower.newBricks[32]);
+		Carry(5);
+		Until(() => flow.GetGamePhase() == GamePhases.iDISPLAYGAMERESULT, 320);
 	}
 
 	[Fact]
@@ -394,9 +432,7 @@ public class FlowTests : GameTest
 		EngineHost.Settings["rateMe"] = "rate";
 		Play(t => t.SetGameModeClassic());
 		ProfileManager.SetTrackerValue(EProfileTrackers.Trackers_ClassicGamesPlayed, 4);
-		Pull(tower.newBricks[32]);
-		Carry(5);
-		Until(() => flow.GetGamePhase() == GamePhases.iDISPLAYGAMERESULT, 320);
+		DropToGameOver();
 		int coins = ProfileManager.GetCurrency();
 		TapDrawn("Quit");
 		EngineHost.Frame();

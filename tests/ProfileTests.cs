@@ -112,14 +112,18 @@ public class ProfileTests : GameTest
 	}
 
 	[Fact]
-	public void ACollapseMilestoneLoggedByStatLogShowsAsEarnedOnTheAchievementsGrid()
+	public void ACollapseMilestoneEarnedInPlayShowsAsEarnedOnTheAchievementsGrid()
 	{
-		Boot(NewDir());
-		StatLog.SetupInGame();
-		ProfileManager.SetTrackerValue(EProfileTrackers.COLLAPSED_TOWER_X_TIMES, 14);
-		StatLog.LogStat(EStatItem.COLLAPSED_TOWER, 0);		// the 15th collapse
+		FlowTests.Play(t =>
+		{
+			t.SetGameModeClassic();
+			ProfileManager.SetTrackerValue(EProfileTrackers.COLLAPSED_TOWER_X_TIMES, 14);
+		});
+		FlowTests.DropToGameOver();						// the 15th collapse
 		Assert.Equal(1, ProfileManager.GetAchievementProgress(EProfileAchievement.COLLAPSED_THE_TOWER_X_TIMES));
+		FlowTests.TapDrawn("Quit");
 		EngineHost.Frames(150);							// the popup shows and goes
+		Tap(Menu<GUIEvironmentGameOptionsScript>().buttons[0]);
 		Tap(Menu<GUIMainMenuScript>().buttons[4]);
 		Tap(Menu<GUILeaderboadScript>().buttons[1]);
 		GUIAchievementsScript grid = Menu<GUIAchievementsScript>();

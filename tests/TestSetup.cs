@@ -51,6 +51,7 @@ public abstract class GameTest : IDisposable
 	internal static void NewProcess()
 	{
 		Static(typeof(ProfileManager), "loadedFrom", null);
+		foreach (FieldInfo hud in typeof(OSDManager).GetFields(BindingFlags.Public | BindingFlags.Static)) hud.SetValue(null, null);
 		Static(typeof(CommonUtils), "pProfanityFilterGrabberWWW", null);
 		Static(typeof(CommonUtils), "aProfanityList", null);
 		Static(typeof(CommonUtils), "iProfanityListItems", 0);
