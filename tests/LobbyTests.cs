@@ -272,4 +272,36 @@ public class LobbyTests : GameTest
 		Assert.Equal(UIStage.MainMenu, task.GetUIStage());
 		Assert.Null(Lobby);
 	}
+
+	[Fact]
+	public void FriendRemovedInEditModeLeavesTheList()
+	{
+		int bob = Account("Bob"), cy = Account("Cy");
+		Phone("Ann");
+		ProfileManager.AddFriend(bob);
+		ProfileManager.AddFriend(cy);
+		TapDrawn("Button_Add_player");
+		Until(() => task.GetUIStage() == UIStage.FriendsList && Shown("Bob") && Shown("Cy"));
+		TapDrawn("Button_Edit");
+		EngineHost.Frames(30);   // the remove buttons come in
+		Tap(EngineHost.LastScreen.First(d => d.Text == "Button_Flag").Rect);   // Bob's row, the first
+		Assert.False(Shown("Bob"));
+		Assert.True(Shown("Cy"));
+		Assert.False(ProfileManager.HaveFriendID(bob));
+		Assert.True(ProfileManager.HaveFriendID(cy));
+	}
+
+	[Fact]
+	public void FriendChallengedFromTheListIsPlayed()
+	{
+		int cy = Account("Cy"), bob = Account("Bob");
+		Phone("Ann");
+		ProfileManager.AddFriend(cy);
+		ProfileManager.AddFriend(bob);
+		TapDrawn("Button_Add_player");
+		Until(() => task.GetUIStage() == UIStage.FriendsList && Shown("Bob") && Shown("Cy"));
+		TapDrawn("Button_LobbyPlay");   // the last row: Cy, sorted after Bob
+		Until(() => GameObject.Find("GameControlObj") != null && GameFlow.gamePhase == GamePhases.iEXTRACT);
+		Assert.Equal(cy, mgr.userOnlineGames.m_currentGameOpponentID);
+	}
 }
