@@ -286,11 +286,19 @@ public class FlowTests : GameTest
 	public void CameraModeTakesAPictureAndReturnsToPlay()
 	{
 		Play(t => t.SetGameModeClassic());
-		flow.StartCameraMode();
+		TapDrawn("OSD_Elements 256,352");		// the HUD's camera button
 		Assert.True(flow.IsInCameraMode());
 		Assert.Equal(0f, Time.timeScale);
 		Until(() => EngineHost.LastScreen.Any(r => r.Text == "Button_PlayWithSticker"), 60);
-		Assert.Equal(1, SysInfoLibPlugin.SI_HaveLastScreenshot());
+		string shot = SysInfoLibPlugin.SI_GetLastScreenshotFilename(), data = EngineHost.Settings["dataDir"];
+		TapDrawn("Button_Challenge_email");
+		TapDrawn("facebook_icon");
+		TapDrawn("Button_Photo_album");
+		string[] log = System.IO.File.ReadAllLines(System.IO.Path.Combine(data, "phone.log"));
+		Assert.Contains(log, l => l.StartsWith("mail saved") && l.EndsWith(" attachment=" + shot));
+		Assert.Contains("facebook image " + shot, log);
+		Assert.Contains(log, l => l.StartsWith("album " + System.IO.Path.Combine(data, "Album", "Photo")));
+		Assert.Single(System.IO.Directory.GetFiles(System.IO.Path.Combine(data, "Album")));
 		TapDrawn("Button_PlayWithSticker");
 		Assert.Equal(GamePhases.iEXTRACT, flow.GetGamePhase());
 		Assert.Equal(1f, Time.timeScale);
@@ -308,17 +316,17 @@ public class FlowTests : GameTest
 		EngineHost.Drag(40, 100, 240, 100);
 		EngineHost.Frames(12);
 		Assert.Equal(heading + 200 * 0.3f, cam.camDestHeading, 1);
-		ProfileManager.SetUseGyroCamera(true);
-		EngineHost.Frames(2);
+		TapDrawn("OSD_Elements 128,352");		// the HUD's gyro button, drawn off
+		EngineHost.Frame();						// the motion camera takes the heading it started at
 		Assert.True(gyro.enabled);
 		Assert.True(ProfileManager.GetGyroCameraUsed());
 		heading = cam.camDestHeading;
 		EngineHost.Drag(40, 100, 240, 100);
 		EngineHost.Frames(12);
 		Assert.Equal(heading, cam.camDestHeading);
-		ProfileManager.SetUseGyroCamera(false);
-		EngineHost.Frames(2);
+		TapDrawn("OSD_Elements 192,352");		// drawn on, it switches back off
 		Assert.False(gyro.enabled);
+		Assert.False(ProfileManager.GetUseGyroCamera());
 	}
 
 	[Fact]

@@ -195,4 +195,24 @@ public class ProfileTests : GameTest
 			Assert.Equal(("classic", "Ann", 25), (posted.Type, posted.Name, posted.Value));
 		}
 	}
+
+	[Fact]
+	public void ARewardLinkTheGameIsOpenedWithAddsItsCoinsOnTheMainMenu()
+	{
+		EngineHost.Settings["openUrl"] = "nm-fennoro://Reward/70";
+		Boot(NewDir());
+		Assert.Equal(70, ProfileManager.GetCurrency());
+	}
+
+	[Fact]
+	public void AWaitingWeeklyRewardPushViewedOnTheMainMenuAddsItsCoinsOnce()
+	{
+		EngineHost.Settings["push"] = "WEEKLYREWARD50";
+		Boot(NewDir());
+		Assert.Contains("push alert WEEKLYREWARD50", File.ReadAllLines(Path.Combine(EngineHost.Settings["dataDir"], "phone.log")));
+		Assert.Equal(50, ProfileManager.GetCurrency());
+		Assert.Equal(0, PNSPlugin.PN_GetPushNotificationCount());
+		EngineHost.Frames(30);
+		Assert.Equal(50, ProfileManager.GetCurrency());
+	}
 }
