@@ -248,6 +248,15 @@ public class OnlineTests : IDisposable
 		RegisterOnTheForm("dev-c", "bob", "ann@mail");
 		Assert.True(Shown("Sorry! That e-mail has already been used"));
 		Assert.False(mgr.GetSuccessfullyConneted());
+		TapDrawn("OK");
+		Assert.False(Shown("Sorry!"));
+		TapDrawn("ann@mail");
+		EngineHost.TypeText("\b\b\b\b\b\b\b\bcy@mail");
+		EngineHost.Frames(30);
+		TapDrawn("Button_register");
+		Until(() => mgr.GetSuccessfullyConneted());
+		Assert.Equal(Auth.Encrypt("cy@mail"), Store.FindAccount(mgr.GetUserUniqueID()).Email);
+		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]

@@ -498,6 +498,8 @@ public class GUIRegistrationScript : MonoBehaviour {
 								parentScript.DefinePopup(PopupMessageType.REGISTER_USING_FACEBOOK, null, PopupType.YES_NO_IMGCONFIRM, PopupSize.SMALL);
 							}
 						}
+						else
+							parentScript.ClosePopup();
 					}					
 				}	
 			}
