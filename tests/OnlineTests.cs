@@ -174,7 +174,7 @@ public class OnlineTests : IDisposable
 		mgr.StartGameAgainstUser(ann);
 		Assert.Equal("ConfirmUserExist:True", Callback("ConfirmUserExist"));
 		Assert.Equal("Ann", mgr.GetCurrentGameOpponentDisplayName());
-		Assert.Equal(20f, mgr.GetEarnedXpForWinner());
+		Assert.Equal(22f, mgr.GetEarnedXpForWinner());
 	}
 
 	// A phone started as the start does it: scene 0, the task manager's boot, the main menu.
@@ -414,11 +414,12 @@ public class OnlineTests : IDisposable
 		Move(tower, 32, 250);
 		Until(() => GameFlow.gamePhase == GamePhases.iDISPLAYGAMERESULT);
 		EngineHost.Frames(10);
-		Assert.True(Shown("Unlucky!"));
+		Assert.True(Shown("Unlucky!\nYou lost the game.\nYou earned 6 XP\nbob earned 22 XP"));
 		EngineHost.Tap(320, 480);
 		Until(() => task.GetUIStage() == UIStage.MultiPlayerLobby && !mgr.IsUpdatingGames());
 		Assert.Equal(1, mgr.GetNumberPreviousGames());
 		Assert.Equal(1, mgr.userOnlineGames.m_userLosses);
+		Assert.Equal(6f, mgr.userOnlineGames.m_userXP);
 		Until(() => Shown("Don't forget: You can always"));
 		TapDrawn("OK");
 		Until(() => Shown("Enter your email"));
@@ -438,12 +439,13 @@ public class OnlineTests : IDisposable
 		Until(() => GameFlow.gamePhase == GamePhases.iMOVEREPLAY);
 		Until(() => GameFlow.gamePhase == GamePhases.iDISPLAYGAMERESULT);
 		EngineHost.Frames(10);
-		Assert.True(Shown("Congratulations!"));
+		Assert.True(Shown("Congratulations!\nYou won the game!\nYou earned 22 XP"));
 		EngineHost.Tap(320, 480);
 		Until(() => task.GetUIStage() == UIStage.MultiPlayerLobby && !mgr.IsUpdatingGames());
 		Assert.Equal(0, mgr.GetNumberGamesWaitingMyTurn());
 		Assert.Equal(1, mgr.GetNumberPreviousGames());
 		Assert.Equal(1, mgr.userOnlineGames.m_userWins);
+		Assert.Equal(22f, mgr.userOnlineGames.m_userXP);
 		Assert.Empty(EngineHost.Errors);
 	}
 

@@ -110,9 +110,10 @@ public static class OnlineRoutes
 
 	static int ActiveGames(int id) => Store.Data.Games.Count(g => !g.Ended && !IsOpenRequest(g) && (g.PlayerOne == id || g.PlayerTwo == id));
 
-	static int WinnerXp(Game g) => 20 + 2 * g.MoveCount;
+	// What End awards: a running game is reported as if it ended on its next move (the move count goes up first).
+	static int WinnerXp(Game g) => 20 + 2 * (g.MoveCount + (g.Ended ? 0 : 1));
 
-	static int LoserXp(Game g) => 5 + g.MoveCount;
+	static int LoserXp(Game g) => 5 + g.MoveCount + (g.Ended ? 0 : 1);
 
 	static int SecondsSince(DateTime t) => (int)(DateTime.UtcNow - t).TotalSeconds;
 
