@@ -287,4 +287,49 @@ public class LobbyTests : IDisposable
 		Assert.Equal(UIStage.MainMenu, task.GetUIStage());
 		Assert.Null(Lobby);
 	}
+
+	[Fact]
+	public void UnknownEmailAddressIsInvitedByMailAndFiveInvitationsGiveTheBadge()
+	{
+		Phone("Ann");
+		for (int i = 0; i < 6; i++)
+		{
+			Search(new string('\b', 17) + "pal" + i + "@mail.example");
+			Until(() => Shown("pal" + i + "@mail.example is not playing yet."));
+			TapDrawn(i == 0 ? "No" : "Yes");
+			Assert.False(Shown("pal" + i + "@mail.example is not"));
+		}
+		string log = File.ReadAllText(Path.Combine(EngineHost.Settings["dataDir"], "phone.log"));
+		Assert.DoesNotContain("to=pal0@", log);
+		Assert.Contains("mail saved to=pal5@mail.example subject=Ann invites you to play online!", log);
+		Assert.Equal(5, ProfileManager.GetTrackerValue(EProfileTrackers.INVITED_PLAYER_COUNT));
+		Assert.Equal(1, ProfileManager.GetAchievementProgress(EProfileAchievement.INVITED_5_PLAYERS));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void RankGainedShowsTheRankUpBannerOnce()
+	{
+		// The achievement queue is static: a popup that an earlier test's engine reset destroyed would hold it.
+		foreach (string name in new[] { "iAPAddIndex", "iAPShowIndex" })
+			typeof(AchievementPopup).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
+		int ann = Account("Ann", xp: 95), bob = Account("Bob");
+		lock (Store.Lock)
+			Store.Data.Games.Add(new Game { Id = 7, PlayerOne = bob, PlayerTwo = ann, Turn = ann, MoveCount = 1, LastMove = DateTime.UtcNow });
+		Phone("Ann");
+		TapDrawn("Button_Flag");
+		TapDrawn("Yes");
+		Until(() => Shown("You've reached Apprentice (Level 2)") && Shown("XPLevelUp"));
+		EngineHost.Frames(150);
+		Assert.False(Shown("You've reached"));
+		TapDrawn("OK");
+		TapDrawn("Button_Add_player");
+		Until(() => task.GetUIStage() == UIStage.FriendsList);
+		TapDrawn("Button_Back");
+		Until(() => Lobby != null && Lobby.dataReady);
+		EngineHost.Frames(30);
+		Assert.True(Shown("Rank: Apprentice"));
+		Assert.False(Shown("You've reached"));
+		Assert.Empty(EngineHost.Errors);
+	}
 }

@@ -2,9 +2,10 @@ using UnityEngine;
 
 /// <summary>
 /// The online lobby (UIStage.MultiPlayerLobby): the player's record, the games by OnlineGameType with
-/// a row each (play or watch, resign, rematch), new games against a random or a named opponent, and
-/// the ways to the friends list, account settings and back to the main menu. Server results arrive
-/// through the online manager's callbacks, sent by name to this object.
+/// a row each (play or watch, resign, rematch), new games against a random or a named opponent (or an
+/// invitation by mail to an e-mail address nobody plays under), the rank-up banner, and the ways to the
+/// friends list, account settings and back to the main menu. Server results arrive through the online
+/// manager's callbacks, sent by name to this object.
 /// </summary>
 [System.Serializable]
 public class GUIOnlineLobbyScript : MonoBehaviour
@@ -63,6 +64,7 @@ public class GUIOnlineLobbyScript : MonoBehaviour
 	public string searchName = string.Empty;
 	public int resignGameID;
 	public string resignName;
+	public AchievementPopup rankUpBanner;
 
 	public virtual void Awake()
 	{
@@ -420,6 +422,8 @@ public class GUIOnlineLobbyScript : MonoBehaviour
 				s_emailPromptAccepted = true;
 				Leave(UIStage.GameOptions_AccountSetting);
 			}
+			else if (messageType == PopupMessageType.CONFIRM_SEND_INVITATION && yes)
+				SendInvitation();
 			else if (messageType == PopupMessageType.APPLICATION_OUTDATED)
 			{
 				if (yes)
@@ -460,6 +464,22 @@ public class GUIOnlineLobbyScript : MonoBehaviour
 			onlineMgrScript.AddFriend(userID);
 		}
 		Challenge(userID, onlineMgrScript.GetSearchResultUserDisplayName(index), EStatItem.CREATE_USERNAME_GAME, PopupMessageType.FINDING_OPPONENT);
+	}
+
+	/// <summary>
+	/// The phone's mail composer, addressed to the e-mail searched for, with an invitation naming the
+	/// player; a phone without a mail account is told to set one up.
+	/// </summary>
+	public virtual void SendInvitation()
+	{
+		if (CLLibPlugin.CL_IsComposeMailSupported() == 0 || CLLibPlugin.CL_CanComposeMail() == 0)
+		{
+			parentScript.DefinePopup(PopupMessageType.NO_EMAIL_ACCOUNT, null, PopupType.OKAY, PopupSize.SMALL);
+			return;
+		}
+		string name = ProfileManager.GetOnlineUserName_Display();
+		CLLibPlugin.CL_TriggerComposeMail(searchName, null, null, name + " invites you to play online!", "Let's play a tower game online! Search for my username '" + name + "' and take me on.\n" + SysInfoLibPlugin.SI_GetAppPurchaseLink(), false, null, null, null);
+		StatLog.LogStat(EStatItem.INVITED_PLAYER, 0);
 	}
 
 	public virtual void Challenge(int userID, string displayName, EStatItem stat, PopupMessageType popup)
@@ -560,6 +580,8 @@ public class GUIOnlineLobbyScript : MonoBehaviour
 			backButton.Draw();
 			if (parentScript.GetDisplayPopup())
 				parentScript.DisplayPopup();
+			if (rankUpBanner != null)
+				rankUpBanner.Display();
 		}
 		// The search field takes its clicks and typing from the other events.
 		else if (!parentScript.GetDisplayPopup())
@@ -573,6 +595,12 @@ public class GUIOnlineLobbyScript : MonoBehaviour
 		if (lobbyScreenCollection == null || transitioningOut)
 			return;
 		dataReady = true;
+		// A refresh that raised the player's rank shows the rank-up banner once, drawn by this screen.
+		if (onlineMgrScript.userOnlineGames.m_userJustLevelledUp == 1)
+		{
+			onlineMgrScript.userOnlineGames.m_userJustLevelledUp = 0;
+			rankUpBanner = AchievementPopup.CreateNewCustom(1);
+		}
 		if (resigning)
 		{
 			resigning = false;
@@ -621,6 +649,8 @@ public class GUIOnlineLobbyScript : MonoBehaviour
 		searching = false;
 		if (onlineMgrScript.GetError() != OnlineMgrErrorCodes.None)
 			ShowError(searchName);
+		else if (onlineMgrScript.GetNumberUsersFound() == 0 && searchName.IndexOf('@') > 0 && searchName.LastIndexOf('.') > searchName.IndexOf('@'))
+			parentScript.DefinePopup(PopupMessageType.CONFIRM_SEND_INVITATION, searchName + " is not playing yet.\nSend an invitation?", PopupType.YES_NO, PopupSize.MEDIUM);
 		else if (onlineMgrScript.GetNumberUsersFound() == 0)
 			parentScript.DefinePopup(PopupMessageType.USER_DOES_NOT_EXIST, searchName + " was not found.", PopupType.OKAY, PopupSize.SMALL);
 		else if (onlineMgrScript.GetNumberUsersFound() == 1)
