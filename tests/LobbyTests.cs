@@ -304,4 +304,44 @@ public class LobbyTests : GameTest
 		Until(() => GameObject.Find("GameControlObj") != null && GameFlow.gamePhase == GamePhases.iEXTRACT);
 		Assert.Equal(cy, mgr.userOnlineGames.m_currentGameOpponentID);
 	}
+
+	[Fact]
+	public void UnknownEmailAddressIsInvitedByMailAndFiveInvitationsGiveTheBadge()
+	{
+		Phone("Ann");
+		for (int i = 0; i < 6; i++)
+		{
+			Search(new string('\b', 17) + "pal" + i + "@mail.example");
+			Until(() => Shown("pal" + i + "@mail.example is not playing yet."));
+			TapDrawn(i == 0 ? "No" : "Yes");
+			Assert.False(Shown("pal" + i + "@mail.example is not"));
+		}
+		string log = File.ReadAllText(Path.Combine(EngineHost.Settings["dataDir"], "phone.log"));
+		Assert.DoesNotContain("to=pal0@", log);
+		Assert.Contains("mail saved to=pal5@mail.example subject=Ann invites you to play online!", log);
+		Assert.Equal(5, ProfileManager.GetTrackerValue(EProfileTrackers.INVITED_PLAYER_COUNT));
+		Assert.Equal(1, ProfileManager.GetAchievementProgress(EProfileAchievement.INVITED_5_PLAYERS));
+	}
+
+	[Fact]
+	public void RankGainedShowsTheRankUpBannerOnce()
+	{
+		int ann = Account("Ann", xp: 95), bob = Account("Bob");
+		lock (Store.Lock)
+			Store.Data.Games.Add(new Game { Id = 7, PlayerOne = bob, PlayerTwo = ann, Turn = ann, MoveCount = 1, LastMove = DateTime.UtcNow });
+		Phone("Ann");
+		TapDrawn("Button_Flag");
+		TapDrawn("Yes");
+		Until(() => Shown("You've reached Apprentice (Level 2)") && Shown("XPLevelUp"));
+		EngineHost.Frames(150);
+		Assert.False(Shown("You've reached"));
+		TapDrawn("OK");
+		TapDrawn("Button_Add_player");
+		Until(() => task.GetUIStage() == UIStage.FriendsList);
+		TapDrawn("Button_Back");
+		Until(() => Lobby != null && Lobby.dataReady);
+		EngineHost.Frames(30);
+		Assert.True(Shown("Rank: Apprentice"));
+		Assert.False(Shown("You've reached"));
+	}
 }

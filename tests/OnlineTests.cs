@@ -189,6 +189,14 @@ public class OnlineTests : GameTest
 		RegisterOnTheForm("dev-c", "bob", "ann@mail");
 		Assert.True(Shown("Sorry! That e-mail has already been used"));
 		Assert.False(mgr.GetSuccessfullyConneted());
+		TapDrawn("OK");
+		Assert.False(Shown("Sorry!"));
+		TapDrawn("ann@mail");
+		EngineHost.TypeText("\b\b\b\b\b\b\b\bcy@mail");
+		EngineHost.Frames(30);
+		TapDrawn("Button_register");
+		Until(() => mgr.GetSuccessfullyConneted());
+		Assert.Equal(Auth.Encrypt("cy@mail"), Store.FindAccount(mgr.GetUserUniqueID()).Email);
 	}
 
 	[Fact]
@@ -344,11 +352,12 @@ public class OnlineTests : GameTest
 		Move(tower, 32, 250);
 		Until(() => GameFlow.gamePhase == GamePhases.iDISPLAYGAMERESULT);
 		EngineHost.Frames(10);
-		Assert.True(Shown("Unlucky!"));
+		Assert.True(Shown("Unlucky!\nYou lost the game.\nYou earned 6 XP\nbob earned 22 XP"));
 		EngineHost.Tap(320, 480);
 		Until(() => task.GetUIStage() == UIStage.MultiPlayerLobby && !mgr.IsUpdatingGames());
 		Assert.Equal(1, mgr.GetNumberPreviousGames());
 		Assert.Equal(1, mgr.userOnlineGames.m_userLosses);
+		Assert.Equal(6f, mgr.userOnlineGames.m_userXP);
 		Until(() => Shown("Don't forget: You can always"));
 		TapDrawn("OK");
 		Until(() => Shown("Enter your email"));
@@ -368,12 +377,13 @@ public class OnlineTests : GameTest
 		Until(() => GameFlow.gamePhase == GamePhases.iMOVEREPLAY);
 		Until(() => GameFlow.gamePhase == GamePhases.iDISPLAYGAMERESULT);
 		EngineHost.Frames(10);
-		Assert.True(Shown("Congratulations!"));
+		Assert.True(Shown("Congratulations!\nYou won the game!\nYou earned 22 XP"));
 		EngineHost.Tap(320, 480);
 		Until(() => task.GetUIStage() == UIStage.MultiPlayerLobby && !mgr.IsUpdatingGames());
 		Assert.Equal(0, mgr.GetNumberGamesWaitingMyTurn());
 		Assert.Equal(1, mgr.GetNumberPreviousGames());
 		Assert.Equal(1, mgr.userOnlineGames.m_userWins);
+		Assert.Equal(22f, mgr.userOnlineGames.m_userXP);
 	}
 
 	static int Row(string name) => EngineHost.LastScreen.ToList().FindIndex(d => d.Text != null && d.Text.Contains(name));

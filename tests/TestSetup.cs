@@ -51,6 +51,8 @@ public abstract class GameTest : IDisposable
 	internal static void NewProcess()
 	{
 		Static(typeof(ProfileManager), "loadedFrom", null);
+		Static(typeof(AchievementPopup), "iAPAddIndex", 0);
+		Static(typeof(AchievementPopup), "iAPShowIndex", 0);
 		foreach (FieldInfo hud in typeof(OSDManager).GetFields(BindingFlags.Public | BindingFlags.Static)) hud.SetValue(null, null);
 		Static(typeof(CommonUtils), "pProfanityFilterGrabberWWW", null);
 		Static(typeof(CommonUtils), "aProfanityList", null);
