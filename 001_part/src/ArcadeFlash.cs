@@ -192,6 +192,7 @@ public class ArcadeFlash : MonoBehaviour
 		flashes = null;
 		verts = null;
 		uvs = null;
+		Destroy(mesh);
 		mesh = null;
 	}
 

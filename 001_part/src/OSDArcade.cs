@@ -385,7 +385,7 @@ public class OSDArcade : MonoBehaviour
 		if(flag)
 		{
 			if(comboPointComboSequenceCount > 1)
-				comboPointOSDText.guiText.text = "+" + arcadeScript.GetPointsForCombo() + " x" + laywerCompleteComboSequenceCount;
+				comboPointOSDText.guiText.text = "+" + arcadeScript.GetPointsForCombo() + " x" + comboPointComboSequenceCount;
 			else
 				comboPointOSDText.guiText.text = "+" + arcadeScript.GetPointsForCombo();
 		}
@@ -401,7 +401,7 @@ public class OSDArcade : MonoBehaviour
 		if(flag)
 		{
 			if(laywerCompleteComboSequenceCount > 1)
-			layerCompletePointOSDText.guiText.text = "+" + arcadeScript.GetPointsForLayerComplete() + " x" + comboPointComboSequenceCount;
+			layerCompletePointOSDText.guiText.text = "+" + arcadeScript.GetPointsForLayerComplete() + " x" + laywerCompleteComboSequenceCount;
 			else
 				layerCompletePointOSDText.guiText.text = "+" + arcadeScript.GetPointsForLayerComplete();
 				

@@ -1029,6 +1029,13 @@ public class OSDClassic : MonoBehaviour
             this.pMessengerChatReceivedElement.go.active = false;
             Destroy(this.pMessengerChatReceivedElement.go);
             this.pMessengerChatReceivedElement = null;
+            this.sendingOSDText.go.active = false;
+            Destroy(this.sendingOSDText.go);
+            this.gameMsg.go.active = false;
+            Destroy(this.gameMsg.go);
+            Destroy(this.readyElement.go);
+            Destroy(this.OnlineOSDButtons[0].go);
+            Destroy(this.OnlineOSDButtons[1].go);
         }
         Destroy(this);
     }
@@ -1196,7 +1203,13 @@ public class OSDClassic : MonoBehaviour
         sMessage = WWW.EscapeURL(sMessage);
         // truncate
         if (sMessage.Length > truncateMsg)
+        {
+            // an escape (%XX) cut in two moves the cut to before it
+            int iEscape = sMessage.LastIndexOf('%', truncateMsg - 1, 2);
+            if (iEscape >= 0)
+                truncateMsg = iEscape;
             sMessage = sMessage.Substring(0, truncateMsg) + "..";
+        }
         return sMessage;
     }
     public virtual void UpdateMessenger()
@@ -1209,14 +1222,13 @@ public class OSDClassic : MonoBehaviour
                                                  this.rSmileyPageRect.height / this.iMessengerSmileyDispY);
             vTouchPos = inpMgr.InpMgr_GetTouchPos(0);
             if (vTouchPos.x >= this.rSmileyPageRect.x && vTouchPos.y >= this.rSmileyPageRect.y &&
-               (vTouchPos.x <= (this.rSmileyPageRect.x + this.rSmileyPageRect.width)) &&
-               (vTouchPos.y <= (this.rSmileyPageRect.y + this.rSmileyPageRect.height)))
+               (vTouchPos.x < (this.rSmileyPageRect.x + this.rSmileyPageRect.width)) &&
+               (vTouchPos.y < (this.rSmileyPageRect.y + this.rSmileyPageRect.height)))
             {
                 int finalVal;
-                // Taps on the far right or bottom edge pass the <= checks and give iXiter ==
-                // iMessengerSmileyDispX or iYiter == iMessengerSmileyDispY. That puts finalVal
-                // outside 0..count-1, and the receiving side only draws indices below
-                // iMessengerSmileyCount.
+                // The far right and bottom edges are outside (<), so iXiter stays below
+                // iMessengerSmileyDispX and iYiter below iMessengerSmileyDispY, and finalVal
+                // within 0..count-1.
                 int iXiter = (int)((vTouchPos.x - this.rSmileyPageRect.x) / vIconElemBound.x);
                 int iYiter = (int)((vTouchPos.y - this.rSmileyPageRect.y) / vIconElemBound.y);
                 // Both the smiley layout loop and this hit test flip the row, so row 0 of the
