@@ -330,6 +330,16 @@ public class FrontendTests : GameTest
 		Assert.Equal(UIStage.LeaderBoardOptions, Task.currentUIStage);
 	}
 
+	// The high scores' lower paper has no top; no screen resizes such a paper, so one is resized here.
+	[Fact]
+	public void PaperWithoutATopResizesToItsNewMiddleSectionsAndBottom()
+	{
+		Boot();
+		UIPaperObject paper = new UIPaperObject(new Rect(26, 188, 590, 60), 2, 0, Task.paperTop, Task.paperMiddle, Task.paperBottom, false);
+		paper.ReSize(null, Task.paperMiddle, Task.paperBottom, 3);
+		Assert.Equal((3 * Task.paperMiddle.height + Task.paperBottom.height) * Controls.uiScaleFactor.y, paper.GetTotalHeight(), 3);
+	}
+
 	[Fact]
 	public void LaunchScreenShowsTheLogoThenTheMainMenuWithNothingToGoBackTo()
 	{

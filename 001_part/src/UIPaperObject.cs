@@ -276,9 +276,8 @@ public class UIPaperObject : UIObject
 		
 		if( m_haveBottom )
 		{
-			// The bottom is read from the last slot of the capacity, which matches the bottom's
-			// slot only when the collection is full.
-			pitem					= ((UITextureObject)m_screenCollection.GetItem( m_screenCollection.m_maxItemCount - 1 ));
+			// The bottom is the last item added, whether or not there is a top.
+			pitem					= ((UITextureObject)m_screenCollection.GetItem( m_screenCollection.m_numItems - 1 ));
 			pPos					= pitem.GetPosition();
 			
 			fBottomHeight			= pPos.height;
