@@ -212,6 +212,20 @@ public class FrontendTests : GameTest
 		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
 	}
 
+	// No screen builds a slider other than 0 to 100, so one over 10 to 20 is built from the audio page's art.
+	[Fact]
+	public void SliderOverTenToTwentyStartsAtTheLeftEndAndFollowsTheFinger()
+	{
+		GUIOptionsScript options = OpenSettingsPage(0);
+		UISliderObject slider = new UISliderObject(Controls.CreateRect(100, 300, options.sliderBG), 10, 10, 20, options.sliderBG, options.sliderBlock);
+		UITextureObject thumb = (UITextureObject)typeof(UISliderObject).GetField("m_sliderThumb", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(slider);
+		Assert.Equal(slider.m_position.x, thumb.m_position.x, 3);
+		Rect bar = slider.m_position;
+		for (int i = 0; i < 60; i++)
+			slider.Update(new UIInputData { m_pressed = true, m_touching = true, m_position = new Vector3(bar.x + bar.width / 2, thumb.m_position.y + thumb.m_position.height / 2) }, false);
+		Assert.Equal(15, slider.GetValue(), 1);
+	}
+
 	[Fact]
 	public void OnlineOptionsToggleStatsAndScoresAndSignInAndOutOfFacebook()
 	{

@@ -62,7 +62,7 @@ public class UISliderObject : UIObject
 		m_value = Mathf.Clamp(value, m_minValue, m_maxValue);
         // The thumb's x is its centre minus half its width. For example, with the region at x=10
         // and w=180, a value of 50 out of 100 puts the centre at 100 and the thumb at x=90.
-        m_sliderThumb.m_position.x = m_sliderSelectableRegion.x + (m_sliderSelectableRegion.width * (m_value / m_maxValue)) - m_thumbHalfWidth;
+        m_sliderThumb.m_position.x = m_sliderSelectableRegion.x + (m_sliderSelectableRegion.width * ((m_value - m_minValue) / (m_maxValue - m_minValue))) - m_thumbHalfWidth;
 	}
 	
 	public override void Draw()
@@ -116,7 +116,7 @@ public class UISliderObject : UIObject
 				float valuePercentage = (inputData.m_position.x - m_sliderSelectableRegion.x) / m_sliderSelectableRegion.width;
 				
 				// Set the new value after taking into account interpolation
-				float desiredValue = Mathf.Lerp( m_value, valuePercentage * 100.0f, 0.2f );
+				float desiredValue = Mathf.Lerp( m_value, m_minValue + valuePercentage * (m_maxValue - m_minValue), 0.2f );
 				// The value moves 20% of the way toward the touched position each update, which
 				// eases the thumb instead of snapping it.
 				SetValue(desiredValue);
