@@ -292,7 +292,7 @@ public class FrontendTests : GameTest
 	{
 		GUIOptionsScript options = OpenSettingsPage(4);
 		Assert.Equal(OptionsScreenType.CREDITS, options.currentScreen);
-		Assert.True(Drawn("Credits"));
+		Assert.True(Drawn("Credits") && Drawn("Thank you for playing"));
 		float top = options.creditsList.items[0].m_position.y;
 		EngineHost.Drag(320, 700, 320, 300);
 		EngineHost.Frames(9);

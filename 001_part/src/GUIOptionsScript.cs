@@ -978,11 +978,11 @@ public class GUIOptionsScript : MonoBehaviour
 		//Create an array of strings from the return carriage strings
 		for( int i=0; i < sizeOfString - 7; ++i )
 		{
-		    // The last byte of the data ends a final line with no CR LF; that line's last
-		    // character is left out of the string.
-		    if( i == (sizeOfString-8) || (theDataArray[i] == '\x000D' && theDataArray[(i+1)] == '\x000A'))
+		    // The last byte of the data ends a final line with no CR LF, that byte included; after a
+		    // final CR LF no line is left.
+		    if( (i == (sizeOfString-8) && startIndex <= i) || (theDataArray[i] == '\x000D' && theDataArray[(i+1)] == '\x000A'))
 		    {
-		        returnStrings[ j ] = System.Text.Encoding.ASCII.GetString(theDataArray, startIndex, i-startIndex);
+		        returnStrings[ j ] = System.Text.Encoding.ASCII.GetString(theDataArray, startIndex, i-startIndex + (i == (sizeOfString-8) ? 1 : 0));
 		        j++;
 		        startIndex = i+2;
 
