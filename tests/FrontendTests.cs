@@ -40,6 +40,15 @@ public class FrontendTests : GameTest
 		Assert.Equal(MenuControllerScript.PopupMessageString.Length, Enum.GetValues(typeof(PopupMessageType)).Length);
 	}
 
+	// The phone held upright (the stand-in's tilt) moves the light above the screen's middle.
+	[Fact]
+	public void MainMenuDrawsTheTiltLightOverTheWood()
+	{
+		Boot();
+		DrawRecord light = EngineHost.LastScreen.Single(r => r.Kind == "mesh" && r.Text == "woodbg 1");
+		Assert.True(light.Rect.y + light.Rect.height / 2 < Screen.height / 2 - 100);
+	}
+
 	[Fact]
 	public void MoreGamesButtonOpensTheCrossSellAndStaysOnTheMainMenu()
 	{
@@ -322,6 +331,16 @@ public class FrontendTests : GameTest
 		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
 	}
 
+	// The high scores' lower paper has no top; no screen resizes such a paper, so one is resized here.
+	[Fact]
+	public void PaperWithoutATopResizesToItsNewMiddleSectionsAndBottom()
+	{
+		Boot();
+		UIPaperObject paper = new UIPaperObject(new Rect(26, 188, 590, 60), 2, 0, Task.paperTop, Task.paperMiddle, Task.paperBottom, false);
+		paper.ReSize(null, Task.paperMiddle, Task.paperBottom, 3);
+		Assert.Equal((3 * Task.paperMiddle.height + Task.paperBottom.height) * Controls.uiScaleFactor.y, paper.GetTotalHeight(), 3);
+	}
+
 	[Fact]
 	public void AchievementsShowTheBadgesAndOneBadgesDetail()
 	{
@@ -342,16 +361,6 @@ public class FrontendTests : GameTest
 		Assert.False(achievements.displayingPopup);
 		Tap(achievements.backButton);
 		Assert.Equal(UIStage.LeaderBoardOptions, Task.currentUIStage);
-	}
-
-	// The high scores' lower paper has no top; no screen resizes such a paper, so one is resized here.
-	[Fact]
-	public void PaperWithoutATopResizesToItsNewMiddleSectionsAndBottom()
-	{
-		Boot();
-		UIPaperObject paper = new UIPaperObject(new Rect(26, 188, 590, 60), 2, 0, Task.paperTop, Task.paperMiddle, Task.paperBottom, false);
-		paper.ReSize(null, Task.paperMiddle, Task.paperBottom, 3);
-		Assert.Equal((3 * Task.paperMiddle.height + Task.paperBottom.height) * Controls.uiScaleFactor.y, paper.GetTotalHeight(), 3);
 	}
 
 	[Fact]

@@ -129,5 +129,6 @@ public class Background : MonoBehaviour
         temp.y=((temp.y*5)+(specPosition.y*300))/6;
         temp.z=0;
         t.SetTRS(temp, Quaternion.identity, Vector3.one);
+        Graphics.DrawMesh(meshSpec, t, destAlphaMaterial, 0, FECam);
     }
 }
