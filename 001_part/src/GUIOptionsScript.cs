@@ -536,9 +536,9 @@ public class GUIOptionsScript : MonoBehaviour
 				onlineOptionsFacebookConnectButton.Check(uiInput.m_position, false);
 				optionsBackButton.Check(uiInput.m_position, false);
 			}
-			else if (uiInput.m_released)
+			else if (uiInput.m_released || Input.GetKeyUp(KeyCode.Escape))
 			{
-				if (onlineOptionsFacebookConnectButton.Check(uiInput.m_position, true))
+				if (onlineOptionsFacebookConnectButton.Check(uiInput.m_position, uiInput.m_released))
 				{
 					if (SocialLibPlugin.SL_IsLoggedIntoFacebook() != 0)
 					{

@@ -344,10 +344,11 @@ public class GUIRegistrationScript : MonoBehaviour {
 		
 		if (uiInput.m_released)
 		{
-			// Back only closes the list. The paper height is not reset on this path.
+			// Back closes the list and returns the paper to its normal size.
 			if (backButton.Check(uiInput.m_position, true))
 			{
 				displaySuggestionsList = false;
+				paperBackground.SetMidSectionHeight(NORMAL_HEIGHT * TaskManagerScript.uiScaleFactor.y);
 			}
 			else
 			{

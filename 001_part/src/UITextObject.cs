@@ -223,6 +223,8 @@ public class UITextObject : UIObject
                 Controls.guiStyle_WhiteText.padding.left = 0;
                 Controls.guiStyle_BlackTextField.padding.left = 0;
                 Controls.guiStyle_WhiteTextField.padding.left = 0;
+                Controls.guiStyle_BlackTextField.padding.right = 0;
+                Controls.guiStyle_WhiteTextField.padding.right = 0;
                 Controls.guiStyle_SmallWhiteText.padding.left = 0;
                 Controls.guiStyle_SmallBlackText.padding.left = 0;
                 Controls.guiStyle_BlackText.wordWrap = true;

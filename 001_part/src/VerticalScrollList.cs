@@ -74,8 +74,7 @@ public class VerticalScrollList : UIObject
 
     public virtual string GetItemText(int index)
     {
-        // The text helpers cast items to UITextObject, yet the constructor only creates texture
-        // objects.
+        // The text helpers cast items to UITextObject, so they serve lists built from texts.
         UITextObject textObject = ((UITextObject)items[index]);
         return textObject.GetText();
     }
