@@ -40,6 +40,15 @@ public class FrontendTests : GameTest
 		Assert.Equal(MenuControllerScript.PopupMessageString.Length, Enum.GetValues(typeof(PopupMessageType)).Length);
 	}
 
+	// The phone held upright (the stand-in's tilt) moves the light above the screen's middle.
+	[Fact]
+	public void MainMenuDrawsTheTiltLightOverTheWood()
+	{
+		Boot();
+		DrawRecord light = EngineHost.LastScreen.Single(r => r.Kind == "mesh" && r.Text == "woodbg 1");
+		Assert.True(light.Rect.y + light.Rect.height / 2 < Screen.height / 2 - 100);
+	}
+
 	[Fact]
 	public void MoreGamesButtonOpensTheCrossSellAndStaysOnTheMainMenu()
 	{
@@ -212,6 +221,20 @@ public class FrontendTests : GameTest
 		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
 	}
 
+	// No screen builds a slider other than 0 to 100, so one over 10 to 20 is built from the audio page's art.
+	[Fact]
+	public void SliderOverTenToTwentyStartsAtTheLeftEndAndFollowsTheFinger()
+	{
+		GUIOptionsScript options = OpenSettingsPage(0);
+		UISliderObject slider = new UISliderObject(Controls.CreateRect(100, 300, options.sliderBG), 10, 10, 20, options.sliderBG, options.sliderBlock);
+		UITextureObject thumb = (UITextureObject)typeof(UISliderObject).GetField("m_sliderThumb", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(slider);
+		Assert.Equal(slider.m_position.x, thumb.m_position.x, 3);
+		Rect bar = slider.m_position;
+		for (int i = 0; i < 60; i++)
+			slider.Update(new UIInputData { m_pressed = true, m_touching = true, m_position = new Vector3(bar.x + bar.width / 2, thumb.m_position.y + thumb.m_position.height / 2) }, false);
+		Assert.Equal(15, slider.GetValue(), 1);
+	}
+
 	[Fact]
 	public void OnlineOptionsToggleStatsAndScoresAndSignInAndOutOfFacebook()
 	{
@@ -278,7 +301,7 @@ public class FrontendTests : GameTest
 	{
 		GUIOptionsScript options = OpenSettingsPage(4);
 		Assert.Equal(OptionsScreenType.CREDITS, options.currentScreen);
-		Assert.True(Drawn("Credits"));
+		Assert.True(Drawn("Credits") && Drawn("Thank you for playing"));
 		float top = options.creditsList.items[0].m_position.y;
 		EngineHost.Drag(320, 700, 320, 300);
 		EngineHost.Frames(9);
@@ -306,6 +329,16 @@ public class FrontendTests : GameTest
 		Assert.Equal(LeaderboardGameMode.ARCADE, scores.leaderboard.GetLeaderboardGameMode());
 		Tap(scores.buttons[0]);
 		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
+	}
+
+	// The high scores' lower paper has no top; no screen resizes such a paper, so one is resized here.
+	[Fact]
+	public void PaperWithoutATopResizesToItsNewMiddleSectionsAndBottom()
+	{
+		Boot();
+		UIPaperObject paper = new UIPaperObject(new Rect(26, 188, 590, 60), 2, 0, Task.paperTop, Task.paperMiddle, Task.paperBottom, false);
+		paper.ReSize(null, Task.paperMiddle, Task.paperBottom, 3);
+		Assert.Equal((3 * Task.paperMiddle.height + Task.paperBottom.height) * Controls.uiScaleFactor.y, paper.GetTotalHeight(), 3);
 	}
 
 	[Fact]
