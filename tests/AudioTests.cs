@@ -43,6 +43,18 @@ public class AudioTests : GameTest
 	}
 
 	[Fact]
+	public void ASecondSoundPlaysOnAnIdleChannelWhileTheFirstGoesOn()
+	{
+		ProfileTests.Begin();
+		SfxChannel[] channels = Private<SfxChannel[]>("sfxPlayerChannels");
+		AudioManager.Play(AudioTag.SOUNDFX, 1, 1f, 1f, false);
+		AudioManager.Play(AudioTag.SOUNDFX, 13, 1f, 1f, false);
+		SfxChannel tap = Assert.Single(channels, c => c.m_effectID == 1);
+		Assert.True(tap.m_soundSource.isPlaying);
+		Assert.Single(channels, c => c.m_effectID == 13);
+	}
+
+	[Fact]
 	public void MusicStartsOnTheMainMenuAtTheSavedVolumeAndFollowsTheSlider()
 	{
 		ProfileTests.Begin();

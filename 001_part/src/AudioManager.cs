@@ -248,9 +248,19 @@ public class AudioManager : MonoBehaviour {
 				workingChannel = 0;
  
 				for( ; workingChannel < MAX_CHANNELS; workingChannel++ ) {
-					if( !sfxPlayerChannels[workingChannel].m_mustComplete )
+					if( sfxPlayerChannels[workingChannel].m_effectID == 0 )
 					{
 						break;
+					}
+				}
+
+				if( workingChannel >= MAX_CHANNELS )
+				{
+					for( workingChannel = 0; workingChannel < MAX_CHANNELS; workingChannel++ ) {
+						if( !sfxPlayerChannels[workingChannel].m_mustComplete )
+						{
+							break;
+						}
 					}
 				}
 				
