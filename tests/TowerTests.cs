@@ -81,6 +81,17 @@ public class TowerTests : GameTest
 	}
 
 	[Fact]
+	public void SelectingNoBrickClearsTheSelection()
+	{
+		World();
+		select.BrickSelect_SetSelected(tower.newBricks[32]);
+		Assert.True(tower.selectedCornerObj.active);
+		select.BrickSelect_SetSelected(null);
+		Assert.Null(select.GetSelectedBrickData());
+		Assert.False(tower.selectedCornerObj.active);
+	}
+
+	[Fact]
 	public void ArcadeTowerGetsItsFourColoursAndTheBoughtBoostsOnePerLayer()
 	{
 		World(true, () =>

@@ -290,8 +290,8 @@ public class BrickSelect : MonoBehaviour
         {
             brickSelectedID = brick.id;
             MoveRecorder.SetBrick(brickSelectedID);
+            SetBrickSelected(brick);
         }
-        SetBrickSelected(brick);
         // Shrinks the marker from the 0.012 set inside SetBrickSelected.
         towerSetUp.selectedCornerObj.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
     }
