@@ -210,6 +210,19 @@ public class TowerTests : GameTest
 	}
 
 	[Fact]
+	public void ALayerMergesOnlyWhileItsBricksRestOrMoveTogether()
+	{
+		World();
+		LayerData l = tower.layers[5];
+		l.bricks[0].obj.rigidbody.velocity = new Vector3(0.5f, 0, 0);	// one brick slides out of the layer
+		approx.SuperApprox_Layers(5, 6, 6);
+		Assert.False(l.usingApprox);
+		foreach (BrickData b in l.bricks) b.obj.rigidbody.velocity = new Vector3(0.5f, 0, 0);	// the layer sways as one
+		approx.SuperApprox_Layers(5, 6, 6);
+		Assert.True(l.usingApprox);
+	}
+
+	[Fact]
 	public void DeApproximateLayerFreesALayerFromEachKindOfMerge()
 	{
 		World();

@@ -432,11 +432,12 @@ public class Approx : MonoBehaviour
     	
 
     	// Positions of bricks 1 and 2 in brick 0's local frame. Both must lie within ±0.02
-    	// vertically of brick 0, so a brick resting tilted or raised blocks merging.
+    	// vertically of brick 0, so a brick resting tilted or raised blocks merging. Moving bricks
+    	// merge only when bricks 0 and 1 move and turn together (squared differences within dif).
     	localpos1 = layer.bricks[0].obj.transform.InverseTransformPoint(layer.bricks[1].obj.rigidbody.position) ;
     	localpos2 = layer.bricks[0].obj.transform.InverseTransformPoint(layer.bricks[2].obj.rigidbody.position) ; 
     		    	
-   		if ( localpos1.y > 0.02f || localpos1.y < -0.02f || localpos2.y > 0.02f || localpos2.y < -0.02f )
+   		if ( localpos1.y > 0.02f || localpos1.y < -0.02f || localpos2.y > 0.02f || localpos2.y < -0.02f || vr.sqrMagnitude > dif || av.sqrMagnitude > dif )
     	{
     		rtn = false;	// NO
     		return rtn;
