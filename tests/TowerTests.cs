@@ -256,6 +256,16 @@ public class TowerTests : GameTest
 	}
 
 	[Fact]
+	public void RevertingEveryMergeFreesALayerMergedAlone()
+	{
+		World();
+		approx.SuperApprox_Layers(3, 4, 6);
+		Assert.Same(tower.layers[3], tower.layers[3].parentLayer);
+		approx.Approx_RevertAll();
+		AssertFree(tower.layers[3]);
+	}
+
+	[Fact]
 	public void FallingLayerToppleTheTowerIntoTheGameOverPhases()
 	{
 		World();

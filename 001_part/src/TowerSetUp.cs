@@ -322,8 +322,7 @@ public class TowerSetUp : MonoBehaviour
 	/// <summary>
 	/// Returns the layer to free per-brick physics, whatever merge it is in. A super base is
 	/// reverted as a group; a layer hanging in someone's group is detached (LayerRevert may then
-	/// merge it alone again); a layer merged alone is reverted, and because LayerRevert leaves
-	/// usingApprox set on that path, the flags are cleared here.
+	/// merge it alone again); a layer merged alone is reverted and its flags cleared.
 	/// </summary>
 	public virtual void DeApproximateLayer(int row)
 	{

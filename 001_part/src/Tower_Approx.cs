@@ -366,6 +366,7 @@ public class Approx : MonoBehaviour
     		
     		// No kids? we're the parent
     		layer.approxChildren = 0;
+    		layer.usingApprox = false;
     	
     		// Returns this layer's pooled top collider, turns it back into an inactive trigger,
     		// then re-merges the layer on its own.
