@@ -384,7 +384,7 @@ public class BrickSelect : MonoBehaviour
 
     /// <summary>
     /// Moves this object onto the selected brick and casts against the shared pivot collider at the
-    /// given size, updating the touched face, not the selected face.
+    /// given size, updating the touched face on a hit, not the selected face.
     /// </summary>
     public virtual RaycastHit CheckForCurrentBrick2(Vector3 size)
     {
@@ -401,6 +401,7 @@ public class BrickSelect : MonoBehaviour
         boxCollider.size = size;
         position = inputMgr.InpMgr_GetTouchPos(0);
         flag = ((Collider)boxCollider).Raycast(camera.ScreenPointToRay(position), out hitInfo, 100f);
+        if (!flag) return hitInfo;
         brickSelectWorldPosition = hitInfo.point;
         brickSelectPosition = brickSelected.obj.transform.InverseTransformPoint(hitInfo.point);
         brickSelectDistance = hitInfo.distance;
