@@ -39,7 +39,7 @@ public class GroundPlane : MonoBehaviour
 		brickSelect = (BrickSelect)GameObject.Find("GameControlObj").GetComponent(typeof(BrickSelect));
 		// Environment index 0 selects the hardwood sounds; every other index selects the tile
 		// sounds.
-		if (taskMgr.GetEnvironmentIndex() == 0)
+		if (!(bool)taskMgr || taskMgr.GetEnvironmentIndex() == 0)
 		{
 			collapseSFX = SoundEffectsIDs.TOWER_COLLAPSE_ON_HARDWOOD;
 			dropSFX = SoundEffectsIDs.DROP_ON_HARDWOOD_TABLE;
