@@ -81,6 +81,17 @@ public class TowerTests : GameTest
 	}
 
 	[Fact]
+	public void SelectingNoBrickClearsTheSelection()
+	{
+		World();
+		select.BrickSelect_SetSelected(tower.newBricks[32]);
+		Assert.True(tower.selectedCornerObj.active);
+		select.BrickSelect_SetSelected(null);
+		Assert.Null(select.GetSelectedBrickData());
+		Assert.False(tower.selectedCornerObj.active);
+	}
+
+	[Fact]
 	public void ArcadeTowerGetsItsFourColoursAndTheBoughtBoostsOnePerLayer()
 	{
 		World(true, () =>
@@ -199,6 +210,19 @@ public class TowerTests : GameTest
 	}
 
 	[Fact]
+	public void ALayerMergesOnlyWhileItsBricksRestOrMoveTogether()
+	{
+		World();
+		LayerData l = tower.layers[5];
+		l.bricks[0].obj.rigidbody.velocity = new Vector3(0.5f, 0, 0);	// one brick slides out of the layer
+		approx.SuperApprox_Layers(5, 6, 6);
+		Assert.False(l.usingApprox);
+		foreach (BrickData b in l.bricks) b.obj.rigidbody.velocity = new Vector3(0.5f, 0, 0);	// the layer sways as one
+		approx.SuperApprox_Layers(5, 6, 6);
+		Assert.True(l.usingApprox);
+	}
+
+	[Fact]
 	public void DeApproximateLayerFreesALayerFromEachKindOfMerge()
 	{
 		World();
@@ -229,6 +253,16 @@ public class TowerTests : GameTest
 		tower.DeApproximateLayer(9);
 		AssertFree(tower.layers[9]);
 		tower.DeApproximateLayer(54);
+	}
+
+	[Fact]
+	public void RevertingEveryMergeFreesALayerMergedAlone()
+	{
+		World();
+		approx.SuperApprox_Layers(3, 4, 6);
+		Assert.Same(tower.layers[3], tower.layers[3].parentLayer);
+		approx.Approx_RevertAll();
+		AssertFree(tower.layers[3]);
 	}
 
 	[Fact]
