@@ -335,6 +335,32 @@ public class OnlineTests : GameTest
 		Assert.Equal(1, mgr.userOnlineGames.m_userLosses);
 	}
 
+	// The opponent's replay of a sent move: the brick slides out, is held over the top, the others settle, it goes down.
+	[Fact]
+	public void ReplayOfASentMoveGivesEachStepItsFrames()
+	{
+		TaskManagerScript task = Phone("bob", "dev-b");
+		int bob = mgr.GetUserUniqueID();
+		task = Phone("ann", "dev-a");
+		mgr.StartGameAgainstUser(bob);
+		Callback("ConfirmUserExist");
+		Move((TowerSetUp)StartGame(task).GetComponent(typeof(TowerSetUp)), 32, 0);
+		Send("Mess_Skip");
+		Until(() => task.GetUIStage() == UIStage.MultiPlayerLobby && !mgr.IsUpdatingGames());
+
+		task = Phone("bob", "dev-b");
+		Until(() => !mgr.IsUpdatingGames());
+		mgr.ResumeGame(mgr.GetGame(OnlineGameType.MY_TURN, 0).m_gameID);
+		Callback("Resume");
+		task.PushUIStage(UIStage.Idle);
+		task.StartCoroutine(task.StartTutorialScene());
+		Until(() => GameFlow.gamePhase == GamePhases.iMOVEREPLAY);
+		List<EReplayPhase> steps = new List<EReplayPhase>();
+		for (int i = 0; i < 1000 && GameFlow.gamePhase == GamePhases.iMOVEREPLAY; i++) { steps.Add(ReplayMove.phase); EngineHost.Frame(); }
+		Assert.Equal(new[] { EReplayPhase.EXTRACT, EReplayPhase.TRANS, EReplayPhase.TWEEN, EReplayPhase.REPLACE }, steps.Distinct());
+		Assert.Equal(new[] { 121, 131, 31, 91 }, steps.GroupBy(p => p).Select(g => g.Count()));
+	}
+
 	static bool Shown(string start) => EngineHost.LastScreen.Any(r => r.Text != null && r.Text.StartsWith(start));
 
 	[Fact]

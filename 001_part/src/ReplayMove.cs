@@ -115,7 +115,11 @@ public class ReplayMove : MonoBehaviour
 		}
 		
 		time ++;
-		return (time > 120);
+		if(time > 120){
+			time = 0;
+			return true;
+		}
+		return false;
 	}
 	
 	public static bool TransPhase (){
