@@ -268,8 +268,8 @@ public class ReplayMove : MonoBehaviour
 		
 		//after replay, fix stuff up
 		if(phase == EReplayPhase.FINISHED){
-			// The id must be greater than 0, so brick 0 is never reselected here.
-			if(MoveRecorder.currentMove.brickID > 0 && MoveRecorder.currentMove.brickID < 54)
+			// Any valid id from 0 to 53 is reselected here.
+			if(MoveRecorder.currentMove.brickID >= 0 && MoveRecorder.currentMove.brickID < 54)
 				brickSelect.BrickSelect_SetSelected(towerSetUp.newBricks[MoveRecorder.currentMove.brickID]);
 			if(MoveRecorder.currentMove.phase == (int)GamePhases.iREPLAYSHOULDTOPPLE || MoveRecorder.currentMove.phase == (int)GamePhases.iGAMEOVER){
 				approx.SuperApprox_Layers(0, towerSetUp.height-2, 6);
