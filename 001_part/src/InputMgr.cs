@@ -261,7 +261,7 @@ public class InputMgr : MonoBehaviour
 					inpTouchedPos[slot] = touch.position;
 					inpTouchedDelta[slot] = inpTouchedPos[slot] - inpTouchedPrev[slot];
 					inpTouchedMove[slot] = inpTouchedPos[slot] - inpTouchedStart[slot];
-					inpTouchesOn += 1 << (slot & 0x1F);
+					inpTouchesOn |= 1 << (slot & 0x1F);
 				}
 				else if (touch.phase == TouchPhase.Ended)
 				{
@@ -289,7 +289,7 @@ public class InputMgr : MonoBehaviour
 					inpTouchedPos[slot] = touch.position;
 					inpTouchedDelta[slot] = inpTouchedPos[slot] - inpTouchedPrev[slot];
 					inpTouchedMove[slot] = inpTouchedPos[slot] - inpTouchedStart[slot];
-					inpTouchesOn += 1 << (slot & 0x1F);
+					inpTouchesOn |= 1 << (slot & 0x1F);
 				}
 				else
 				{
