@@ -64,7 +64,7 @@ public class MasterCamera : MonoBehaviour
         Vector3 vector3 = camFocalPoint - camPosition;
         // Atan2 returns radians; the next line converts to degrees.
         camDestHeading = Mathf.Atan2(vector3.x, vector3.z);
-        camDestHeading *= 57.293823f;
+        camDestHeading *= Mathf.Rad2Deg;
         camDestDistance = vector3.magnitude;
         camDistance = camDestDistance;
         camHeading = camDestHeading;
