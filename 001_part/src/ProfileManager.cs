@@ -81,7 +81,7 @@ public static class ProfileManager
 		{ "Score 10,000 points in an arcade game.", "You scored 10,000 points in an arcade game." },
 		{ "Win 5 online games in a row.", "You won 5 online games in a row." },
 		{ "Score 40,000 points in an arcade game.", "You scored 40,000 points in an arcade game." },
-		{ "Reach a height of 40 in a classic game.", "You reached a height of 40 in a classic game." },
+		{ "Reach a height of 41 in a classic game.", "You reached a height of 41 in a classic game." },
 		{ null, null },
 		{ "Reach a height of 22 in an online game.", "You reached a height of 22 in an online game." },
 		{ "Play 50 classic games.", "You played 50 classic games." },

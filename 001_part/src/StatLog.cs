@@ -206,9 +206,9 @@ public class StatLog : MonoBehaviour {
 					}
 					
 					// Only the highest unearned tier is awarded per call. For example, at height
-					// 40 with nothing earned, only the layer-40 achievement fires, and the lower
+					// 41 with nothing earned, only the layer-40 achievement fires, and the lower
 					// tiers stay unearned until later calls.
-					if(iHeight >= 40 && ProfileManager.GetAchievementProgress(EProfileAchievement.BUILT_LAYER_40_IN_CLASSIC_GAME) != 1)
+					if(iHeight >= 41 && ProfileManager.GetAchievementProgress(EProfileAchievement.BUILT_LAYER_40_IN_CLASSIC_GAME) != 1)
 						TriggerGotAchievement(EProfileAchievement.BUILT_LAYER_40_IN_CLASSIC_GAME);
 					else if(iHeight >= 31 && ProfileManager.GetAchievementProgress(EProfileAchievement.BUILT_LAYER_30_IN_CLASSIC_GAME) != 1)
 						TriggerGotAchievement(EProfileAchievement.BUILT_LAYER_30_IN_CLASSIC_GAME);
@@ -223,9 +223,10 @@ public class StatLog : MonoBehaviour {
 						TriggerGotAchievement(EProfileAchievement.WON_IN_TIME_MULTIPLAYER);
 				}
 				
-				// iLastScore holds tower height after a layer event. GOT_SCORE compares it against
-				// the arcade score.
-				iLastScore = iHeight;
+				// iLastScore holds tower height after a layer event, except in arcade, where it
+				// keeps the last score that GOT_SCORE compares the arcade score against.
+				if(eStateGameMode != EStatGameMode.MODE_ARCADE)
+					iLastScore = iHeight;
 				
 				}
 				break;
