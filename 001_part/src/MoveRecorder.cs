@@ -51,6 +51,7 @@ public class MoveRecorder : MonoBehaviour
 
 	public static void SetTopple(GamePhases phase)
 	{
+		currentMove.phase = (int)phase;
 		// Snapshots the tower into state slot 1, which SaveMove writes first.
 		towerStateCache.StoreTowerStateID(1);
 	}
