@@ -76,6 +76,19 @@ public class FrontendTests : GameTest
 		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
 	}
 
+	[Fact]
+	public void QuitButtonAsksFirstAndNoKeepsTheMainMenu()
+	{
+		MenuControllerScript menu = Boot();
+		GUIMainMenuScript mainMenu = Get<GUIMainMenuScript>();
+		mainMenu.buttons[7].m_enabled = true; // as on the desktop screen size, the only one that shows it
+		Tap(mainMenu.buttons[7]);
+		Assert.True(Drawn(MenuControllerScript.PopupMessageString[(int)PopupMessageType.QUIT_ARE_YOU_SURE]));
+		Tap(menu.popupNoButton);
+		Assert.False(menu.GetDisplayPopup());
+		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
+	}
+
 	static GUIEvironmentGameOptionsScript OpenEnvironmentScreen(int mainMenuButton)
 	{
 		Boot();

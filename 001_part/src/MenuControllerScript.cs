@@ -515,7 +515,7 @@ public class MenuControllerScript : MonoBehaviour
 			popupScaleFactor = 2.0f;
 			lineSpacing = 245;
 			popupImage = (Texture2D)Resources.Load("Textures/facebook_icon", typeof(Texture2D));
-			imagePositionX = taskMgrScript.UIWidth/2.0f - ((popupOnlineImage.width*TaskManagerScript.uiScaleFactor.x)/2);
+			imagePositionX = taskMgrScript.UIWidth/2.0f - ((popupImage.width*popupScaleFactor*TaskManagerScript.uiScaleFactor.x)/2);
 		}
 		else if(currentPopupMessageType == PopupMessageType.CHOOSE_OPPONENT_FROM_SEARCH)
 		{
@@ -559,6 +559,7 @@ public class MenuControllerScript : MonoBehaviour
 		{
 			popupScaleFactor = 1.0f;
 			lineSpacing = 300;
+			popupImage = popupOnlineImage;
 			imagePositionX = taskMgrScript.UIWidth/2.0f - ((popupImage.width*TaskManagerScript.uiScaleFactor.x)/2);
 		}
 		else
