@@ -358,4 +358,17 @@ public class FrontendTests : GameTest
 		Assert.Equal(UIStage.Invalid, Task.PopUIStage());
 		Assert.True(Drawn("Button_Classic"));
 	}
+
+	[Fact]
+	public void BackStackKeepsTenScreensAndRefusesAnEleventh()
+	{
+		Boot();
+		for (int i = 0; i < 11; i++)
+			Task.PushUIStage(i % 2 == 0 ? UIStage.EnvironmentOptions : UIStage.LeaderBoardOptions);
+		Assert.Equal(UIStage.LeaderBoardOptions, Task.currentUIStage);
+		int entries = 0;
+		while (Task.PopUIStage() != UIStage.Invalid) entries++;
+		Assert.Equal(10, entries);
+		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
+	}
 }

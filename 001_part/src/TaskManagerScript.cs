@@ -378,10 +378,9 @@ public class TaskManagerScript : MonoBehaviour
 	
 	public virtual void PushUIStage(UIStage newUIStage)
 	{
-		// The guard admits an index of MAX_STACK_DEPTH - 1, so the increment below can reach
-		// MAX_STACK_DEPTH and index past the array; a full stack leaves the new stage unset rather
-		// than growing.
-		if (topPreviousUIStageStack < MAX_STACK_DEPTH)
+		// A full stack (MAX_STACK_DEPTH entries) takes no more: the new stage is left unset rather
+		// than the stack growing past its array.
+		if (topPreviousUIStageStack < MAX_STACK_DEPTH - 1)
 		{
 			// Pushing the stage already showing is ignored, so repeated transitions to the same
 			// screen do not stack duplicate back entries.
