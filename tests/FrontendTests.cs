@@ -115,6 +115,19 @@ public class FrontendTests : GameTest
 	}
 
 	[Fact]
+	public void EnvironmentSelectorMovesItsNameLockAndUnlockMessageWithTheImage()
+	{
+		GUIEvironmentGameOptionsScript env = OpenEnvironmentScreen(1);
+		Tap(env.environmentSelect.m_forwardButton);
+		string[] parts = { "EnviroB_image", "Patio", "padlock", "Build_24_Layers" };
+		float[] before = parts.Select(p => EngineHost.LastScreen.Last(r => r.Text == p).Rect.y).ToArray();
+		env.environmentSelect.Move(new Vector2(0, -40));
+		EngineHost.Frames(2);
+		for (int i = 0; i < parts.Length; i++)
+			Assert.Equal(before[i] - 40, EngineHost.LastScreen.Last(r => r.Text == parts[i]).Rect.y, 3);
+	}
+
+	[Fact]
 	public void ArcadeEnvironmentScreenPlayOpensTheBoostShop()
 	{
 		GUIEvironmentGameOptionsScript env = OpenEnvironmentScreen(2);

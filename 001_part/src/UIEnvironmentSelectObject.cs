@@ -170,10 +170,16 @@ public class UIEnvironmentSelectObject : UIObject
 
     public override void Move(Vector2 offset)
     {
+        base.Move(offset);
         m_forwardButton.Move(offset);
         m_backButton.Move(offset);
         for (int i = 0; i < m_numEnvironments; ++i)
+        {
             m_environments[i].Move(offset);
+            m_environmentsNamesTexture[i].Move(offset);
+            m_environmentsUnlockMessage[i].Move(offset);
+        }
+        m_lockedTexture.Move(offset);
     }
 
     public override void Draw()
