@@ -503,8 +503,8 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 			uiInput.m_released	= false;
 			environmentSelect.SetTransitioningOut(true);
 			
-			// The screen changes only once all six buttons report transition state 0, so every
-			// button must be created before a transition starts.
+			// The screen changes only once all six buttons report transition state 0; a button not
+			// created for the current mode counts as done.
 			for ( i = 0; i < 6; ++i )
 			{	
 				if (buttons[i] == null) { ++doneCount; continue; }

@@ -73,7 +73,7 @@ public class GUIMainMenuScript : MonoBehaviour
 			{
 				index = "nm-fennoro://Reward/".Length;
 				string temp = incommingURL.Substring( index );
-				reward = Convert.ToInt32( temp );
+				int.TryParse( temp, out reward );
 				if( reward > 0 && reward < 10000 )
 				{
 					ProfileManager.SetCurrency( ProfileManager.GetCurrency() + reward );
@@ -85,7 +85,10 @@ public class GUIMainMenuScript : MonoBehaviour
 			{
 				index = "nm-fennoro://PlayAgainst/".Length;
 				string temp2 = incommingURL.Substring( index );
-				gameID = Convert.ToInt32( temp2 );
+				if( !int.TryParse( temp2, out gameID ) )
+				{
+					gameID = -1;
+				}
 				SysInfoLibPlugin.SI_AcknowledgeOpenURLReq();
 				onlineMgrScript.SetAutoChallengeOpponent( gameID );
 				clickedButton = MainButtonIDs.ONLINE;
@@ -96,7 +99,7 @@ public class GUIMainMenuScript : MonoBehaviour
 			{
 				index = "nm-fennoro://Gift/".Length;
 				string temp3 = incommingURL.Substring( index );
-				itemID = Convert.ToInt32( temp3 );
+				int.TryParse( temp3, out itemID );
 				SysInfoLibPlugin.SI_AcknowledgeOpenURLReq();
 				return;
 			}
@@ -104,8 +107,7 @@ public class GUIMainMenuScript : MonoBehaviour
 			{
 				index = "nm-fennoro://Unlock/".Length;
 				string temp4 = incommingURL.Substring( index );
-				itemID = Convert.ToInt32( temp4 );
-				if( itemID < 1 )
+				if( int.TryParse( temp4, out itemID ) && itemID < 1 )
 				{
 					ProfileManager.SetItemUnlocked( itemID, true );
 				}
@@ -153,7 +155,7 @@ public class GUIMainMenuScript : MonoBehaviour
 		fennoroLogoStartPostion.width = ( ( float )fennoroLogoTexture.width * TaskManagerScript.uiScaleFactor.x );
 		fennoroLogoStartPostion.height = ( ( float )fennoroLogoTexture.height * TaskManagerScript.uiScaleFactor.y );
 		fennoroLogoFinalPostion.x = ( fennoroLogoXPos * TaskManagerScript.uiScaleFactor.x );
-		fennoroLogoFinalPostion.y = ( 26 * TaskManagerScript.uiScaleFactor.x );
+		fennoroLogoFinalPostion.y = ( 26 * TaskManagerScript.uiScaleFactor.y );
 		fennoroLogoFinalPostion.width = ( ( float )fennoroLogoTexture.width * TaskManagerScript.uiScaleFactor.x );
 		fennoroLogoFinalPostion.height = ( ( float )fennoroLogoTexture.height * TaskManagerScript.uiScaleFactor.y );
 		fennoroLogoPostion.x = ( fennoroLogoXPos * TaskManagerScript.uiScaleFactor.x );

@@ -105,9 +105,9 @@ public class GUIPowerUpScript : MonoBehaviour
         // The coin count is placed relative to the boost button drawn just above. x and y are only
         // nudged here, so the width and height left from buttonBoost are reused for the text box.
         this.position.x = (float) ((double) this.position.x + 84 * (double) TaskManagerScript.uiScaleFactor.x);
-        // The vertical nudge is scaled by uiScaleFactor.x, not y, so it shrinks or grows with
-        // horizontal scale.
-        this.position.y = (float) ((double) this.position.y + -8 * (double) TaskManagerScript.uiScaleFactor.x);
+        // The vertical nudge is scaled by uiScaleFactor.y, so it shrinks or grows with vertical
+        // scale.
+        this.position.y = (float) ((double) this.position.y + -8 * (double) TaskManagerScript.uiScaleFactor.y);
         // descriptionText is one shared object for every label on the screen. Style, position,
         // anchor and text must all be set before each Draw, or values from the previous label
         // carry over.
