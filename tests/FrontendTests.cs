@@ -85,6 +85,19 @@ public class FrontendTests : GameTest
 		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
 	}
 
+	[Fact]
+	public void QuitButtonAsksFirstAndNoKeepsTheMainMenu()
+	{
+		MenuControllerScript menu = Boot();
+		GUIMainMenuScript mainMenu = Get<GUIMainMenuScript>();
+		mainMenu.buttons[7].m_enabled = true; // as on the desktop screen size, the only one that shows it
+		Tap(mainMenu.buttons[7]);
+		Assert.True(Drawn(MenuControllerScript.PopupMessageString[(int)PopupMessageType.QUIT_ARE_YOU_SURE]));
+		Tap(menu.popupNoButton);
+		Assert.False(menu.GetDisplayPopup());
+		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
+	}
+
 	static GUIEvironmentGameOptionsScript OpenEnvironmentScreen(int mainMenuButton)
 	{
 		Boot();
@@ -108,6 +121,19 @@ public class FrontendTests : GameTest
 		Tap(env.buttons[0]);
 		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
 		Assert.NotNull(Get<GUIMainMenuScript>());
+	}
+
+	[Fact]
+	public void EnvironmentSelectorMovesItsNameLockAndUnlockMessageWithTheImage()
+	{
+		GUIEvironmentGameOptionsScript env = OpenEnvironmentScreen(1);
+		Tap(env.environmentSelect.m_forwardButton);
+		string[] parts = { "EnviroB_image", "Patio", "padlock", "Build_24_Layers" };
+		float[] before = parts.Select(p => EngineHost.LastScreen.Last(r => r.Text == p).Rect.y).ToArray();
+		env.environmentSelect.Move(new Vector2(0, -40));
+		EngineHost.Frames(2);
+		for (int i = 0; i < parts.Length; i++)
+			Assert.Equal(before[i] - 40, EngineHost.LastScreen.Last(r => r.Text == parts[i]).Rect.y, 3);
 	}
 
 	[Fact]
@@ -377,5 +403,18 @@ public class FrontendTests : GameTest
 		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
 		Assert.Equal(UIStage.Invalid, Task.PopUIStage());
 		Assert.True(Drawn("Button_Classic"));
+	}
+
+	[Fact]
+	public void BackStackKeepsTenScreensAndRefusesAnEleventh()
+	{
+		Boot();
+		for (int i = 0; i < 11; i++)
+			Task.PushUIStage(i % 2 == 0 ? UIStage.EnvironmentOptions : UIStage.LeaderBoardOptions);
+		Assert.Equal(UIStage.LeaderBoardOptions, Task.currentUIStage);
+		int entries = 0;
+		while (Task.PopUIStage() != UIStage.Invalid) entries++;
+		Assert.Equal(10, entries);
+		Assert.Equal(UIStage.MainMenu, Task.currentUIStage);
 	}
 }
