@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -404,5 +405,42 @@ public class OnlineTests : GameTest
 		Until(() => Shown("Retrieving data"));
 		Until(() => Row("Bob") >= 0 && Row("Ann") >= 0);
 		Assert.True(Row("Bob") < Row("Ann"));
+	}
+
+	[Fact]
+	public void LeaderboardTabsShowAFailureWhenTheServerAnswersAnErrorText()
+	{
+		Boot("dev-a");
+		Routes.Map("get*Leaderboard.php", r => "Database unavailable");
+		TapDrawn("OK");
+		TapDrawn("Button_HiScores");
+		Until(() => Shown("Failed retrieving data"));
+		TapDrawn("Week");
+		Until(() => Shown("Retrieving data"));
+		Until(() => Shown("Failed retrieving data"));
+	}
+
+	[Fact]
+	public void ClassicLeaderboardReadsTheServerTimesUnderACommaCulture()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Boot("dev-a");
+			ProfileManager.SubmitScore(EProfileLeaderboard.CLASSIC, "Zed", 25, 12.5f);
+			Until(() => { lock (Store.Lock) return Store.Data.Scores.Count == 1; });
+			TapDrawn("OK");
+			TapDrawn("Button_HiScores");
+			EngineHost.Frames(60);
+			TapDrawn("Large_Right_Arrow");   // Classic
+			Until(() => Shown("height:25"));
+			Assert.True(Shown("height:25 time:12:30"));
+			Assert.True(Shown("25/12:30"));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 }

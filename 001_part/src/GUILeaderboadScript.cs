@@ -178,7 +178,7 @@ public class GUILeaderboadScript : MonoBehaviour
 			if (leaderboard.GetLeaderboardGameMode() == LeaderboardGameMode.CLASSIC)
 			{
 				scoreString = "height:" + score.ToString();
-				scoreString += " time:" + Leaderboard.ConvertFloatStringToTimeString(time.ToString());
+				scoreString += " time:" + Leaderboard.ConvertFloatStringToTimeString(time.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			} 
 			
 			

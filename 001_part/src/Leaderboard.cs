@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 [System.Serializable]
@@ -131,12 +132,12 @@ public class Leaderboard : UIObject
 			namePosition.y += yPos;
 			
 			Rect rankPosition = Controls.CreateRect(10, 0, 80, 0);
-			namePosition.height = itemHeight * maxItemsPerList;
+			rankPosition.height = itemHeight * maxItemsPerList;
 			rankPosition.x += xPos;
 			rankPosition.y += yPos;
 			
 			Rect scorePosition = Controls.CreateRect(350, 0, 250, 0);
-			namePosition.height = itemHeight * maxItemsPerList;
+			scorePosition.height = itemHeight * maxItemsPerList;
 			scorePosition.x += xPos;
 			scorePosition.y += yPos;
 			
@@ -551,7 +552,7 @@ public class Leaderboard : UIObject
 					
 					int itemValue = index + 1;
 					
-					string itemText = GetScoreAndTimeInString(itemScore.ToString(), itemTime.ToString());
+					string itemText = GetScoreAndTimeInString(itemScore.ToString(), itemTime.ToString(CultureInfo.InvariantCulture));
 					
 					leaderboardNameList[currentListIndex].SetItemEnabled(i, true);
 					leaderboardRankList[currentListIndex].SetItemEnabled(i, true);
@@ -734,10 +735,9 @@ public class Leaderboard : UIObject
 					int dataIndex = 0;
 					bool nonZeroScore = false;
 		
-					// Split always returns at least one element, so this check never fires. A
-					// reply of "0" takes the next branch, and any other one-field reply reaches
-					// data[1] and throws.
-					if(data.Length < 1)
+					// A one-field reply other than "0" (an error text without commas) has no
+					// user rank to read, so it fails the fetch.
+					if(data.Length < 2 && data[0] != "0")
 					{
 						parseError = true;
 					}
@@ -765,7 +765,7 @@ public class Leaderboard : UIObject
 						int userRank = int.Parse(data[1]);
 						string userName = data[2];
 						int userScore = int.Parse(data[3]);
-						float userTime = float.Parse(data[4]);
+						float userTime = float.Parse(data[4], CultureInfo.InvariantCulture);
 					
 						SetUserTitle(userName, userRank, userScore, userTime);
 					}
@@ -868,7 +868,7 @@ public class Leaderboard : UIObject
 					int dataIndex = 0;
 					bool nonZeroScore = false;
 		
-					if(data.Length < 1)
+					if(data.Length < 2 && data[0] != "0")
 					{
 						parseError = true;
 					}
@@ -891,7 +891,7 @@ public class Leaderboard : UIObject
 						int userRank = int.Parse(data[1]);
 						string userName = data[2];
 						int userScore = int.Parse(data[3]);
-						float userTime = float.Parse(data[4]);
+						float userTime = float.Parse(data[4], CultureInfo.InvariantCulture);
 					
 						SetUserTitle(userName, userRank, userScore, userTime);
 					}
@@ -1024,7 +1024,7 @@ public class Leaderboard : UIObject
 	
 	private static float ConvertFloatStringToTimeFloat(string timeString)
 	{
-		float intermediate = float.Parse(timeString);
+		float intermediate = float.Parse(timeString, CultureInfo.InvariantCulture);
 		int seconds = (int)Mathf.Floor(intermediate);
 		float centiseconds = intermediate - seconds;
 		// The fractional part is read as hundredths of a minute and turned into seconds in the
@@ -1037,9 +1037,8 @@ public class Leaderboard : UIObject
 	
 	private static string ConvertTimeFloatToTimeString(float time)
 	{
-		// This string work relies on float.ToString using "." as the decimal mark. Under a culture
-		// that uses "," the "no dot" branch is taken.
-		string convertedTime = time.ToString();
+		// The time is written with "." as the decimal mark whatever the device's culture.
+		string convertedTime = time.ToString(CultureInfo.InvariantCulture);
 		int index = convertedTime.IndexOf(".");
 		if(index < 0)
 		{
