@@ -336,6 +336,23 @@ public class OnlineTests : GameTest
 		Assert.Equal(1, mgr.userOnlineGames.m_userLosses);
 	}
 
+	[Fact]
+	public void ChallengeGameOpenedByTheFirstTurnIsListedAsAChallenge()
+	{
+		Phone("bob", "dev-b");
+		int bob = mgr.GetUserUniqueID();
+		TaskManagerScript task = Phone("ann", "dev-a");
+		mgr.StartGameAgainstUser(bob);
+		Callback("ConfirmUserExist");
+		Routes.Map("getGames.php", r => "0,1");   // the lobby's refresh fails, so the list keeps the game the turn added
+		Move((TowerSetUp)StartGame(task).GetComponent(typeof(TowerSetUp)), 32, 0);
+		Send("Mess_Skip");
+		Until(() => mgr.GetNumberGamesWaitingTheirTurn() == 1 && !mgr.IsUpdatingGames());
+		OnlineGame game = mgr.GetGame(OnlineGameType.THEIR_TURN, 0);
+		Assert.True(game.m_newChallengeGame);
+		Assert.False(game.m_newRandomGame);
+	}
+
 	static bool Shown(string start) => EngineHost.LastScreen.Any(r => r.Text != null && r.Text.StartsWith(start));
 
 	[Fact]

@@ -153,8 +153,8 @@ public class OnlineGamesInformation {
 		m_gamesList[(int)gameType].m_games[m_numberGames[ (int)gameType ]].m_opponentName = opponentName;
 		m_gamesList[(int)gameType].m_games[m_numberGames[ (int)gameType ]].m_opponentDisplayName = opponentDisplayName;
 		m_gamesList[(int)gameType].m_games[m_numberGames[ (int)gameType ]].m_towerCollapsed = towerCollapsed;
-		m_gamesList[(int)gameType].m_games[m_numberGames[ (int)gameType ]].m_newChallengeGame = false;
-		m_gamesList[(int)gameType].m_games[m_numberGames[ (int)gameType ]].m_newRandomGame = true;
+		m_gamesList[(int)gameType].m_games[m_numberGames[ (int)gameType ]].m_newChallengeGame = !newRandom;
+		m_gamesList[(int)gameType].m_games[m_numberGames[ (int)gameType ]].m_newRandomGame = newRandom;
 		m_gamesList[(int)gameType].m_games[m_numberGames[ (int)gameType ]].m_userTwoNeedsNotification = false;
 		m_gamesList[(int)gameType].m_games[m_numberGames[ (int)gameType ]].m_secsSinceLastPlayed = 0;
 				
