@@ -245,6 +245,18 @@ public class LobbyTests : GameTest
 	}
 
 	[Fact]
+	public void FriendWhoseDetailsReplyIsBadLeavesAnEmptyList()
+	{
+		int bob = Account("Bob");
+		Phone("Ann");
+		ProfileManager.AddFriend(bob);
+		Routes.Map("getUserDetails.php", r => "");
+		TapDrawn("Button_Add_player");
+		Until(() => task.GetUIStage() == UIStage.FriendsList && Shown("There are no Friends in your list."));
+		EngineHost.Frames(30);
+	}
+
+	[Fact]
 	public void EmailPromptLeadsToAccountSettingsAndBackWithTheCoins()
 	{
 		Phone("Ann", keepEmailPrompt: true);

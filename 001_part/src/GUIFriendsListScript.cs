@@ -469,11 +469,12 @@ public class GUIFriendsListScript : MonoBehaviour
 					}
 					else
 					{
-						// A bad or empty reply ends the page as AVAILABLE right away. This return
-						// skips clearing friendDataWWW, skips the sort and skips building the
-						// friendsList rows.
+						// A bad or empty reply ends the page as AVAILABLE right away, with no
+						// friends, as the ID step does. This return skips clearing friendDataWWW,
+						// skips the sort and skips building the friendsList rows.
 						if (string.IsNullOrEmpty(pPages[iPageIndex].friendDataWWW.text) || !onlineMgrScript.CheckValidReturnedProtocolHeader(pPages[iPageIndex].friendDataWWW.text))
 						{
+							pPages[iPageIndex].numberFriends = 0;
 							pPages[iPageIndex].eState = EFriendPageState.AVAILABLE;
 							pPages[iPageIndex].updateButtons = false;
 							return;
