@@ -286,6 +286,20 @@ public class FrontendTests : GameTest
 	}
 
 	[Fact]
+	public void FriendsBrowserWithNoFriendsStaysOnItsPageOnPrevious()
+	{
+		Boot();
+		FacebookFriendsBrowser browser = new FacebookFriendsBrowser(false, string.Empty);
+		browser.Update(new UIInputData());
+		string page = browser.pPageText.GetText();
+		Rect prev = browser.pPrevButton.m_position;
+		browser.Update(new UIInputData { m_released = true, m_position = new Vector3(prev.x + prev.width / 2, prev.y + prev.height / 2, 0) });
+		browser.Update(new UIInputData());
+		Assert.Equal(0, browser.GetPage());
+		Assert.Equal(page, browser.pPageText.GetText());
+	}
+
+	[Fact]
 	public void HighScoresSwitchTabsAndModesAndGoBack()
 	{
 		Boot();

@@ -200,13 +200,13 @@ public class FacebookFriendsBrowser : UIObject {
 	}
 	
 	/// <summary>
-	/// Going back from the first page wraps to the last one.
+	/// Going back from the first page wraps to the last one, or stays on page 0 with no friends.
 	/// </summary>
 	public virtual void PrevPage() {
 		if (iCurrentPage > 0) {
 			GoToPage(iCurrentPage - 1);
 		} else {
-			GoToPage(iNumberOfPages - 1);
+			GoToPage(Mathf.Max(iNumberOfPages - 1, 0));
 		}
 	}
 	
@@ -461,8 +461,10 @@ public class FacebookFriendsBrowser : UIObject {
 		FreeIconsForPage();
 		for (int i = 0; i < iNumberOfFriendsPerPage; i++) {
 			this.pFriendButtons[i] = null;
+			UnityEngine.Object.Destroy(pFriendPictures[i]);
 			this.pFriendPictures[i] = null;
 		}
+		UnityEngine.Object.Destroy(pGreyOutTexture);
 		this.pGreyOutTexture = null;
 		this.bUsedFriendImage = null;
 		this.pFriendPictures = null;
