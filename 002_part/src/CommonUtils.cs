@@ -86,7 +86,7 @@ public class CommonUtils : MonoBehaviour
 		// tidy up the list
 		int list_item = 0;
 		// Drops entries that are a lone "*" and converts the rest to regex patterns in place;
-		// entries past list_item are stale and ignored through iProfanityListItems.
+		// the stale entries past list_item are then cut off.
 		for( int i = 0; i < iProfanityListItems; i++ )
 		{
 			if( aProfanityList[i] != "*" )
@@ -131,7 +131,8 @@ public class CommonUtils : MonoBehaviour
 
     	string sResult = String.Empty;
 
-    	int iLineLength = 0;
+    	// -1 so the first word, which has no joining space before it, may fill the line.
+    	int iLineLength = -1;
 
 		foreach( string s in aWords )
 		{
