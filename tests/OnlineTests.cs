@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -361,6 +362,23 @@ public class OnlineTests : GameTest
 		Assert.Equal(new[] { 121, 131, 31, 91 }, steps.GroupBy(p => p).Select(g => g.Count()));
 	}
 
+	[Fact]
+	public void ChallengeGameOpenedByTheFirstTurnIsListedAsAChallenge()
+	{
+		Phone("bob", "dev-b");
+		int bob = mgr.GetUserUniqueID();
+		TaskManagerScript task = Phone("ann", "dev-a");
+		mgr.StartGameAgainstUser(bob);
+		Callback("ConfirmUserExist");
+		Routes.Map("getGames.php", r => "0,1");   // the lobby's refresh fails, so the list keeps the game the turn added
+		Move((TowerSetUp)StartGame(task).GetComponent(typeof(TowerSetUp)), 32, 0);
+		Send("Mess_Skip");
+		Until(() => mgr.GetNumberGamesWaitingTheirTurn() == 1 && !mgr.IsUpdatingGames());
+		OnlineGame game = mgr.GetGame(OnlineGameType.THEIR_TURN, 0);
+		Assert.True(game.m_newChallengeGame);
+		Assert.False(game.m_newRandomGame);
+	}
+
 	static bool Shown(string start) => EngineHost.LastScreen.Any(r => r.Text != null && r.Text.StartsWith(start));
 
 	[Fact]
@@ -430,5 +448,42 @@ public class OnlineTests : GameTest
 		Until(() => Shown("Retrieving data"));
 		Until(() => Row("Bob") >= 0 && Row("Ann") >= 0);
 		Assert.True(Row("Bob") < Row("Ann"));
+	}
+
+	[Fact]
+	public void LeaderboardTabsShowAFailureWhenTheServerAnswersAnErrorText()
+	{
+		Boot("dev-a");
+		Routes.Map("get*Leaderboard.php", r => "Database unavailable");
+		TapDrawn("OK");
+		TapDrawn("Button_HiScores");
+		Until(() => Shown("Failed retrieving data"));
+		TapDrawn("Week");
+		Until(() => Shown("Retrieving data"));
+		Until(() => Shown("Failed retrieving data"));
+	}
+
+	[Fact]
+	public void ClassicLeaderboardReadsTheServerTimesUnderACommaCulture()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Boot("dev-a");
+			ProfileManager.SubmitScore(EProfileLeaderboard.CLASSIC, "Zed", 25, 12.5f);
+			Until(() => { lock (Store.Lock) return Store.Data.Scores.Count == 1; });
+			TapDrawn("OK");
+			TapDrawn("Button_HiScores");
+			EngineHost.Frames(60);
+			TapDrawn("Large_Right_Arrow");   // Classic
+			Until(() => Shown("height:25"));
+			Assert.True(Shown("height:25 time:12:30"));
+			Assert.True(Shown("25/12:30"));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 }
