@@ -76,7 +76,7 @@ public static class Scenes
 		Object("CamLight", typeof(Light));
 
 		GameObject control = Object("GameControlObj", typeof(TowerSetUp), typeof(Approx), typeof(BrickSelect), typeof(InputMgr),
-			typeof(DragRigidbody), typeof(Replace), typeof(e), typeof(f), typeof(GameTimer), typeof(TowerStateCache),
+			typeof(DragRigidbody), typeof(Replace), typeof(Extract), typeof(TowerTopple), typeof(GameTimer), typeof(TowerStateCache),
 			typeof(ArcadeScript), typeof(PassNPlay), typeof(FriendTower), typeof(Intro), typeof(GameFlow));
 		TowerSetUp tower = (TowerSetUp)control.GetComponent(typeof(TowerSetUp));
 		tower.brickPrefab = Prefab("Brick", typeof(Rigidbody), typeof(BoxCollider));

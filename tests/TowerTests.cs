@@ -270,7 +270,7 @@ public class TowerTests : GameTest
 	{
 		World();
 		GameFlow flow = (GameFlow)control.GetComponent(typeof(GameFlow));
-		f topple = (f)control.GetComponent(typeof(f));
+		TowerTopple topple = (TowerTopple)control.GetComponent(typeof(TowerTopple));
 		for (int frame = 1; frame <= 8 && flow.GetGamePhase() == GamePhases.iEXTRACT; frame++)
 		{
 			foreach (BrickData b in tower.layers[12].bricks) b.obj.rigidbody.velocity = new Vector3(0.8f * frame, -0.1f * frame, 0);

@@ -25,8 +25,8 @@ public class GameFlow : MonoBehaviour
 	public InputMgr inputMgr;
 	public DragRigidbody dragRigidbody;
 	public Replace replace;
-	public e extract;
-	public f topple;
+	public Extract extract;
+	public TowerTopple topple;
 	public ArcadeScript arcadeScript;
 	public PassNPlay pnp;
 	public Intro intro;
@@ -57,8 +57,8 @@ public class GameFlow : MonoBehaviour
 		inputMgr = (InputMgr)GetComponent(typeof(InputMgr));
 		dragRigidbody = (DragRigidbody)GetComponent(typeof(DragRigidbody));
 		replace = (Replace)GetComponent(typeof(Replace));
-		extract = (e)GetComponent(typeof(e));
-		topple = (f)GetComponent(typeof(f));
+		extract = (Extract)GetComponent(typeof(Extract));
+		topple = (TowerTopple)GetComponent(typeof(TowerTopple));
 		arcadeScript = (ArcadeScript)GetComponent(typeof(ArcadeScript));
 		pnp = (PassNPlay)GetComponent(typeof(PassNPlay));
 		intro = (Intro)GetComponent(typeof(Intro));

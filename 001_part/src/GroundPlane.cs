@@ -12,7 +12,7 @@ public class GroundPlane : MonoBehaviour
 
 	public Approx approx;
 
-	public f topple;
+	public TowerTopple topple;
 
 	public BrickSelect brickSelect;
 
@@ -35,7 +35,7 @@ public class GroundPlane : MonoBehaviour
 		}
 		gameFlow = (GameFlow)GameObject.Find("GameControlObj").GetComponent(typeof(GameFlow));
 		approx = (Approx)GameObject.Find("GameControlObj").GetComponent(typeof(Approx));
-		topple = (f)GameObject.Find("GameControlObj").GetComponent(typeof(f));
+		topple = (TowerTopple)GameObject.Find("GameControlObj").GetComponent(typeof(TowerTopple));
 		brickSelect = (BrickSelect)GameObject.Find("GameControlObj").GetComponent(typeof(BrickSelect));
 		// Environment index 0 selects the hardwood sounds; every other index selects the tile
 		// sounds.

@@ -12,7 +12,7 @@ public class OSDArcade : MonoBehaviour
 	public GameFlow gameFlow;
 	public GameTimer gameTimer;
 	public BrickSelect brickSelect;
-	public e extract;
+	public Extract extract;
 	public GyroCam gyroCam;
 	public TowerSetUp towerSetUpScript;
 	public InputMgr inpMgr;
@@ -223,7 +223,7 @@ public class OSDArcade : MonoBehaviour
 		inpMgr = (InputMgr) GameObject.Find("GameControlObj").GetComponent(typeof(InputMgr));
 		arcadeScript = (ArcadeScript) GameObject.Find("GameControlObj").GetComponent(typeof(ArcadeScript));
 		brickSelect = (BrickSelect) GameObject.Find("GameControlObj").GetComponent(typeof(BrickSelect));
-		extract = (e) GameObject.Find("GameControlObj").GetComponent(typeof(e));
+		extract = (Extract)GameObject.Find("GameControlObj").GetComponent(typeof(Extract));
 		gyroCam = (GyroCam) Camera.main.GetComponent(typeof(GyroCam));
 		
 		// On the Mac screen size the clock text is right-aligned against the clock icon instead of

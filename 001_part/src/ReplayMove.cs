@@ -4,7 +4,7 @@ using UnityEngine;
 public class ReplayMove : MonoBehaviour
 {
 	public static GameFlow gameFlow;
-	public static e extract;
+	public static Extract extract;
 	public static TowerStateCache towerStateCache;
 	public static TowerSetUp towerSetUp;
 	public static Approx approx;
@@ -32,7 +32,7 @@ public class ReplayMove : MonoBehaviour
 	
 	public static void Init (){
 		gameFlow = (GameFlow)GameObject.Find("GameControlObj").GetComponent(typeof(GameFlow));
-		extract = (e)GameObject.Find("GameControlObj").GetComponent(typeof(e));
+		extract = (Extract)GameObject.Find("GameControlObj").GetComponent(typeof(Extract));
 		towerStateCache = (TowerStateCache)GameObject.Find("GameControlObj").GetComponent(typeof(TowerStateCache));
 		towerSetUp = (TowerSetUp)GameObject.Find("GameControlObj").GetComponent(typeof(TowerSetUp));
 		brickSelect = (BrickSelect)GameObject.Find("GameControlObj").GetComponent(typeof(BrickSelect));

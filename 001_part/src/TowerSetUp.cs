@@ -37,7 +37,7 @@ public class TowerSetUp : MonoBehaviour
 	private Color[] brickBase;
 	private Approx approx;
 	private GameFlow gameFlow;
-	private f topple;
+	private TowerTopple topple;
 	private ArcadeScript arcadeScript;
 
 	public virtual void Awake()
@@ -64,7 +64,7 @@ public class TowerSetUp : MonoBehaviour
 	{
 		approx = (Approx)GetComponent(typeof(Approx));
 		gameFlow = (GameFlow)GetComponent(typeof(GameFlow));
-		topple = (f)GetComponent(typeof(f));
+		topple = (TowerTopple)GetComponent(typeof(TowerTopple));
 		arcadeScript = (ArcadeScript)GetComponent(typeof(ArcadeScript));
 	}
 

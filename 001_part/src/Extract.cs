@@ -6,7 +6,7 @@ using UnityEngine;
 /// top of the tower for the placement.
 /// </summary>
 [Serializable]
-public class e : MonoBehaviour
+public class Extract : MonoBehaviour
 {
 	public GameFlow gameFlow;
 	public TowerSetUp towerSetUp;

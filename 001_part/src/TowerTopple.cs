@@ -4,7 +4,7 @@ using UnityEngine;
 ///<description>
 /// Main component simplifier component. Had to set this up to minimize the references required for every script...
 ///</description>
-public class f : MonoBehaviour
+public class TowerTopple : MonoBehaviour
 {
 	/// Main Game Components
 	public static GameFlow gameFlow;
