@@ -7,7 +7,7 @@ using UnityEngine;
 [Serializable]
 public class CamDragView : MonoBehaviour
 {
-    public virtual void Awake() => ((Behaviour)this).enabled = false;
+    public virtual void Awake() => enabled = false;
 
     public virtual void Main()
     {

@@ -1065,8 +1065,8 @@ public class GUIFriendsListScript : MonoBehaviour
 			// width and all hover states clear while the list scrolls.
 			if (taskMgrScript.UIScreenSize != ScreenSize.GAME_SCREEN_MAC || Screen.width == TaskManagerScript.uiSmallWindowWidth)
 			{
-				slideDestination.x = (float)backButtonPosition.x - backButtonPosition.width;
-				slideDestination.y = (float)backButtonPosition.y;
+				slideDestination.x = backButtonPosition.x - backButtonPosition.width;
+				slideDestination.y = backButtonPosition.y;
 				backButton.PerformSlideAnimation(slideDestination);
 				if (pPages[iCurrentPage].eState == EFriendPageState.AVAILABLE)
 				{
@@ -1085,15 +1085,15 @@ public class GUIFriendsListScript : MonoBehaviour
 			}
 			else
 			{
-				slideDestination.x = (float)backButtonPosition.x;
-				slideDestination.y = (float)backButtonPosition.y;
+				slideDestination.x = backButtonPosition.x;
+				slideDestination.y = backButtonPosition.y;
 				backButton.PerformSlideAnimation(slideDestination);
 			}
 		}
 		else
 		{
-			slideDestination.x = (float)backButtonPosition.x;
-			slideDestination.y = (float)backButtonPosition.y;
+			slideDestination.x = backButtonPosition.x;
+			slideDestination.y = backButtonPosition.y;
 			backButton.PerformSlideAnimation(slideDestination);
 		}
 		fennoroFriendsButton.Update(uiInput, friendsListScreenCollection.GetScrolling());
@@ -1275,12 +1275,12 @@ public class GUIFriendsListScript : MonoBehaviour
 
 		friendsListScreenCollection = null;
 		sideBlocks = new UISideBlocks();
-		size.x = (float)(26 + taskMgrScript.GetUIPlatformOffsetX()) * TaskManagerScript.uiScaleFactor.x;
+		size.x = (26 + taskMgrScript.GetUIPlatformOffsetX()) * TaskManagerScript.uiScaleFactor.x;
 		size.y = 220f * TaskManagerScript.uiScaleFactor.y;
 		size.width = (float)taskMgrScript.paperTop.width * TaskManagerScript.uiScaleFactor.x;
 		size.height = (float)taskMgrScript.paperTop.height * TaskManagerScript.uiScaleFactor.y;
 		paperBackground = new UIPaperObject(size, 1, 0f, taskMgrScript.paperTop, taskMgrScript.paperMiddle, taskMgrScript.paperBottom, true);
-		size.x = (float)(0 + taskMgrScript.GetUIPlatformOffsetX()) * TaskManagerScript.uiScaleFactor.x;
+		size.x = (0 + taskMgrScript.GetUIPlatformOffsetX()) * TaskManagerScript.uiScaleFactor.x;
 		size.y = 0f * TaskManagerScript.uiScaleFactor.y;
 		size.width = Screen.width;
 		size.height = paperBackground.GetTotalHeight();
@@ -1304,7 +1304,7 @@ public class GUIFriendsListScript : MonoBehaviour
 		size.height = 164f * TaskManagerScript.uiScaleFactor.y;
 		gameCenterFriendsButton = new UIButtonObject(size, size, 0, string.Empty, TextStyle.DROP_SHADOW, gameCenterFriendsTexture, buttonSpeed, 0f, new Vector2(1f, 1f));
 		friendsListScreenCollection.AddItem(gameCenterFriendsButton);
-		size.x = (float)(160 + taskMgrScript.GetUIPlatformOffsetX()) * TaskManagerScript.uiScaleFactor.x;
+		size.x = (160 + taskMgrScript.GetUIPlatformOffsetX()) * TaskManagerScript.uiScaleFactor.x;
 		size.y = 4f * TaskManagerScript.uiScaleFactor.y;
 		size.width = (float)taskMgrScript.headerSticker.width * TaskManagerScript.uiScaleFactor.x;
 		size.height = (float)taskMgrScript.headerSticker.height * TaskManagerScript.uiScaleFactor.y;

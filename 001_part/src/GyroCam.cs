@@ -17,7 +17,7 @@ public class GyroCam : MonoBehaviour
     {
         bs = (BrickSelect)GameObject.Find("GameControlObj").GetComponent(typeof(BrickSelect));
         gameFlow = (GameFlow)GameObject.Find("GameControlObj").GetComponent(typeof(GameFlow));
-        camMaster = (MasterCamera)((Component)this).GetComponent(typeof(MasterCamera));
+        camMaster = (MasterCamera)GetComponent(typeof(MasterCamera));
     }
 
     /// <summary>

@@ -239,7 +239,7 @@ public class OSDArcade : MonoBehaviour
 		comboSequenceCountOSDText = OSDMeshUtils.CreateText("ComboSequencePoints",OSDLayer);
 		
 
-		OSDCam = (UnityEngine.Camera) GameObject.Find("OSDCamera").GetComponent(typeof(Camera));
+		OSDCam = (Camera) GameObject.Find("OSDCamera").GetComponent(typeof(Camera));
 		OSDEle = (OSDElements) GameObject.Find("OSDCamera").GetComponent(typeof(OSDElements));
 		
 		if(taskMgrScript.UIScreenSize == ScreenSize.GAME_SCREEN_IPAD)
@@ -300,7 +300,7 @@ public class OSDArcade : MonoBehaviour
 		//	score
 		scoreOSDText.go.transform.position = OSDMeshUtils.FontCoord(new Vector3(27/OSDMeshUtils.orthoScale,414 + 40,4));
 		//	time		
-		timeOSDText.go.transform.position = OSDMeshUtils.FontCoord(new Vector3(((!isMacScreenSize)?(220 + fScreenXPosShiftFactor):(320 - ((Vector2)OSDElements.ODSEle_GetSize(EHE.eClockClassic)).x/OSDMeshUtils.orthoScale)),406 + 40,4));
+		timeOSDText.go.transform.position = OSDMeshUtils.FontCoord(new Vector3(((!isMacScreenSize)?(220 + fScreenXPosShiftFactor):(320 - OSDElements.ODSEle_GetSize(EHE.eClockClassic).x/OSDMeshUtils.orthoScale)),406 + 40,4));
 		comboSequenceCountOSDText.go.transform.position = OSDMeshUtils.FontCoord(new Vector3(85/OSDMeshUtils.orthoScale,440,4));
 		
 		//	coins
@@ -338,7 +338,7 @@ public class OSDArcade : MonoBehaviour
 		
 		// Coin text starts empty although coinsValue is loaded; it gets filled once SetCoins or a
 		// landed coin writes it.
-		coinsOSDText.guiText.text = (string)"";		
+		coinsOSDText.guiText.text = "";		
 	}
 
 	public virtual   void OSDReset(){
@@ -512,7 +512,7 @@ public class OSDArcade : MonoBehaviour
 		}
 		
 		Vector3 v;
-		v = (Vector3)inpMgr.InpMgr_GetTouchPos(0);
+		v = inpMgr.InpMgr_GetTouchPos(0);
 		
 		// Touch position is scaled into OSD coordinates before hit-testing against quads.
 		v.x = v.x * TaskManagerScript.resolutionScale.x;
