@@ -32,7 +32,7 @@ public class GyroCam : MonoBehaviour
         float num = 0;
         if (MotLibPlugin.MotLib_DataAvailable() == 0) return;
         identity = MotLibPlugin.MotLib_GetRotation(0);
-        num = 57.295776f;
+        num = Mathf.Rad2Deg;
         // Chooses the flat projection of the sensor's row 1 according to which of rows 1 and 2 has
         // the larger y, with the screen facing sign picking the direction.
         if (!(Mathf.Abs(identity.GetRow(1).y) <= Mathf.Abs(identity.GetRow(2).y)))

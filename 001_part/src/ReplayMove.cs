@@ -127,7 +127,7 @@ public class ReplayMove : MonoBehaviour
 		time ++;
 		
 		// Waits 130 frames, then snaps the brick over the state-1 slot at two layers above the
-		// tower top. The 0.58 multiplier matches the one used in GameOverDroppedPhase.
+		// tower top. The brickHeight multiplier matches the one used in GameOverDroppedPhase.
 		if(time>130){
 			time = 0;
 			towerSetUp.newBricks[id].obj.transform.position = towerStateCache.towerMain[1].brickCache[id].position;
@@ -136,7 +136,7 @@ public class ReplayMove : MonoBehaviour
 			pos.y += 2.0f;
 			towerSetUp.newBricks[id].obj.transform.position = pos;
 			towerSetUp.newBricks[id].obj.transform.rotation = towerStateCache.towerMain[1].brickCache[id].rotation;
-			float height = (towerSetUp.height+2) * 0.58f;
+			float height = (towerSetUp.height+2) * towerSetUp.brickHeight;
 			pos = towerSetUp.newBricks[id].obj.transform.position;
 			pos.y = height;
 			towerSetUp.newBricks[id].obj.transform.position = pos;
@@ -155,8 +155,8 @@ public class ReplayMove : MonoBehaviour
 			brickSelect.SetSelectedFace(extract.EdgeFacingCam(towerSetUp.newBricks[id], false));
 			brickSelect.BrickSelect_SetCamera3();
 		}
-		// The loop assumes exactly 54 bricks in newBricks and brickCache.
-		for(id = 0; id < 54; id ++){
+		// The loop assumes bricksMax bricks in newBricks and brickCache.
+		for(id = 0; id < towerSetUp.bricksMax; id ++){
 			if(id == MoveRecorder.currentMove.brickID)
 				continue;
 			
@@ -176,7 +176,7 @@ public class ReplayMove : MonoBehaviour
 		// A linear blend from state 0 to state 1 over 60 frames; interp is capped at 1.
 		float interp = time/60f;
 		if(interp > 1) interp = 1;
-		for(id = 0; id < 54; id ++){
+		for(id = 0; id < towerSetUp.bricksMax; id ++){
 			
 			BrickAnimate(towerSetUp.newBricks[id], 
 				towerStateCache.towerMain[0].brickCache[id].position,
@@ -193,7 +193,7 @@ public class ReplayMove : MonoBehaviour
 	
 	public static bool ReplacePhase (){
 		int id;
-		for(id = 0; id < 54; id ++){
+		for(id = 0; id < towerSetUp.bricksMax; id ++){
 			if(id == MoveRecorder.currentMove.brickID)
 				continue;
 			
@@ -221,7 +221,7 @@ public class ReplayMove : MonoBehaviour
 		camMaster.camDestFocalPoint.z = towerStateCache.towerMain[1].brickCache[id].position.z;
 		camMaster.camDestHeading = Mathf.Atan2(-towerStateCache.towerMain[1].brickCache[id].position.x, -towerStateCache.towerMain[1].brickCache[id].position.z);
 		camMaster.camDestHeading *= Mathf.Rad2Deg;
-		for(id = 0; id < 54; id ++){
+		for(id = 0; id < towerSetUp.bricksMax; id ++){
 			if(id == MoveRecorder.currentMove.brickID)
 				continue;
 			
@@ -230,7 +230,7 @@ public class ReplayMove : MonoBehaviour
 		id = MoveRecorder.currentMove.brickID;
 		// The dropped brick eases toward a point above its state-1 slot, two layers above the
 		// tower height.
-		BrickAnimate(towerSetUp.newBricks[id], (towerStateCache.towerMain[1].brickCache[id].position + new Vector3(0,(towerSetUp.height+2)*0.58f,0)), towerStateCache.towerMain[1].brickCache[id].rotation);
+		BrickAnimate(towerSetUp.newBricks[id], (towerStateCache.towerMain[1].brickCache[id].position + new Vector3(0,(towerSetUp.height+2)*towerSetUp.brickHeight,0)), towerStateCache.towerMain[1].brickCache[id].rotation);
 		
 		time ++;
 		if(time > 90){
@@ -268,8 +268,8 @@ public class ReplayMove : MonoBehaviour
 		
 		//after replay, fix stuff up
 		if(phase == EReplayPhase.FINISHED){
-			// Any valid id from 0 to 53 is reselected here.
-			if(MoveRecorder.currentMove.brickID >= 0 && MoveRecorder.currentMove.brickID < 54)
+			// Any valid id from 0 to bricksMax - 1 is reselected here.
+			if(MoveRecorder.currentMove.brickID >= 0 && MoveRecorder.currentMove.brickID < towerSetUp.bricksMax)
 				brickSelect.BrickSelect_SetSelected(towerSetUp.newBricks[MoveRecorder.currentMove.brickID]);
 			if(MoveRecorder.currentMove.phase == (int)GamePhases.iREPLAYSHOULDTOPPLE || MoveRecorder.currentMove.phase == (int)GamePhases.iGAMEOVER){
 				approx.SuperApprox_Layers(0, towerSetUp.height-2, 6);
