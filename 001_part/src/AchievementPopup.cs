@@ -335,7 +335,7 @@ public class AchievementPopup : MonoBehaviour
 
 		StatLog.LogStat( EStatItem.GOT_ACHIEVEMENT, id );
 		
-		AudioManager.Play( AudioTag.SOUNDFX, 32, 1.0f, 1.0f, false );
+		AudioManager.Play( AudioTag.SOUNDFX, (int)SoundEffectsIDs.GAINED_ACHIEVEMENT, 1.0f, 1.0f, false );
 		ProfileManager.SetRecentlyGotAchievement(true);
 		
 		apScript.SetText(ProfileManager.GetAchievementTitle((EProfileAchievement)id));
@@ -382,7 +382,7 @@ public class AchievementPopup : MonoBehaviour
 		{
 		case 0:
 			apScript.SetText( "Unlocked a new Environment!" );
-			AudioManager.Play( AudioTag.SOUNDFX, 32, 1.0f, 1.0f, false );
+			AudioManager.Play( AudioTag.SOUNDFX, (int)SoundEffectsIDs.GAINED_ACHIEVEMENT, 1.0f, 1.0f, false );
 			break;
 		case 1:
 			multiplayerScript = (OnlineMultiplayerManagerScript) GameObject

@@ -110,7 +110,7 @@ public class ArcadeFlash : MonoBehaviour
 		BuildMesh();
 		mesh.RecalculateBounds();
 		flashes = new TFlash[4];
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < flashes.Length; i++)
 			flashes[i] = new TFlash();
 	}
 
@@ -154,7 +154,7 @@ public class ArcadeFlash : MonoBehaviour
 		pitch = 1;
 
 		enabled = true;
-		AudioManager.Play(AudioTag.SOUNDFX, 9 + (flashCount - 1), pitch, 1f, false);
+		AudioManager.Play(AudioTag.SOUNDFX, (int)SoundEffectsIDs.LAYER_COLOURS_MATCHED1 + (flashCount - 1), pitch, 1f, false);
 	}
 
 	public virtual void Update()

@@ -176,7 +176,7 @@ public class OSDArcade : MonoBehaviour
 				{
 					OSDMeshUtils.QuadFlipX(meshCoins,i);
 					coins[i].used = false;
-					AudioManager.Play(AudioTag.SOUNDFX, 13, 1.0f, 1.0f, false);
+					AudioManager.Play(AudioTag.SOUNDFX, (int)SoundEffectsIDs.EARNED_COINS, 1.0f, 1.0f, false);
 					// The shown value only climbs toward the earned total, one per landed coin,
 					// and never past it.
 					if(coinsValue < arcadeScript.GetPlayerCoinsEarned())
