@@ -909,7 +909,7 @@ public class GUIFriendsListScript : MonoBehaviour
 		int i;
 		bool updatePage = false;
 
-		for (i = 0; i < 3; i++)
+		for (i = 0; i < pPages.Length; i++)
 		{
 			UpdateFriendsListData(i);
 			if (pPages[i].eState == EFriendPageState.AVAILABLE)
@@ -1361,7 +1361,7 @@ public class GUIFriendsListScript : MonoBehaviour
 		buttonRemovePlayer = null;
 		buttonPlay = null;
 		i = 0;
-		while (i < 3)
+		while (i < pPages.Length)
 		{
 			pPages[i].friendNames = null;
 			pPages[i].friendInfo = null;

@@ -599,7 +599,7 @@ public class GUIMainMenuScript : MonoBehaviour
 		{
 			fennoroLogoPostion.y = ( fennoroLogoStartPostion.y + ( ( fennoroLogoFinalPostion.y - fennoroLogoStartPostion.y ) * transitionTimeFennoroLogo ) );
 		}
-		for( i = 0; i < 8; i = ( i + 1 ) )
+		for( i = 0; i < buttons.Length; i = ( i + 1 ) )
 		{
 			buttons[ i ].SetTransitioningOut( true );
 			buttons[ i ].Update( uiInput, false );
@@ -609,7 +609,7 @@ public class GUIMainMenuScript : MonoBehaviour
 				count = ( count + 1 );
 			}
 		}
-		if( count >= 8 )
+		if( count >= buttons.Length )
 		{
 			if( clickedButton == MainButtonIDs.CLASSIC )
 			{
