@@ -370,83 +370,83 @@ public class GUIMainMenuScript : MonoBehaviour
 		}
 		if( ( PNSPlugin.PN_GetPushNotificationCount() > 0 ) && !parentScript.GetDisplayPopup() && taskMgrScript.GetGameModeNone() )
 		{
-			string customMessage2 = null;
-			int j2 = 0;
-			int tempId2 = 0;
-			int week2 = 0;
-			string weekValue2 = null;
-			string temp2 = null;
-			int i2 = 0;
-			j2 = PNSPlugin.PN_GetPushNotificationCount();
-			bool foundNewOnlineGame2;
-			foundNewOnlineGame2 = true;
-			for( i2 = 0; i2 < j2; i2 = ( i2 + 1 ) )
+			string customMessage = null;
+			int notificationCount = 0;
+			int notificationKind = 0;
+			int weekReward = 0;
+			string weekValue = null;
+			string customValue = null;
+			int i = 0;
+			notificationCount = PNSPlugin.PN_GetPushNotificationCount();
+			bool foundNewOnlineGame;
+			foundNewOnlineGame = true;
+			for( i = 0; i < notificationCount; i = ( i + 1 ) )
 			{
-				if( PNSPlugin.PN_GetNotificationCustomVal( i2 ) == ( string )null )
+				if( PNSPlugin.PN_GetNotificationCustomVal( i ) == ( string )null )
 				{
-					foundNewOnlineGame2 = false;
+					foundNewOnlineGame = false;
 					break;
 				}
-				customMessage2 = PNSPlugin.PN_GetNotificationCustomVal( i2 );
-				if( ( ( ( ( ( ( customMessage2.IndexOf( "Turn" ) == -1 ) && ( customMessage2.IndexOf( "NewChallenge" ) == -1 ) ) && ( customMessage2.IndexOf( "RandomGameCreated" ) == -1 ) ) && ( customMessage2.IndexOf( "DeclineNotice" ) == -1 ) ) && ( customMessage2.IndexOf( "NudgeOpponent" ) == -1 ) ) && ( customMessage2.IndexOf( "ForfeitWarning" ) == -1 ) ) )
+				customMessage = PNSPlugin.PN_GetNotificationCustomVal( i );
+				if( ( ( ( ( ( ( customMessage.IndexOf( "Turn" ) == -1 ) && ( customMessage.IndexOf( "NewChallenge" ) == -1 ) ) && ( customMessage.IndexOf( "RandomGameCreated" ) == -1 ) ) && ( customMessage.IndexOf( "DeclineNotice" ) == -1 ) ) && ( customMessage.IndexOf( "NudgeOpponent" ) == -1 ) ) && ( customMessage.IndexOf( "ForfeitWarning" ) == -1 ) ) )
 				{
-					foundNewOnlineGame2 = false;
+					foundNewOnlineGame = false;
 					break;
 				}
 			}
-			for( i2 = 0; i2 < j2; i2 = ( i2 + 1 ) )
+			for( i = 0; i < notificationCount; i = ( i + 1 ) )
 			{
-				tempId2 = 0;
-				if( PNSPlugin.PN_GetNotificationCustomVal( i2 ) == ( string )null )
+				notificationKind = 0;
+				if( PNSPlugin.PN_GetNotificationCustomVal( i ) == ( string )null )
 				{
-					tempId2 = 1;
-					temp2 = string.Empty;
+					notificationKind = 1;
+					customValue = string.Empty;
 				}
 				else
 				{
-					temp2 = PNSPlugin.PN_GetNotificationCustomVal( i2 );
-					if( temp2.IndexOf( "WEEKLYREWARD" ) != -1 )
+					customValue = PNSPlugin.PN_GetNotificationCustomVal( i );
+					if( customValue.IndexOf( "WEEKLYREWARD" ) != -1 )
 					{
-						tempId2 = 2;
-						weekValue2 = temp2.Substring( "WEEKLYREWARD".Length );
+						notificationKind = 2;
+						weekValue = customValue.Substring( "WEEKLYREWARD".Length );
 					}
-					else if( temp2.IndexOf( "Turn" ) != -1 || temp2.IndexOf( "NewChallenge" ) != -1 || temp2.IndexOf( "RandomGameCreated" ) != -1 || temp2.IndexOf( "DeclineNotice" ) != -1 || temp2.IndexOf( "NudgeOpponent" ) != -1 || temp2.IndexOf( "ForfeitWarning" ) != -1 )
+					else if( customValue.IndexOf( "Turn" ) != -1 || customValue.IndexOf( "NewChallenge" ) != -1 || customValue.IndexOf( "RandomGameCreated" ) != -1 || customValue.IndexOf( "DeclineNotice" ) != -1 || customValue.IndexOf( "NudgeOpponent" ) != -1 || customValue.IndexOf( "ForfeitWarning" ) != -1 )
 					{
-						tempId2 = 3;
+						notificationKind = 3;
 					}
 				}
-				if( ( tempId2 == 3 ) && !foundNewOnlineGame2 && ( PNSPlugin.PN_GetNotificationBeenSeen( i2 ) == 0 ) )
+				if( ( notificationKind == 3 ) && !foundNewOnlineGame && ( PNSPlugin.PN_GetNotificationBeenSeen( i ) == 0 ) )
 				{
 					continue;
 				}
-				if( PNSPlugin.PN_GetNotificationBeenSeen( i2 ) == 1 )
+				if( PNSPlugin.PN_GetNotificationBeenSeen( i ) == 1 )
 				{
-					switch( tempId2 )
+					switch( notificationKind )
 					{
 					case 0:
 						{
-							PNSPlugin.PN_ClearNotification( i2 );
+							PNSPlugin.PN_ClearNotification( i );
 						}
 						break;
 					case 1:
 						{
-							PNSPlugin.PN_ClearNotification( i2 );
+							PNSPlugin.PN_ClearNotification( i );
 						}
 						break;
 					case 2:
 						{
-							PNSPlugin.PN_ClearNotification( i2 );
-							week2 = Convert.ToInt32( weekValue2 );
-							if( week2 > 0 )
+							PNSPlugin.PN_ClearNotification( i );
+							weekReward = Convert.ToInt32( weekValue );
+							if( weekReward > 0 )
 							{
-								ProfileManager.SetCurrency( ProfileManager.GetCurrency() + week2 );
-								week2 = 0;
+								ProfileManager.SetCurrency( ProfileManager.GetCurrency() + weekReward );
+								weekReward = 0;
 							}
 						}
 						break;
 					case 3:
 						{
-							PNSPlugin.PN_ClearNotification( i2 );
+							PNSPlugin.PN_ClearNotification( i );
 							clickedButton = MainButtonIDs.ONLINE;
 							AttemptAutoLoginRegisterOnFail( true );
 						}
@@ -458,18 +458,18 @@ public class GUIMainMenuScript : MonoBehaviour
 				{
 					if( PNSPlugin.PN_GetAlertResult() == 0 )
 					{
-						PNSPlugin.PN_ClearNotification( i2 );
+						PNSPlugin.PN_ClearNotification( i );
 					}
 					else
 					{
-						PNSPlugin.PN_SetNotificationBeenSeen( i2, 1 );
+						PNSPlugin.PN_SetNotificationBeenSeen( i, 1 );
 					}
 					PNSPlugin.PN_AcknowledgeAlertResult();
 					break;
 				}
 				else if( PNSPlugin.PN_AlertOpen() == 0 )
 				{
-					PNSPlugin.PN_ShowAlert( i2 );
+					PNSPlugin.PN_ShowAlert( i );
 					break;
 				}
 			}
