@@ -27,30 +27,30 @@ public class GyroCam : MonoBehaviour
 
     public virtual void Update()
     {
-        Matrix4x4 identity = new Matrix4x4();
-        Vector3 vector3 = new Vector3();
-        float num = 0;
+        Matrix4x4 rotation = new Matrix4x4();
+        Vector3 flatRow = new Vector3();
+        float radToDeg = 0;
         if (MotLibPlugin.MotLib_DataAvailable() == 0) return;
-        identity = MotLibPlugin.MotLib_GetRotation(0);
-        num = Mathf.Rad2Deg;
+        rotation = MotLibPlugin.MotLib_GetRotation(0);
+        radToDeg = Mathf.Rad2Deg;
         // Chooses the flat projection of the sensor's row 1 according to which of rows 1 and 2 has
         // the larger y, with the screen facing sign picking the direction.
-        if (!(Mathf.Abs(identity.GetRow(1).y) <= Mathf.Abs(identity.GetRow(2).y)))
+        if (!(Mathf.Abs(rotation.GetRow(1).y) <= Mathf.Abs(rotation.GetRow(2).y)))
         {
-            vector3 = (Vector3)identity.GetRow(1);
-            vector3.z = 0;
-            vector3.Normalize();
-            if (!(identity.GetRow(2).z <= 0))
-                camMaster.camDestHeading = Mathf.Atan2(-vector3.x, vector3.y) * num;
+            flatRow = (Vector3)rotation.GetRow(1);
+            flatRow.z = 0;
+            flatRow.Normalize();
+            if (!(rotation.GetRow(2).z <= 0))
+                camMaster.camDestHeading = Mathf.Atan2(-flatRow.x, flatRow.y) * radToDeg;
             else
-                camMaster.camDestHeading = Mathf.Atan2(-vector3.x, -vector3.y) * num;
+                camMaster.camDestHeading = Mathf.Atan2(-flatRow.x, -flatRow.y) * radToDeg;
         }
         else
         {
-            vector3 = (Vector3)identity.GetRow(1);
-            vector3.y = 0;
-            vector3.Normalize();
-            camMaster.camDestHeading = Mathf.Atan2(-vector3.x, -vector3.z) * num;
+            flatRow = (Vector3)rotation.GetRow(1);
+            flatRow.y = 0;
+            flatRow.Normalize();
+            camMaster.camDestHeading = Mathf.Atan2(-flatRow.x, -flatRow.z) * radToDeg;
         }
         camMaster.camDestHeading = camMaster.camDestHeading + camHeadingOffset;
         // Keeps heading within 0 to 360 after adding the offset.
@@ -63,7 +63,7 @@ public class GyroCam : MonoBehaviour
             {
                 // With no selection during extraction, pitch follows device tilt, clamped to 15 to
                 // 45 degrees.
-                camMaster.camDestPitch = Mathf.Asin(identity.GetRow(2).z) * num;
+                camMaster.camDestPitch = Mathf.Asin(rotation.GetRow(2).z) * radToDeg;
                 if (!(camMaster.camDestPitch >= 15)) camMaster.camDestPitch = 15;
                 if (!(camMaster.camDestPitch <= 45)) camMaster.camDestPitch = 45;
             }
