@@ -98,33 +98,33 @@ public class OSDArcade : MonoBehaviour
 		coins[4] = new TCoin();
 	}
 
-	public virtual   void CoinsBegin(int val, Vector3 pos){
+	public virtual   void CoinsBegin(int count, Vector3 pos){
 		int 	i = 0;
-		float 	vp = 0;
+		float 	launchSpeed = 0;
 		float 	trig;
-		float 	time;
+		float 	invFlightTime;
 		
 		coinsStartPos = pos;
-		coinsCount = val;
-		vp = 30;
-		trig = vp * vp;
+		coinsCount = count;
+		launchSpeed = 30;
+		trig = launchSpeed * launchSpeed;
 	
 		// Time for a coin launched at 30 upward to fall from its start height to y = 64, from the
 		// root of v^2 + 2g*dy plus v, over g. Example: start y 464 gives sqrt(900 + 2*700*400) +
-		// 30 = about 779, /700 = about 1.11 s, so time is about 0.9 as a reciprocal.
+		// 30 = about 779, /700 = about 1.11 s, so invFlightTime is about 0.9 as a reciprocal.
 		trig += 2 * coinGravity * (coinsStartPos.y - 64);
-		trig = Mathf.Sqrt(trig) + vp;
+		trig = Mathf.Sqrt(trig) + launchSpeed;
 		trig = trig/coinGravity;
-		// time holds the reciprocal of the flight time, so multiplying a horizontal distance by it
-		// gives the speed that lands the coin near x = 64.
-		time = 1/trig;
+		// invFlightTime holds the reciprocal of the flight time, so multiplying a horizontal distance
+		// by it gives the speed that lands the coin near x = 64.
+		invFlightTime = 1/trig;
 	
-		// Stays false when val is 0, so Update never calls CoinsUpdate for an empty burst.
+		// Stays false when count is 0, so Update never calls CoinsUpdate for an empty burst.
 		coinsActive = false;
 	
-		// val must not exceed 5; coins has exactly five slots and a larger value indexes past the
+		// count must not exceed 5; coins has exactly five slots and a larger value indexes past the
 		// end.
-		for(i=0;i<val;i++)
+		for(i=0;i<count;i++)
 		{
 			coins[i].used = true;
 			coins[i].pos = coinsStartPos;
@@ -132,10 +132,10 @@ public class OSDArcade : MonoBehaviour
 			coins[i].frame = UnityEngine.Random.Range(0f, 8f);
 			// Each later coin aims 10 units further left and its scale drops by 0.1, so the coins
 			// spread out instead of landing on one spot.
-			coins[i].vel.x = (64 - (coinsStartPos.x + fScreenXPosShiftFactor) - (i * 10)) * time;
+			coins[i].vel.x = (64 - (coinsStartPos.x + fScreenXPosShiftFactor) - (i * 10)) * invFlightTime;
 			// Upward speed grows by 60 per coin, so the coins leave in a fan of heights.
 			coins[i].vel.y = i * 60 + 30;
-			time -= .1f;
+			invFlightTime -= .1f;
 			coinsActive = true;
 		}
 		// Unused slots are flipped once here so they draw as nothing; QuadFlipX toggles, so a slot
@@ -503,20 +503,20 @@ public class OSDArcade : MonoBehaviour
 		if(displayComboPointOSD)
 		{
 			pointsOSDPosition = arcadeScript.GetOSDPositonForPoints();
-			int val = 0;
+			int xOffset = 0;
 			// With the layer bonus also shown, the combo popup moves 40 left of the points
 			// position to keep the two apart.
 			if(displayLayerCompletePointOSD)
-				val = -40;
-			comboPointOSDText.go.transform.position = OSDMeshUtils.FontCoord(new Vector3(pointsOSDPosition.x + val,pointsOSDPosition.y,3));
+				xOffset = -40;
+			comboPointOSDText.go.transform.position = OSDMeshUtils.FontCoord(new Vector3(pointsOSDPosition.x + xOffset,pointsOSDPosition.y,3));
 		}
 		
-		Vector3 v;
-		v = inpMgr.InpMgr_GetTouchPos(0);
+		Vector3 touchPos;
+		touchPos = inpMgr.InpMgr_GetTouchPos(0);
 		
 		// Touch position is scaled into OSD coordinates before hit-testing against quads.
-		v.x = v.x * TaskManagerScript.resolutionScale.x;
-		v.y = v.y * TaskManagerScript.resolutionScale.y;
+		touchPos.x = touchPos.x * TaskManagerScript.resolutionScale.x;
+		touchPos.y = touchPos.y * TaskManagerScript.resolutionScale.y;
 
 		// Back or menu key pauses, under the same guard as the clock button.
 		if( Input.GetKeyUp( KeyCode.Escape ) || Input.GetKeyUp( KeyCode.Menu ))
@@ -525,10 +525,10 @@ public class OSDArcade : MonoBehaviour
 				gameFlow.StartPause();
 		}
 		else if(inpMgr.InpMgr_GetTouchPressed(0))
-			iTouchEle = OSDMeshUtils.PointInQuad(mesh,v);
+			iTouchEle = OSDMeshUtils.PointInQuad(mesh,touchPos);
 		else if(inpMgr.InpMgr_GetTouchReleased(0))
 		{
-			iReleasedEle = OSDMeshUtils.PointInQuad(mesh,v);
+			iReleasedEle = OSDMeshUtils.PointInQuad(mesh,touchPos);
 			// An action fires only if press and release hit the same element, so sliding off a
 			// button cancels it.
 			if(iTouchEle == iReleasedEle)
@@ -554,15 +554,15 @@ public class OSDArcade : MonoBehaviour
 		// point each frame; after that ApplyGyro's right-aligned rect stays.
 		if(eleStatus[2] && !ProfileManager.GetGyroCameraUsed() )
 		{
-			Vector3 v2 = (Vector3)OSDElements.ODSEle_GetSize(EHE.eGyroOff);
-			OSDMeshUtils.SetQuadPosSize(mesh,2,new Vector3(315 + fScreenXPosShiftFactor,45,5) - (v2/2),v2);
+			Vector3 gyroSize = (Vector3)OSDElements.ODSEle_GetSize(EHE.eGyroOff);
+			OSDMeshUtils.SetQuadPosSize(mesh,2,new Vector3(315 + fScreenXPosShiftFactor,45,5) - (gyroSize/2),gyroSize);
 			OSDMeshUtils.SubmitMesh(mesh);
 		}
 		
 		if(coinsActive) CoinsUpdate();
 		
 		arcadeOSDText.OSD_MessageProcess();
-		OSDEle.OSD_CautionUpdate(v);
+		OSDEle.OSD_CautionUpdate(touchPos);
 	}
 	
 	public virtual   void HideElement( int ele){
