@@ -99,11 +99,11 @@ public class GUIFriendsListScript : MonoBehaviour
 	/// </summary>
 	public virtual void Awake()
 	{
-		GameObject game = GameObject.Find("ApplicationController");
-		if (game)
+		GameObject applicationController = GameObject.Find("ApplicationController");
+		if (applicationController)
 		{
-			taskMgrScript = (TaskManagerScript)game.GetComponent(typeof(TaskManagerScript));
-			onlineMgrScript = (OnlineMultiplayerManagerScript)game.GetComponent(typeof(OnlineMultiplayerManagerScript));
+			taskMgrScript = (TaskManagerScript)applicationController.GetComponent(typeof(TaskManagerScript));
+			onlineMgrScript = (OnlineMultiplayerManagerScript)applicationController.GetComponent(typeof(OnlineMultiplayerManagerScript));
 		}
 
 		parentScript = (MenuControllerScript)GetComponent(typeof(MenuControllerScript));
@@ -170,19 +170,19 @@ public class GUIFriendsListScript : MonoBehaviour
 		string url = null;
 		string swapName = null;
 		WWWForm form = null;
-		string networkCode = null;
+		string encryptedID = null;
 		string encryptedEmail = null;
 		string secretKey = null;
 		string hashSource = null;
-		string networkID = null;
+		string hardwareID = null;
 		string networkUserName = null;
 		string networkUserEmail = null;
 		string hash = null;
 		int batchSize = 20;
-		int tempID = -1;
+		int swapID = -1;
 		string[] fields = null;
 		int resultCode;
-		networkID = SysInfoLibPlugin.SI_GetHardwareID();
+		hardwareID = SysInfoLibPlugin.SI_GetHardwareID();
 		networkUserName = ProfileManager.GetOnlineUserName();
 		networkUserEmail = ProfileManager.GetOnlineEmail();
 		// The email field is sent only when an email is known. An empty one is left out of the
@@ -195,11 +195,11 @@ public class GUIFriendsListScript : MonoBehaviour
 		{
 			encryptedEmail = OnlineMultiplayerManagerScript.EncryptString(networkUserEmail);
 		}
-		networkCode = OnlineMultiplayerManagerScript.EncryptString(networkID);
+		encryptedID = OnlineMultiplayerManagerScript.EncryptString(hardwareID);
 		secretKey = ProfileManager.GetSecretKey();
 		// Hash input order is unique ID, user name, encrypted hardware ID, secret key. The
 		// receiving side must build the same string, so the order cannot change.
-		hashSource = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(onlineMgrScript.GetUserUniqueID(), networkUserName), networkCode), secretKey);
+		hashSource = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(onlineMgrScript.GetUserUniqueID(), networkUserName), encryptedID), secretKey);
 		hash = OnlineMultiplayerManagerScript.EncryptString(hashSource);
 		if (pPages[iPageIndex].eState == EFriendPageState.GETTING_FRIEND_IDS)
 		{
@@ -254,7 +254,7 @@ public class GUIFriendsListScript : MonoBehaviour
 					{
 						form.AddField("userEmail", encryptedEmail);
 					}
-					form.AddField("encyptID", networkCode);
+					form.AddField("encyptID", encryptedID);
 					form.AddField("hash", hash);
 					// Each batch starts where the last one ended and covers at most batchSize IDs,
 					// clamped to the network's friend count. With 45 friends the batches are
@@ -455,7 +455,7 @@ public class GUIFriendsListScript : MonoBehaviour
 					{
 						form.AddField("userEmail", encryptedEmail);
 					}
-					form.AddField("encyptID", networkCode);
+					form.AddField("encyptID", encryptedID);
 					form.AddField("hash", hash);
 					pPages[iPageIndex].friendDataWWW = new WWW(url, form);
 				}
@@ -557,12 +557,12 @@ public class GUIFriendsListScript : MonoBehaviour
 										pPages[iPageIndex].friendAlternateNames[sortIndex] = pPages[iPageIndex].friendAlternateNames[sortIndex + 1];
 										pPages[iPageIndex].friendAlternateNames[sortIndex + 1] = swapName;
 									}
-									tempID = pPages[iPageIndex].friendIDs[sortIndex];
+									swapID = pPages[iPageIndex].friendIDs[sortIndex];
 									pPages[iPageIndex].friendIDs[sortIndex] = pPages[iPageIndex].friendIDs[sortIndex + 1];
-									pPages[iPageIndex].friendIDs[sortIndex + 1] = tempID;
-									tempID = pPages[iPageIndex].friendTypeIDs[sortIndex];
+									pPages[iPageIndex].friendIDs[sortIndex + 1] = swapID;
+									swapID = pPages[iPageIndex].friendTypeIDs[sortIndex];
 									pPages[iPageIndex].friendTypeIDs[sortIndex] = pPages[iPageIndex].friendTypeIDs[sortIndex + 1];
-									pPages[iPageIndex].friendTypeIDs[sortIndex + 1] = tempID;
+									pPages[iPageIndex].friendTypeIDs[sortIndex + 1] = swapID;
 									sorted = false;
 								}
 								sortIndex++;
