@@ -801,9 +801,9 @@ public class TaskManagerScript : MonoBehaviour
 		}
 	}
 	
-    public virtual void SetFennoroBrickSet(EJENGASET enty1, EJENGASET entry2)
+    public virtual void SetFennoroBrickSet(EJENGASET entry1, EJENGASET entry2)
     {
-		fennoroSetsInUse[0] = enty1;
+		fennoroSetsInUse[0] = entry1;
         fennoroSetsInUse[1] = entry2;
     }
 	
@@ -826,9 +826,9 @@ public class TaskManagerScript : MonoBehaviour
         lastClassicGameScore = height; 
     }
     
-    public virtual void SetLastOnlineGameTime(float minFloat)
+    public virtual void SetLastOnlineGameTime(float time)
     {
-        lastClassicGameTime = minFloat;
+        lastClassicGameTime = time;
     }
     
     public virtual int GetLastClassicGameScore()
@@ -846,9 +846,9 @@ public class TaskManagerScript : MonoBehaviour
         return lastClassicGameTime;
     }
     
-    public virtual void SetLastClassicGameTime(float minFloat)
+    public virtual void SetLastClassicGameTime(float time)
     {
-        lastClassicGameTime = minFloat;
+        lastClassicGameTime = time;
     }
     
     public virtual float GetLastClassicGameTime()
@@ -866,9 +866,9 @@ public class TaskManagerScript : MonoBehaviour
         return lastArcadeGameScore;
     }
     
-    public virtual void SetLastArcadeGameTime(float minFloat)
+    public virtual void SetLastArcadeGameTime(float time)
     {
-        lastArcadeGameTime = minFloat;
+        lastArcadeGameTime = time;
     }
     
     public virtual float GetLastArcadeGameTime()
