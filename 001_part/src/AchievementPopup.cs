@@ -40,7 +40,7 @@ public class AchievementPopup : MonoBehaviour
 	public virtual void LoadResources()
 	{
 		bool doCustom = true;
-		string newString = null;
+		string resourcePath = null;
 		TaskManagerScript taskScript = null;
 		GameObject taskObject = null;
 		bool boolSmallFont = false;
@@ -55,21 +55,21 @@ public class AchievementPopup : MonoBehaviour
 			switch( iAPID )
 			{
 			case 0:
-				newString = "Textures/EnviroB_image";
+				resourcePath = "Textures/EnviroB_image";
 				
 				break;
 			case 1:
-				newString = "Textures/XPLevelUp";
+				resourcePath = "Textures/XPLevelUp";
 				// Rank-up banners stay on screen for 5s instead of the default 3s.
 				fAPMaxDisplayTime = 5.0f;
 				break;
 			}
 		}
 		else
-			newString = ProfileManager.GetAchievementResourceName( (EProfileAchievement)iAPID );		
+			resourcePath = ProfileManager.GetAchievementResourceName( (EProfileAchievement)iAPID );		
 		
-		if( newString != null )
-			pAPImage = ( Texture2D )Resources.Load( newString, typeof(Texture2D) );
+		if( resourcePath != null )
+			pAPImage = ( Texture2D )Resources.Load( resourcePath, typeof(Texture2D) );
 		else
 			pAPImage = null;
 		pAPTextStyle = new GUIStyle();
