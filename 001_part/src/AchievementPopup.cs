@@ -42,11 +42,9 @@ public class AchievementPopup : MonoBehaviour
 		bool doCustom = true;
 		string resourcePath = null;
 		TaskManagerScript taskScript = null;
-		GameObject taskObject = null;
 		bool boolSmallFont = false;
 		
-		taskObject = GameObject.Find( "ApplicationController" );
-		taskScript = (TaskManagerScript) taskObject.GetComponent( typeof( TaskManagerScript ) );
+		taskScript = (TaskManagerScript) GameObject.Find( "ApplicationController" ).GetComponent( typeof( TaskManagerScript ) );
 		
 		fAPDisplayTimer = 0;
 		fAPEffectTimer = 0;
@@ -103,14 +101,12 @@ public class AchievementPopup : MonoBehaviour
 	public virtual void Update()
 	{
 		TaskManagerScript taskScript = null;
-		GameObject taskObject = null;
 				
 		// Popups form a FIFO queue: only the one whose show ID equals the shared show index ticks
 		// or draws. The others wait until the current one destroys itself and advances the index.
 		if( iAPShowID == iAPShowIndex )
 		{
-				taskObject = GameObject.Find( "ApplicationController" );
-				taskScript = (TaskManagerScript) taskObject.GetComponent( typeof( TaskManagerScript ) );
+				taskScript = (TaskManagerScript) GameObject.Find( "ApplicationController" ).GetComponent( typeof( TaskManagerScript ) );
 				// The step is capped at 0.05s, so a long frame hitch cannot skip the slide-in. It
 				// only stretches the banner's real on-screen time.
 				fAPDisplayTimer += Mathf.Min( taskScript.RealTimerDelta(), 0.05f );
@@ -146,7 +142,6 @@ public class AchievementPopup : MonoBehaviour
 		{	
 			float fRatio;
 			float fRevRatio;
-			GameObject taskObject = null;
 			TaskManagerScript taskScript = null;
 			ScreenSize uiScreenSize;
 			float fDW;
@@ -159,8 +154,7 @@ public class AchievementPopup : MonoBehaviour
 			int iPhase;
 			
 			
-			taskObject = GameObject.Find( "ApplicationController" );
-			taskScript = (TaskManagerScript) taskObject.GetComponent( typeof( TaskManagerScript ) );
+			taskScript = (TaskManagerScript) GameObject.Find( "ApplicationController" ).GetComponent( typeof( TaskManagerScript ) );
 			
 			GUI.skin = taskScript.fennoroSkin;
 			uiScreenSize = taskScript.UIScreenSize;
@@ -349,7 +343,6 @@ public class AchievementPopup : MonoBehaviour
 		GameObject apObj = null;
 		AchievementPopup apScript = null;
 		OnlineMultiplayerManagerScript multiplayerScript = null;
-		int iType;
 		
 		apObj = new GameObject( "AchievementPopupObj" );
 		
@@ -377,8 +370,7 @@ public class AchievementPopup : MonoBehaviour
 		iAPAddIndex++;
 
 		
-		iType = id;
-		switch( iType )
+		switch( id )
 		{
 		case 0:
 			apScript.SetText( "Unlocked a new Environment!" );
