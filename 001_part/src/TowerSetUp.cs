@@ -5,7 +5,7 @@ using UnityEngine;
 /// the one below, built one brick at a time after ResetTower. layers[height] is the layer being
 /// built on top; height counts the layers below it. Each brick's load (0..3) says how tightly it
 /// is held: the thickest bricks of a layer carry the layer above, shared between them. The
-/// collapse detector watches every layer's speed and hands a collapse to f and GameFlow.
+/// collapse detector watches every layer's speed and hands a collapse to TowerTopple and GameFlow.
 /// </summary>
 [System.Serializable]
 public class TowerSetUp : MonoBehaviour
