@@ -342,13 +342,13 @@ public class GUIMainMenuScript : MonoBehaviour
 		}
 		else
 		{
-			bool ret;
-			ret = UpdateButtonsAndAnimate();
+			bool allButtonsComplete;
+			allButtonsComplete = UpdateButtonsAndAnimate();
 			if( !SysInfoLibPlugin.SI_AppIsDemo() )
 			{
 				if( !ProfileManager.GetHasRunFennoroBefore() )
 				{
-					if( ret && !parentScript.GetDisplayPopup() )
+					if( allButtonsComplete && !parentScript.GetDisplayPopup() )
 					{
 						parentScript.DefinePopup( ( PopupMessageType.SUGGESTION_TRY_CLASSIC_MODE ), null, ( PopupType.OKAY ), ( PopupSize.SMALL ) );
 						ProfileManager.SetHasRunFennoroBefore( true );
@@ -357,10 +357,10 @@ public class GUIMainMenuScript : MonoBehaviour
 				}
 				else if( !parentScript.GetDisplayPopup() )
 				{
-					int onlineNumGames;
-					onlineNumGames = ( ProfileManager.GetTrackerValue( EProfileTrackers.RAN_PNP ) + ProfileManager.GetTrackerValue( EProfileTrackers.RAN_CLASSIC ) + ProfileManager.GetTrackerValue( EProfileTrackers.RAN_ARCADE ) );
+					int offlineGamesRun;
+					offlineGamesRun = ( ProfileManager.GetTrackerValue( EProfileTrackers.RAN_PNP ) + ProfileManager.GetTrackerValue( EProfileTrackers.RAN_CLASSIC ) + ProfileManager.GetTrackerValue( EProfileTrackers.RAN_ARCADE ) );
 					checkRandomOpponentTimer -= Time.deltaTime;
-					if( ( checkRandomOpponentTimer <= 0 ) && ( ProfileManager.GetTrackerValue( EProfileTrackers.RAN_FENNORO_ONLINE ) < 1 ) && ( onlineNumGames > 2 ) )
+					if( ( checkRandomOpponentTimer <= 0 ) && ( ProfileManager.GetTrackerValue( EProfileTrackers.RAN_FENNORO_ONLINE ) < 1 ) && ( offlineGamesRun > 2 ) )
 					{
 						onlineMgrScript.SetState( OnlineMgrState.CheckRandomOpponentAvailable );
 						checkRandomOpponentTimer = CHECK_RANDOM_OPPONENT_TIMER_VALUE;
