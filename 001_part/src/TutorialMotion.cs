@@ -87,7 +87,7 @@ public class TutorialMotion
     public virtual Vector2 GetPositionForTime(float fTime)
     {
         int i = IndexFromTime(fTime);
-        float fCurentPercent = (fTime - fStartTime[i]) / (fEndTime[i] - fStartTime[i]);
+        float fCurrentPercent = (fTime - fStartTime[i]) / (fEndTime[i] - fStartTime[i]);
         Vector2 vPosition = new Vector2();
         if (vStartPos[i] == vEndPos[i])
             vPosition = vStartPos[i];
@@ -95,8 +95,8 @@ public class TutorialMotion
         {
             // Linear interpolation with no easing; for times outside the range the percent goes
             // past 0..1 and the point extrapolates.
-            vPosition.x = vStartPos[i].x + (vEndPos[i].x - vStartPos[i].x) * fCurentPercent;
-            vPosition.y = vStartPos[i].y + (vEndPos[i].y - vStartPos[i].y) * fCurentPercent;
+            vPosition.x = vStartPos[i].x + (vEndPos[i].x - vStartPos[i].x) * fCurrentPercent;
+            vPosition.y = vStartPos[i].y + (vEndPos[i].y - vStartPos[i].y) * fCurrentPercent;
         }
         return vPosition;
     }
