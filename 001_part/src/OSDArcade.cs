@@ -140,7 +140,7 @@ public class OSDArcade : MonoBehaviour
 		}
 		// Unused slots are flipped once here so they draw as nothing; QuadFlipX toggles, so a slot
 		// must not be flipped twice while hidden.
-		for(;i<5;i++)
+		for(;i<coins.Length;i++)
 		{
 			OSDMeshUtils.SetQuadPosSize(meshCoins,i,coins[i].pos,new Vector3(32,32,0));
 			OSDMeshUtils.QuadFlipX(meshCoins,i);
@@ -212,7 +212,7 @@ public class OSDArcade : MonoBehaviour
 		// The message component is added to the OSD camera object, not to this one; TurnOff
 		// destroys it explicitly.
 		arcadeOSDText = (OSDArcadeText)GameObject.Find("OSDCamera").AddComponent(typeof(OSDArcadeText));
-		for (int i=0; i<7; i++){
+		for (int i=0; i<eleStatus.Length; i++){
 			eleStatus[i] = true;
 		}
 		
