@@ -362,9 +362,8 @@ public class AchievementPopup : MonoBehaviour
 		apObj.active = true;
 		
 		Vector3 v3Pos = apObj.transform.position;
-		int iLayer = 10;
 		// The object is placed at z = 10 on its transform.
-		v3Pos.z = iLayer;
+		v3Pos.z = 10;
 		apObj.transform.position = v3Pos;
 		
 		iAPAddIndex++;

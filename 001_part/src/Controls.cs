@@ -49,9 +49,7 @@ public class Controls : MonoBehaviour
 
         UIButtonObject backButton = new UIButtonObject(backButtonPosition, backButtonPosition, false, string.Empty, TextStyle.WHITE, backButtonTexture, Controls.bigFontPadding, 0.423f, new Vector2( 0.1f, 0.1f ));
 
-        Vector2 expandedBtnMove = new Vector2( backButtonPosition.x, backButton.m_position.y );
-
-        backButton.MoveTo( expandedBtnMove );
+        backButton.MoveTo( new Vector2( backButtonPosition.x, backButton.m_position.y ) );
         
         return backButton;
     }
