@@ -244,7 +244,7 @@ public class GUIFriendsListScript : MonoBehaviour
 				}
 				if (RuntimeServices.EqualityOperator(pPages[iPageIndex].friendDataWWW, null))
 				{
-					string httpGetData = null;
+					string socialIDList = null;
 					url = RuntimeServices.op_Addition(SysInfoLibPlugin.SI_GetAsynchHostRoot(0), "getUserIDsFromSocialIDs.php");
 					form = new WWWForm();
 					form.AddField("uniqueUserID", onlineMgrScript.GetUserUniqueID());
@@ -273,7 +273,7 @@ public class GUIFriendsListScript : MonoBehaviour
 						{
 							// IDs are joined with "/" and no trailing separator, for example
 							// "a/b/c". The reply is split on "/" in the same order.
-							httpGetData = RuntimeServices.op_Addition(RuntimeServices.op_Addition(httpGetData, SocialLibPlugin.SL_GetFacebookFriendID(index)), index == pPages[iPageIndex].iProcessEndIndex - 1 ? string.Empty : "/");
+							socialIDList = RuntimeServices.op_Addition(RuntimeServices.op_Addition(socialIDList, SocialLibPlugin.SL_GetFacebookFriendID(index)), index == pPages[iPageIndex].iProcessEndIndex - 1 ? string.Empty : "/");
 							index++;
 						}
 						form.AddField("network", "fb");
@@ -287,16 +287,16 @@ public class GUIFriendsListScript : MonoBehaviour
 						index = pPages[iPageIndex].iProcessStartIndex;
 						while (index < pPages[iPageIndex].iProcessEndIndex)
 						{
-							httpGetData = RuntimeServices.op_Addition(RuntimeServices.op_Addition(httpGetData, GCLibPlugin.GCLib_GetFriendPlayerID(index)), index == pPages[iPageIndex].iProcessEndIndex - 1 ? string.Empty : "/");
+							socialIDList = RuntimeServices.op_Addition(RuntimeServices.op_Addition(socialIDList, GCLibPlugin.GCLib_GetFriendPlayerID(index)), index == pPages[iPageIndex].iProcessEndIndex - 1 ? string.Empty : "/");
 							index++;
 						}
 						form.AddField("network", "gc");
 					}
 					// A null list means the batch was empty, for example a network with zero
 					// friends. The page then ends AVAILABLE with no friends and sends no request.
-					if (httpGetData != null)
+					if (socialIDList != null)
 					{
-						form.AddField("searchSocialIDs", httpGetData);
+						form.AddField("searchSocialIDs", socialIDList);
 						pPages[iPageIndex].friendDataWWW = new WWW(url, form);
 					}
 					else
