@@ -40,13 +40,11 @@ public class AchievementPopup : MonoBehaviour
 	public virtual void LoadResources()
 	{
 		bool doCustom = true;
-		string newString = null;
+		string resourcePath = null;
 		TaskManagerScript taskScript = null;
-		GameObject taskObject = null;
 		bool boolSmallFont = false;
 		
-		taskObject = GameObject.Find( "ApplicationController" );
-		taskScript = (TaskManagerScript) taskObject.GetComponent( typeof( TaskManagerScript ) );
+		taskScript = (TaskManagerScript) GameObject.Find( "ApplicationController" ).GetComponent( typeof( TaskManagerScript ) );
 		
 		fAPDisplayTimer = 0;
 		fAPEffectTimer = 0;
@@ -55,21 +53,21 @@ public class AchievementPopup : MonoBehaviour
 			switch( iAPID )
 			{
 			case 0:
-				newString = "Textures/EnviroB_image";
+				resourcePath = "Textures/EnviroB_image";
 				
 				break;
 			case 1:
-				newString = "Textures/XPLevelUp";
+				resourcePath = "Textures/XPLevelUp";
 				// Rank-up banners stay on screen for 5s instead of the default 3s.
 				fAPMaxDisplayTime = 5.0f;
 				break;
 			}
 		}
 		else
-			newString = ProfileManager.GetAchievementResourceName( (EProfileAchievement)iAPID );		
+			resourcePath = ProfileManager.GetAchievementResourceName( (EProfileAchievement)iAPID );		
 		
-		if( newString != null )
-			pAPImage = ( Texture2D )Resources.Load( newString, typeof(Texture2D) );
+		if( resourcePath != null )
+			pAPImage = ( Texture2D )Resources.Load( resourcePath, typeof(Texture2D) );
 		else
 			pAPImage = null;
 		pAPTextStyle = new GUIStyle();
@@ -103,14 +101,12 @@ public class AchievementPopup : MonoBehaviour
 	public virtual void Update()
 	{
 		TaskManagerScript taskScript = null;
-		GameObject taskObject = null;
 				
 		// Popups form a FIFO queue: only the one whose show ID equals the shared show index ticks
 		// or draws. The others wait until the current one destroys itself and advances the index.
 		if( iAPShowID == iAPShowIndex )
 		{
-				taskObject = GameObject.Find( "ApplicationController" );
-				taskScript = (TaskManagerScript) taskObject.GetComponent( typeof( TaskManagerScript ) );
+				taskScript = (TaskManagerScript) GameObject.Find( "ApplicationController" ).GetComponent( typeof( TaskManagerScript ) );
 				// The step is capped at 0.05s, so a long frame hitch cannot skip the slide-in. It
 				// only stretches the banner's real on-screen time.
 				fAPDisplayTimer += Mathf.Min( taskScript.RealTimerDelta(), 0.05f );
@@ -146,7 +142,6 @@ public class AchievementPopup : MonoBehaviour
 		{	
 			float fRatio;
 			float fRevRatio;
-			GameObject taskObject = null;
 			TaskManagerScript taskScript = null;
 			ScreenSize uiScreenSize;
 			float fDW;
@@ -159,8 +154,7 @@ public class AchievementPopup : MonoBehaviour
 			int iPhase;
 			
 			
-			taskObject = GameObject.Find( "ApplicationController" );
-			taskScript = (TaskManagerScript) taskObject.GetComponent( typeof( TaskManagerScript ) );
+			taskScript = (TaskManagerScript) GameObject.Find( "ApplicationController" ).GetComponent( typeof( TaskManagerScript ) );
 			
 			GUI.skin = taskScript.fennoroSkin;
 			uiScreenSize = taskScript.UIScreenSize;
@@ -335,7 +329,7 @@ public class AchievementPopup : MonoBehaviour
 
 		StatLog.LogStat( EStatItem.GOT_ACHIEVEMENT, id );
 		
-		AudioManager.Play( AudioTag.SOUNDFX, 32, 1.0f, 1.0f, false );
+		AudioManager.Play( AudioTag.SOUNDFX, (int)SoundEffectsIDs.GAINED_ACHIEVEMENT, 1.0f, 1.0f, false );
 		ProfileManager.SetRecentlyGotAchievement(true);
 		
 		apScript.SetText(ProfileManager.GetAchievementTitle((EProfileAchievement)id));
@@ -349,7 +343,6 @@ public class AchievementPopup : MonoBehaviour
 		GameObject apObj = null;
 		AchievementPopup apScript = null;
 		OnlineMultiplayerManagerScript multiplayerScript = null;
-		int iType;
 		
 		apObj = new GameObject( "AchievementPopupObj" );
 		
@@ -369,20 +362,18 @@ public class AchievementPopup : MonoBehaviour
 		apObj.active = true;
 		
 		Vector3 v3Pos = apObj.transform.position;
-		int iLayer = 10;
 		// The object is placed at z = 10 on its transform.
-		v3Pos.z = iLayer;
+		v3Pos.z = 10;
 		apObj.transform.position = v3Pos;
 		
 		iAPAddIndex++;
 
 		
-		iType = id;
-		switch( iType )
+		switch( id )
 		{
 		case 0:
 			apScript.SetText( "Unlocked a new Environment!" );
-			AudioManager.Play( AudioTag.SOUNDFX, 32, 1.0f, 1.0f, false );
+			AudioManager.Play( AudioTag.SOUNDFX, (int)SoundEffectsIDs.GAINED_ACHIEVEMENT, 1.0f, 1.0f, false );
 			break;
 		case 1:
 			multiplayerScript = (OnlineMultiplayerManagerScript) GameObject

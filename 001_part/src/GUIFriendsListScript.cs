@@ -99,11 +99,11 @@ public class GUIFriendsListScript : MonoBehaviour
 	/// </summary>
 	public virtual void Awake()
 	{
-		GameObject game = GameObject.Find("ApplicationController");
-		if (game)
+		GameObject applicationController = GameObject.Find("ApplicationController");
+		if (applicationController)
 		{
-			taskMgrScript = (TaskManagerScript)game.GetComponent(typeof(TaskManagerScript));
-			onlineMgrScript = (OnlineMultiplayerManagerScript)game.GetComponent(typeof(OnlineMultiplayerManagerScript));
+			taskMgrScript = (TaskManagerScript)applicationController.GetComponent(typeof(TaskManagerScript));
+			onlineMgrScript = (OnlineMultiplayerManagerScript)applicationController.GetComponent(typeof(OnlineMultiplayerManagerScript));
 		}
 
 		parentScript = (MenuControllerScript)GetComponent(typeof(MenuControllerScript));
@@ -170,19 +170,19 @@ public class GUIFriendsListScript : MonoBehaviour
 		string url = null;
 		string swapName = null;
 		WWWForm form = null;
-		string networkCode = null;
+		string encryptedID = null;
 		string encryptedEmail = null;
 		string secretKey = null;
 		string hashSource = null;
-		string networkID = null;
+		string hardwareID = null;
 		string networkUserName = null;
 		string networkUserEmail = null;
 		string hash = null;
 		int batchSize = 20;
-		int tempID = -1;
+		int swapID = -1;
 		string[] fields = null;
 		int resultCode;
-		networkID = SysInfoLibPlugin.SI_GetHardwareID();
+		hardwareID = SysInfoLibPlugin.SI_GetHardwareID();
 		networkUserName = ProfileManager.GetOnlineUserName();
 		networkUserEmail = ProfileManager.GetOnlineEmail();
 		// The email field is sent only when an email is known. An empty one is left out of the
@@ -195,11 +195,11 @@ public class GUIFriendsListScript : MonoBehaviour
 		{
 			encryptedEmail = OnlineMultiplayerManagerScript.EncryptString(networkUserEmail);
 		}
-		networkCode = OnlineMultiplayerManagerScript.EncryptString(networkID);
+		encryptedID = OnlineMultiplayerManagerScript.EncryptString(hardwareID);
 		secretKey = ProfileManager.GetSecretKey();
 		// Hash input order is unique ID, user name, encrypted hardware ID, secret key. The
 		// receiving side must build the same string, so the order cannot change.
-		hashSource = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(onlineMgrScript.GetUserUniqueID(), networkUserName), networkCode), secretKey);
+		hashSource = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(onlineMgrScript.GetUserUniqueID(), networkUserName), encryptedID), secretKey);
 		hash = OnlineMultiplayerManagerScript.EncryptString(hashSource);
 		if (pPages[iPageIndex].eState == EFriendPageState.GETTING_FRIEND_IDS)
 		{
@@ -244,7 +244,7 @@ public class GUIFriendsListScript : MonoBehaviour
 				}
 				if (RuntimeServices.EqualityOperator(pPages[iPageIndex].friendDataWWW, null))
 				{
-					string httpGetData = null;
+					string socialIDList = null;
 					url = RuntimeServices.op_Addition(SysInfoLibPlugin.SI_GetAsynchHostRoot(0), "getUserIDsFromSocialIDs.php");
 					form = new WWWForm();
 					form.AddField("uniqueUserID", onlineMgrScript.GetUserUniqueID());
@@ -254,7 +254,7 @@ public class GUIFriendsListScript : MonoBehaviour
 					{
 						form.AddField("userEmail", encryptedEmail);
 					}
-					form.AddField("encyptID", networkCode);
+					form.AddField("encyptID", encryptedID);
 					form.AddField("hash", hash);
 					// Each batch starts where the last one ended and covers at most batchSize IDs,
 					// clamped to the network's friend count. With 45 friends the batches are
@@ -273,7 +273,7 @@ public class GUIFriendsListScript : MonoBehaviour
 						{
 							// IDs are joined with "/" and no trailing separator, for example
 							// "a/b/c". The reply is split on "/" in the same order.
-							httpGetData = RuntimeServices.op_Addition(RuntimeServices.op_Addition(httpGetData, SocialLibPlugin.SL_GetFacebookFriendID(index)), index == pPages[iPageIndex].iProcessEndIndex - 1 ? string.Empty : "/");
+							socialIDList = RuntimeServices.op_Addition(RuntimeServices.op_Addition(socialIDList, SocialLibPlugin.SL_GetFacebookFriendID(index)), index == pPages[iPageIndex].iProcessEndIndex - 1 ? string.Empty : "/");
 							index++;
 						}
 						form.AddField("network", "fb");
@@ -287,16 +287,16 @@ public class GUIFriendsListScript : MonoBehaviour
 						index = pPages[iPageIndex].iProcessStartIndex;
 						while (index < pPages[iPageIndex].iProcessEndIndex)
 						{
-							httpGetData = RuntimeServices.op_Addition(RuntimeServices.op_Addition(httpGetData, GCLibPlugin.GCLib_GetFriendPlayerID(index)), index == pPages[iPageIndex].iProcessEndIndex - 1 ? string.Empty : "/");
+							socialIDList = RuntimeServices.op_Addition(RuntimeServices.op_Addition(socialIDList, GCLibPlugin.GCLib_GetFriendPlayerID(index)), index == pPages[iPageIndex].iProcessEndIndex - 1 ? string.Empty : "/");
 							index++;
 						}
 						form.AddField("network", "gc");
 					}
 					// A null list means the batch was empty, for example a network with zero
 					// friends. The page then ends AVAILABLE with no friends and sends no request.
-					if (httpGetData != null)
+					if (socialIDList != null)
 					{
-						form.AddField("searchSocialIDs", httpGetData);
+						form.AddField("searchSocialIDs", socialIDList);
 						pPages[iPageIndex].friendDataWWW = new WWW(url, form);
 					}
 					else
@@ -455,7 +455,7 @@ public class GUIFriendsListScript : MonoBehaviour
 					{
 						form.AddField("userEmail", encryptedEmail);
 					}
-					form.AddField("encyptID", networkCode);
+					form.AddField("encyptID", encryptedID);
 					form.AddField("hash", hash);
 					pPages[iPageIndex].friendDataWWW = new WWW(url, form);
 				}
@@ -557,12 +557,12 @@ public class GUIFriendsListScript : MonoBehaviour
 										pPages[iPageIndex].friendAlternateNames[sortIndex] = pPages[iPageIndex].friendAlternateNames[sortIndex + 1];
 										pPages[iPageIndex].friendAlternateNames[sortIndex + 1] = swapName;
 									}
-									tempID = pPages[iPageIndex].friendIDs[sortIndex];
+									swapID = pPages[iPageIndex].friendIDs[sortIndex];
 									pPages[iPageIndex].friendIDs[sortIndex] = pPages[iPageIndex].friendIDs[sortIndex + 1];
-									pPages[iPageIndex].friendIDs[sortIndex + 1] = tempID;
-									tempID = pPages[iPageIndex].friendTypeIDs[sortIndex];
+									pPages[iPageIndex].friendIDs[sortIndex + 1] = swapID;
+									swapID = pPages[iPageIndex].friendTypeIDs[sortIndex];
 									pPages[iPageIndex].friendTypeIDs[sortIndex] = pPages[iPageIndex].friendTypeIDs[sortIndex + 1];
-									pPages[iPageIndex].friendTypeIDs[sortIndex + 1] = tempID;
+									pPages[iPageIndex].friendTypeIDs[sortIndex + 1] = swapID;
 									sorted = false;
 								}
 								sortIndex++;
@@ -909,7 +909,7 @@ public class GUIFriendsListScript : MonoBehaviour
 		int i;
 		bool updatePage = false;
 
-		for (i = 0; i < 3; i++)
+		for (i = 0; i < pPages.Length; i++)
 		{
 			UpdateFriendsListData(i);
 			if (pPages[i].eState == EFriendPageState.AVAILABLE)
@@ -1065,8 +1065,8 @@ public class GUIFriendsListScript : MonoBehaviour
 			// width and all hover states clear while the list scrolls.
 			if (taskMgrScript.UIScreenSize != ScreenSize.GAME_SCREEN_MAC || Screen.width == TaskManagerScript.uiSmallWindowWidth)
 			{
-				slideDestination.x = (float)backButtonPosition.x - backButtonPosition.width;
-				slideDestination.y = (float)backButtonPosition.y;
+				slideDestination.x = backButtonPosition.x - backButtonPosition.width;
+				slideDestination.y = backButtonPosition.y;
 				backButton.PerformSlideAnimation(slideDestination);
 				if (pPages[iCurrentPage].eState == EFriendPageState.AVAILABLE)
 				{
@@ -1085,15 +1085,15 @@ public class GUIFriendsListScript : MonoBehaviour
 			}
 			else
 			{
-				slideDestination.x = (float)backButtonPosition.x;
-				slideDestination.y = (float)backButtonPosition.y;
+				slideDestination.x = backButtonPosition.x;
+				slideDestination.y = backButtonPosition.y;
 				backButton.PerformSlideAnimation(slideDestination);
 			}
 		}
 		else
 		{
-			slideDestination.x = (float)backButtonPosition.x;
-			slideDestination.y = (float)backButtonPosition.y;
+			slideDestination.x = backButtonPosition.x;
+			slideDestination.y = backButtonPosition.y;
 			backButton.PerformSlideAnimation(slideDestination);
 		}
 		fennoroFriendsButton.Update(uiInput, friendsListScreenCollection.GetScrolling());
@@ -1275,12 +1275,12 @@ public class GUIFriendsListScript : MonoBehaviour
 
 		friendsListScreenCollection = null;
 		sideBlocks = new UISideBlocks();
-		size.x = (float)(26 + taskMgrScript.GetUIPlatformOffsetX()) * TaskManagerScript.uiScaleFactor.x;
+		size.x = (26 + taskMgrScript.GetUIPlatformOffsetX()) * TaskManagerScript.uiScaleFactor.x;
 		size.y = 220f * TaskManagerScript.uiScaleFactor.y;
 		size.width = (float)taskMgrScript.paperTop.width * TaskManagerScript.uiScaleFactor.x;
 		size.height = (float)taskMgrScript.paperTop.height * TaskManagerScript.uiScaleFactor.y;
 		paperBackground = new UIPaperObject(size, 1, 0f, taskMgrScript.paperTop, taskMgrScript.paperMiddle, taskMgrScript.paperBottom, true);
-		size.x = (float)(0 + taskMgrScript.GetUIPlatformOffsetX()) * TaskManagerScript.uiScaleFactor.x;
+		size.x = (0 + taskMgrScript.GetUIPlatformOffsetX()) * TaskManagerScript.uiScaleFactor.x;
 		size.y = 0f * TaskManagerScript.uiScaleFactor.y;
 		size.width = Screen.width;
 		size.height = paperBackground.GetTotalHeight();
@@ -1304,7 +1304,7 @@ public class GUIFriendsListScript : MonoBehaviour
 		size.height = 164f * TaskManagerScript.uiScaleFactor.y;
 		gameCenterFriendsButton = new UIButtonObject(size, size, 0, string.Empty, TextStyle.DROP_SHADOW, gameCenterFriendsTexture, buttonSpeed, 0f, new Vector2(1f, 1f));
 		friendsListScreenCollection.AddItem(gameCenterFriendsButton);
-		size.x = (float)(160 + taskMgrScript.GetUIPlatformOffsetX()) * TaskManagerScript.uiScaleFactor.x;
+		size.x = (160 + taskMgrScript.GetUIPlatformOffsetX()) * TaskManagerScript.uiScaleFactor.x;
 		size.y = 4f * TaskManagerScript.uiScaleFactor.y;
 		size.width = (float)taskMgrScript.headerSticker.width * TaskManagerScript.uiScaleFactor.x;
 		size.height = (float)taskMgrScript.headerSticker.height * TaskManagerScript.uiScaleFactor.y;
@@ -1361,7 +1361,7 @@ public class GUIFriendsListScript : MonoBehaviour
 		buttonRemovePlayer = null;
 		buttonPlay = null;
 		i = 0;
-		while (i < 3)
+		while (i < pPages.Length)
 		{
 			pPages[i].friendNames = null;
 			pPages[i].friendInfo = null;

@@ -98,33 +98,33 @@ public class OSDArcade : MonoBehaviour
 		coins[4] = new TCoin();
 	}
 
-	public virtual   void CoinsBegin(int val, Vector3 pos){
+	public virtual   void CoinsBegin(int count, Vector3 pos){
 		int 	i = 0;
-		float 	vp = 0;
+		float 	launchSpeed = 0;
 		float 	trig;
-		float 	time;
+		float 	invFlightTime;
 		
 		coinsStartPos = pos;
-		coinsCount = val;
-		vp = 30;
-		trig = vp * vp;
+		coinsCount = count;
+		launchSpeed = 30;
+		trig = launchSpeed * launchSpeed;
 	
 		// Time for a coin launched at 30 upward to fall from its start height to y = 64, from the
 		// root of v^2 + 2g*dy plus v, over g. Example: start y 464 gives sqrt(900 + 2*700*400) +
-		// 30 = about 779, /700 = about 1.11 s, so time is about 0.9 as a reciprocal.
+		// 30 = about 779, /700 = about 1.11 s, so invFlightTime is about 0.9 as a reciprocal.
 		trig += 2 * coinGravity * (coinsStartPos.y - 64);
-		trig = Mathf.Sqrt(trig) + vp;
+		trig = Mathf.Sqrt(trig) + launchSpeed;
 		trig = trig/coinGravity;
-		// time holds the reciprocal of the flight time, so multiplying a horizontal distance by it
-		// gives the speed that lands the coin near x = 64.
-		time = 1/trig;
+		// invFlightTime holds the reciprocal of the flight time, so multiplying a horizontal distance
+		// by it gives the speed that lands the coin near x = 64.
+		invFlightTime = 1/trig;
 	
-		// Stays false when val is 0, so Update never calls CoinsUpdate for an empty burst.
+		// Stays false when count is 0, so Update never calls CoinsUpdate for an empty burst.
 		coinsActive = false;
 	
-		// val must not exceed 5; coins has exactly five slots and a larger value indexes past the
+		// count must not exceed 5; coins has exactly five slots and a larger value indexes past the
 		// end.
-		for(i=0;i<val;i++)
+		for(i=0;i<count;i++)
 		{
 			coins[i].used = true;
 			coins[i].pos = coinsStartPos;
@@ -132,15 +132,15 @@ public class OSDArcade : MonoBehaviour
 			coins[i].frame = UnityEngine.Random.Range(0f, 8f);
 			// Each later coin aims 10 units further left and its scale drops by 0.1, so the coins
 			// spread out instead of landing on one spot.
-			coins[i].vel.x = (64 - (coinsStartPos.x + fScreenXPosShiftFactor) - (i * 10)) * time;
+			coins[i].vel.x = (64 - (coinsStartPos.x + fScreenXPosShiftFactor) - (i * 10)) * invFlightTime;
 			// Upward speed grows by 60 per coin, so the coins leave in a fan of heights.
 			coins[i].vel.y = i * 60 + 30;
-			time -= .1f;
+			invFlightTime -= .1f;
 			coinsActive = true;
 		}
 		// Unused slots are flipped once here so they draw as nothing; QuadFlipX toggles, so a slot
 		// must not be flipped twice while hidden.
-		for(;i<5;i++)
+		for(;i<coins.Length;i++)
 		{
 			OSDMeshUtils.SetQuadPosSize(meshCoins,i,coins[i].pos,new Vector3(32,32,0));
 			OSDMeshUtils.QuadFlipX(meshCoins,i);
@@ -176,7 +176,7 @@ public class OSDArcade : MonoBehaviour
 				{
 					OSDMeshUtils.QuadFlipX(meshCoins,i);
 					coins[i].used = false;
-					AudioManager.Play(AudioTag.SOUNDFX, 13, 1.0f, 1.0f, false);
+					AudioManager.Play(AudioTag.SOUNDFX, (int)SoundEffectsIDs.EARNED_COINS, 1.0f, 1.0f, false);
 					// The shown value only climbs toward the earned total, one per landed coin,
 					// and never past it.
 					if(coinsValue < arcadeScript.GetPlayerCoinsEarned())
@@ -212,7 +212,7 @@ public class OSDArcade : MonoBehaviour
 		// The message component is added to the OSD camera object, not to this one; TurnOff
 		// destroys it explicitly.
 		arcadeOSDText = (OSDArcadeText)GameObject.Find("OSDCamera").AddComponent(typeof(OSDArcadeText));
-		for (int i=0; i<7; i++){
+		for (int i=0; i<eleStatus.Length; i++){
 			eleStatus[i] = true;
 		}
 		
@@ -239,7 +239,7 @@ public class OSDArcade : MonoBehaviour
 		comboSequenceCountOSDText = OSDMeshUtils.CreateText("ComboSequencePoints",OSDLayer);
 		
 
-		OSDCam = (UnityEngine.Camera) GameObject.Find("OSDCamera").GetComponent(typeof(Camera));
+		OSDCam = (Camera) GameObject.Find("OSDCamera").GetComponent(typeof(Camera));
 		OSDEle = (OSDElements) GameObject.Find("OSDCamera").GetComponent(typeof(OSDElements));
 		
 		if(taskMgrScript.UIScreenSize == ScreenSize.GAME_SCREEN_IPAD)
@@ -300,7 +300,7 @@ public class OSDArcade : MonoBehaviour
 		//	score
 		scoreOSDText.go.transform.position = OSDMeshUtils.FontCoord(new Vector3(27/OSDMeshUtils.orthoScale,414 + 40,4));
 		//	time		
-		timeOSDText.go.transform.position = OSDMeshUtils.FontCoord(new Vector3(((!isMacScreenSize)?(220 + fScreenXPosShiftFactor):(320 - ((Vector2)OSDElements.ODSEle_GetSize(EHE.eClockClassic)).x/OSDMeshUtils.orthoScale)),406 + 40,4));
+		timeOSDText.go.transform.position = OSDMeshUtils.FontCoord(new Vector3(((!isMacScreenSize)?(220 + fScreenXPosShiftFactor):(320 - OSDElements.ODSEle_GetSize(EHE.eClockClassic).x/OSDMeshUtils.orthoScale)),406 + 40,4));
 		comboSequenceCountOSDText.go.transform.position = OSDMeshUtils.FontCoord(new Vector3(85/OSDMeshUtils.orthoScale,440,4));
 		
 		//	coins
@@ -338,7 +338,7 @@ public class OSDArcade : MonoBehaviour
 		
 		// Coin text starts empty although coinsValue is loaded; it gets filled once SetCoins or a
 		// landed coin writes it.
-		coinsOSDText.guiText.text = (string)"";		
+		coinsOSDText.guiText.text = "";		
 	}
 
 	public virtual   void OSDReset(){
@@ -503,20 +503,20 @@ public class OSDArcade : MonoBehaviour
 		if(displayComboPointOSD)
 		{
 			pointsOSDPosition = arcadeScript.GetOSDPositonForPoints();
-			int val = 0;
+			int xOffset = 0;
 			// With the layer bonus also shown, the combo popup moves 40 left of the points
 			// position to keep the two apart.
 			if(displayLayerCompletePointOSD)
-				val = -40;
-			comboPointOSDText.go.transform.position = OSDMeshUtils.FontCoord(new Vector3(pointsOSDPosition.x + val,pointsOSDPosition.y,3));
+				xOffset = -40;
+			comboPointOSDText.go.transform.position = OSDMeshUtils.FontCoord(new Vector3(pointsOSDPosition.x + xOffset,pointsOSDPosition.y,3));
 		}
 		
-		Vector3 v;
-		v = (Vector3)inpMgr.InpMgr_GetTouchPos(0);
+		Vector3 touchPos;
+		touchPos = inpMgr.InpMgr_GetTouchPos(0);
 		
 		// Touch position is scaled into OSD coordinates before hit-testing against quads.
-		v.x = v.x * TaskManagerScript.resolutionScale.x;
-		v.y = v.y * TaskManagerScript.resolutionScale.y;
+		touchPos.x = touchPos.x * TaskManagerScript.resolutionScale.x;
+		touchPos.y = touchPos.y * TaskManagerScript.resolutionScale.y;
 
 		// Back or menu key pauses, under the same guard as the clock button.
 		if( Input.GetKeyUp( KeyCode.Escape ) || Input.GetKeyUp( KeyCode.Menu ))
@@ -525,10 +525,10 @@ public class OSDArcade : MonoBehaviour
 				gameFlow.StartPause();
 		}
 		else if(inpMgr.InpMgr_GetTouchPressed(0))
-			iTouchEle = OSDMeshUtils.PointInQuad(mesh,v);
+			iTouchEle = OSDMeshUtils.PointInQuad(mesh,touchPos);
 		else if(inpMgr.InpMgr_GetTouchReleased(0))
 		{
-			iReleasedEle = OSDMeshUtils.PointInQuad(mesh,v);
+			iReleasedEle = OSDMeshUtils.PointInQuad(mesh,touchPos);
 			// An action fires only if press and release hit the same element, so sliding off a
 			// button cancels it.
 			if(iTouchEle == iReleasedEle)
@@ -554,15 +554,15 @@ public class OSDArcade : MonoBehaviour
 		// point each frame; after that ApplyGyro's right-aligned rect stays.
 		if(eleStatus[2] && !ProfileManager.GetGyroCameraUsed() )
 		{
-			Vector3 v2 = (Vector3)OSDElements.ODSEle_GetSize(EHE.eGyroOff);
-			OSDMeshUtils.SetQuadPosSize(mesh,2,new Vector3(315 + fScreenXPosShiftFactor,45,5) - (v2/2),v2);
+			Vector3 gyroSize = (Vector3)OSDElements.ODSEle_GetSize(EHE.eGyroOff);
+			OSDMeshUtils.SetQuadPosSize(mesh,2,new Vector3(315 + fScreenXPosShiftFactor,45,5) - (gyroSize/2),gyroSize);
 			OSDMeshUtils.SubmitMesh(mesh);
 		}
 		
 		if(coinsActive) CoinsUpdate();
 		
 		arcadeOSDText.OSD_MessageProcess();
-		OSDEle.OSD_CautionUpdate(v);
+		OSDEle.OSD_CautionUpdate(touchPos);
 	}
 	
 	public virtual   void HideElement( int ele){
