@@ -16,20 +16,13 @@ public class OSDTutorial : MonoBehaviour
 	public MasterCamera camMaster;
 
 	public virtual void  Awake (){
-		var _taskMgrScript = GameObject.Find("ApplicationController");
-		taskMgrScript = (TaskManagerScript)_taskMgrScript.GetComponent(typeof(TaskManagerScript));
-		var _gameFlow = GameObject.Find("GameControlObj");
-		gameFlow = (GameFlow)_gameFlow.GetComponent(typeof(GameFlow));
-		var _inpMgr = GameObject.Find("GameControlObj");
-		inpMgr = (InputMgr)_inpMgr.GetComponent(typeof(InputMgr));
-		var _gameTimer = GameObject.Find("GameControlObj");
-		gameTimer = (GameTimer)_gameTimer.GetComponent(typeof(GameTimer));
-		var _towerSetUpScript = GameObject.Find("GameControlObj");
-		towerSetUpScript = (TowerSetUp)_towerSetUpScript.GetComponent(typeof(TowerSetUp));
-		var _camMaster = Camera.main;
-		camMaster = (MasterCamera)_camMaster.GetComponent(typeof(MasterCamera));
-		var _OSDEle = GameObject.Find("OSDCamera");
-		OSDEle = (OSDElements)_OSDEle.GetComponent(typeof(OSDElements));
+		taskMgrScript = (TaskManagerScript)GameObject.Find("ApplicationController").GetComponent(typeof(TaskManagerScript));
+		gameFlow = (GameFlow)GameObject.Find("GameControlObj").GetComponent(typeof(GameFlow));
+		inpMgr = (InputMgr)GameObject.Find("GameControlObj").GetComponent(typeof(InputMgr));
+		gameTimer = (GameTimer)GameObject.Find("GameControlObj").GetComponent(typeof(GameTimer));
+		towerSetUpScript = (TowerSetUp)GameObject.Find("GameControlObj").GetComponent(typeof(TowerSetUp));
+		camMaster = (MasterCamera)Camera.main.GetComponent(typeof(MasterCamera));
+		OSDEle = (OSDElements)GameObject.Find("OSDCamera").GetComponent(typeof(OSDElements));
 
 		// The iPad layout shifts by 32 units; Mac and every other screen size use no shift.
 		if(taskMgrScript.UIScreenSize == ScreenSize.GAME_SCREEN_IPAD)
