@@ -171,7 +171,7 @@ public class OSDCamera : MonoBehaviour
 		pCameraTextStyle = new GUIStyle();
 		pCameraTextStyle.normal.background = null;
 		pCameraTextStyle.normal.textColor=Color.black;
-		pCameraTextStyle.font = (Font)taskMgrScript.UIFont;
+		pCameraTextStyle.font = taskMgrScript.UIFont;
 		pCameraTextStyle.alignment = TextAnchor.MiddleCenter;
 		pCameraTextStyle.wordWrap = true;
 		

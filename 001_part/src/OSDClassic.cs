@@ -1240,11 +1240,11 @@ public class OSDClassic : MonoBehaviour
                 StatLog.LogStat(EStatItem.SEND_SMILEY, 0);
                 EndMessenger();
             }
-            else if ((this.pMessengerChatElement.guiTexture as GUITexture).HitTest(vTouchPos, OSDCam))
+            else if (this.pMessengerChatElement.guiTexture.HitTest(vTouchPos, OSDCam))
             {
                 SysInfoLibPlugin.SI_TriggerOnScreenKeyboard(this.pMessengerText, ESIOSKeyboardType.ANY, this.pMessengerPlaceHolderText, true, false, false, false);
             }
-            else if ((this.pMessengerSkipElement.guiTexture as GUITexture).HitTest(vTouchPos, OSDCam))
+            else if (this.pMessengerSkipElement.guiTexture.HitTest(vTouchPos, OSDCam))
             {
                 // An empty message from Skip closes the messenger without sending anything for the
                 // receiver to show.
@@ -1270,7 +1270,7 @@ public class OSDClassic : MonoBehaviour
         int pressed = -1;
         for (int tmp = 0; tmp < 2; tmp++)
             if (this.OnlineOSDButtons[tmp] != null)
-                if ((this.OnlineOSDButtons[tmp].guiTexture as GUITexture).HitTest(pos, OSDCam))
+                if (this.OnlineOSDButtons[tmp].guiTexture.HitTest(pos, OSDCam))
                     pressed = tmp;
         return pressed;
     }

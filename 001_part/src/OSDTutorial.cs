@@ -3,7 +3,7 @@ using UnityEngine;
 [System.Serializable]
 public class OSDTutorial : MonoBehaviour
 {
-	public static UnityEngine.Camera OSDCam;
+	public static Camera OSDCam;
 	public static OSDElements OSDEle;
 	public OSD_Mesh mesh;
 
@@ -47,20 +47,20 @@ public class OSDTutorial : MonoBehaviour
 		pTutorialMotions[6] = null;
 		// Each stage's motion has four segments with from and to points and a duration in seconds.
 		// Stage 3 takes 0.6 + 0.4 + 0.25 + 1 = 2.25 s per loop before restarting.
-		pTutorialMotions[3].SetMotion(0, new Vector2((float)220, (float)110), new Vector2((float)220, (float)110), 0.6f, false, false);
-		pTutorialMotions[3].SetMotion(1, new Vector2((float)220, (float)110), new Vector2((float)170, (float)160), 0.4f, false, true);
-		pTutorialMotions[3].SetMotion(2, new Vector2((float)170, (float)160), new Vector2((float)170, (float)160), 0.25f, true, false);
-		pTutorialMotions[3].SetMotion(3, new Vector2((float)170, (float)160), new Vector2((float)170, (float)160), 1f, false, false);
-		pTutorialMotions[4].SetMotion(0, new Vector2((float)170, (float)160), new Vector2((float)170, (float)160), 0.5f, false, true);
-		pTutorialMotions[4].SetMotion(1, new Vector2((float)170, (float)160), new Vector2((float)170, (float)160), 0.2f, true, false);
-		pTutorialMotions[4].SetMotion(2, new Vector2((float)170, (float)160), new Vector2((float)170, (float)117), 0.6f, true, true);
-		pTutorialMotions[4].SetMotion(3, new Vector2((float)170, (float)117), new Vector2((float)170, (float)117), 1f, false, false);
+		pTutorialMotions[3].SetMotion(0, new Vector2(220, 110), new Vector2(220, 110), 0.6f, false, false);
+		pTutorialMotions[3].SetMotion(1, new Vector2(220, 110), new Vector2(170, 160), 0.4f, false, true);
+		pTutorialMotions[3].SetMotion(2, new Vector2(170, 160), new Vector2(170, 160), 0.25f, true, false);
+		pTutorialMotions[3].SetMotion(3, new Vector2(170, 160), new Vector2(170, 160), 1f, false, false);
+		pTutorialMotions[4].SetMotion(0, new Vector2(170, 160), new Vector2(170, 160), 0.5f, false, true);
+		pTutorialMotions[4].SetMotion(1, new Vector2(170, 160), new Vector2(170, 160), 0.2f, true, false);
+		pTutorialMotions[4].SetMotion(2, new Vector2(170, 160), new Vector2(170, 117), 0.6f, true, true);
+		pTutorialMotions[4].SetMotion(3, new Vector2(170, 117), new Vector2(170, 117), 1f, false, false);
 		// Same timing as stage 3, shifted down by 177 units, so the pointer points lower on screen
 		// for placing.
-		pTutorialMotions[5].SetMotion(0, new Vector2((float)220, (float)287), new Vector2((float)220, (float)287), 0.6f, false, false);
-		pTutorialMotions[5].SetMotion(1, new Vector2((float)220, (float)287), new Vector2((float)170, (float)337), 0.4f, false, true);
-		pTutorialMotions[5].SetMotion(2, new Vector2((float)170, (float)337), new Vector2((float)170, (float)337), 0.25f, true, false);
-		pTutorialMotions[5].SetMotion(3, new Vector2((float)170, (float)337), new Vector2((float)170, (float)337), 1f, false, false);
+		pTutorialMotions[5].SetMotion(0, new Vector2(220, 287), new Vector2(220, 287), 0.6f, false, false);
+		pTutorialMotions[5].SetMotion(1, new Vector2(220, 287), new Vector2(170, 337), 0.4f, false, true);
+		pTutorialMotions[5].SetMotion(2, new Vector2(170, 337), new Vector2(170, 337), 0.25f, true, false);
+		pTutorialMotions[5].SetMotion(3, new Vector2(170, 337), new Vector2(170, 337), 1f, false, false);
 	}
 
 	public virtual void  Update (){
