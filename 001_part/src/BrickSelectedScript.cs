@@ -69,7 +69,7 @@ public class BrickSelectedScript : MonoBehaviour
         // Running average weighting the old value 7 to 1 against the new count.
         contactVolumeScale = (contactVolumeScale * 7f + collisionCount2) * 0.125f;
         float num = 0;
-        num = ((Component)this).rigidbody.velocity.magnitude * 0.015f;
+        num = rigidbody.velocity.magnitude * 0.015f;
         // Speed times 0.015 times contacts over 6, capped at 1 then scaled to 0.8. At speed 10
         // with 6 contacts: 0.15 * 0.8 = 0.12.
         num *= contactVolumeScale * 0.16666667f;

@@ -134,8 +134,8 @@ public class OSDGameOver : MonoBehaviour {
 			GameOverOSDText[2] =  OSDMeshUtils.CreateText(taskMgrScript.GetPlayerDisplayName(
 				pnpScript.PNP_GetWinner()), OSDLayer);
 			OSDEle.OSD_TextApplyFont(GameOverOSDText[2]);
-			int x = (int)((isMacBuild)? 160 : 123);
-			int y = (int)((isMacBuild)? 207 : 210);
+			int x = (isMacBuild)? 160 : 123;
+			int y = (isMacBuild)? 207 : 210;
 			GameOverOSDText[2].guiText.anchor = ( isMacBuild )?
 				TextAnchor.LowerCenter : GameOverOSDText[2].guiText.anchor;
 			GameOverOSDText[2].go.transform.position = OSDMeshUtils.FontCoord(
@@ -371,7 +371,7 @@ public class OSDGameOver : MonoBehaviour {
 			quitEleLeftPos = (int)((isMacBuild)? (160 - quitImage.width *
 				TaskManagerScript.uiScaleFactor.x *
 				TaskManagerScript.resolutionScale.x * 2): 60);
-			restartEleLeftPos = (int)((isMacBuild)? 160 : 150);
+			restartEleLeftPos = (isMacBuild)? 160 : 150;
 
 			if(bGoodScore == true)
 			{
