@@ -355,8 +355,8 @@ public class OSDGameOver : MonoBehaviour {
 		// checks separately.
 		if( !taskMgrScript.GetGameModeOnlineMultiplayer() ){
 			// Play
-			int restartEleActualWidth;
-			int restartEleActualHeight;
+			int quitElePosY;
+			int restartElePosY;
 			int quitEleLeftPos;
 			int restartEleLeftPos;
 			restartImage = (Texture2D)Resources.Load("Textures/PlayAgain", typeof(Texture2D));
@@ -375,24 +375,23 @@ public class OSDGameOver : MonoBehaviour {
 
 			if(bGoodScore == true)
 			{
-				// These values are used as the y positions of quit and restart, despite the names.
 				// Good-score layouts put the buttons lower (y 140/138) to leave room for the
 				// sticker; otherwise y is 220/218.
-				restartEleActualWidth = 140;
-				restartEleActualHeight = 138;
+				quitElePosY = 140;
+				restartElePosY = 138;
 				quitEle.go.transform.position = OSDMeshUtils.FontCoord(
-					new Vector3(quitEleLeftPos,restartEleActualWidth,5));
+					new Vector3(quitEleLeftPos,quitElePosY,5));
 				restartEle.go.transform.position = OSDMeshUtils.FontCoord(
-					new Vector3(restartEleLeftPos,restartEleActualHeight,5));
+					new Vector3(restartEleLeftPos,restartElePosY,5));
 			}
 			else
 			{
-				restartEleActualWidth = 220;
-				restartEleActualHeight = 218;
+				quitElePosY = 220;
+				restartElePosY = 218;
 				quitEle.go.transform.position = OSDMeshUtils.FontCoord(
-					new Vector3(quitEleLeftPos,restartEleActualWidth,5));
+					new Vector3(quitEleLeftPos,quitElePosY,5));
 				restartEle.go.transform.position = OSDMeshUtils.FontCoord(
-					new Vector3(restartEleLeftPos,restartEleActualHeight,5));
+					new Vector3(restartEleLeftPos,restartElePosY,5));
 			}
 		}
 
@@ -404,11 +403,11 @@ public class OSDGameOver : MonoBehaviour {
 	/// </summary>
 	public int CheckTouchText( Vector3 pos )
 	{
-		int rvalue = -1;
+		int touchedIndex = -1;
 		for( int i = 0; i < 3; i++ )
 			if( GameOverOSDText[i].guiText.HitTest(pos, OSDCam) == true )
-				rvalue = i;
-		return rvalue;
+				touchedIndex = i;
+		return touchedIndex;
 	}
 
 	public void Update()
@@ -537,18 +536,18 @@ public class OSDGameOver : MonoBehaviour {
 
 	public void Show()
 	{
-		float banner_pos_x;
+		float paperPosX;
 		// Paper x position: 34 on iPad, centred on Mac, and 10 on other screens.
 		if( taskMgrScript.UIScreenSize == ScreenSize.GAME_SCREEN_IPAD )
-			banner_pos_x = 34;
+			paperPosX = 34;
 		else if( taskMgrScript.UIScreenSize == ScreenSize.GAME_SCREEN_MAC )
-			banner_pos_x = OSDEle.OSD_GetMacCenteredPosX(taskMgrScript.paperTop.width);
+			paperPosX = OSDEle.OSD_GetMacCenteredPosX(taskMgrScript.paperTop.width);
 		else
-			banner_pos_x = 10;
+			paperPosX = 10;
 
 		if( taskMgrScript.GetGameModeOnlineMultiplayer() == true )
 		{
-			OSDEle.OSDPaper_Set(new Vector3(banner_pos_x,300,3),EPAPERLENGTH.eONE,false);
+			OSDEle.OSDPaper_Set(new Vector3(paperPosX,300,3),EPAPERLENGTH.eONE,false);
 			if( onlineMgrScript.onlineCurrentState == OnlineMgrState.ResumeWatchGameOver )
 				AudioManager.Play(AudioTag.SOUNDFX, 7, 1.0f, 1.0f, false); // result
 		}
@@ -560,11 +559,11 @@ public class OSDGameOver : MonoBehaviour {
 			{
 				// The taller paper holds the sticker and score that appear in the good-score
 				// layout.
-				OSDEle.OSDPaper_Set(new Vector3(banner_pos_x,300,3),EPAPERLENGTH.eTWO,false);
+				OSDEle.OSDPaper_Set(new Vector3(paperPosX,300,3),EPAPERLENGTH.eTWO,false);
 				AudioManager.Play(AudioTag.SOUNDFX, 7, 1.0f, 1.0f, false); // result
 			}
 			else
-				OSDEle.OSDPaper_Set(new Vector3(banner_pos_x,300,3),EPAPERLENGTH.eONE,false);
+				OSDEle.OSDPaper_Set(new Vector3(paperPosX,300,3),EPAPERLENGTH.eONE,false);
 		}
 
 		this.enabled = true;
