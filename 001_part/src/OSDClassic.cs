@@ -190,52 +190,52 @@ public class OSDClassic : MonoBehaviour
             OSDMeshUtils.SetQuad(mesh, 13, OSDElements.eles[9]); // take pic button
         OSDMeshUtils.SetQuad(mesh, 12, OSDElements.eles[37]); // hint, and replay hint
         //
-        Vector3 PositionVariable_Tmp;
-        PositionVariable_Tmp = OSDElements.ODSEle_GetSize(EHE.eHeight);
-        OSDMeshUtils.SetQuadRectLeft(mesh, 0, new Vector3(PositionVariable_Tmp.x-(fScreenXPosShiftFactor), 480, 5) - PositionVariable_Tmp, PositionVariable_Tmp);
-        PositionVariable_Tmp = OSDElements.ODSEle_GetSize(EHE.eClockClassic);
-        OSDMeshUtils.SetQuadRectRight(mesh, 1, new Vector3(320 + fScreenXPosShiftFactor, 480, 5) - PositionVariable_Tmp, PositionVariable_Tmp);
-        PositionVariable_Tmp = OSDElements.ODSEle_GetSize(EHE.eGyroOff);
-        OSDMeshUtils.SetQuadRectRight(mesh, 2, new Vector3(315 + fScreenXPosShiftFactor, 45, 5) - PositionVariable_Tmp, PositionVariable_Tmp);
-        PositionVariable_Tmp = OSDElements.ODSEle_GetSize(EHE.eBrickBottom);
-        OSDMeshUtils.SetQuadRectLeft(mesh, 3, new Vector3(76- (fScreenXPosShiftFactor), 464, 5) - PositionVariable_Tmp, PositionVariable_Tmp);
-        PositionVariable_Tmp = OSDElements.ODSEle_GetSize(EHE.eBrickMid);
-        OSDMeshUtils.SetQuadRectLeft(mesh, 4, new Vector3(74-fScreenXPosShiftFactor, 472, 5) - PositionVariable_Tmp, PositionVariable_Tmp);
-        PositionVariable_Tmp = OSDElements.ODSEle_GetSize(EHE.eBrickTop);
-        OSDMeshUtils.SetQuadRectLeft(mesh, 5, new Vector3(72- (fScreenXPosShiftFactor), 480, 5) - PositionVariable_Tmp, PositionVariable_Tmp);
-        PositionVariable_Tmp = OSDElements.ODSEle_GetSize(EHE.e3);
-        OSDMeshUtils.SetQuadPosSize(mesh, 6, new Vector3(72 / OSDMeshUtils.orthoScale, 460, 5), PositionVariable_Tmp);
-        PositionVariable_Tmp = OSDElements.ODSEle_GetSize(EHE.e8);
-        OSDMeshUtils.SetQuadPosSize(mesh, 7, new Vector3((92-fScreenXPosShiftFactor) / OSDMeshUtils.orthoScale, 460, 5), PositionVariable_Tmp);
+        Vector3 vEleSize;
+        vEleSize = OSDElements.ODSEle_GetSize(EHE.eHeight);
+        OSDMeshUtils.SetQuadRectLeft(mesh, 0, new Vector3(vEleSize.x-(fScreenXPosShiftFactor), 480, 5) - vEleSize, vEleSize);
+        vEleSize = OSDElements.ODSEle_GetSize(EHE.eClockClassic);
+        OSDMeshUtils.SetQuadRectRight(mesh, 1, new Vector3(320 + fScreenXPosShiftFactor, 480, 5) - vEleSize, vEleSize);
+        vEleSize = OSDElements.ODSEle_GetSize(EHE.eGyroOff);
+        OSDMeshUtils.SetQuadRectRight(mesh, 2, new Vector3(315 + fScreenXPosShiftFactor, 45, 5) - vEleSize, vEleSize);
+        vEleSize = OSDElements.ODSEle_GetSize(EHE.eBrickBottom);
+        OSDMeshUtils.SetQuadRectLeft(mesh, 3, new Vector3(76- (fScreenXPosShiftFactor), 464, 5) - vEleSize, vEleSize);
+        vEleSize = OSDElements.ODSEle_GetSize(EHE.eBrickMid);
+        OSDMeshUtils.SetQuadRectLeft(mesh, 4, new Vector3(74-fScreenXPosShiftFactor, 472, 5) - vEleSize, vEleSize);
+        vEleSize = OSDElements.ODSEle_GetSize(EHE.eBrickTop);
+        OSDMeshUtils.SetQuadRectLeft(mesh, 5, new Vector3(72- (fScreenXPosShiftFactor), 480, 5) - vEleSize, vEleSize);
+        vEleSize = OSDElements.ODSEle_GetSize(EHE.e3);
+        OSDMeshUtils.SetQuadPosSize(mesh, 6, new Vector3(72 / OSDMeshUtils.orthoScale, 460, 5), vEleSize);
+        vEleSize = OSDElements.ODSEle_GetSize(EHE.e8);
+        OSDMeshUtils.SetQuadPosSize(mesh, 7, new Vector3((92-fScreenXPosShiftFactor) / OSDMeshUtils.orthoScale, 460, 5), vEleSize);
         if (taskMgrScript.GetGameModeOnlineMultiplayer())
         {
-            PositionVariable_Tmp = OSDElements.ODSEle_GetSize(EHE.ePig);
-            OSDMeshUtils.SetQuadRectLeft(mesh, 14, new Vector3(0-fScreenXPosShiftFactor, 0, 5), PositionVariable_Tmp);
+            vEleSize = OSDElements.ODSEle_GetSize(EHE.ePig);
+            OSDMeshUtils.SetQuadRectLeft(mesh, 14, new Vector3(0-fScreenXPosShiftFactor, 0, 5), vEleSize);
             HideElement(13);
         }
         else
         {
-            PositionVariable_Tmp = OSDElements.ODSEle_GetSize(EHE.eTakePicture);
-            OSDMeshUtils.SetQuadRectLeft(mesh, 13, new Vector3(45 + fScreenXPosShiftFactor, 45, 5) - PositionVariable_Tmp, PositionVariable_Tmp);
+            vEleSize = OSDElements.ODSEle_GetSize(EHE.eTakePicture);
+            OSDMeshUtils.SetQuadRectLeft(mesh, 13, new Vector3(45 + fScreenXPosShiftFactor, 45, 5) - vEleSize, vEleSize);
             HideElement(14);
         }
 		if (taskMgrScript.GetGameModeOnlineMultiplayer() || taskMgrScript.GetGameModePassNPlay())
         {
-			float centeredPriceTagWidth = isMacOSX?(OSDMeshUtils.orthoWidth + OSDElements.ODSEle_GetSize(EHE.eSettlingText).x*1.5f*0.5f):246-fScreenXPosShiftFactor;
+			float settlingTextPosX = isMacOSX?(OSDMeshUtils.orthoWidth + OSDElements.ODSEle_GetSize(EHE.eSettlingText).x*1.5f*0.5f):246-fScreenXPosShiftFactor;
 		
             fSettlingIndicatorMoveValues = new float[3];
-			fSettlingIndicatorBaseXValue = isMacOSX?(centeredPriceTagWidth-126):120-fScreenXPosShiftFactor;
+			fSettlingIndicatorBaseXValue = isMacOSX?(settlingTextPosX-126):120-fScreenXPosShiftFactor;
             fSettlingIndicatorMoveValues[2] = Random.Range(0.0f, (Mathf.PI * 2.0f));
             fSettlingIndicatorMoveValues[1] = Random.Range(0.0f, (Mathf.PI * 2.0f));
             fSettlingIndicatorMoveValues[0] = Random.Range(0.0f, (Mathf.PI * 2.0f));
-            PositionVariable_Tmp = OSDElements.ODSEle_GetSize(EHE.eBrickBottom);
-            OSDMeshUtils.SetQuadRectLeft(mesh, 8, new Vector3(fSettlingIndicatorBaseXValue, 34, 5) - PositionVariable_Tmp, PositionVariable_Tmp);
-            PositionVariable_Tmp = OSDElements.ODSEle_GetSize(EHE.eBrickMid);
-            OSDMeshUtils.SetQuadRectLeft(mesh, 9, new Vector3(fSettlingIndicatorBaseXValue, 34 + 8, 5) - PositionVariable_Tmp, PositionVariable_Tmp);
-            PositionVariable_Tmp = OSDElements.ODSEle_GetSize(EHE.eBrickTop);
-            OSDMeshUtils.SetQuadRectLeft(mesh, 10, new Vector3(fSettlingIndicatorBaseXValue, 34 + 16, 5) - PositionVariable_Tmp, PositionVariable_Tmp);
-            PositionVariable_Tmp = OSDElements.ODSEle_GetSize(EHE.eSettlingText) * 1.5f;
-            OSDMeshUtils.SetQuadRectLeft(mesh, 11, new Vector3(centeredPriceTagWidth, 32, 5) - PositionVariable_Tmp, PositionVariable_Tmp);
+            vEleSize = OSDElements.ODSEle_GetSize(EHE.eBrickBottom);
+            OSDMeshUtils.SetQuadRectLeft(mesh, 8, new Vector3(fSettlingIndicatorBaseXValue, 34, 5) - vEleSize, vEleSize);
+            vEleSize = OSDElements.ODSEle_GetSize(EHE.eBrickMid);
+            OSDMeshUtils.SetQuadRectLeft(mesh, 9, new Vector3(fSettlingIndicatorBaseXValue, 34 + 8, 5) - vEleSize, vEleSize);
+            vEleSize = OSDElements.ODSEle_GetSize(EHE.eBrickTop);
+            OSDMeshUtils.SetQuadRectLeft(mesh, 10, new Vector3(fSettlingIndicatorBaseXValue, 34 + 16, 5) - vEleSize, vEleSize);
+            vEleSize = OSDElements.ODSEle_GetSize(EHE.eSettlingText) * 1.5f;
+            OSDMeshUtils.SetQuadRectLeft(mesh, 11, new Vector3(settlingTextPosX, 32, 5) - vEleSize, vEleSize);
             HideElement(8);
             HideElement(9);
             HideElement(10);
@@ -248,19 +248,19 @@ public class OSDClassic : MonoBehaviour
             vReplayTextPos.x = 215 - fScreenXPosShiftFactor;
             vReplayTextPos.y = 42;
             fReplayTextThrobFactor = 0;
-            PositionVariable_Tmp = OSDElements.ODSEle_GetSize(EHE.eReplayText);
-            OSDMeshUtils.SetQuadRectLeft(mesh, 12, new Vector3(vReplayTextPos.x, vReplayTextPos.y, 5) - PositionVariable_Tmp, PositionVariable_Tmp);
+            vEleSize = OSDElements.ODSEle_GetSize(EHE.eReplayText);
+            OSDMeshUtils.SetQuadRectLeft(mesh, 12, new Vector3(vReplayTextPos.x, vReplayTextPos.y, 5) - vEleSize, vEleSize);
             //
-            int centerVar;
-            centerVar = isMacOSX?160:120;
+            int textPosX;
+            textPosX = isMacOSX?160:120;
             sendingOSDText.guiText.anchor = isMacOSX?TextAnchor.LowerCenter:sendingOSDText.guiText.anchor;
-            sendingOSDText.guiText.transform.position = OSDMeshUtils.FontCoord(new Vector3(centerVar, 220, 4));
-            centerVar = isMacOSX?160:90;
+            sendingOSDText.guiText.transform.position = OSDMeshUtils.FontCoord(new Vector3(textPosX, 220, 4));
+            textPosX = isMacOSX?160:90;
             pMessengerSmileyTitleText.guiText.anchor = isMacOSX?TextAnchor.LowerCenter:pMessengerSmileyTitleText.guiText.anchor;
-            pMessengerSmileyTitleText.guiText.transform.position = OSDMeshUtils.FontCoord(new Vector3(centerVar, 370, 4));
-            centerVar = isMacOSX?160:70;
+            pMessengerSmileyTitleText.guiText.transform.position = OSDMeshUtils.FontCoord(new Vector3(textPosX, 370, 4));
+            textPosX = isMacOSX?160:70;
             pMessengerChatTitleText.guiText.anchor = isMacOSX?TextAnchor.LowerCenter:pMessengerChatTitleText.guiText.anchor;
-            pMessengerChatTitleText.guiText.transform.position = OSDMeshUtils.FontCoord(new Vector3(centerVar, 175, 4));
+            pMessengerChatTitleText.guiText.transform.position = OSDMeshUtils.FontCoord(new Vector3(textPosX, 175, 4));
             serverErrorMessage.guiText.transform.position = OSDMeshUtils.FontCoord(new Vector3(8-fScreenXPosShiftFactor, 412, 4));
             serverErrorMessage.go.active = false;
             OnlineOSDButtonsImage = new Texture2D[2];
@@ -348,8 +348,8 @@ public class OSDClassic : MonoBehaviour
         if (ProfileManager.GetUseGyroCamera() == true)
         {
             OSDMeshUtils.SetQuad(mesh, 2, OSDElements.eles[8]);
-            Vector3 iVariable_Tmp = OSDElements.ODSEle_GetSize(EHE.eGyroOff);
-            OSDMeshUtils.SetQuadRectRight(mesh, 2, new Vector3(315 + fScreenXPosShiftFactor, 45, 5) - iVariable_Tmp, iVariable_Tmp);
+            Vector3 vEleSize = OSDElements.ODSEle_GetSize(EHE.eGyroOff);
+            OSDMeshUtils.SetQuadRectRight(mesh, 2, new Vector3(315 + fScreenXPosShiftFactor, 45, 5) - vEleSize, vEleSize);
             ProfileManager.SetGyroCameraUsed(true);
             gameFlow.GyroStart();
         }
@@ -365,9 +365,9 @@ public class OSDClassic : MonoBehaviour
     {
         int iStatus;        // target display mode
         int iNameStatus;    // target display path name
-        int iRepStr;
+        int iSmileyIndex;
         const float fPI2 = Mathf.PI * 2.0f;
-        Vector3 iVariable_Tmp;
+        Vector3 vEleSize;
         bool bShouldBeInExtractMode;
         int iSeconds;
 		
@@ -441,9 +441,9 @@ public class OSDClassic : MonoBehaviour
                     }
                     else
                     {
-                        FriendTower iTower;
+                        FriendTower friendTower;
 
-                        iTower = null;
+                        friendTower = null;
 
                         // This true branch covers quad 0 (height) and quads 3-7 (brick icons and
                         // score digits). It toggles the friend-comparison ghost tower.
@@ -452,16 +452,16 @@ public class OSDClassic : MonoBehaviour
                             if (this.gameFlow.GetGamePhase() == GamePhases.iEXTRACT &&
                                 !this.gameFlow.IsPaused() && !this.gameFlow.IsInTutorial() && !this.gameFlow.IsInCameraMode() && ProfileManager.HaveFriendTargetScores(EProfileLeaderboard.EPROFILE_LEADERBOARD_CLASSIC) == true)
                             {
-                                iTower = (FriendTower)GameObject.Find("GameControlObj").
+                                friendTower = (FriendTower)GameObject.Find("GameControlObj").
                                                      GetComponent(typeof(FriendTower));
 
                                 // The check on timeScale avoids showing the ghost while time is
                                 // effectively stopped.
-                                if (iTower != null && Time.timeScale > 0.1f)
+                                if (friendTower != null && Time.timeScale > 0.1f)
                                 {
-                                    if (iTower.enabled == false)
+                                    if (friendTower.enabled == false)
                                     {
-                                        iTower.Show(ProfileManager.GetFriendTargetScore(EProfileLeaderboard.EPROFILE_LEADERBOARD_CLASSIC,
+                                        friendTower.Show(ProfileManager.GetFriendTargetScore(EProfileLeaderboard.EPROFILE_LEADERBOARD_CLASSIC,
                                             this.towerSetUpScript.height),
                                             ProfileManager.GetFriendTargetName(EProfileLeaderboard.EPROFILE_LEADERBOARD_CLASSIC,
                                             this.towerSetUpScript.height));
@@ -469,7 +469,7 @@ public class OSDClassic : MonoBehaviour
                                     }
                                     else
                                     {
-                                        iTower.Hide();
+                                        friendTower.Hide();
                                     }
                                 }
                             }
@@ -481,8 +481,8 @@ public class OSDClassic : MonoBehaviour
         // update the gyro info correctness
         if (this.eleStatus[2] == true && ProfileManager.GetGyroCameraUsed() == false)
         {   // if gyrocamera is not used, red out gyro!
-            iVariable_Tmp = OSDElements.ODSEle_GetSize(EHE.eGyroOff);
-            OSDMeshUtils.SetQuadPosSize(this.mesh, 2, new Vector3(315 + fScreenXPosShiftFactor, 45, 5) - iVariable_Tmp / 2, iVariable_Tmp);
+            vEleSize = OSDElements.ODSEle_GetSize(EHE.eGyroOff);
+            OSDMeshUtils.SetQuadPosSize(this.mesh, 2, new Vector3(315 + fScreenXPosShiftFactor, 45, 5) - vEleSize / 2, vEleSize);
             OSDMeshUtils.SubmitMesh(this.mesh);
         }            
         if (taskMgrScript.GetGameModePassNPlay())
@@ -634,9 +634,9 @@ public class OSDClassic : MonoBehaviour
             // draw replay hint
             if (this.eleStatus[12] == true)
             {
-                iVariable_Tmp = OSDElements.ODSEle_GetSize(EHE.eReplayText);
-                iVariable_Tmp *= 1.75f;
-                OSDMeshUtils.SetQuadPosSize(this.mesh, 12, new Vector3(this.vReplayTextPos.x, this.vReplayTextPos.y, 5) - iVariable_Tmp / 2, iVariable_Tmp * (Mathf.Sin(Time.time * 5) * 0.1f + 1));
+                vEleSize = OSDElements.ODSEle_GetSize(EHE.eReplayText);
+                vEleSize *= 1.75f;
+                OSDMeshUtils.SetQuadPosSize(this.mesh, 12, new Vector3(this.vReplayTextPos.x, this.vReplayTextPos.y, 5) - vEleSize / 2, vEleSize * (Mathf.Sin(Time.time * 5) * 0.1f + 1));
                 OSDMeshUtils.SubmitMesh(this.mesh);
                 // check online gameMessage for iMessengerSmileyReceivedElement
                 if (onlineMgrScript.userOnlineGames.m_currentGameMessage != null)
@@ -647,17 +647,17 @@ public class OSDClassic : MonoBehaviour
                         // The text after "ICON:" is parsed as an index. The range check ensures
                         // the texture path Mess_Smiley<n> exists among the iMessengerSmileyCount
                         // smiley textures.
-                        iRepStr = UnityBuiltins.parseInt(onlineMgrScript.userOnlineGames.m_currentGameMessage.Substring(5));
-                        if (iRepStr != -1 && iRepStr >= 0 && iRepStr < this.iMessengerSmileyCount)
+                        iSmileyIndex = UnityBuiltins.parseInt(onlineMgrScript.userOnlineGames.m_currentGameMessage.Substring(5));
+                        if (iSmileyIndex != -1 && iSmileyIndex >= 0 && iSmileyIndex < this.iMessengerSmileyCount)
                         {
-                            float fRepStr;
+                            float fSmileyPosX;
                             // get textures
-                            pMessengerSmileyReceivedImage = (Texture2D)Resources.Load("Textures/Mess_Smiley" + iRepStr);
+                            pMessengerSmileyReceivedImage = (Texture2D)Resources.Load("Textures/Mess_Smiley" + iSmileyIndex);
                             // create element
                             pMessengerSmileyReceivedElement = OSDMeshUtils.CreateImage(pMessengerSmileyReceivedImage, OSDLayer, TaskManagerScript.uiScaleFactor);
-                            fRepStr = (taskMgrScript.UIScreenSize == ScreenSize.GAME_SCREEN_MAC)?OSDEle.OSD_GetMacCenteredPosX(pMessengerSmileyReceivedImage.width):130;
+                            fSmileyPosX = (taskMgrScript.UIScreenSize == ScreenSize.GAME_SCREEN_MAC)?OSDEle.OSD_GetMacCenteredPosX(pMessengerSmileyReceivedImage.width):130;
                             // position
-                            pMessengerSmileyReceivedElement.go.transform.position = OSDMeshUtils.FontCoord(new Vector3(fRepStr, 45, 5));
+                            pMessengerSmileyReceivedElement.go.transform.position = OSDMeshUtils.FontCoord(new Vector3(fSmileyPosX, 45, 5));
                             pMessengerSmileyReceivedElement.go.active = true;
                         }
                     }
@@ -665,12 +665,12 @@ public class OSDClassic : MonoBehaviour
                     {   // check for text message
                         if (onlineMgrScript.userOnlineGames.m_currentGameMessage.IndexOf("TEXT:") == 0)
                         {
-                            string sRepStr;
-                            sRepStr = onlineMgrScript.userOnlineGames.m_currentGameMessage.Substring(5);
-                            if (sRepStr != string.Empty)
+                            string sChatText;
+                            sChatText = onlineMgrScript.userOnlineGames.m_currentGameMessage.Substring(5);
+                            if (sChatText != string.Empty)
                             {
 								// wrap text and unescape it
-								pMessengerChatReceivedElement.guiText.text = CommonUtils.WrapTextAtCharCount(WWW.UnEscapeURL(sRepStr),30);
+								pMessengerChatReceivedElement.guiText.text = CommonUtils.WrapTextAtCharCount(WWW.UnEscapeURL(sChatText),30);
 								// get new bounding box
 								Rect screenRect = pMessengerChatReceivedElement.guiText.GetScreenRect();
 								// reposition
@@ -852,18 +852,18 @@ public class OSDClassic : MonoBehaviour
                 // bricks near the base X, and any instability above 3 looks the same.
                 fVal = this.fSettlingIndicatorBaseXValue + Mathf.Sin(this.fSettlingIndicatorMoveValues[2]) * Mathf.Min(3.0f, Mathf.Abs(this.towerSetUpScript.
                     isUnstable));
-                iVariable_Tmp = OSDElements.ODSEle_GetSize(EHE.eBrickBottom);
-                OSDMeshUtils.SetQuadRectLeft(this.mesh, 8, new Vector3(fVal, 24, 5) - iVariable_Tmp, iVariable_Tmp);
+                vEleSize = OSDElements.ODSEle_GetSize(EHE.eBrickBottom);
+                OSDMeshUtils.SetQuadRectLeft(this.mesh, 8, new Vector3(fVal, 24, 5) - vEleSize, vEleSize);
 
                 fVal = this.fSettlingIndicatorBaseXValue + Mathf.Sin(this.fSettlingIndicatorMoveValues[1]) * Mathf.Min(3.0f, Mathf.Abs(this.towerSetUpScript.
                     isUnstable));
-                iVariable_Tmp = OSDElements.ODSEle_GetSize(EHE.eBrickMid);
-                OSDMeshUtils.SetQuadRectLeft(this.mesh, 9, new Vector3(fVal, 32, 5) - iVariable_Tmp, iVariable_Tmp);
+                vEleSize = OSDElements.ODSEle_GetSize(EHE.eBrickMid);
+                OSDMeshUtils.SetQuadRectLeft(this.mesh, 9, new Vector3(fVal, 32, 5) - vEleSize, vEleSize);
 
                 fVal = this.fSettlingIndicatorBaseXValue + Mathf.Sin(this.fSettlingIndicatorMoveValues[0]) * Mathf.Min(3.0f, Mathf.Abs(this.towerSetUpScript.
                     isUnstable));
-                iVariable_Tmp = OSDElements.ODSEle_GetSize(EHE.eBrickTop);
-                OSDMeshUtils.SetQuadRectLeft(this.mesh, 10, new Vector3(fVal, 40, 5) - iVariable_Tmp, iVariable_Tmp);
+                vEleSize = OSDElements.ODSEle_GetSize(EHE.eBrickTop);
+                OSDMeshUtils.SetQuadRectLeft(this.mesh, 10, new Vector3(fVal, 40, 5) - vEleSize, vEleSize);
 
                 OSDMeshUtils.SubmitMesh(this.mesh);
             }
@@ -1225,18 +1225,18 @@ public class OSDClassic : MonoBehaviour
                (vTouchPos.x < (this.rSmileyPageRect.x + this.rSmileyPageRect.width)) &&
                (vTouchPos.y < (this.rSmileyPageRect.y + this.rSmileyPageRect.height)))
             {
-                int finalVal;
-                // The far right and bottom edges are outside (<), so iXiter stays below
-                // iMessengerSmileyDispX and iYiter below iMessengerSmileyDispY, and finalVal
+                int iSmileyIndex;
+                // The far right and bottom edges are outside (<), so iColumn stays below
+                // iMessengerSmileyDispX and iRow below iMessengerSmileyDispY, and iSmileyIndex
                 // within 0..count-1.
-                int iXiter = (int)((vTouchPos.x - this.rSmileyPageRect.x) / vIconElemBound.x);
-                int iYiter = (int)((vTouchPos.y - this.rSmileyPageRect.y) / vIconElemBound.y);
+                int iColumn = (int)((vTouchPos.x - this.rSmileyPageRect.x) / vIconElemBound.x);
+                int iRow = (int)((vTouchPos.y - this.rSmileyPageRect.y) / vIconElemBound.y);
                 // Both the smiley layout loop and this hit test flip the row, so row 0 of the
                 // index is the top row on screen. With 3 columns and 2 rows, a tap in the
-                // bottom-left cell (iYiter 0, iXiter 0) gives (2-1-0)*3+0 = 3. Change the layout
+                // bottom-left cell (iRow 0, iColumn 0) gives (2-1-0)*3+0 = 3. Change the layout
                 // loop and this line together or taps will send the wrong smiley.
-                finalVal = (this.iMessengerSmileyDispY - 1 - iYiter) * this.iMessengerSmileyDispX + iXiter;
-                onlineMgrScript.userOnlineGames.m_currentGameMessage = "ICON:" + finalVal;
+                iSmileyIndex = (this.iMessengerSmileyDispY - 1 - iRow) * this.iMessengerSmileyDispX + iColumn;
+                onlineMgrScript.userOnlineGames.m_currentGameMessage = "ICON:" + iSmileyIndex;
                 StatLog.LogStat(EStatItem.SEND_SMILEY, 0);
                 EndMessenger();
             }
