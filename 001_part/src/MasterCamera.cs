@@ -23,33 +23,33 @@ public class MasterCamera : MonoBehaviour
 
     public virtual void Update()
     {
-        float num1 = 7f;
-        float num2 = num1 + 1;
-        float num3 = 0.1f;
+        float oldWeight = 7f;
+        float totalWeight = oldWeight + 1;
+        float headingRate = 0.1f;
         // Focus height is held between 1 and 30.
         if (!(camFocalPoint.y <= 30)) camFocalPoint.y = 30;
         if (!(camDestFocalPoint.y <= 30)) camDestFocalPoint.y = 30;
         // Eases one eighth of the gap per frame: distance 15 toward 10 gives 14.375.
-        camDistance = (camDistance * num1 + camDestDistance) * (1 / num2);
+        camDistance = (camDistance * oldWeight + camDestDistance) * (1 / totalWeight);
         if (!(camDestFocalPoint.y >= 1)) camDestFocalPoint.y = 1;
         if (!(camFocalPoint.y >= 1)) camFocalPoint.y = 1;
-        camPosition = (camPosition * num1 + camDestPosition) * (1 / num2);
-        camFocalPoint = (camFocalPoint * num1 + camDestFocalPoint) * (1 / num2);
+        camPosition = (camPosition * oldWeight + camDestPosition) * (1 / totalWeight);
+        camFocalPoint = (camFocalPoint * oldWeight + camDestFocalPoint) * (1 / totalWeight);
         if (!(camDestHeading <= 360)) camDestHeading -= 360;
         if (!(camDestHeading >= 0)) camDestHeading += 360;
         // Heading turns a tenth of the shortest signed angle per frame, so it never goes the long
         // way round 360.
-        camHeading += Cam_AngDiff(camDestHeading) * num3;
+        camHeading += Cam_AngDiff(camDestHeading) * headingRate;
         if (!(camHeading <= 360)) camHeading -= 360;
         if (!(camHeading >= 0)) camHeading += 360;
-        camPitch = (camPitch * num1 + camDestPitch) * (1 / num2);
+        camPitch = (camPitch * oldWeight + camDestPitch) * (1 / totalWeight);
         Quaternion rotation;
         if (camMode == ECamModes.GAME)
         {
             rotation = Quaternion.Euler(camPitch, camHeading, 0);
-            Vector3 vector3 = rotation * new Vector3(0, 0, -camDistance) + camFocalPoint;
+            Vector3 position = rotation * new Vector3(0, 0, -camDistance) + camFocalPoint;
             transform.rotation = rotation;
-            transform.position = vector3;
+            transform.position = position;
         }
         else if (camMode == ECamModes.LOOKAT)
         {
@@ -61,11 +61,11 @@ public class MasterCamera : MonoBehaviour
 
     public virtual void Cam_LookToGame()
     {
-        Vector3 vector3 = camFocalPoint - camPosition;
+        Vector3 toFocus = camFocalPoint - camPosition;
         // Atan2 returns radians; the next line converts to degrees.
-        camDestHeading = Mathf.Atan2(vector3.x, vector3.z);
+        camDestHeading = Mathf.Atan2(toFocus.x, toFocus.z);
         camDestHeading *= Mathf.Rad2Deg;
-        camDestDistance = vector3.magnitude;
+        camDestDistance = toFocus.magnitude;
         camDistance = camDestDistance;
         camHeading = camDestHeading;
     }
@@ -83,18 +83,18 @@ public class MasterCamera : MonoBehaviour
     /// </summary>
     public virtual bool Cam_IsAtTarget()
     {
-        int num;
+        int atTarget;
         if (!(Mathf.Abs(Cam_AngDiff(camDestHeading)) <= 10))
-            num = 0;
+            atTarget = 0;
         else if (!(Mathf.Abs(camDestDistance - camDistance) <= 0.5f))
-            num = 0;
+            atTarget = 0;
         else if (!(Mathf.Abs(camDestPitch - camPitch) <= 2))
-            num = 0;
+            atTarget = 0;
         else if (!(Mathf.Abs(camDestPosition.y - camPosition.y) <= 1))
-            num = 0;
+            atTarget = 0;
         else
-            num = 1;
-        return num != 0;
+            atTarget = 1;
+        return atTarget != 0;
     }
 
     /// <summary>
@@ -103,14 +103,14 @@ public class MasterCamera : MonoBehaviour
     /// </summary>
     public virtual float Cam_AngDiff(float aTo)
     {
-        float num = 0;
+        float diff = 0;
         if (!(aTo <= 360)) aTo -= 360;
         if (!(aTo >= 0)) aTo += 360;
-        num = aTo + 180 - camHeading;
-        if (!(num <= 360)) num -= 360;
-        if (!(num >= 0)) num += 360;
-        num -= 180;
-        return num;
+        diff = aTo + 180 - camHeading;
+        if (!(diff <= 360)) diff -= 360;
+        if (!(diff >= 0)) diff += 360;
+        diff -= 180;
+        return diff;
     }
 
     public virtual void Start()
