@@ -1054,8 +1054,7 @@ public class OSDClassic : MonoBehaviour
     }
     public virtual void HideErrorPopup()
     {
-        const bool true_Bool = true;
-        if (this.serverErrorMessage.go.active == true_Bool)
+        if (this.serverErrorMessage.go.active == true)
         {
             this.serverErrorMessage.go.active = false;
             this.OnlineOSDButtons[0].go.active = false;
