@@ -474,7 +474,7 @@ public class MenuControllerScript : MonoBehaviour
 	
 	public virtual void DefinePopup(PopupMessageType type, string message, PopupType displayType, PopupSize paperSize)
 	{
-		float lineSpacing = 0.0f;
+		float imagePositionY = 0.0f;
 		float imagePositionX = 0.0f;
 		float popupScaleFactor = 1.0f;
 		
@@ -492,9 +492,9 @@ public class MenuControllerScript : MonoBehaviour
 		|| currentPopupMessageType == PopupMessageType.RANDOM_GAME_REQUEST)
 		{
 			popupScaleFactor = 1.0f;
-			// lineSpacing is the image's top in unscaled units and is multiplied by
+			// imagePositionY is the image's top in unscaled units and is multiplied by
 			// uiScaleFactor.y below.
-			lineSpacing = 316;
+			imagePositionY = 316;
 			
 			popupImage = popupOnlineSignalAnimation[0];
 			// Centres the image horizontally. For example, with UIWidth 640, a 128-wide texture
@@ -504,7 +504,7 @@ public class MenuControllerScript : MonoBehaviour
 		else if(currentPopupMessageType == PopupMessageType.ADDED_FRIEND)
 		{
 			popupScaleFactor = 1.0f;
-			lineSpacing = 104;
+			imagePositionY = 104;
 			
 			popupImage = popupStickerFriendAdded;
 			imagePositionX = taskMgrScript.UIWidth/2.0f - ((popupImage.width*TaskManagerScript.uiScaleFactor.x)/2);
@@ -513,14 +513,14 @@ public class MenuControllerScript : MonoBehaviour
 		{
 			// This icon is drawn at twice its texture size.
 			popupScaleFactor = 2.0f;
-			lineSpacing = 245;
+			imagePositionY = 245;
 			popupImage = (Texture2D)Resources.Load("Textures/facebook_icon", typeof(Texture2D));
 			imagePositionX = taskMgrScript.UIWidth/2.0f - ((popupImage.width*popupScaleFactor*TaskManagerScript.uiScaleFactor.x)/2);
 		}
 		else if(currentPopupMessageType == PopupMessageType.CHOOSE_OPPONENT_FROM_SEARCH)
 		{
 			popupScaleFactor = 1.0f;
-			lineSpacing = 176;
+			imagePositionY = 176;
 			
 			popupImage = popupOnlineImage;
 			imagePositionX = taskMgrScript.UIWidth/2.0f - ((popupImage.width*TaskManagerScript.uiScaleFactor.x)/2);
@@ -528,7 +528,7 @@ public class MenuControllerScript : MonoBehaviour
 		else if(currentPopupMessageType == PopupMessageType.CONFIRM_SEND_INVITATION)
 		{
 			popupScaleFactor = 1.0f;
-			lineSpacing = 246;
+			imagePositionY = 246;
 			
 			popupImage = popupOnlineImage;
 			imagePositionX = taskMgrScript.UIWidth/2.0f - ((popupImage.width*TaskManagerScript.uiScaleFactor.x)/2);
@@ -537,9 +537,9 @@ public class MenuControllerScript : MonoBehaviour
 		{
 			// The smaller paper is shorter, so the image sits higher to stay on it.
 			if(paperSize == PopupSize.MEDIUM)
-				lineSpacing = 252;
+				imagePositionY = 252;
 			else
-				lineSpacing = 316;
+				imagePositionY = 316;
 			
 			popupScaleFactor = 1.0f;
 			
@@ -550,7 +550,7 @@ public class MenuControllerScript : MonoBehaviour
 		else if(currentPopupMessageType == PopupMessageType.UNLOCKED_ENVIRONMENT)
 		{
 			popupScaleFactor = 1.0f;
-			lineSpacing =  245;
+			imagePositionY =  245;
 			
 			popupImage = (Texture2D)Resources.Load("Textures/EnviroB_image", typeof(Texture2D));
 			imagePositionX = taskMgrScript.UIWidth/2.0f - ((popupImage.width*TaskManagerScript.uiScaleFactor.x)/2);
@@ -558,14 +558,14 @@ public class MenuControllerScript : MonoBehaviour
 		else if(currentPopupMessageType == PopupMessageType.QUIT_ARE_YOU_SURE)
 		{
 			popupScaleFactor = 1.0f;
-			lineSpacing = 300;
+			imagePositionY = 300;
 			popupImage = popupOnlineImage;
 			imagePositionX = taskMgrScript.UIWidth/2.0f - ((popupImage.width*TaskManagerScript.uiScaleFactor.x)/2);
 		}
 		else
 		{
 			popupScaleFactor = 1.0f;
-			lineSpacing = 300;
+			imagePositionY = 300;
 			
 			popupImage = popupOnlineImage;
 			imagePositionX = taskMgrScript.UIWidth/2.0f - ((popupImage.width*TaskManagerScript.uiScaleFactor.x)/2);
@@ -579,7 +579,7 @@ public class MenuControllerScript : MonoBehaviour
 		popupImagePosition.x = imagePositionX;
 		// Image width and height combine texture size, popupScaleFactor and the UI scale. For
 		// example, a 64x64 texture at factor 2 and scale 1.5 gives 192x192.
-		popupImagePosition.y = lineSpacing * TaskManagerScript.uiScaleFactor.y;
+		popupImagePosition.y = imagePositionY * TaskManagerScript.uiScaleFactor.y;
 		popupImagePosition.width = popupImage.width * popupScaleFactor * TaskManagerScript.uiScaleFactor.x;
 		popupImagePosition.height = popupImage.height * popupScaleFactor * TaskManagerScript.uiScaleFactor.y;
 		
@@ -711,10 +711,10 @@ public class MenuControllerScript : MonoBehaviour
 		popupBackground = new UITextureObject(bgPosRect, boostsWhiteBGBox);
 		popupBackground.m_position = bgPosRect;
 		
-		float lineSpacing = 156.0f;
+		float textHeight = 156.0f;
 		
 		// paper
-		float lineCount = 0.0f;
+		float paperHeight = 0.0f;
 		int paperLines = 0;
 		
 		// Any size other than LARGE or MEDIUM gets a single middle strip.
@@ -728,9 +728,9 @@ public class MenuControllerScript : MonoBehaviour
 		// Total paper height in unscaled units is top + strips × middle + bottom. For example, 100
 		// + 3×50 + 100 = 350 for LARGE, so the paper top sits 175 scaled units above the screen
 		// centre.
-		lineCount = taskMgrScript.paperTop.height + paperLines * taskMgrScript.paperMiddle.height + taskMgrScript.paperBottom.height;
+		paperHeight = taskMgrScript.paperTop.height + paperLines * taskMgrScript.paperMiddle.height + taskMgrScript.paperBottom.height;
 		posRect.x = taskMgrScript.UIWidth/2.0f - TaskManagerScript.uiPositionOffset.x - (taskMgrScript.paperTop.width/2.0f * TaskManagerScript.uiScaleFactor.x);
-		posRect.y = taskMgrScript.UIHeight/2.0f - (lineCount/2) * TaskManagerScript.uiScaleFactor.y;
+		posRect.y = taskMgrScript.UIHeight/2.0f - (paperHeight/2) * TaskManagerScript.uiScaleFactor.y;
 		posRect.width = taskMgrScript.paperTop.width * TaskManagerScript.uiScaleFactor.x;
 		posRect.height =  taskMgrScript.paperTop.height * TaskManagerScript.uiScaleFactor.y;
 		
@@ -739,9 +739,9 @@ public class MenuControllerScript : MonoBehaviour
 		// text
 		posRect.x = taskMgrScript.UIWidth/2.0f - TaskManagerScript.uiPositionOffset.x - (taskMgrScript.paperTop.width/2.0f * TaskManagerScript.uiScaleFactor.x);
 		// Vertically centres a 156-unit text box on the paper's middle, with the UI offset added.
-		posRect.y = TaskManagerScript.uiPositionOffset.y + posRect.y + ((lineCount/2) * TaskManagerScript.uiScaleFactor.y) - (lineSpacing/2) * TaskManagerScript.uiScaleFactor.y;
+		posRect.y = TaskManagerScript.uiPositionOffset.y + posRect.y + ((paperHeight/2) * TaskManagerScript.uiScaleFactor.y) - (textHeight/2) * TaskManagerScript.uiScaleFactor.y;
 		posRect.width = taskMgrScript.paperTop.width * TaskManagerScript.uiScaleFactor.x;
-		posRect.height =  lineSpacing * TaskManagerScript.uiScaleFactor.y;
+		posRect.height =  textHeight * TaskManagerScript.uiScaleFactor.y;
 		// The table text is taken by enum index here; DefinePopup replaces it only when its
 		// message argument is non-empty.
 		popupMessage = new UITextObject(posRect, PopupMessageString[(int)type], TextStyle.DROP_SHADOW, false);
