@@ -79,11 +79,11 @@ public class BrickSelectedScript : MonoBehaviour
         // Below 0.01 the loop sound stops instead of playing near silent.
         if (!(previousFrameVolume <= 0.01f))
         {
-            AudioManager.Play(AudioTag.SOUNDFX, 2, 1, previousFrameVolume, false);
-            AudioManager.Volume(AudioTag.SOUNDFX, 2, previousFrameVolume);
+            AudioManager.Play(AudioTag.SOUNDFX, (int)SoundEffectsIDs.DRAG, 1, previousFrameVolume, false);
+            AudioManager.Volume(AudioTag.SOUNDFX, (int)SoundEffectsIDs.DRAG, previousFrameVolume);
         }
         else
-            AudioManager.StopSoundEffect(2);
+            AudioManager.StopSoundEffect((int)SoundEffectsIDs.DRAG);
     }
 
     public virtual void Main()

@@ -225,8 +225,8 @@ public class OSDCamera : MonoBehaviour
 					// The timer is clamped to halfway, so the shutter sound plays exactly once, at
 					// the moment of peak brightness.
 					fCameraFlashTimer = fFlashHalfWay;
-					AudioManager.StopSoundEffect(33);
-					AudioManager.Play(AudioTag.SOUNDFX, 33, 1.0f, 1.0f, false);
+					AudioManager.StopSoundEffect((int)SoundEffectsIDs.CAMERA_SHUTTER);
+					AudioManager.Play(AudioTag.SOUNDFX, (int)SoundEffectsIDs.CAMERA_SHUTTER, 1.0f, 1.0f, false);
 				}
 			    fCameraFlashAlpha = fCameraFlashTimer/fFlashHalfWay;
 			}else

@@ -473,8 +473,8 @@ public class OSDGameOver : MonoBehaviour {
 					
 					StatLog.LogStat(EStatItem.RESTART_GAME, 0);
 
-					AudioManager.StopSoundEffect(1);
-					AudioManager.Play(AudioTag.SOUNDFX, 1, 1.0f, 1.0f, false); //play again 
+					AudioManager.StopSoundEffect((int)SoundEffectsIDs.CLICK);
+					AudioManager.Play(AudioTag.SOUNDFX, (int)SoundEffectsIDs.CLICK, 1.0f, 1.0f, false); //play again 
 					// Leave the game-over state before restarting the mode, then re-enter the
 					// intro phase.
 					gameFlow.ResumeFromGameOver();
@@ -549,7 +549,7 @@ public class OSDGameOver : MonoBehaviour {
 		{
 			OSDEle.OSDPaper_Set(new Vector3(paperPosX,300,3),EPAPERLENGTH.eONE,false);
 			if( onlineMgrScript.onlineCurrentState == OnlineMgrState.ResumeWatchGameOver )
-				AudioManager.Play(AudioTag.SOUNDFX, 7, 1.0f, 1.0f, false); // result
+				AudioManager.Play(AudioTag.SOUNDFX, (int)SoundEffectsIDs.HIGH_SCORE_1, 1.0f, 1.0f, false); // result
 		}
 		else
 		{
@@ -560,7 +560,7 @@ public class OSDGameOver : MonoBehaviour {
 				// The taller paper holds the sticker and score that appear in the good-score
 				// layout.
 				OSDEle.OSDPaper_Set(new Vector3(paperPosX,300,3),EPAPERLENGTH.eTWO,false);
-				AudioManager.Play(AudioTag.SOUNDFX, 7, 1.0f, 1.0f, false); // result
+				AudioManager.Play(AudioTag.SOUNDFX, (int)SoundEffectsIDs.HIGH_SCORE_1, 1.0f, 1.0f, false); // result
 			}
 			else
 				OSDEle.OSDPaper_Set(new Vector3(paperPosX,300,3),EPAPERLENGTH.eONE,false);
