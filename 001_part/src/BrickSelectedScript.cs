@@ -68,14 +68,14 @@ public class BrickSelectedScript : MonoBehaviour
         collisionCount2 = collisionCountA;
         // Running average weighting the old value 7 to 1 against the new count.
         contactVolumeScale = (contactVolumeScale * 7f + collisionCount2) * 0.125f;
-        float num = 0;
-        num = rigidbody.velocity.magnitude * 0.015f;
+        float volume = 0;
+        volume = rigidbody.velocity.magnitude * 0.015f;
         // Speed times 0.015 times contacts over 6, capped at 1 then scaled to 0.8. At speed 10
         // with 6 contacts: 0.15 * 0.8 = 0.12.
-        num *= contactVolumeScale * 0.16666667f;
-        if (!(num <= 1)) num = 1;
-        num *= 0.8f;
-        previousFrameVolume = Mathf.Lerp(previousFrameVolume, num, 0.3f);
+        volume *= contactVolumeScale * 0.16666667f;
+        if (!(volume <= 1)) volume = 1;
+        volume *= 0.8f;
+        previousFrameVolume = Mathf.Lerp(previousFrameVolume, volume, 0.3f);
         // Below 0.01 the loop sound stops instead of playing near silent.
         if (!(previousFrameVolume <= 0.01f))
         {

@@ -10,12 +10,12 @@ public class Environment : MonoBehaviour
 
 	public static void Load()
 	{
-		GameObject main_env_parent = null;
+		GameObject appController = null;
 		TaskManagerScript tms = null;
 
-		main_env_parent = GameObject.Find("ApplicationController");
-		if (main_env_parent)
-			tms = (TaskManagerScript)main_env_parent.GetComponent(typeof(TaskManagerScript));
+		appController = GameObject.Find("ApplicationController");
+		if (appController)
+			tms = (TaskManagerScript)appController.GetComponent(typeof(TaskManagerScript));
 
 		// Get a reference to the environment light.
 		var environmentLight = GameObject.Find("Directional light");

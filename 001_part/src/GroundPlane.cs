@@ -26,12 +26,12 @@ public class GroundPlane : MonoBehaviour
 
 	public virtual void Start()
 	{
-		GameObject gameObject = null;
-		gameObject = GameObject.Find("ApplicationController");
-		if ((bool)gameObject)
+		GameObject appController = null;
+		appController = GameObject.Find("ApplicationController");
+		if ((bool)appController)
 		{
-			taskMgr = (TaskManagerScript)gameObject.GetComponent(typeof(TaskManagerScript));
-			audioMgr = (AudioManager)gameObject.GetComponent(typeof(AudioManager));
+			taskMgr = (TaskManagerScript)appController.GetComponent(typeof(TaskManagerScript));
+			audioMgr = (AudioManager)appController.GetComponent(typeof(AudioManager));
 		}
 		gameFlow = (GameFlow)GameObject.Find("GameControlObj").GetComponent(typeof(GameFlow));
 		approx = (Approx)GameObject.Find("GameControlObj").GetComponent(typeof(Approx));
