@@ -164,31 +164,31 @@ public class OSDClassic : MonoBehaviour
 		}
         // back element
         mesh = OSDMeshUtils.CreateMesh(15, OSDEle.material);
-        OSDMeshUtils.SetQuad(mesh, 0, OSDElements.eles[0]);
-        OSDMeshUtils.SetQuad(mesh, 1, OSDElements.eles[1]);
+        OSDMeshUtils.SetQuad(mesh, 0, OSDElements.eles[(int)EHE.eHeight]);
+        OSDMeshUtils.SetQuad(mesh, 1, OSDElements.eles[(int)EHE.eClockClassic]);
 		if (ProfileManager.GetUseGyroCamera())
         	OSDMeshUtils.SetQuad(mesh, 2, OSDElements.eles[8]);
 		else 
-        	OSDMeshUtils.SetQuad(mesh, 2, OSDElements.eles[7]);
+        	OSDMeshUtils.SetQuad(mesh, 2, OSDElements.eles[(int)EHE.eGyroOff]);
 		if (taskMgrScript.GetGameModeOnlineMultiplayer() || taskMgrScript.GetGameModePassNPlay())
         {   // xp
-            OSDMeshUtils.SetQuad(mesh, 8, OSDElements.eles[3]);
-            OSDMeshUtils.SetQuad(mesh, 9, OSDElements.eles[4]);
-            OSDMeshUtils.SetQuad(mesh, 10, OSDElements.eles[5]);
-            OSDMeshUtils.SetQuad(mesh, 11, OSDElements.eles[36]);
+            OSDMeshUtils.SetQuad(mesh, 8, OSDElements.eles[(int)EHE.eBrickBottom]);
+            OSDMeshUtils.SetQuad(mesh, 9, OSDElements.eles[(int)EHE.eBrickMid]);
+            OSDMeshUtils.SetQuad(mesh, 10, OSDElements.eles[(int)EHE.eBrickTop]);
+            OSDMeshUtils.SetQuad(mesh, 11, OSDElements.eles[(int)EHE.eSettlingText]);
         }
-        OSDMeshUtils.SetQuad(mesh, 3, OSDElements.eles[3]);
-        OSDMeshUtils.SetQuad(mesh, 4, OSDElements.eles[4]);
-        OSDMeshUtils.SetQuad(mesh, 5, OSDElements.eles[5]);
+        OSDMeshUtils.SetQuad(mesh, 3, OSDElements.eles[(int)EHE.eBrickBottom]);
+        OSDMeshUtils.SetQuad(mesh, 4, OSDElements.eles[(int)EHE.eBrickMid]);
+        OSDMeshUtils.SetQuad(mesh, 5, OSDElements.eles[(int)EHE.eBrickTop]);
         OSDMeshUtils.SetQuad(mesh, 6, OSDElements.eles[27]);
         OSDMeshUtils.SetQuad(mesh, 7, OSDElements.eles[34]);
         // Exactly one of quads 13 (take picture) and 14 (online) is used per mode, and the other
         // is hidden further down.
         if (taskMgrScript.GetGameModeOnlineMultiplayer())
-            OSDMeshUtils.SetQuad(mesh, 14, OSDElements.eles[6]); // online button
+            OSDMeshUtils.SetQuad(mesh, 14, OSDElements.eles[(int)EHE.ePig]); // online button
         else
-            OSDMeshUtils.SetQuad(mesh, 13, OSDElements.eles[9]); // take pic button
-        OSDMeshUtils.SetQuad(mesh, 12, OSDElements.eles[37]); // hint, and replay hint
+            OSDMeshUtils.SetQuad(mesh, 13, OSDElements.eles[(int)EHE.eTakePicture]); // take pic button
+        OSDMeshUtils.SetQuad(mesh, 12, OSDElements.eles[(int)EHE.eReplayText]); // hint, and replay hint
         //
         Vector3 vEleSize;
         vEleSize = OSDElements.ODSEle_GetSize(EHE.eHeight);
@@ -355,7 +355,7 @@ public class OSDClassic : MonoBehaviour
         }
         else
         {
-            OSDMeshUtils.SetQuad(mesh, 2, OSDElements.eles[7]);
+            OSDMeshUtils.SetQuad(mesh, 2, OSDElements.eles[(int)EHE.eGyroOff]);
             gameFlow.GyroStop();
         }
         OSDMeshUtils.SubmitMesh(mesh);
