@@ -747,32 +747,32 @@ public class OSDClassic : MonoBehaviour
             // if any popups is displayed then set the alpha and draw a paper on top
             if (this.displayConnectionErrorPopup || this.bMessengerEnabled || this.bSendingDialogOpen)
             {
-                float fTmpPapPosX;
+                float fPaperPosX;
                 if (this.taskMgrScript.UIScreenSize == ScreenSize.GAME_SCREEN_IPAD)
                 {
-                    fTmpPapPosX = 32;
+                    fPaperPosX = 32;
                 }
                 else if (this.taskMgrScript.UIScreenSize == ScreenSize.GAME_SCREEN_MAC)
                 {
-                    fTmpPapPosX = OSDEle.OSD_GetMacCenteredPosX(this.taskMgrScript.paperTop.width);
+                    fPaperPosX = OSDEle.OSD_GetMacCenteredPosX(this.taskMgrScript.paperTop.width);
                 }
                 else
                 {
-                    fTmpPapPosX = 10;
+                    fPaperPosX = 10;
                 }
                 // The checks run in priority order: error, then sending, then messenger. Only one
                 // paper length is drawn even if several flags are set.
                 if (this.displayConnectionErrorPopup)
                 {
-                    OSDEle.OSDPaper_Set(new Vector3(fTmpPapPosX, 300, 3), EPAPERLENGTH.eONE, false);
+                    OSDEle.OSDPaper_Set(new Vector3(fPaperPosX, 300, 3), EPAPERLENGTH.eONE, false);
                 }
                 else if (this.bSendingDialogOpen)
                 {
-                    OSDEle.OSDPaper_Set(new Vector3(fTmpPapPosX, 210, 3), EPAPERLENGTH.eZERO, false);
+                    OSDEle.OSDPaper_Set(new Vector3(fPaperPosX, 210, 3), EPAPERLENGTH.eZERO, false);
                 }
                 else if (this.bMessengerEnabled)
                 {
-                    OSDEle.OSDPaper_Set(new Vector3(fTmpPapPosX, 340, 3), EPAPERLENGTH.eTHREE, false);
+                    OSDEle.OSDPaper_Set(new Vector3(fPaperPosX, 340, 3), EPAPERLENGTH.eTHREE, false);
                 }
             }
             // if not paused, hide the paper
