@@ -322,12 +322,12 @@ public class MenuControllerScript : MonoBehaviour
 		if(level == 1)
 		{
 			// Find our controllers first
-			GameObject objGameController = null;
-			objGameController = GameObject.Find("ApplicationController");
-			if(objGameController)
+			GameObject appController = null;
+			appController = GameObject.Find("ApplicationController");
+			if(appController)
 			{
-				taskMgrScript = (TaskManagerScript)objGameController.GetComponent(typeof(TaskManagerScript));
-				onlineMgrScript = (OnlineMultiplayerManagerScript)objGameController.GetComponent(typeof(OnlineMultiplayerManagerScript));
+				taskMgrScript = (TaskManagerScript)appController.GetComponent(typeof(TaskManagerScript));
+				onlineMgrScript = (OnlineMultiplayerManagerScript)appController.GetComponent(typeof(OnlineMultiplayerManagerScript));
 			}
 		
 			// Get access to this GameObject which calls to us for OnlineMgr callbacks
