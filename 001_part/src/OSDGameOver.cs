@@ -134,8 +134,8 @@ public class OSDGameOver : MonoBehaviour {
 			GameOverOSDText[2] =  OSDMeshUtils.CreateText(taskMgrScript.GetPlayerDisplayName(
 				pnpScript.PNP_GetWinner()), OSDLayer);
 			OSDEle.OSD_TextApplyFont(GameOverOSDText[2]);
-			int x = (int)((isMacBuild)? 160 : 123);
-			int y = (int)((isMacBuild)? 207 : 210);
+			int x = (isMacBuild)? 160 : 123;
+			int y = (isMacBuild)? 207 : 210;
 			GameOverOSDText[2].guiText.anchor = ( isMacBuild )?
 				TextAnchor.LowerCenter : GameOverOSDText[2].guiText.anchor;
 			GameOverOSDText[2].go.transform.position = OSDMeshUtils.FontCoord(
@@ -355,8 +355,8 @@ public class OSDGameOver : MonoBehaviour {
 		// checks separately.
 		if( !taskMgrScript.GetGameModeOnlineMultiplayer() ){
 			// Play
-			int restartEleActualWidth;
-			int restartEleActualHeight;
+			int quitElePosY;
+			int restartElePosY;
 			int quitEleLeftPos;
 			int restartEleLeftPos;
 			restartImage = (Texture2D)Resources.Load("Textures/PlayAgain", typeof(Texture2D));
@@ -371,28 +371,27 @@ public class OSDGameOver : MonoBehaviour {
 			quitEleLeftPos = (int)((isMacBuild)? (160 - quitImage.width *
 				TaskManagerScript.uiScaleFactor.x *
 				TaskManagerScript.resolutionScale.x * 2): 60);
-			restartEleLeftPos = (int)((isMacBuild)? 160 : 150);
+			restartEleLeftPos = (isMacBuild)? 160 : 150;
 
 			if(bGoodScore == true)
 			{
-				// These values are used as the y positions of quit and restart, despite the names.
 				// Good-score layouts put the buttons lower (y 140/138) to leave room for the
 				// sticker; otherwise y is 220/218.
-				restartEleActualWidth = 140;
-				restartEleActualHeight = 138;
+				quitElePosY = 140;
+				restartElePosY = 138;
 				quitEle.go.transform.position = OSDMeshUtils.FontCoord(
-					new Vector3(quitEleLeftPos,restartEleActualWidth,5));
+					new Vector3(quitEleLeftPos,quitElePosY,5));
 				restartEle.go.transform.position = OSDMeshUtils.FontCoord(
-					new Vector3(restartEleLeftPos,restartEleActualHeight,5));
+					new Vector3(restartEleLeftPos,restartElePosY,5));
 			}
 			else
 			{
-				restartEleActualWidth = 220;
-				restartEleActualHeight = 218;
+				quitElePosY = 220;
+				restartElePosY = 218;
 				quitEle.go.transform.position = OSDMeshUtils.FontCoord(
-					new Vector3(quitEleLeftPos,restartEleActualWidth,5));
+					new Vector3(quitEleLeftPos,quitElePosY,5));
 				restartEle.go.transform.position = OSDMeshUtils.FontCoord(
-					new Vector3(restartEleLeftPos,restartEleActualHeight,5));
+					new Vector3(restartEleLeftPos,restartElePosY,5));
 			}
 		}
 
@@ -404,11 +403,11 @@ public class OSDGameOver : MonoBehaviour {
 	/// </summary>
 	public int CheckTouchText( Vector3 pos )
 	{
-		int rvalue = -1;
+		int touchedIndex = -1;
 		for( int i = 0; i < 3; i++ )
 			if( GameOverOSDText[i].guiText.HitTest(pos, OSDCam) == true )
-				rvalue = i;
-		return rvalue;
+				touchedIndex = i;
+		return touchedIndex;
 	}
 
 	public void Update()
@@ -474,8 +473,8 @@ public class OSDGameOver : MonoBehaviour {
 					
 					StatLog.LogStat(EStatItem.RESTART_GAME, 0);
 
-					AudioManager.StopSoundEffect(1);
-					AudioManager.Play(AudioTag.SOUNDFX, 1, 1.0f, 1.0f, false); //play again 
+					AudioManager.StopSoundEffect((int)SoundEffectsIDs.CLICK);
+					AudioManager.Play(AudioTag.SOUNDFX, (int)SoundEffectsIDs.CLICK, 1.0f, 1.0f, false); //play again 
 					// Leave the game-over state before restarting the mode, then re-enter the
 					// intro phase.
 					gameFlow.ResumeFromGameOver();
@@ -537,20 +536,20 @@ public class OSDGameOver : MonoBehaviour {
 
 	public void Show()
 	{
-		float banner_pos_x;
+		float paperPosX;
 		// Paper x position: 34 on iPad, centred on Mac, and 10 on other screens.
 		if( taskMgrScript.UIScreenSize == ScreenSize.GAME_SCREEN_IPAD )
-			banner_pos_x = 34;
+			paperPosX = 34;
 		else if( taskMgrScript.UIScreenSize == ScreenSize.GAME_SCREEN_MAC )
-			banner_pos_x = OSDEle.OSD_GetMacCenteredPosX(taskMgrScript.paperTop.width);
+			paperPosX = OSDEle.OSD_GetMacCenteredPosX(taskMgrScript.paperTop.width);
 		else
-			banner_pos_x = 10;
+			paperPosX = 10;
 
 		if( taskMgrScript.GetGameModeOnlineMultiplayer() == true )
 		{
-			OSDEle.OSDPaper_Set(new Vector3(banner_pos_x,300,3),EPAPERLENGTH.eONE,false);
+			OSDEle.OSDPaper_Set(new Vector3(paperPosX,300,3),EPAPERLENGTH.eONE,false);
 			if( onlineMgrScript.onlineCurrentState == OnlineMgrState.ResumeWatchGameOver )
-				AudioManager.Play(AudioTag.SOUNDFX, 7, 1.0f, 1.0f, false); // result
+				AudioManager.Play(AudioTag.SOUNDFX, (int)SoundEffectsIDs.HIGH_SCORE_1, 1.0f, 1.0f, false); // result
 		}
 		else
 		{
@@ -560,11 +559,11 @@ public class OSDGameOver : MonoBehaviour {
 			{
 				// The taller paper holds the sticker and score that appear in the good-score
 				// layout.
-				OSDEle.OSDPaper_Set(new Vector3(banner_pos_x,300,3),EPAPERLENGTH.eTWO,false);
-				AudioManager.Play(AudioTag.SOUNDFX, 7, 1.0f, 1.0f, false); // result
+				OSDEle.OSDPaper_Set(new Vector3(paperPosX,300,3),EPAPERLENGTH.eTWO,false);
+				AudioManager.Play(AudioTag.SOUNDFX, (int)SoundEffectsIDs.HIGH_SCORE_1, 1.0f, 1.0f, false); // result
 			}
 			else
-				OSDEle.OSDPaper_Set(new Vector3(banner_pos_x,300,3),EPAPERLENGTH.eONE,false);
+				OSDEle.OSDPaper_Set(new Vector3(paperPosX,300,3),EPAPERLENGTH.eONE,false);
 		}
 
 		this.enabled = true;

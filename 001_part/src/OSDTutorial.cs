@@ -3,7 +3,7 @@ using UnityEngine;
 [System.Serializable]
 public class OSDTutorial : MonoBehaviour
 {
-	public static UnityEngine.Camera OSDCam;
+	public static Camera OSDCam;
 	public static OSDElements OSDEle;
 	public OSD_Mesh mesh;
 
@@ -16,20 +16,13 @@ public class OSDTutorial : MonoBehaviour
 	public MasterCamera camMaster;
 
 	public virtual void  Awake (){
-		var _taskMgrScript = GameObject.Find("ApplicationController");
-		taskMgrScript = (TaskManagerScript)_taskMgrScript.GetComponent(typeof(TaskManagerScript));
-		var _gameFlow = GameObject.Find("GameControlObj");
-		gameFlow = (GameFlow)_gameFlow.GetComponent(typeof(GameFlow));
-		var _inpMgr = GameObject.Find("GameControlObj");
-		inpMgr = (InputMgr)_inpMgr.GetComponent(typeof(InputMgr));
-		var _gameTimer = GameObject.Find("GameControlObj");
-		gameTimer = (GameTimer)_gameTimer.GetComponent(typeof(GameTimer));
-		var _towerSetUpScript = GameObject.Find("GameControlObj");
-		towerSetUpScript = (TowerSetUp)_towerSetUpScript.GetComponent(typeof(TowerSetUp));
-		var _camMaster = Camera.main;
-		camMaster = (MasterCamera)_camMaster.GetComponent(typeof(MasterCamera));
-		var _OSDEle = GameObject.Find("OSDCamera");
-		OSDEle = (OSDElements)_OSDEle.GetComponent(typeof(OSDElements));
+		taskMgrScript = (TaskManagerScript)GameObject.Find("ApplicationController").GetComponent(typeof(TaskManagerScript));
+		gameFlow = (GameFlow)GameObject.Find("GameControlObj").GetComponent(typeof(GameFlow));
+		inpMgr = (InputMgr)GameObject.Find("GameControlObj").GetComponent(typeof(InputMgr));
+		gameTimer = (GameTimer)GameObject.Find("GameControlObj").GetComponent(typeof(GameTimer));
+		towerSetUpScript = (TowerSetUp)GameObject.Find("GameControlObj").GetComponent(typeof(TowerSetUp));
+		camMaster = (MasterCamera)Camera.main.GetComponent(typeof(MasterCamera));
+		OSDEle = (OSDElements)GameObject.Find("OSDCamera").GetComponent(typeof(OSDElements));
 
 		// The iPad layout shifts by 32 units; Mac and every other screen size use no shift.
 		if(taskMgrScript.UIScreenSize == ScreenSize.GAME_SCREEN_IPAD)
@@ -54,20 +47,20 @@ public class OSDTutorial : MonoBehaviour
 		pTutorialMotions[6] = null;
 		// Each stage's motion has four segments with from and to points and a duration in seconds.
 		// Stage 3 takes 0.6 + 0.4 + 0.25 + 1 = 2.25 s per loop before restarting.
-		pTutorialMotions[3].SetMotion(0, new Vector2((float)220, (float)110), new Vector2((float)220, (float)110), 0.6f, false, false);
-		pTutorialMotions[3].SetMotion(1, new Vector2((float)220, (float)110), new Vector2((float)170, (float)160), 0.4f, false, true);
-		pTutorialMotions[3].SetMotion(2, new Vector2((float)170, (float)160), new Vector2((float)170, (float)160), 0.25f, true, false);
-		pTutorialMotions[3].SetMotion(3, new Vector2((float)170, (float)160), new Vector2((float)170, (float)160), 1f, false, false);
-		pTutorialMotions[4].SetMotion(0, new Vector2((float)170, (float)160), new Vector2((float)170, (float)160), 0.5f, false, true);
-		pTutorialMotions[4].SetMotion(1, new Vector2((float)170, (float)160), new Vector2((float)170, (float)160), 0.2f, true, false);
-		pTutorialMotions[4].SetMotion(2, new Vector2((float)170, (float)160), new Vector2((float)170, (float)117), 0.6f, true, true);
-		pTutorialMotions[4].SetMotion(3, new Vector2((float)170, (float)117), new Vector2((float)170, (float)117), 1f, false, false);
+		pTutorialMotions[3].SetMotion(0, new Vector2(220, 110), new Vector2(220, 110), 0.6f, false, false);
+		pTutorialMotions[3].SetMotion(1, new Vector2(220, 110), new Vector2(170, 160), 0.4f, false, true);
+		pTutorialMotions[3].SetMotion(2, new Vector2(170, 160), new Vector2(170, 160), 0.25f, true, false);
+		pTutorialMotions[3].SetMotion(3, new Vector2(170, 160), new Vector2(170, 160), 1f, false, false);
+		pTutorialMotions[4].SetMotion(0, new Vector2(170, 160), new Vector2(170, 160), 0.5f, false, true);
+		pTutorialMotions[4].SetMotion(1, new Vector2(170, 160), new Vector2(170, 160), 0.2f, true, false);
+		pTutorialMotions[4].SetMotion(2, new Vector2(170, 160), new Vector2(170, 117), 0.6f, true, true);
+		pTutorialMotions[4].SetMotion(3, new Vector2(170, 117), new Vector2(170, 117), 1f, false, false);
 		// Same timing as stage 3, shifted down by 177 units, so the pointer points lower on screen
 		// for placing.
-		pTutorialMotions[5].SetMotion(0, new Vector2((float)220, (float)287), new Vector2((float)220, (float)287), 0.6f, false, false);
-		pTutorialMotions[5].SetMotion(1, new Vector2((float)220, (float)287), new Vector2((float)170, (float)337), 0.4f, false, true);
-		pTutorialMotions[5].SetMotion(2, new Vector2((float)170, (float)337), new Vector2((float)170, (float)337), 0.25f, true, false);
-		pTutorialMotions[5].SetMotion(3, new Vector2((float)170, (float)337), new Vector2((float)170, (float)337), 1f, false, false);
+		pTutorialMotions[5].SetMotion(0, new Vector2(220, 287), new Vector2(220, 287), 0.6f, false, false);
+		pTutorialMotions[5].SetMotion(1, new Vector2(220, 287), new Vector2(170, 337), 0.4f, false, true);
+		pTutorialMotions[5].SetMotion(2, new Vector2(170, 337), new Vector2(170, 337), 0.25f, true, false);
+		pTutorialMotions[5].SetMotion(3, new Vector2(170, 337), new Vector2(170, 337), 1f, false, false);
 	}
 
 	public virtual void  Update (){
