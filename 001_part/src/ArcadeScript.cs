@@ -124,7 +124,7 @@ public class ArcadeScript : MonoBehaviour
 		// happens while the ARCADE_PLAY tracker is 0 and the saved currency is 0.
 		if(ProfileManager.GetTrackerValue(EProfileTrackers.ARCADE_PLAY) == 0 && totalCoinsEarned == 0)
 			totalCoinsEarned = 60;
-		arcadeOSDScript.SetCoins((int)totalCoinsEarned);
+		arcadeOSDScript.SetCoins(totalCoinsEarned);
 		coinsForRemoval = 0;
 		lastScoreMessage = EHTEXT.eEleCount;
 		
@@ -403,7 +403,7 @@ public class ArcadeScript : MonoBehaviour
 				
 				if(displayCoinsAnimation)
 				{
-					arcadeOSDScript.CoinsBegin((int)coinsForRemoval, currentPointOSDPosition );
+					arcadeOSDScript.CoinsBegin(coinsForRemoval, currentPointOSDPosition );
 					StatLog.LogStat(EStatItem.COIN_COLLECTED, 0);
 					displayCoinsAnimation = false;
 				}
@@ -787,7 +787,7 @@ public class ArcadeScript : MonoBehaviour
 		for(loopCount = 0; loopCount < randCount; loopCount++)
 		{
 			randIndex = Random.Range(0, 54);
-			calculatedslot = (int)randIndex/3;
+			calculatedslot = randIndex/3;
 			
 			if(!slotPosition[calculatedslot])
 			{
@@ -809,7 +809,7 @@ public class ArcadeScript : MonoBehaviour
 		for(loopCount = 0; loopCount < randCount; loopCount++)
 		{
 			randIndex = Random.Range(0, 54);
-			calculatedslot = (int)randIndex/3;
+			calculatedslot = randIndex/3;
 			
 			if(!slotPosition[calculatedslot])
 			{
@@ -830,7 +830,7 @@ public class ArcadeScript : MonoBehaviour
 		for(loopCount = 0; loopCount < randCount; loopCount++)
 		{
 			randIndex = Random.Range(0, 54);
-			calculatedslot = (int)randIndex/3;
+			calculatedslot = randIndex/3;
 			
 			if(!slotPosition[calculatedslot])
 			{
@@ -851,7 +851,7 @@ public class ArcadeScript : MonoBehaviour
 		for(loopCount = 0; loopCount < randCount; loopCount++)
 		{
 			randIndex = Random.Range(0, 54);
-			calculatedslot = (int)randIndex/3;
+			calculatedslot = randIndex/3;
 			
 			if(!slotPosition[calculatedslot])
 			{
@@ -919,7 +919,7 @@ public class ArcadeScript : MonoBehaviour
 			int powerupLev = ProfileManager.GetPowerupLevel((int)EPowerUp.REWINDER-1);
 			--powerupLev;
 			ProfileManager.SetPowerupLevel((int)EPowerUp.REWINDER-1, powerupLev);
-			arcadeOSDScript.OSD_Message((int)6);
+			arcadeOSDScript.OSD_Message(6);
 		}
 	}
 	
@@ -972,7 +972,7 @@ public class ArcadeScript : MonoBehaviour
 		totalCoinsEarned = ProfileManager.GetCurrency();
 		if(ProfileManager.GetTrackerValue(EProfileTrackers.ARCADE_PLAY) == 0 && totalCoinsEarned == 0)
 			totalCoinsEarned = 60;
-		arcadeOSDScript.SetCoins((int)totalCoinsEarned);
+		arcadeOSDScript.SetCoins(totalCoinsEarned);
 		coinsForRemoval = 0;
 		
 		freeBrickBonusActivated = false;
