@@ -225,7 +225,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 				highScoreNameTextField.Draw();
 				// The typed name is read back every GUI pass, so editUserNameForHighScore always
 				// holds the latest text for posting.
-				editUserNameForHighScore = (string)highScoreNameTextField.GetText();
+				editUserNameForHighScore = highScoreNameTextField.GetText();
 				instructionTextField.Draw();
 				
 				// Once the name field has focus the flashing stops and the instruction hint is
@@ -709,7 +709,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 		
 		
 		// The selector starts on the stored preferred environment.
-		environmentSelect		= new UIEnvironmentSelectObject( Controls.CreateRect(56, 550, 525, 242), (int)ProfileManager.GetPrefDefaultEnvironment(), environmentBGTexture, environmentNameTexture, environmentUnlockMessageTexture, padlock, enviroLeftButton, enviroRightButton );
+		environmentSelect		= new UIEnvironmentSelectObject( Controls.CreateRect(56, 550, 525, 242), ProfileManager.GetPrefDefaultEnvironment(), environmentBGTexture, environmentNameTexture, environmentUnlockMessageTexture, padlock, enviroLeftButton, enviroRightButton );
 		
 		if ( !taskMgrScript.GetGameModePassNPlay())
 		{
