@@ -196,11 +196,6 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 	// OnGUI
 	public virtual void OnGUI ()
 	{
-		int screenWidth  	= taskMgrScript.UIWidth;
-		int screenHeight 	= taskMgrScript.UIHeight;
-		Rect					rectB;
-		rectB				= new Rect(0,0,0,0);
-		
 		GUI.skin			= taskMgrScript.fennoroSkin;
 		
 		sideBlocks.Draw(TaskManagerScript.uiSmallWindowWidth, taskMgrScript.currentUIStage);
