@@ -1106,15 +1106,15 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 	public virtual void PerformPostToLeaderboard ( EProfileLeaderboard boardType )
 	{
 		//if no user string provided use default string
-		string str;
-		str 			= editUserNameForHighScore;			
+		string testName;
+		testName 		= editUserNameForHighScore;			
 		
 		// An empty or all-space name falls back to GetBestNameToSubmit, which never returns an
 		// empty name.
 		if ( ProfileManager.ContainsOnlySpaces(editUserNameForHighScore) )
-			str = editUserNameForHighScore.Replace(" ", "");
+			testName = editUserNameForHighScore.Replace(" ", "");
 
-		if ( string.IsNullOrEmpty (str) )
+		if ( string.IsNullOrEmpty (testName) )
 			editUserNameForHighScore = GetBestNameToSubmit ( boardType );
 		
 		if ( arcadeHighScore )
@@ -1152,15 +1152,15 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 	{
 		Rect		rect;
 		rect		= new Rect();
-		string str;
+		string initialName;
 		
 		//setup lcd text
-		str 						= editUserNameForHighScore;
+		initialName 				= editUserNameForHighScore;
 		
 		// Empty and default "Player" names start the entry field blank, so the default appears
 		// only as the instruction hint.
 		if ( string.IsNullOrEmpty(editUserNameForHighScore) || editUserNameForHighScore == "Player" || editUserNameForHighScore == "PLAYER" )
-			str 					= string.Empty;
+			initialName 			= string.Empty;
 
 		rect.x						= (26 + taskMgrScript.GetUIPlatformOffsetX())*TaskManagerScript.uiScaleFactor.x;
 		rect.y						= (232)*TaskManagerScript.uiScaleFactor.y;
@@ -1172,7 +1172,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 		rect.y						= paperBackground.m_position.y + (117)*TaskManagerScript.uiScaleFactor.y;
 		rect.width					= (508)*TaskManagerScript.uiScaleFactor.x;
 		rect.height					= (64)*TaskManagerScript.uiScaleFactor.y;
-		highScoreNameTextField		= new UITextObject(rect, str, TextStyle.BLACK, true);
+		highScoreNameTextField		= new UITextObject(rect, initialName, TextStyle.BLACK, true);
 		
 		// The hint is offset by the text-entry padding so it sits where typed text would start.
 		rect.x						+= taskMgrScript.GetUITextEntryPaddingLarge();
