@@ -593,7 +593,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 	public virtual void SetupScreen()
 	{
 		Vector2		adjustedButtonSize	= new Vector2(0.1f, 0.1f);
-		float		buttonDelay 		= 12;
+		float		buttonSpeed 		= 12;
 		Rect		rect;
 		rect		= new Rect();
 		
@@ -723,7 +723,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 			rect.y							= (352 + taskMgrScript.GetUIPositionOffsetY())*TaskManagerScript.uiScaleFactor.y;
 			rect.width						= taskMgrScript.buttonHighscores.width*TaskManagerScript.uiScaleFactor.x;
 			rect.height						= taskMgrScript.buttonHighscores.height*TaskManagerScript.uiScaleFactor.y;
-			buttons[3]						= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, taskMgrScript.buttonHighscores,	buttonDelay, 0.22f, adjustedButtonSize);
+			buttons[3]						= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, taskMgrScript.buttonHighscores,	buttonSpeed, 0.22f, adjustedButtonSize);
 			// The position offset is doubled here to line up with the larger hitbox.
 			buttons[3].MoveTo( new Vector2(rect.x + taskMgrScript.GetUIPositionOffsetX()*2, rect.y) ); // x2 for bumped up hitbox
 
@@ -732,7 +732,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 			// On the Mac screen size this button is drawn at 85% of its texture size.
 			rect.width						= buttonHiscoresText.width*TaskManagerScript.uiScaleFactor.x * (bIsMac ? 0.85f : 1.0f);
 			rect.height						= buttonHiscoresText.height*TaskManagerScript.uiScaleFactor.y * (bIsMac ? 0.85f : 1.0f);
-			buttons[2]						= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, buttonHiscoresText,	buttonDelay, 0.22f, adjustedButtonSize);
+			buttons[2]						= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, buttonHiscoresText,	buttonSpeed, 0.22f, adjustedButtonSize);
 			buttons[2].MoveTo( new Vector2(rect.x + taskMgrScript.GetUIPositionOffsetX()*2, rect.y) ); // x2 for bumped up hitbox
 
 			// In the demo both high-score buttons stay visible but disabled.
@@ -767,14 +767,14 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 		rect.y								= 865*TaskManagerScript.uiScaleFactor.y;
 		rect.width							= taskMgrScript.buttonBack.width*TaskManagerScript.uiScaleFactor.x;
 		rect.height							= taskMgrScript.buttonBack.height*TaskManagerScript.uiScaleFactor.y;
-		buttons[0]							= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, taskMgrScript.buttonBack,	buttonDelay, 0.423f, adjustedButtonSize);
+		buttons[0]							= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, taskMgrScript.buttonBack,	buttonSpeed, 0.423f, adjustedButtonSize);
 		buttons[0].MoveTo( new Vector2(rect.x, buttons[0].m_position.y) ); 
 
 		rect.x								= (432 + taskMgrScript.GetUIPlatformOffsetX())*TaskManagerScript.uiScaleFactor.x;
 		rect.y								= 834*TaskManagerScript.uiScaleFactor.y;
 		rect.width							= buttonPlay.width*TaskManagerScript.uiScaleFactor.x;
 		rect.height							= buttonPlay.height*TaskManagerScript.uiScaleFactor.y;
-		buttons[1]							= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, buttonPlay,	buttonDelay, 0.479f, adjustedButtonSize);
+		buttons[1]							= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, buttonPlay,	buttonSpeed, 0.479f, adjustedButtonSize);
 		buttons[1].MoveTo( new Vector2(rect.x + taskMgrScript.GetUIPositionOffsetX()*2, buttons[1].m_position.y) ); // x2 for bumped up hitbox
 
 		//setup input
@@ -935,7 +935,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 	public virtual void InitialiseForPassNPlay()
 	{
 		Vector2 adjustedButtonSize			= new Vector2(0.1f, 0.1f);
-		float buttonDelay 					= 12;
+		float buttonSpeed 					= 12;
 		Rect		rect;
 		rect		= new Rect();
 		
@@ -966,13 +966,13 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 		rect.y								= (267)*TaskManagerScript.uiScaleFactor.y;
 		rect.width							= buttonAddPlayer.width*TaskManagerScript.uiScaleFactor.x;
 		rect.height							= buttonAddPlayer.height*TaskManagerScript.uiScaleFactor.y;
-		buttons[4]							= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, buttonAddPlayer,	buttonDelay, 0.319f, adjustedButtonSize);
+		buttons[4]							= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, buttonAddPlayer,	buttonSpeed, 0.319f, adjustedButtonSize);
 	
 		rect.x								= (494 + taskMgrScript.GetUIPlatformOffsetX())*TaskManagerScript.uiScaleFactor.x;
 		rect.y								= 377*TaskManagerScript.uiScaleFactor.y;
 		rect.width							= buttonRemovePlayer.width*TaskManagerScript.uiScaleFactor.x;
 		rect.height							= buttonRemovePlayer.height*TaskManagerScript.uiScaleFactor.y;
-		buttons[5]							= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, buttonRemovePlayer,	buttonDelay, 0.319f, adjustedButtonSize);
+		buttons[5]							= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, buttonRemovePlayer,	buttonSpeed, 0.319f, adjustedButtonSize);
 		
 		rect.x								= (53 + taskMgrScript.GetUIPlatformOffsetX())*TaskManagerScript.uiScaleFactor.x;
 		rect.y								= (21)*TaskManagerScript.uiScaleFactor.y;

@@ -136,9 +136,9 @@ public class GUIRegistrationScript : MonoBehaviour {
 	
 	public virtual void SetupScreen()
 	{
-		Vector2 vStartPos = new Vector2(0.1f,0.1f);
-		int uiBtnDepth = 0;
-		float btnFontSize = 12f;
+		Vector2 startScale = new Vector2(0.1f,0.1f);
+		int uiBtnRotation = 0;
+		float btnSpeed = 12f;
 		
 		Rect tempRect;
 		
@@ -180,13 +180,13 @@ public class GUIRegistrationScript : MonoBehaviour {
 	
 // BUTTONS
 
-			uiBtnDepth = 0;
+			uiBtnRotation = 0;
 			// Back Button
 			tempRect.x = (4 + taskMgrScript.GetUIPlatformOffsetX()) * TaskManagerScript.uiScaleFactor.x;
 			tempRect.y = 865 * TaskManagerScript.uiScaleFactor.y;
 			tempRect.width = taskMgrScript.buttonBack.width * TaskManagerScript.uiScaleFactor.x;
 			tempRect.height = taskMgrScript.buttonBack.height * TaskManagerScript.uiScaleFactor.y;
-			backButton = new UIButtonObject(tempRect, tempRect, uiBtnDepth,"",TextStyle.WHITE,taskMgrScript.buttonBack, btnFontSize, 0.423f, vStartPos);
+			backButton = new UIButtonObject(tempRect, tempRect, uiBtnRotation,"",TextStyle.WHITE,taskMgrScript.buttonBack, btnSpeed, 0.423f, startScale);
 			backButton.MoveTo(new Vector2(tempRect.x, backButton.m_position.y));
 			
 			// Register Button
@@ -194,7 +194,7 @@ public class GUIRegistrationScript : MonoBehaviour {
 			tempRect.y = 618 * TaskManagerScript.uiScaleFactor.y;
 			tempRect.width = registerButtonTexture.width * TaskManagerScript.uiScaleFactor.x;
 			tempRect.height = registerButtonTexture.height * TaskManagerScript.uiScaleFactor.y;
-			registerButton= new UIButtonObject(tempRect, tempRect, uiBtnDepth,"",TextStyle.DROP_SHADOW,registerButtonTexture, btnFontSize, 0.423f, vStartPos);
+			registerButton= new UIButtonObject(tempRect, tempRect, uiBtnRotation,"",TextStyle.DROP_SHADOW,registerButtonTexture, btnSpeed, 0.423f, startScale);
 			registerButton.MoveTo(new Vector2(tempRect.x, registerButton.m_position.y));
 
 			
