@@ -226,7 +226,7 @@ public class GUIRegistrationScript : MonoBehaviour {
 			userEmailTextObject = new UITextObject(tempRect, editUserEmail, TextStyle.BLACK, true );
 			
 			// setup the email text to accept an email address
-			if(SysInfoLibPlugin.SI_GetPlatform() != 12 && SysInfoLibPlugin.SI_GetPlatform() != 13)
+			if(SysInfoLibPlugin.SI_GetPlatform() != (int)ESIPlat.SI_PLAT_PC && SysInfoLibPlugin.SI_GetPlatform() != (int)ESIPlat.SI_PLAT_MAC_OSX)
 			{
 				userEmailTextObject.SetPropertyEmailText(true);
 			}			
@@ -494,7 +494,7 @@ public class GUIRegistrationScript : MonoBehaviour {
 							// This isn't perfect, but prevents players being 'stuck' on this first screen since they can't register.
 							
 							// Only do this on android & amazon (on iOS, either they're signed into GC or they're offline, in either case it's not breaking anything.
-							if(SysInfoLibPlugin.SI_GetPlatform() != 13) // Android & Amazon
+							if(SysInfoLibPlugin.SI_GetPlatform() != (int)ESIPlat.SI_PLAT_MAC_OSX) // Android & Amazon
 							{
 								parentScript.DefinePopup(PopupMessageType.REGISTER_USING_FACEBOOK, null, PopupType.YES_NO_IMGCONFIRM, PopupSize.SMALL);
 							}
