@@ -343,7 +343,7 @@ public class OnlineMultiplayerManagerScript : MonoBehaviour
 	// Matchmaking
 
 	public virtual void SetAutoChallengeOpponent(int gameID) { m_autoChallengeGameID = gameID; }
-	public virtual void SetAutoCreateGameForNewUser(bool flag) { m_autoCreateGameForNewUser = flag; }
+	public virtual void SetAutoCreateGameForNewUser(bool autoCreate) { m_autoCreateGameForNewUser = autoCreate; }
 
 	public virtual int TakeAutoChallengeOpponent()
 	{
@@ -354,9 +354,9 @@ public class OnlineMultiplayerManagerScript : MonoBehaviour
 
 	public virtual bool TakeAutoCreateGameForNewUser()
 	{
-		bool flag = m_autoCreateGameForNewUser;
+		bool autoCreate = m_autoCreateGameForNewUser;
 		m_autoCreateGameForNewUser = false;
-		return flag;
+		return autoCreate;
 	}
 
 	public virtual void SetState(OnlineMgrState state)
