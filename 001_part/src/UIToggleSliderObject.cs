@@ -28,19 +28,19 @@ public class UIToggleSliderObject : UIObject
         // On is shown at a value of 25 (thumb left) and off at 75 (thumb right).
         m_slider = new UISliderObject(position, !m_on ? 75.0f : 25.0f, 0, 100.0f, sliderBar, sliderThumb);
 
-        Rect textRect = position;
-        textRect.x += position.width * 0.1f;
-        textRect.width = position.width * 0.4f;
+        Rect onTextRect = position;
+        onTextRect.x += position.width * 0.1f;
+        onTextRect.width = position.width * 0.4f;
         // Both captions sit 50 layout units above the bar and are each 40% of its width: "on"
         // starts at 10% and "off" at 50%.
-        textRect.y -= 50 * Controls.uiScaleFactor.y;
-        m_onText = new UITextObject(textRect, onText, TextStyle.BLACK, false);
+        onTextRect.y -= 50 * Controls.uiScaleFactor.y;
+        m_onText = new UITextObject(onTextRect, onText, TextStyle.BLACK, false);
 
-        Rect textRect2 = position;
-        textRect2.x += position.width * 0.5f;
-        textRect2.width = position.width * 0.4f;
-        textRect2.y -= 50 * Controls.uiScaleFactor.y;
-        m_offText = new UITextObject(textRect2, offText, TextStyle.BLACK, false);
+        Rect offTextRect = position;
+        offTextRect.x += position.width * 0.5f;
+        offTextRect.width = position.width * 0.4f;
+        offTextRect.y -= 50 * Controls.uiScaleFactor.y;
+        m_offText = new UITextObject(offTextRect, offText, TextStyle.BLACK, false);
     }
 
     bool SliderSelected(Vector2 position)
