@@ -34,17 +34,17 @@ public class Intro : MonoBehaviour
 	public virtual void Awake()
 	{
 		int posX = 0;
-		OSDElements oSDElements = null;
+		OSDElements osdElements = null;
 		OSDLayer = 9;
 		taskMgrScript = (TaskManagerScript)GameObject.Find("ApplicationController").GetComponent(typeof(TaskManagerScript));
 		onlineMgrScript = (OnlineMultiplayerManagerScript)GameObject.Find("ApplicationController").GetComponent(typeof(OnlineMultiplayerManagerScript));
-		oSDElements = (OSDElements)GameObject.Find("OSDCamera").GetComponent(typeof(OSDElements));
+		osdElements = (OSDElements)GameObject.Find("OSDCamera").GetComponent(typeof(OSDElements));
 		towerStateCache = (TowerStateCache)GetComponent(typeof(TowerStateCache));
 		readyTex = (Texture2D)Resources.Load("Textures/ready");
 		readyEle = OSDMeshUtils.CreateImage(readyTex, OSDLayer, TaskManagerScript.uiScaleFactor);
 		// Off Mac screens the x position is 160 minus a quarter of the texture width. For example,
 		// a 256-wide texture gives 96.
-		posX = (int)((taskMgrScript.UIScreenSize != ScreenSize.GAME_SCREEN_MAC) ? (160 - readyTex.width / 4) : oSDElements.OSD_GetMacCenteredPosX(readyTex.width));
+		posX = (int)((taskMgrScript.UIScreenSize != ScreenSize.GAME_SCREEN_MAC) ? (160 - readyTex.width / 4) : osdElements.OSD_GetMacCenteredPosX(readyTex.width));
 		readyEle.go.transform.position = OSDMeshUtils.FontCoord(new Vector3(posX, 240f, 5f));
 		readyEle.go.active = false;
 	}
