@@ -71,11 +71,7 @@ public class MoveRecorder : MonoBehaviour
 	/// </summary>
 	public static void SaveMove(string name)
 	{
-		string persistentPath = null;
-		string text = null;
-		persistentPath = ProfileManager.GetPersistentPath();
-		text = persistentPath + name;
-		IOUtil.IOU_OpenFile(text, EIOUMode.IOUMODE_WRITE);
+		IOUtil.IOU_OpenFile(ProfileManager.GetPersistentPath() + name, EIOUMode.IOUMODE_WRITE);
 		IOUtil.IOU_WriteInt(currentMove.phase);
 		IOUtil.IOU_WriteInt(currentMove.brickID);
 		IOUtil.IOU_WriteFloat(currentMove.extractPosition.x);
@@ -95,11 +91,7 @@ public class MoveRecorder : MonoBehaviour
 	/// </summary>
 	public static void LoadMove(string name)
 	{
-		string persistentPath = null;
-		string text = null;
-		persistentPath = ProfileManager.GetPersistentPath();
-		text = persistentPath + name;
-		IOUtil.IOU_OpenFile(text, EIOUMode.IOUMODE_READ);
+		IOUtil.IOU_OpenFile(ProfileManager.GetPersistentPath() + name, EIOUMode.IOUMODE_READ);
 		currentMove.phase = IOUtil.IOU_ReadInt();
 		currentMove.brickID = IOUtil.IOU_ReadInt();
 		currentMove.extractPosition.x = IOUtil.IOU_ReadFloat();
