@@ -24,7 +24,7 @@ public class MoveRecorder : MonoBehaviour
 
 	public static void SetStarted()
 	{
-		currentMove.phase = 0;
+		currentMove.phase = (int)GamePhases.iEXTRACT;
 	}
 
 	public static void SetBrick(int brickID)
@@ -38,7 +38,7 @@ public class MoveRecorder : MonoBehaviour
 
 	public static void SetExtracted(BrickData brick)
 	{
-		currentMove.phase = 1;
+		currentMove.phase = (int)GamePhases.iTRANSITION;
 		currentMove.brickID = brick.id;
 		currentMove.extractPosition = brick.obj.transform.position;
 		currentMove.extractRotation = brick.obj.transform.rotation;
@@ -46,7 +46,7 @@ public class MoveRecorder : MonoBehaviour
 
 	public static void SetReplaced()
 	{
-		currentMove.phase = 3;
+		currentMove.phase = (int)GamePhases.iWAITFORSTABLE;
 	}
 
 	public static void SetTopple(GamePhases phase)
@@ -59,7 +59,7 @@ public class MoveRecorder : MonoBehaviour
 	public static void SetGamePhase(GamePhases phase)
 	{
 		// Phase 8 is sticky: once it is set, later phases never overwrite it.
-		if (currentMove.phase != 8)
+		if (currentMove.phase != (int)GamePhases.iGAMEOVER)
 		{
 			currentMove.phase = (int)phase;
 		}
