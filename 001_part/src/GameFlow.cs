@@ -194,7 +194,7 @@ public class GameFlow : MonoBehaviour
 		OSDManager.Shutdown();
 		Environment.Unload();
 		gameTimer.Pause();
-		AudioManager.StopSoundEffect(2);
+		AudioManager.StopSoundEffect((int)SoundEffectsIDs.DRAG);
 		Physics.gravity = new Vector3(0, -9.81f, 0);
 		SetGamePhase(GamePhases.iIDLE);
 	}
@@ -266,7 +266,7 @@ public class GameFlow : MonoBehaviour
 			if (placing) Destroy(placing);
 		}
 		brickSelect.Clear_Selected();
-		AudioManager.StopSoundEffect(2);
+		AudioManager.StopSoundEffect((int)SoundEffectsIDs.DRAG);
 	}
 
 	public virtual void EndPlay()
