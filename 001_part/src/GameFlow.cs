@@ -398,7 +398,7 @@ public class GameFlow : MonoBehaviour
 				{
 					gameOverStarted = true;
 					EndPlay();
-					StatLog.LogStat(EStatItem.COLLAPSED_TOWER, 0);	// the game's end, as f.Sstart logs it
+					StatLog.LogStat(EStatItem.COLLAPSED_TOWER, 0);	// the game's end, as topple.Sstart logs it
 				}
 				SetGamePhase(GamePhases.iCHECKGAMERESULT);
 				break;
