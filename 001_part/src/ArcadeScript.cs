@@ -597,9 +597,9 @@ public class ArcadeScript : MonoBehaviour
 		displayDurationTime = 0;
 	}
 	
-	public virtual void SetSelectedBlockParameters(BrickData selectedBick)
+	public virtual void SetSelectedBlockParameters(BrickData selectedBrick)
 	{
-		currentSelectedBrick = selectedBick;
+		currentSelectedBrick = selectedBrick;
 		
 		// The first selected brick starts the round clock.
 		if(currentSelectedBrick != null)
