@@ -296,17 +296,17 @@ public class ArcadeScript : MonoBehaviour
 				
 		if(comboSequenceCounter == 5)
 		{
-			arcadeOSDScript.OSD_Message(0);
+			arcadeOSDScript.OSD_Message((int)EHTEXT.eGreat);
 			AudioManager.Play(AudioTag.SOUNDFX, (int)AudioCue.ARCADE_COMBO_GREAT, 1.0f, 1.0f, false);
 		}
 		else if(comboSequenceCounter == 10)
 		{
-			arcadeOSDScript.OSD_Message(1);
+			arcadeOSDScript.OSD_Message((int)EHTEXT.eOutstanding);
 			AudioManager.Play(AudioTag.SOUNDFX, (int)AudioCue.ARCADE_COMBO_OUTSTANDING, 1.0f, 1.0f, false);
 		}
 		else if(comboSequenceCounter == 15)
 		{
-			arcadeOSDScript.OSD_Message(2);
+			arcadeOSDScript.OSD_Message((int)EHTEXT.eAwesome);
 			AudioManager.Play(AudioTag.SOUNDFX, (int)AudioCue.ARCADE_COMBO_AWESOME, 1.0f, 1.0f, false);
 		}		
 		else
