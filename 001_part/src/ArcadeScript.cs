@@ -725,8 +725,8 @@ public class ArcadeScript : MonoBehaviour
 		// fixed: 9 red, 12 purple, 15 blue, 18 green.
 		for(i = 0; i < 600; i++)
 		{
-			randSource = Random.Range(0, 54);
-			randDest = Random.Range(0, 54);
+			randSource = Random.Range(0, brickColourAllocation.Length);
+			randDest = Random.Range(0, brickColourAllocation.Length);
 			
 			tempIndex = (int)brickColourAllocation[randSource];
 			brickColourAllocation[randSource] = brickColourAllocation[randDest];
@@ -766,7 +766,7 @@ public class ArcadeScript : MonoBehaviour
 		
 		ShuffleBrickColors();
 		
-		for(loopCount = 0; loopCount < 54; loopCount++)
+		for(loopCount = 0; loopCount < arcadeBrickProperties.Length; loopCount++)
 		{
 			arcadeBrickProperties[loopCount] = new BrickProperties();
 			arcadeBrickProperties[loopCount].type = PowerUpType.None;
@@ -778,7 +778,7 @@ public class ArcadeScript : MonoBehaviour
 		// Each of the 18 slots is one tower layer of three bricks (brickID / 3), and it marks a
 		// layer that already holds a power-up.
 		slotPosition = new bool[18];
-		for(loopCount = 0; loopCount < 18; loopCount++)
+		for(loopCount = 0; loopCount < slotPosition.Length; loopCount++)
 			slotPosition[loopCount] = false;
 		
 		
@@ -786,7 +786,7 @@ public class ArcadeScript : MonoBehaviour
 		// add up to more than 18.
 		for(loopCount = 0; loopCount < randCount; loopCount++)
 		{
-			randIndex = Random.Range(0, 54);
+			randIndex = Random.Range(0, arcadeBrickProperties.Length);
 			calculatedslot = randIndex/3;
 			
 			if(!slotPosition[calculatedslot])
@@ -808,7 +808,7 @@ public class ArcadeScript : MonoBehaviour
 		
 		for(loopCount = 0; loopCount < randCount; loopCount++)
 		{
-			randIndex = Random.Range(0, 54);
+			randIndex = Random.Range(0, arcadeBrickProperties.Length);
 			calculatedslot = randIndex/3;
 			
 			if(!slotPosition[calculatedslot])
@@ -829,7 +829,7 @@ public class ArcadeScript : MonoBehaviour
 		
 		for(loopCount = 0; loopCount < randCount; loopCount++)
 		{
-			randIndex = Random.Range(0, 54);
+			randIndex = Random.Range(0, arcadeBrickProperties.Length);
 			calculatedslot = randIndex/3;
 			
 			if(!slotPosition[calculatedslot])
@@ -850,7 +850,7 @@ public class ArcadeScript : MonoBehaviour
 		
 		for(loopCount = 0; loopCount < randCount; loopCount++)
 		{
-			randIndex = Random.Range(0, 54);
+			randIndex = Random.Range(0, arcadeBrickProperties.Length);
 			calculatedslot = randIndex/3;
 			
 			if(!slotPosition[calculatedslot])
