@@ -52,7 +52,7 @@ public class OnlineMultiplayerManagerScript : MonoBehaviour
 		userOnlineGames.m_uniqueUserID = -1;
 		userOnlineGames.m_numberGames = new int[3];
 		userOnlineGames.m_gamesList = new OnlineGameList[3];
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < userOnlineGames.m_gamesList.Length; i++)
 		{
 			userOnlineGames.m_gamesList[i] = new OnlineGameList();
 			userOnlineGames.m_gamesList[i].m_games = new OnlineGame[MAX_GAMES_PER_LIST];
@@ -262,7 +262,7 @@ public class OnlineMultiplayerManagerScript : MonoBehaviour
 		{
 			ReadUserRecord(fields, 1);
 			int count = UnityBuiltins.parseInt(fields[9]);
-			for (int t = 0; t < 3; t++)
+			for (int t = 0; t < userOnlineGames.m_numberGames.Length; t++)
 				userOnlineGames.m_numberGames[t] = 0;
 			userOnlineGames.m_totalNumberGames = 0;
 			for (int i = 0; i < count; i++)
@@ -333,7 +333,7 @@ public class OnlineMultiplayerManagerScript : MonoBehaviour
 
 	public virtual int GetOpponentIDFromGameID(int gameID)
 	{
-		for (int t = 0; t < 3; t++)
+		for (int t = 0; t < userOnlineGames.m_numberGames.Length; t++)
 			for (int i = 0; i < userOnlineGames.m_numberGames[t]; i++)
 				if (userOnlineGames.m_gamesList[t].m_games[i].m_gameID == gameID)
 					return userOnlineGames.m_gamesList[t].m_games[i].m_playerTwoID;
