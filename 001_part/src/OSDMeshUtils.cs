@@ -107,7 +107,7 @@ public class OSDMeshUtils : MonoBehaviour
     public static Rect ELEGetRect( Material material, OSD_Elements ele )
     {
         float w;
-        float h;;
+        float h;
 
         if( material && material.mainTexture )
         {

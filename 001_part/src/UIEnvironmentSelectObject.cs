@@ -70,7 +70,7 @@ public class UIEnvironmentSelectObject : UIObject
             m_environmentsNamesTexture[i] = new UITextureObject(environmentTextureRect, environmentNameTextures[i]);
 
             environmentTextureRect = Controls.CreateRect(0, 0, environmentUnlockMessageTextures[i]);
-            environmentTextureRect.x = m_environments[i].m_position.x + (0.5f * m_environments[i].m_position.width - 0.5f * environmentTextureRect.width); ;
+            environmentTextureRect.x = m_environments[i].m_position.x + (0.5f * m_environments[i].m_position.width - 0.5f * environmentTextureRect.width);
             environmentTextureRect.y = m_environments[i].m_position.y + 170 * Controls.uiScaleFactor.y;
             m_environmentsUnlockMessage[i] = new UITextureObject(environmentTextureRect, environmentUnlockMessageTextures[i]);
         }
