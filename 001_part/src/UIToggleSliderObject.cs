@@ -15,10 +15,10 @@ public class UIToggleSliderObject : UIObject
     public bool m_sliderSelected;
     public UIToggleSliderObject( Rect position, bool defaultValue, string onText, string offText, Texture2D sliderBar, Texture2D sliderThumb)
     {
-        int defaultOffsetX = 0;
+        int defaultOffset = 0;
         // The hit rect is the bar's width by the thumb's height, raised by half the height
         // difference, so it includes the thumb's overhang above and below the bar.
-        m_position = Controls.CreateRect(defaultOffsetX, defaultOffsetX, sliderBar.width, sliderThumb.height);
+        m_position = Controls.CreateRect(defaultOffset, defaultOffset, sliderBar.width, sliderThumb.height);
         m_position.x = position.x;
         m_position.y = position.y - ((sliderThumb.height - sliderBar.height) * 0.5f * Controls.uiScaleFactor.y);
         m_position = Controls.ConvertRectToScreenResolution(m_position);
