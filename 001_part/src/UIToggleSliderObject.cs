@@ -45,11 +45,10 @@ public class UIToggleSliderObject : UIObject
 
     bool SliderSelected(Vector2 position)
     {
-        bool selected = ((position.x >= m_position.x &&
+        return ((position.x >= m_position.x &&
         position.x <= m_position.x + m_position.width &&
         position.y >= m_position.y &&
         position.y <= m_position.y + m_position.height));
-        return selected;
     }
 
     public override void Update(UIInputData inputData, bool scrolling)
