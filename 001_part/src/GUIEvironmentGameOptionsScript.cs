@@ -304,18 +304,18 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 			GUI.SetNextControlName( nameString );
 			pnpNameTextFields[i].Draw();
 			
-			string s 			= pnpNameTextFields[i].GetText();
+			string typedName		= pnpNameTextFields[i].GetText();
 			
 			// A name of only spaces becomes empty, so it is neither stored nor hides the
 			// default-name label.
-			if ( ProfileManager.ContainsOnlySpaces(s) )
-				s = s.Replace(" ", "");
+			if ( ProfileManager.ContainsOnlySpaces(typedName) )
+				typedName = typedName.Replace(" ", "");
 			
-			bool nameNotEmpty	= !string.IsNullOrEmpty(s);
+			bool nameNotEmpty	= !string.IsNullOrEmpty(typedName);
 			
 			// Store name if not empty
 			if ( nameNotEmpty )
-				playersInformation.SetPlayerName(i, s);
+				playersInformation.SetPlayerName(i, typedName);
 
 			// Not focused nor user name entered, enable fake label that shows the default name.
 			if ( GUI.GetNameOfFocusedControl() == nameString || nameNotEmpty )
@@ -1199,27 +1199,27 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 	{
 		// Order of choice: the stored best name for this board, then the signed-in player alias,
 		// then "Player".
-		string tempName;
-		tempName = ProfileManager.GetBestNameForLeaderboard( boardType );
+		string bestName;
+		bestName = ProfileManager.GetBestNameForLeaderboard( boardType );
 		
 		// Nothing existing in record, so let's check for GC name.
-		if ( string.IsNullOrEmpty(tempName) &&
+		if ( string.IsNullOrEmpty(bestName) &&
 				GCLibPlugin.GCLib_CheckSupported() == 1.0f &&
 	     		GCLibPlugin.GCLib_IsAuthenticated() == 1.0f && 
 				GCLibPlugin.GCLib_IsLocalPlayerLoaded() == 1.0f)
 		{
 			//default used value to player game center alias
-			tempName = GCLibPlugin.GCLib_GetLocalPlayerAlias();
+			bestName = GCLibPlugin.GCLib_GetLocalPlayerAlias();
 		}
 		
 		// All options are empty, enter "Player" as default.
-		if ( string.IsNullOrEmpty(tempName) )
+		if ( string.IsNullOrEmpty(bestName) )
 		{
 				// This default means callers never get an empty name.
-				tempName		= "Player";
+				bestName		= "Player";
 		}
 		
-		return tempName;
+		return bestName;
 	}
 	
 	//===============================================================================================================================
