@@ -31,22 +31,22 @@ public class OSDMeshUtils : MonoBehaviour
     public static OSD_Mesh CreateMesh( int quadCount, Material mat )
     {
         Mesh mesh = null;
-        OSD_Mesh OSDMesh = new OSD_Mesh();
+        OSD_Mesh osdMesh = new OSD_Mesh();
         // Each quad is two triangles of three indices over four vertices, so quadCount*6 indices
         // against quadCount*4 vertices.
         int[] tris = new int[quadCount*6];
 
-        OSDMesh.mesh = new Mesh();
-        mesh = OSDMesh.mesh;
+        osdMesh.mesh = new Mesh();
+        mesh = osdMesh.mesh;
 
-        OSDMesh.verts = new Vector3[quadCount*4];
-        OSDMesh.uvs = new Vector2[quadCount*4];
-        OSDMesh.material = mat;
+        osdMesh.verts = new Vector3[quadCount*4];
+        osdMesh.uvs = new Vector2[quadCount*4];
+        osdMesh.material = mat;
 
         // The mesh gets the arrays at creation, but later edits to verts and uvs only reach it
         // through SubmitMesh or a SetQuad call.
-        mesh.vertices = OSDMesh.verts;
-        mesh.uv = OSDMesh.uvs;
+        mesh.vertices = osdMesh.verts;
+        mesh.uv = osdMesh.uvs;
 
         for( int i=0; i<quadCount; i++ )
         {
@@ -62,7 +62,7 @@ public class OSDMeshUtils : MonoBehaviour
 
         mesh.triangles = tris;
 
-        return OSDMesh;
+        return osdMesh;
     }
 
     public static void SetQuad( OSD_Mesh mesh, int quadID, OSD_Elements ele )
