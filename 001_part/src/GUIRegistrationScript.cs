@@ -68,15 +68,15 @@ public class GUIRegistrationScript : MonoBehaviour {
 	
 	public virtual void Awake () {
 		
-		GameObject midMgrObj = null;
+		GameObject appController = null;
 
 		//find applicationcontroller script
-		midMgrObj = GameObject.Find("ApplicationController");
+		appController = GameObject.Find("ApplicationController");
 		//if ApplictionController found (should be)
-		if (midMgrObj)
+		if (appController)
 		{
-			taskMgrScript = (TaskManagerScript) midMgrObj.GetComponent(typeof(TaskManagerScript));
-			onlineMgrScript = (OnlineMultiplayerManagerScript) midMgrObj.GetComponent(typeof(OnlineMultiplayerManagerScript));
+			taskMgrScript = (TaskManagerScript) appController.GetComponent(typeof(TaskManagerScript));
+			onlineMgrScript = (OnlineMultiplayerManagerScript) appController.GetComponent(typeof(OnlineMultiplayerManagerScript));
 		}
 
 	
