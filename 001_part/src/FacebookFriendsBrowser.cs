@@ -76,14 +76,14 @@ public class FacebookFriendsBrowser : UIObject {
 		this.sFacebookID = SocialLibPlugin.SL_GetFacebookID();
 		int iMidSections = GetMidSectionsForFriendNumber(iNumberOfFriendsPerPage);
 		this.fDispW = pTaskMgrScript.paperTop.width;
-		this.fDispX = (UnityEngine.Screen.width - fDispW) / 2;
+		this.fDispX = (Screen.width - fDispW) / 2;
 		this.fDispH = pTaskMgrScript.paperTop.height + iMidSections * fPaperMiddleHeight + pTaskMgrScript.paperBottom.height;
 		this.bUsedFriendImage = new bool[iNumberOfFriendsPerPage];
 		this.pFriendPictures = new Texture2D[iNumberOfFriendsPerPage];
 		Rect rect = default(Rect);
 		// The collection is sized with room for the 14 friend rows plus the other page items. Its
 		// height is the paper height with 10 percent extra.
-		this.pScreenCollection = new ScreenCollection(new Rect(0, 0, UnityEngine.Screen.width, fDispH * TaskManagerScript.uiScaleFactor.y * 1.1f), iNumberOfFriendsPerPage + 1 + 3 + 2);
+		this.pScreenCollection = new ScreenCollection(new Rect(0, 0, Screen.width, fDispH * TaskManagerScript.uiScaleFactor.y * 1.1f), iNumberOfFriendsPerPage + 1 + 3 + 2);
 		rect.x = (26 + pTaskMgrScript.GetUIPlatformOffsetX()) * TaskManagerScript.uiScaleFactor.x;
 		rect.y = 10;
 		rect.width = pTaskMgrScript.paperTop.width * TaskManagerScript.uiScaleFactor.x;
@@ -257,7 +257,7 @@ public class FacebookFriendsBrowser : UIObject {
 		int iMidSections = GetMidSectionsForFriendNumber(iPageFriendEndIndex - iPageFriendStartIndex);
 		this.pPaperBackground.ReSize(pTaskMgrScript.paperTop, pTaskMgrScript.paperMiddle, pTaskMgrScript.paperBottom, iMidSections);
 		float fHeight = pTaskMgrScript.paperTop.height + iMidSections * fPaperMiddleHeight + pTaskMgrScript.paperBottom.height;
-		this.pScreenCollection.SetSize(new Rect(0, 0, UnityEngine.Screen.width, fHeight * TaskManagerScript.uiScaleFactor.y * 1.1f));
+		this.pScreenCollection.SetSize(new Rect(0, 0, Screen.width, fHeight * TaskManagerScript.uiScaleFactor.y * 1.1f));
 		for (int k = iPageFriendStartIndex; k < iPageFriendStartIndex + iNumberOfFriendsPerPage; k++) {
 			Rect rect = default(Rect);
 			rect.x = pTaskMgrScript.GetUIPositionOffsetX() + (70 + pTaskMgrScript.GetUIPlatformOffsetX()) * TaskManagerScript.uiScaleFactor.x;
@@ -488,8 +488,8 @@ public class FacebookFriendsBrowser : UIObject {
 		Rect screenRect = default(Rect);
 		screenRect.x = 0;
 		screenRect.y = 0;
-		screenRect.width = UnityEngine.Screen.width;
-		screenRect.height = UnityEngine.Screen.height;
+		screenRect.width = Screen.width;
+		screenRect.height = Screen.height;
 		Color tint = default(Color);
 		tint.r = 1;
 		tint.g = 1;
@@ -525,8 +525,8 @@ public class FacebookFriendsBrowser : UIObject {
 		Rect screenRect = default(Rect);
 		screenRect.x = 0;
 		screenRect.y = 0;
-		screenRect.width = UnityEngine.Screen.width;
-		screenRect.height = UnityEngine.Screen.height;
+		screenRect.width = Screen.width;
+		screenRect.height = Screen.height;
 		Color tint = default(Color);
 		tint.r = 1;
 		tint.g = 1;
