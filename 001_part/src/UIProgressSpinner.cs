@@ -106,7 +106,7 @@ public class UIProgressSpinner : UIObject
         {
             Color pDispColour = new Color();
             Rect pItemPosition = new Rect();
-            float fButtonShrink = 0.8f;
+            float fSpinnerShrink = 0.8f;
             Matrix4x4 savedMatrix;
             Vector2 vPoint = new Vector2();
 
@@ -125,10 +125,10 @@ public class UIProgressSpinner : UIObject
 
             pDispColour.a = (fDisplayLevel * 0.8f);
             // Insets the spinner to 80% of the size, centred in the background.
-            pItemPosition.x = (fDispX + ((fDispSize / 2) - ((fDispSize * fButtonShrink) / 2)));
-            pItemPosition.y = (fDispY + ((fDispSize / 2) - ((fDispSize * fButtonShrink) / 2)));
-            pItemPosition.width = (fDispSize * fButtonShrink);
-            pItemPosition.height = (fDispSize * fButtonShrink);
+            pItemPosition.x = (fDispX + ((fDispSize / 2) - ((fDispSize * fSpinnerShrink) / 2)));
+            pItemPosition.y = (fDispY + ((fDispSize / 2) - ((fDispSize * fSpinnerShrink) / 2)));
+            pItemPosition.width = (fDispSize * fSpinnerShrink);
+            pItemPosition.height = (fDispSize * fSpinnerShrink);
             savedMatrix = GUI.matrix;
             vPoint.x = (pItemPosition.x + (pItemPosition.width / 2));
             vPoint.y = (pItemPosition.y + (pItemPosition.height / 2));
