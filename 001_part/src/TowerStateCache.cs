@@ -59,7 +59,7 @@ public class TowerStateCache : MonoBehaviour
 			lc.approxed = layer.usingApprox ? 1 : 0;
 			lc.hasCentreBrick = layer.hasCentreBrick;
 			lc.brickCount = layer.brickCount;
-			for (j = 0; j < 3; j++)
+			for (j = 0; j < lc.bricksIDs.Length; j++)
 				lc.bricksIDs[j] = j < layer.brickCount ? layer.bricks[j].id : -1;
 		}
 		cache.height = towerSetUp.height;
@@ -152,7 +152,7 @@ public class TowerStateCache : MonoBehaviour
 			IOUtil.IOU_WriteInt(lc.approxed);
 			IOUtil.IOU_WriteInt(lc.hasCentreBrick ? 1 : 0);
 			IOUtil.IOU_WriteInt(lc.brickCount);
-			for (j = 0; j < 3; j++)
+			for (j = 0; j < lc.bricksIDs.Length; j++)
 				IOUtil.IOU_WriteInt(lc.bricksIDs[j]);
 		}
 	}
@@ -183,7 +183,7 @@ public class TowerStateCache : MonoBehaviour
 			lc.approxed = IOUtil.IOU_ReadInt();
 			lc.hasCentreBrick = IOUtil.IOU_ReadInt() != 0;
 			lc.brickCount = IOUtil.IOU_ReadInt();
-			for (j = 0; j < 3; j++)
+			for (j = 0; j < lc.bricksIDs.Length; j++)
 				lc.bricksIDs[j] = IOUtil.IOU_ReadInt();
 		}
 	}
