@@ -332,7 +332,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 
 		
 		// If 4 players, draw faint highlight, if < 4, draw buttons normally.
-		if ( playersInformation.GetNumberPlayers() < 4 )
+		if ( playersInformation.GetNumberPlayers() < ClassicModeInformation.MAXIMUM_NUMBER_PLAYERS )
 			buttons[4].Draw();
 		else
 			Graphics.DrawTexture(buttons[4].m_position, buttonAddPlayer, new Rect(0, 0, 1, 1), 0, 0, 0, 0, faintGrey);
@@ -462,7 +462,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 				
 				// Player count stays from 2 to 4: add only below 4, remove only above 2, matching
 				// how DrawPassNPlay greys out the buttons.
-				if (	playersInformation.GetNumberPlayers() < 4 &&
+				if (	playersInformation.GetNumberPlayers() < ClassicModeInformation.MAXIMUM_NUMBER_PLAYERS &&
 						buttons[4] != null && buttons[4].Check(uiInput.m_position, true))
 				{
 					playersInformation.AddPlayer();
