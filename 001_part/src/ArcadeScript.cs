@@ -238,9 +238,9 @@ public class ArcadeScript : MonoBehaviour
 		int collectedScoreCnt = layerColourMatchedBonusCount;
 		
 		// Capped at 4 because matchedColourTable only holds four entries.
-		if(collectedScoreCnt > 4)
+		if(collectedScoreCnt > matchedColourTable.Length)
 		{
-			collectedScoreCnt = 4;
+			collectedScoreCnt = matchedColourTable.Length;
 		}
 		
 		if(collectedScoreCnt != 0)
