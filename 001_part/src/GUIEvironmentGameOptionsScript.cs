@@ -500,7 +500,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 			
 			// The screen changes only once all six buttons report transition state 0; a button not
 			// created for the current mode counts as done.
-			for ( i = 0; i < 6; ++i )
+			for ( i = 0; i < buttons.Length; ++i )
 			{	
 				if (buttons[i] == null) { ++doneCount; continue; }
 				buttons[i].SetTransitioningOut(true);
@@ -517,7 +517,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 			}
 			
 			//change ui
-			if (doneCount == 6)
+			if (doneCount == buttons.Length)
 			{
 				if ( clickedButton == EnvironButtonIDs.BACK )
 				{
@@ -580,7 +580,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 		else
 		{
 			// Buttons not created for the current mode are skipped here.
-			for ( i = 0; i < 6; ++i )
+			for ( i = 0; i < buttons.Length; ++i )
 				if ( buttons[i] != null )
 				{
 					buttons[i].Update( uiInput, false  );
