@@ -124,7 +124,7 @@ public class ArcadeScript : MonoBehaviour
 		// happens while the ARCADE_PLAY tracker is 0 and the saved currency is 0.
 		if(ProfileManager.GetTrackerValue(EProfileTrackers.ARCADE_PLAY) == 0 && totalCoinsEarned == 0)
 			totalCoinsEarned = 60;
-		arcadeOSDScript.SetCoins((int)totalCoinsEarned);
+		arcadeOSDScript.SetCoins(totalCoinsEarned);
 		coinsForRemoval = 0;
 		lastScoreMessage = EHTEXT.eEleCount;
 		
@@ -238,9 +238,9 @@ public class ArcadeScript : MonoBehaviour
 		int collectedScoreCnt = layerColourMatchedBonusCount;
 		
 		// Capped at 4 because matchedColourTable only holds four entries.
-		if(collectedScoreCnt > 4)
+		if(collectedScoreCnt > matchedColourTable.Length)
 		{
-			collectedScoreCnt = 4;
+			collectedScoreCnt = matchedColourTable.Length;
 		}
 		
 		if(collectedScoreCnt != 0)
@@ -296,17 +296,17 @@ public class ArcadeScript : MonoBehaviour
 				
 		if(comboSequenceCounter == 5)
 		{
-			arcadeOSDScript.OSD_Message(0);
+			arcadeOSDScript.OSD_Message((int)EHTEXT.eGreat);
 			AudioManager.Play(AudioTag.SOUNDFX, (int)AudioCue.ARCADE_COMBO_GREAT, 1.0f, 1.0f, false);
 		}
 		else if(comboSequenceCounter == 10)
 		{
-			arcadeOSDScript.OSD_Message(1);
+			arcadeOSDScript.OSD_Message((int)EHTEXT.eOutstanding);
 			AudioManager.Play(AudioTag.SOUNDFX, (int)AudioCue.ARCADE_COMBO_OUTSTANDING, 1.0f, 1.0f, false);
 		}
 		else if(comboSequenceCounter == 15)
 		{
-			arcadeOSDScript.OSD_Message(2);
+			arcadeOSDScript.OSD_Message((int)EHTEXT.eAwesome);
 			AudioManager.Play(AudioTag.SOUNDFX, (int)AudioCue.ARCADE_COMBO_AWESOME, 1.0f, 1.0f, false);
 		}		
 		else
@@ -403,7 +403,7 @@ public class ArcadeScript : MonoBehaviour
 				
 				if(displayCoinsAnimation)
 				{
-					arcadeOSDScript.CoinsBegin((int)coinsForRemoval, currentPointOSDPosition );
+					arcadeOSDScript.CoinsBegin(coinsForRemoval, currentPointOSDPosition );
 					StatLog.LogStat(EStatItem.COIN_COLLECTED, 0);
 					displayCoinsAnimation = false;
 				}
@@ -597,9 +597,9 @@ public class ArcadeScript : MonoBehaviour
 		displayDurationTime = 0;
 	}
 	
-	public virtual void SetSelectedBlockParameters(BrickData selectedBick)
+	public virtual void SetSelectedBlockParameters(BrickData selectedBrick)
 	{
-		currentSelectedBrick = selectedBick;
+		currentSelectedBrick = selectedBrick;
 		
 		// The first selected brick starts the round clock.
 		if(currentSelectedBrick != null)
@@ -725,8 +725,8 @@ public class ArcadeScript : MonoBehaviour
 		// fixed: 9 red, 12 purple, 15 blue, 18 green.
 		for(i = 0; i < 600; i++)
 		{
-			randSource = Random.Range(0, 54);
-			randDest = Random.Range(0, 54);
+			randSource = Random.Range(0, brickColourAllocation.Length);
+			randDest = Random.Range(0, brickColourAllocation.Length);
 			
 			tempIndex = (int)brickColourAllocation[randSource];
 			brickColourAllocation[randSource] = brickColourAllocation[randDest];
@@ -766,7 +766,7 @@ public class ArcadeScript : MonoBehaviour
 		
 		ShuffleBrickColors();
 		
-		for(loopCount = 0; loopCount < 54; loopCount++)
+		for(loopCount = 0; loopCount < arcadeBrickProperties.Length; loopCount++)
 		{
 			arcadeBrickProperties[loopCount] = new BrickProperties();
 			arcadeBrickProperties[loopCount].type = PowerUpType.None;
@@ -778,7 +778,7 @@ public class ArcadeScript : MonoBehaviour
 		// Each of the 18 slots is one tower layer of three bricks (brickID / 3), and it marks a
 		// layer that already holds a power-up.
 		slotPosition = new bool[18];
-		for(loopCount = 0; loopCount < 18; loopCount++)
+		for(loopCount = 0; loopCount < slotPosition.Length; loopCount++)
 			slotPosition[loopCount] = false;
 		
 		
@@ -786,8 +786,8 @@ public class ArcadeScript : MonoBehaviour
 		// add up to more than 18.
 		for(loopCount = 0; loopCount < randCount; loopCount++)
 		{
-			randIndex = Random.Range(0, 54);
-			calculatedslot = (int)randIndex/3;
+			randIndex = Random.Range(0, arcadeBrickProperties.Length);
+			calculatedslot = randIndex/3;
 			
 			if(!slotPosition[calculatedslot])
 			{
@@ -808,8 +808,8 @@ public class ArcadeScript : MonoBehaviour
 		
 		for(loopCount = 0; loopCount < randCount; loopCount++)
 		{
-			randIndex = Random.Range(0, 54);
-			calculatedslot = (int)randIndex/3;
+			randIndex = Random.Range(0, arcadeBrickProperties.Length);
+			calculatedslot = randIndex/3;
 			
 			if(!slotPosition[calculatedslot])
 			{
@@ -829,8 +829,8 @@ public class ArcadeScript : MonoBehaviour
 		
 		for(loopCount = 0; loopCount < randCount; loopCount++)
 		{
-			randIndex = Random.Range(0, 54);
-			calculatedslot = (int)randIndex/3;
+			randIndex = Random.Range(0, arcadeBrickProperties.Length);
+			calculatedslot = randIndex/3;
 			
 			if(!slotPosition[calculatedslot])
 			{
@@ -850,8 +850,8 @@ public class ArcadeScript : MonoBehaviour
 		
 		for(loopCount = 0; loopCount < randCount; loopCount++)
 		{
-			randIndex = Random.Range(0, 54);
-			calculatedslot = (int)randIndex/3;
+			randIndex = Random.Range(0, arcadeBrickProperties.Length);
+			calculatedslot = randIndex/3;
 			
 			if(!slotPosition[calculatedslot])
 			{
@@ -919,7 +919,7 @@ public class ArcadeScript : MonoBehaviour
 			int powerupLev = ProfileManager.GetPowerupLevel((int)EPowerUp.REWINDER-1);
 			--powerupLev;
 			ProfileManager.SetPowerupLevel((int)EPowerUp.REWINDER-1, powerupLev);
-			arcadeOSDScript.OSD_Message((int)6);
+			arcadeOSDScript.OSD_Message(6);
 		}
 	}
 	
@@ -972,7 +972,7 @@ public class ArcadeScript : MonoBehaviour
 		totalCoinsEarned = ProfileManager.GetCurrency();
 		if(ProfileManager.GetTrackerValue(EProfileTrackers.ARCADE_PLAY) == 0 && totalCoinsEarned == 0)
 			totalCoinsEarned = 60;
-		arcadeOSDScript.SetCoins((int)totalCoinsEarned);
+		arcadeOSDScript.SetCoins(totalCoinsEarned);
 		coinsForRemoval = 0;
 		
 		freeBrickBonusActivated = false;

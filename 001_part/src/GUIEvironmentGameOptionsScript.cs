@@ -196,11 +196,6 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 	// OnGUI
 	public virtual void OnGUI ()
 	{
-		int screenWidth  	= taskMgrScript.UIWidth;
-		int screenHeight 	= taskMgrScript.UIHeight;
-		Rect					rectB;
-		rectB				= new Rect(0,0,0,0);
-		
 		GUI.skin			= taskMgrScript.fennoroSkin;
 		
 		sideBlocks.Draw(TaskManagerScript.uiSmallWindowWidth, taskMgrScript.currentUIStage);
@@ -225,7 +220,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 				highScoreNameTextField.Draw();
 				// The typed name is read back every GUI pass, so editUserNameForHighScore always
 				// holds the latest text for posting.
-				editUserNameForHighScore = (string)highScoreNameTextField.GetText();
+				editUserNameForHighScore = highScoreNameTextField.GetText();
 				instructionTextField.Draw();
 				
 				// Once the name field has focus the flashing stops and the instruction hint is
@@ -309,18 +304,18 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 			GUI.SetNextControlName( nameString );
 			pnpNameTextFields[i].Draw();
 			
-			string s 			= pnpNameTextFields[i].GetText();
+			string typedName		= pnpNameTextFields[i].GetText();
 			
 			// A name of only spaces becomes empty, so it is neither stored nor hides the
 			// default-name label.
-			if ( ProfileManager.ContainsOnlySpaces(s) )
-				s = s.Replace(" ", "");
+			if ( ProfileManager.ContainsOnlySpaces(typedName) )
+				typedName = typedName.Replace(" ", "");
 			
-			bool nameNotEmpty	= !string.IsNullOrEmpty(s);
+			bool nameNotEmpty	= !string.IsNullOrEmpty(typedName);
 			
 			// Store name if not empty
 			if ( nameNotEmpty )
-				playersInformation.SetPlayerName(i, s);
+				playersInformation.SetPlayerName(i, typedName);
 
 			// Not focused nor user name entered, enable fake label that shows the default name.
 			if ( GUI.GetNameOfFocusedControl() == nameString || nameNotEmpty )
@@ -337,7 +332,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 
 		
 		// If 4 players, draw faint highlight, if < 4, draw buttons normally.
-		if ( playersInformation.GetNumberPlayers() < 4 )
+		if ( playersInformation.GetNumberPlayers() < ClassicModeInformation.MAXIMUM_NUMBER_PLAYERS )
 			buttons[4].Draw();
 		else
 			Graphics.DrawTexture(buttons[4].m_position, buttonAddPlayer, new Rect(0, 0, 1, 1), 0, 0, 0, 0, faintGrey);
@@ -467,7 +462,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 				
 				// Player count stays from 2 to 4: add only below 4, remove only above 2, matching
 				// how DrawPassNPlay greys out the buttons.
-				if (	playersInformation.GetNumberPlayers() < 4 &&
+				if (	playersInformation.GetNumberPlayers() < ClassicModeInformation.MAXIMUM_NUMBER_PLAYERS &&
 						buttons[4] != null && buttons[4].Check(uiInput.m_position, true))
 				{
 					playersInformation.AddPlayer();
@@ -505,7 +500,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 			
 			// The screen changes only once all six buttons report transition state 0; a button not
 			// created for the current mode counts as done.
-			for ( i = 0; i < 6; ++i )
+			for ( i = 0; i < buttons.Length; ++i )
 			{	
 				if (buttons[i] == null) { ++doneCount; continue; }
 				buttons[i].SetTransitioningOut(true);
@@ -522,7 +517,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 			}
 			
 			//change ui
-			if (doneCount == 6)
+			if (doneCount == buttons.Length)
 			{
 				if ( clickedButton == EnvironButtonIDs.BACK )
 				{
@@ -585,7 +580,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 		else
 		{
 			// Buttons not created for the current mode are skipped here.
-			for ( i = 0; i < 6; ++i )
+			for ( i = 0; i < buttons.Length; ++i )
 				if ( buttons[i] != null )
 				{
 					buttons[i].Update( uiInput, false  );
@@ -598,7 +593,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 	public virtual void SetupScreen()
 	{
 		Vector2		adjustedButtonSize	= new Vector2(0.1f, 0.1f);
-		float		buttonDelay 		= 12;
+		float		buttonSpeed 		= 12;
 		Rect		rect;
 		rect		= new Rect();
 		
@@ -709,7 +704,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 		
 		
 		// The selector starts on the stored preferred environment.
-		environmentSelect		= new UIEnvironmentSelectObject( Controls.CreateRect(56, 550, 525, 242), (int)ProfileManager.GetPrefDefaultEnvironment(), environmentBGTexture, environmentNameTexture, environmentUnlockMessageTexture, padlock, enviroLeftButton, enviroRightButton );
+		environmentSelect		= new UIEnvironmentSelectObject( Controls.CreateRect(56, 550, 525, 242), ProfileManager.GetPrefDefaultEnvironment(), environmentBGTexture, environmentNameTexture, environmentUnlockMessageTexture, padlock, enviroLeftButton, enviroRightButton );
 		
 		if ( !taskMgrScript.GetGameModePassNPlay())
 		{
@@ -728,7 +723,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 			rect.y							= (352 + taskMgrScript.GetUIPositionOffsetY())*TaskManagerScript.uiScaleFactor.y;
 			rect.width						= taskMgrScript.buttonHighscores.width*TaskManagerScript.uiScaleFactor.x;
 			rect.height						= taskMgrScript.buttonHighscores.height*TaskManagerScript.uiScaleFactor.y;
-			buttons[3]						= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, taskMgrScript.buttonHighscores,	buttonDelay, 0.22f, adjustedButtonSize);
+			buttons[3]						= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, taskMgrScript.buttonHighscores,	buttonSpeed, 0.22f, adjustedButtonSize);
 			// The position offset is doubled here to line up with the larger hitbox.
 			buttons[3].MoveTo( new Vector2(rect.x + taskMgrScript.GetUIPositionOffsetX()*2, rect.y) ); // x2 for bumped up hitbox
 
@@ -737,7 +732,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 			// On the Mac screen size this button is drawn at 85% of its texture size.
 			rect.width						= buttonHiscoresText.width*TaskManagerScript.uiScaleFactor.x * (bIsMac ? 0.85f : 1.0f);
 			rect.height						= buttonHiscoresText.height*TaskManagerScript.uiScaleFactor.y * (bIsMac ? 0.85f : 1.0f);
-			buttons[2]						= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, buttonHiscoresText,	buttonDelay, 0.22f, adjustedButtonSize);
+			buttons[2]						= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, buttonHiscoresText,	buttonSpeed, 0.22f, adjustedButtonSize);
 			buttons[2].MoveTo( new Vector2(rect.x + taskMgrScript.GetUIPositionOffsetX()*2, rect.y) ); // x2 for bumped up hitbox
 
 			// In the demo both high-score buttons stay visible but disabled.
@@ -772,14 +767,14 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 		rect.y								= 865*TaskManagerScript.uiScaleFactor.y;
 		rect.width							= taskMgrScript.buttonBack.width*TaskManagerScript.uiScaleFactor.x;
 		rect.height							= taskMgrScript.buttonBack.height*TaskManagerScript.uiScaleFactor.y;
-		buttons[0]							= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, taskMgrScript.buttonBack,	buttonDelay, 0.423f, adjustedButtonSize);
+		buttons[0]							= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, taskMgrScript.buttonBack,	buttonSpeed, 0.423f, adjustedButtonSize);
 		buttons[0].MoveTo( new Vector2(rect.x, buttons[0].m_position.y) ); 
 
 		rect.x								= (432 + taskMgrScript.GetUIPlatformOffsetX())*TaskManagerScript.uiScaleFactor.x;
 		rect.y								= 834*TaskManagerScript.uiScaleFactor.y;
 		rect.width							= buttonPlay.width*TaskManagerScript.uiScaleFactor.x;
 		rect.height							= buttonPlay.height*TaskManagerScript.uiScaleFactor.y;
-		buttons[1]							= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, buttonPlay,	buttonDelay, 0.479f, adjustedButtonSize);
+		buttons[1]							= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, buttonPlay,	buttonSpeed, 0.479f, adjustedButtonSize);
 		buttons[1].MoveTo( new Vector2(rect.x + taskMgrScript.GetUIPositionOffsetX()*2, buttons[1].m_position.y) ); // x2 for bumped up hitbox
 
 		//setup input
@@ -940,7 +935,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 	public virtual void InitialiseForPassNPlay()
 	{
 		Vector2 adjustedButtonSize			= new Vector2(0.1f, 0.1f);
-		float buttonDelay 					= 12;
+		float buttonSpeed 					= 12;
 		Rect		rect;
 		rect		= new Rect();
 		
@@ -971,13 +966,13 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 		rect.y								= (267)*TaskManagerScript.uiScaleFactor.y;
 		rect.width							= buttonAddPlayer.width*TaskManagerScript.uiScaleFactor.x;
 		rect.height							= buttonAddPlayer.height*TaskManagerScript.uiScaleFactor.y;
-		buttons[4]							= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, buttonAddPlayer,	buttonDelay, 0.319f, adjustedButtonSize);
+		buttons[4]							= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, buttonAddPlayer,	buttonSpeed, 0.319f, adjustedButtonSize);
 	
 		rect.x								= (494 + taskMgrScript.GetUIPlatformOffsetX())*TaskManagerScript.uiScaleFactor.x;
 		rect.y								= 377*TaskManagerScript.uiScaleFactor.y;
 		rect.width							= buttonRemovePlayer.width*TaskManagerScript.uiScaleFactor.x;
 		rect.height							= buttonRemovePlayer.height*TaskManagerScript.uiScaleFactor.y;
-		buttons[5]							= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, buttonRemovePlayer,	buttonDelay, 0.319f, adjustedButtonSize);
+		buttons[5]							= new UIButtonObject(rect, rect, 0, string.Empty, TextStyle.WHITE, buttonRemovePlayer,	buttonSpeed, 0.319f, adjustedButtonSize);
 		
 		rect.x								= (53 + taskMgrScript.GetUIPlatformOffsetX())*TaskManagerScript.uiScaleFactor.x;
 		rect.y								= (21)*TaskManagerScript.uiScaleFactor.y;
@@ -1111,15 +1106,15 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 	public virtual void PerformPostToLeaderboard ( EProfileLeaderboard boardType )
 	{
 		//if no user string provided use default string
-		string str;
-		str 			= editUserNameForHighScore;			
+		string testName;
+		testName 		= editUserNameForHighScore;			
 		
 		// An empty or all-space name falls back to GetBestNameToSubmit, which never returns an
 		// empty name.
 		if ( ProfileManager.ContainsOnlySpaces(editUserNameForHighScore) )
-			str = editUserNameForHighScore.Replace(" ", "");
+			testName = editUserNameForHighScore.Replace(" ", "");
 
-		if ( string.IsNullOrEmpty (str) )
+		if ( string.IsNullOrEmpty (testName) )
 			editUserNameForHighScore = GetBestNameToSubmit ( boardType );
 		
 		if ( arcadeHighScore )
@@ -1157,15 +1152,15 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 	{
 		Rect		rect;
 		rect		= new Rect();
-		string str;
+		string initialName;
 		
 		//setup lcd text
-		str 						= editUserNameForHighScore;
+		initialName 				= editUserNameForHighScore;
 		
 		// Empty and default "Player" names start the entry field blank, so the default appears
 		// only as the instruction hint.
 		if ( string.IsNullOrEmpty(editUserNameForHighScore) || editUserNameForHighScore == "Player" || editUserNameForHighScore == "PLAYER" )
-			str 					= string.Empty;
+			initialName 			= string.Empty;
 
 		rect.x						= (26 + taskMgrScript.GetUIPlatformOffsetX())*TaskManagerScript.uiScaleFactor.x;
 		rect.y						= (232)*TaskManagerScript.uiScaleFactor.y;
@@ -1177,7 +1172,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 		rect.y						= paperBackground.m_position.y + (117)*TaskManagerScript.uiScaleFactor.y;
 		rect.width					= (508)*TaskManagerScript.uiScaleFactor.x;
 		rect.height					= (64)*TaskManagerScript.uiScaleFactor.y;
-		highScoreNameTextField		= new UITextObject(rect, str, TextStyle.BLACK, true);
+		highScoreNameTextField		= new UITextObject(rect, initialName, TextStyle.BLACK, true);
 		
 		// The hint is offset by the text-entry padding so it sits where typed text would start.
 		rect.x						+= taskMgrScript.GetUITextEntryPaddingLarge();
@@ -1204,27 +1199,27 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 	{
 		// Order of choice: the stored best name for this board, then the signed-in player alias,
 		// then "Player".
-		string tempName;
-		tempName = ProfileManager.GetBestNameForLeaderboard( boardType );
+		string bestName;
+		bestName = ProfileManager.GetBestNameForLeaderboard( boardType );
 		
 		// Nothing existing in record, so let's check for GC name.
-		if ( string.IsNullOrEmpty(tempName) &&
+		if ( string.IsNullOrEmpty(bestName) &&
 				GCLibPlugin.GCLib_CheckSupported() == 1.0f &&
 	     		GCLibPlugin.GCLib_IsAuthenticated() == 1.0f && 
 				GCLibPlugin.GCLib_IsLocalPlayerLoaded() == 1.0f)
 		{
 			//default used value to player game center alias
-			tempName = GCLibPlugin.GCLib_GetLocalPlayerAlias();
+			bestName = GCLibPlugin.GCLib_GetLocalPlayerAlias();
 		}
 		
 		// All options are empty, enter "Player" as default.
-		if ( string.IsNullOrEmpty(tempName) )
+		if ( string.IsNullOrEmpty(bestName) )
 		{
 				// This default means callers never get an empty name.
-				tempName		= "Player";
+				bestName		= "Player";
 		}
 		
-		return tempName;
+		return bestName;
 	}
 	
 	//===============================================================================================================================

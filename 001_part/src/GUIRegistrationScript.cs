@@ -68,15 +68,15 @@ public class GUIRegistrationScript : MonoBehaviour {
 	
 	public virtual void Awake () {
 		
-		GameObject midMgrObj = null;
+		GameObject appController = null;
 
 		//find applicationcontroller script
-		midMgrObj = GameObject.Find("ApplicationController");
+		appController = GameObject.Find("ApplicationController");
 		//if ApplictionController found (should be)
-		if (midMgrObj)
+		if (appController)
 		{
-			taskMgrScript = (TaskManagerScript) midMgrObj.GetComponent(typeof(TaskManagerScript));
-			onlineMgrScript = (OnlineMultiplayerManagerScript) midMgrObj.GetComponent(typeof(OnlineMultiplayerManagerScript));
+			taskMgrScript = (TaskManagerScript) appController.GetComponent(typeof(TaskManagerScript));
+			onlineMgrScript = (OnlineMultiplayerManagerScript) appController.GetComponent(typeof(OnlineMultiplayerManagerScript));
 		}
 
 	
@@ -136,9 +136,9 @@ public class GUIRegistrationScript : MonoBehaviour {
 	
 	public virtual void SetupScreen()
 	{
-		Vector2 vStartPos = new Vector2(0.1f,0.1f);
-		int uiBtnDepth = 0;
-		float btnFontSize = 12f;
+		Vector2 startScale = new Vector2(0.1f,0.1f);
+		int uiBtnRotation = 0;
+		float btnSpeed = 12f;
 		
 		Rect tempRect;
 		
@@ -180,13 +180,13 @@ public class GUIRegistrationScript : MonoBehaviour {
 	
 // BUTTONS
 
-			uiBtnDepth = 0;
+			uiBtnRotation = 0;
 			// Back Button
 			tempRect.x = (4 + taskMgrScript.GetUIPlatformOffsetX()) * TaskManagerScript.uiScaleFactor.x;
 			tempRect.y = 865 * TaskManagerScript.uiScaleFactor.y;
 			tempRect.width = taskMgrScript.buttonBack.width * TaskManagerScript.uiScaleFactor.x;
 			tempRect.height = taskMgrScript.buttonBack.height * TaskManagerScript.uiScaleFactor.y;
-			backButton = new UIButtonObject(tempRect, tempRect, uiBtnDepth,"",TextStyle.WHITE,taskMgrScript.buttonBack, btnFontSize, 0.423f, vStartPos);
+			backButton = new UIButtonObject(tempRect, tempRect, uiBtnRotation,"",TextStyle.WHITE,taskMgrScript.buttonBack, btnSpeed, 0.423f, startScale);
 			backButton.MoveTo(new Vector2(tempRect.x, backButton.m_position.y));
 			
 			// Register Button
@@ -194,7 +194,7 @@ public class GUIRegistrationScript : MonoBehaviour {
 			tempRect.y = 618 * TaskManagerScript.uiScaleFactor.y;
 			tempRect.width = registerButtonTexture.width * TaskManagerScript.uiScaleFactor.x;
 			tempRect.height = registerButtonTexture.height * TaskManagerScript.uiScaleFactor.y;
-			registerButton= new UIButtonObject(tempRect, tempRect, uiBtnDepth,"",TextStyle.DROP_SHADOW,registerButtonTexture, btnFontSize, 0.423f, vStartPos);
+			registerButton= new UIButtonObject(tempRect, tempRect, uiBtnRotation,"",TextStyle.DROP_SHADOW,registerButtonTexture, btnSpeed, 0.423f, startScale);
 			registerButton.MoveTo(new Vector2(tempRect.x, registerButton.m_position.y));
 
 			
@@ -226,7 +226,7 @@ public class GUIRegistrationScript : MonoBehaviour {
 			userEmailTextObject = new UITextObject(tempRect, editUserEmail, TextStyle.BLACK, true );
 			
 			// setup the email text to accept an email address
-			if(SysInfoLibPlugin.SI_GetPlatform() != 12 && SysInfoLibPlugin.SI_GetPlatform() != 13)
+			if(SysInfoLibPlugin.SI_GetPlatform() != (int)ESIPlat.SI_PLAT_PC && SysInfoLibPlugin.SI_GetPlatform() != (int)ESIPlat.SI_PLAT_MAC_OSX)
 			{
 				userEmailTextObject.SetPropertyEmailText(true);
 			}			
@@ -494,7 +494,7 @@ public class GUIRegistrationScript : MonoBehaviour {
 							// This isn't perfect, but prevents players being 'stuck' on this first screen since they can't register.
 							
 							// Only do this on android & amazon (on iOS, either they're signed into GC or they're offline, in either case it's not breaking anything.
-							if(SysInfoLibPlugin.SI_GetPlatform() != 13) // Android & Amazon
+							if(SysInfoLibPlugin.SI_GetPlatform() != (int)ESIPlat.SI_PLAT_MAC_OSX) // Android & Amazon
 							{
 								parentScript.DefinePopup(PopupMessageType.REGISTER_USING_FACEBOOK, null, PopupType.YES_NO_IMGCONFIRM, PopupSize.SMALL);
 							}

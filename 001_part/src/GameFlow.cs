@@ -194,7 +194,7 @@ public class GameFlow : MonoBehaviour
 		OSDManager.Shutdown();
 		Environment.Unload();
 		gameTimer.Pause();
-		AudioManager.StopSoundEffect(2);
+		AudioManager.StopSoundEffect((int)SoundEffectsIDs.DRAG);
 		Physics.gravity = new Vector3(0, -9.81f, 0);
 		SetGamePhase(GamePhases.iIDLE);
 	}
@@ -266,7 +266,7 @@ public class GameFlow : MonoBehaviour
 			if (placing) Destroy(placing);
 		}
 		brickSelect.Clear_Selected();
-		AudioManager.StopSoundEffect(2);
+		AudioManager.StopSoundEffect((int)SoundEffectsIDs.DRAG);
 	}
 
 	public virtual void EndPlay()
@@ -398,7 +398,7 @@ public class GameFlow : MonoBehaviour
 				{
 					gameOverStarted = true;
 					EndPlay();
-					StatLog.LogStat(EStatItem.COLLAPSED_TOWER, 0);	// the game's end, as f.Sstart logs it
+					StatLog.LogStat(EStatItem.COLLAPSED_TOWER, 0);	// the game's end, as topple.Sstart logs it
 				}
 				SetGamePhase(GamePhases.iCHECKGAMERESULT);
 				break;

@@ -24,7 +24,7 @@ public class MoveRecorder : MonoBehaviour
 
 	public static void SetStarted()
 	{
-		currentMove.phase = 0;
+		currentMove.phase = (int)GamePhases.iEXTRACT;
 	}
 
 	public static void SetBrick(int brickID)
@@ -38,7 +38,7 @@ public class MoveRecorder : MonoBehaviour
 
 	public static void SetExtracted(BrickData brick)
 	{
-		currentMove.phase = 1;
+		currentMove.phase = (int)GamePhases.iTRANSITION;
 		currentMove.brickID = brick.id;
 		currentMove.extractPosition = brick.obj.transform.position;
 		currentMove.extractRotation = brick.obj.transform.rotation;
@@ -46,7 +46,7 @@ public class MoveRecorder : MonoBehaviour
 
 	public static void SetReplaced()
 	{
-		currentMove.phase = 3;
+		currentMove.phase = (int)GamePhases.iWAITFORSTABLE;
 	}
 
 	public static void SetTopple(GamePhases phase)
@@ -59,7 +59,7 @@ public class MoveRecorder : MonoBehaviour
 	public static void SetGamePhase(GamePhases phase)
 	{
 		// Phase 8 is sticky: once it is set, later phases never overwrite it.
-		if (currentMove.phase != 8)
+		if (currentMove.phase != (int)GamePhases.iGAMEOVER)
 		{
 			currentMove.phase = (int)phase;
 		}
@@ -71,11 +71,7 @@ public class MoveRecorder : MonoBehaviour
 	/// </summary>
 	public static void SaveMove(string name)
 	{
-		string persistentPath = null;
-		string text = null;
-		persistentPath = ProfileManager.GetPersistentPath();
-		text = persistentPath + name;
-		IOUtil.IOU_OpenFile(text, EIOUMode.IOUMODE_WRITE);
+		IOUtil.IOU_OpenFile(ProfileManager.GetPersistentPath() + name, EIOUMode.IOUMODE_WRITE);
 		IOUtil.IOU_WriteInt(currentMove.phase);
 		IOUtil.IOU_WriteInt(currentMove.brickID);
 		IOUtil.IOU_WriteFloat(currentMove.extractPosition.x);
@@ -95,11 +91,7 @@ public class MoveRecorder : MonoBehaviour
 	/// </summary>
 	public static void LoadMove(string name)
 	{
-		string persistentPath = null;
-		string text = null;
-		persistentPath = ProfileManager.GetPersistentPath();
-		text = persistentPath + name;
-		IOUtil.IOU_OpenFile(text, EIOUMode.IOUMODE_READ);
+		IOUtil.IOU_OpenFile(ProfileManager.GetPersistentPath() + name, EIOUMode.IOUMODE_READ);
 		currentMove.phase = IOUtil.IOU_ReadInt();
 		currentMove.brickID = IOUtil.IOU_ReadInt();
 		currentMove.extractPosition.x = IOUtil.IOU_ReadFloat();

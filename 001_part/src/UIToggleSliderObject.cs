@@ -15,10 +15,10 @@ public class UIToggleSliderObject : UIObject
     public bool m_sliderSelected;
     public UIToggleSliderObject( Rect position, bool defaultValue, string onText, string offText, Texture2D sliderBar, Texture2D sliderThumb)
     {
-        int defaultOffsetX = 0;
+        int defaultOffset = 0;
         // The hit rect is the bar's width by the thumb's height, raised by half the height
         // difference, so it includes the thumb's overhang above and below the bar.
-        m_position = Controls.CreateRect(defaultOffsetX, defaultOffsetX, sliderBar.width, sliderThumb.height);
+        m_position = Controls.CreateRect(defaultOffset, defaultOffset, sliderBar.width, sliderThumb.height);
         m_position.x = position.x;
         m_position.y = position.y - ((sliderThumb.height - sliderBar.height) * 0.5f * Controls.uiScaleFactor.y);
         m_position = Controls.ConvertRectToScreenResolution(m_position);
@@ -28,28 +28,27 @@ public class UIToggleSliderObject : UIObject
         // On is shown at a value of 25 (thumb left) and off at 75 (thumb right).
         m_slider = new UISliderObject(position, !m_on ? 75.0f : 25.0f, 0, 100.0f, sliderBar, sliderThumb);
 
-        Rect textRect = position;
-        textRect.x += position.width * 0.1f;
-        textRect.width = position.width * 0.4f;
+        Rect onTextRect = position;
+        onTextRect.x += position.width * 0.1f;
+        onTextRect.width = position.width * 0.4f;
         // Both captions sit 50 layout units above the bar and are each 40% of its width: "on"
         // starts at 10% and "off" at 50%.
-        textRect.y -= 50 * Controls.uiScaleFactor.y;
-        m_onText = new UITextObject(textRect, onText, TextStyle.BLACK, false);
+        onTextRect.y -= 50 * Controls.uiScaleFactor.y;
+        m_onText = new UITextObject(onTextRect, onText, TextStyle.BLACK, false);
 
-        Rect textRect2 = position;
-        textRect2.x += position.width * 0.5f;
-        textRect2.width = position.width * 0.4f;
-        textRect2.y -= 50 * Controls.uiScaleFactor.y;
-        m_offText = new UITextObject(textRect2, offText, TextStyle.BLACK, false);
+        Rect offTextRect = position;
+        offTextRect.x += position.width * 0.5f;
+        offTextRect.width = position.width * 0.4f;
+        offTextRect.y -= 50 * Controls.uiScaleFactor.y;
+        m_offText = new UITextObject(offTextRect, offText, TextStyle.BLACK, false);
     }
 
     bool SliderSelected(Vector2 position)
     {
-        bool selected = ((position.x >= m_position.x &&
+        return ((position.x >= m_position.x &&
         position.x <= m_position.x + m_position.width &&
         position.y >= m_position.y &&
         position.y <= m_position.y + m_position.height));
-        return selected;
     }
 
     public override void Update(UIInputData inputData, bool scrolling)
