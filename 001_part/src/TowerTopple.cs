@@ -48,27 +48,25 @@ public class TowerTopple : MonoBehaviour
     
     public virtual void ToppleCam(float dir)
     {
-    	float round;
-    	float square;
+    	float heading135;
+    	float heading225;
         // The two candidate headings are the fall heading rotated by 135 and 225 degrees, so the
         // camera views the fall from either diagonal side.
-        round	= dir + 90 + 45;
-        square  = dir + 270 - 45;
+        heading135	= dir + 90 + 45;
+        heading225  = dir + 270 - 45;
         
         // Pick whichever candidate needs the smaller turn from the current heading.
-        if(Mathf.Abs(camMaster.Cam_AngDiff(round)) < Mathf.Abs(camMaster.Cam_AngDiff(square)))
-        	camMaster.camDestHeading = round;
+        if(Mathf.Abs(camMaster.Cam_AngDiff(heading135)) < Mathf.Abs(camMaster.Cam_AngDiff(heading225)))
+        	camMaster.camDestHeading = heading135;
         else
-			camMaster.camDestHeading = square;
+			camMaster.camDestHeading = heading225;
 		
-        float   dirVal;
-  		dirVal				= 1;
 		// camDirection keeps the sign of the remaining turn, so Topple keeps orbiting the same way
 		// at one degree per frame.
 		if(camMaster.Cam_AngDiff(camMaster.camDestHeading) > 0)
-	        camDirection  = dirVal;
+	        camDirection  = 1;
     	else
-    		camDirection  = -dirVal;
+    		camDirection  = -1;
     		
     }
     
@@ -117,21 +115,21 @@ public class TowerTopple : MonoBehaviour
 		
 		// Each frame y moves one eighth of the way toward gravDest, so it approaches -180 smoothly
 		// and never jumps.
-		float DestGrav = (gravDest + Physics.gravity.y * 7) / 8;
+		float newGravY = (gravDest + Physics.gravity.y * 7) / 8;
 		Vector3 grav = Physics.gravity;
-		grav.y = DestGrav;
+		grav.y = newGravY;
 		Physics.gravity = grav;
 		
 		// The horizontal pull shrinks by 2% per frame, which after 100 frames leaves about 13% of
 		// it.
-		float GravX = Physics.gravity.x * .98f;
+		float newGravX = Physics.gravity.x * .98f;
 		Vector3 gravX = Physics.gravity;
-		gravX.x = GravX;
+		gravX.x = newGravX;
 		Physics.gravity = gravX;
 		
-		float GravZ = Physics.gravity.z * .98f;
+		float newGravZ = Physics.gravity.z * .98f;
 		Vector3 gravZ = Physics.gravity;
-		gravZ.z = GravZ;
+		gravZ.z = newGravZ;
 		Physics.gravity= gravZ;
 		
 		Debug.DrawRay(Vector3.zero, fallDirection * 4,Color.green);
