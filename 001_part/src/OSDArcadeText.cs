@@ -57,8 +57,8 @@ public class OSDArcadeText : MonoBehaviour
 		material = (Material)Resources.Load("Materials/OSD_Messages");
 		materialRewind = (Material)Resources.Load("Materials/Boosts");
 		
-		eleDims = new Vector2[7];
-		for(int i = 0; i < 7; i++)
+		eleDims = new Vector2[eles.Length];
+		for(int i = 0; i < eles.Length; i++)
 		{
 			// Half the pixel extent of each element, e.g. element 0 spans 512x85 and stores
 			// 256x42.5.
@@ -106,7 +106,7 @@ public class OSDArcadeText : MonoBehaviour
 		if(time < 2)
 	    {
 			time += Time.deltaTime*2;
-			float scale = 1;
+			float scale;
 			// The scale follows one sine hump, e.g. time 1.12 gives sin(1.57)*1.5, about 1.5, the
 			// peak. It falls back toward 0.47 at time 2, so the message shrinks before it
 			// disappears.
