@@ -46,8 +46,8 @@ public class NotificationBubble : UIObject
             // sNotifyValue must not be null, since its length is read here.
             int iStringLength = sNotifyValue.Length;
             Rect pItemPosition = new Rect();
-            float fOffSetX = -(float)2;
-            float fOffSetY = -(float)2;
+            float fOffSetX = -2;
+            float fOffSetY = -2;
             float fTotalWidth = 0;
 
             fBubbleEndPieceWidth = (fHeight / 2);

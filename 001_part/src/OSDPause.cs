@@ -71,9 +71,9 @@ public class OSDPause : MonoBehaviour
             PauseOSDImageEles[3] = OSDMeshUtils.CreateImage(pauseMenuImage[3], OSDLayer, TaskManagerScript.uiScaleFactor);
 
             // position image in 320 x 480 space
-            width = (int)( !mac ? 115 : OSDEle.OSD_GetMacCenteredPosX((float)(pauseMenuImage[0].width)));
+            width = (int)( !mac ? 115 : OSDEle.OSD_GetMacCenteredPosX(pauseMenuImage[0].width));
             PauseOSDImageEles[0].go.transform.position = OSDMeshUtils.FontCoord(new Vector3(width , 292, 5 ));
-            width = (int)( !mac ? 140 : OSDEle.OSD_GetMacCenteredPosX((float)(pauseMenuImage[3].width)));
+            width = (int)( !mac ? 140 : OSDEle.OSD_GetMacCenteredPosX(pauseMenuImage[3].width));
             PauseOSDImageEles[3].go.transform.position = OSDMeshUtils.FontCoord(new Vector3(width , 232, 5 ));
         }
         else if( taskMgrScript.GetGameModePassNPlay() )
@@ -93,11 +93,11 @@ public class OSDPause : MonoBehaviour
             PauseOSDImageEles[3] = OSDMeshUtils.CreateImage(pauseMenuImage[3], OSDLayer, TaskManagerScript.uiScaleFactor);
 
             // position image in 320 x 480 space
-            width = (int)( !mac ? 115 : OSDEle.OSD_GetMacCenteredPosX((float)(pauseMenuImage[0].width)));
+            width = (int)( !mac ? 115 : OSDEle.OSD_GetMacCenteredPosX(pauseMenuImage[0].width));
             PauseOSDImageEles[0].go.transform.position = OSDMeshUtils.FontCoord(new Vector3(width , 312, 5 ));
-            width = (int)( !mac ? 125 : OSDEle.OSD_GetMacCenteredPosX((float)(pauseMenuImage[1].width)));
+            width = (int)( !mac ? 125 : OSDEle.OSD_GetMacCenteredPosX(pauseMenuImage[1].width));
             PauseOSDImageEles[1].go.transform.position = OSDMeshUtils.FontCoord(new Vector3(width , 252, 5 ));
-            width = (int)( !mac ? 140 : OSDEle.OSD_GetMacCenteredPosX((float)(pauseMenuImage[3].width)));
+            width = (int)( !mac ? 140 : OSDEle.OSD_GetMacCenteredPosX(pauseMenuImage[3].width));
             PauseOSDImageEles[3].go.transform.position = OSDMeshUtils.FontCoord(new Vector3(width , 202, 5 ));
         }
         else
@@ -120,13 +120,13 @@ public class OSDPause : MonoBehaviour
             PauseOSDImageEles[3] = OSDMeshUtils.CreateImage(pauseMenuImage[3], OSDLayer, TaskManagerScript.uiScaleFactor);
 
             // position image in 320 x 480 space
-            width = (int)( !mac ? 115 : OSDEle.OSD_GetMacCenteredPosX((float)(pauseMenuImage[0].width)));
+            width = (int)( !mac ? 115 : OSDEle.OSD_GetMacCenteredPosX(pauseMenuImage[0].width));
             PauseOSDImageEles[0].go.transform.position = OSDMeshUtils.FontCoord(new Vector3(width , 332, 5 ));
-            width = (int)( !mac ? 125 : OSDEle.OSD_GetMacCenteredPosX((float)(pauseMenuImage[1].width)));
+            width = (int)( !mac ? 125 : OSDEle.OSD_GetMacCenteredPosX(pauseMenuImage[1].width));
             PauseOSDImageEles[1].go.transform.position = OSDMeshUtils.FontCoord(new Vector3(width , 282, 5 ));
-            width = (int)( !mac ? 117 : OSDEle.OSD_GetMacCenteredPosX((float)(pauseMenuImage[2].width)));
+            width = (int)( !mac ? 117 : OSDEle.OSD_GetMacCenteredPosX(pauseMenuImage[2].width));
             PauseOSDImageEles[2].go.transform.position = OSDMeshUtils.FontCoord(new Vector3(width , 235, 5 ));
-            width = (int)( !mac ? 140 : OSDEle.OSD_GetMacCenteredPosX((float)(pauseMenuImage[3].width)));
+            width = (int)( !mac ? 140 : OSDEle.OSD_GetMacCenteredPosX(pauseMenuImage[3].width));
             PauseOSDImageEles[3].go.transform.position = OSDMeshUtils.FontCoord(new Vector3(width , 192, 5 ));
 
         }
@@ -271,7 +271,7 @@ public class OSDPause : MonoBehaviour
         if( taskMgrScript.UIScreenSize == ScreenSize.GAME_SCREEN_IPAD )
             posX = 32;
         else if( taskMgrScript.UIScreenSize == ScreenSize.GAME_SCREEN_MAC )
-            posX = OSDEle.OSD_GetMacCenteredPosX((float)(taskMgrScript.paperTop.width));
+            posX = OSDEle.OSD_GetMacCenteredPosX(taskMgrScript.paperTop.width);
         else
             posX = 10;
 
