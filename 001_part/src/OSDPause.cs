@@ -51,7 +51,7 @@ public class OSDPause : MonoBehaviour
 
         // Slots stay null for buttons this mode does not offer; Hide, Show and CheckTouchText skip
         // null slots.
-        for( i=0; i<4; ++i )
+        for( i=0; i<PauseOSDImageEles.Length; ++i )
         PauseOSDImageEles[i] = null;
 
         // Online play offers only Continue and Quit, so Restart and Tutorial textures are never
@@ -138,11 +138,11 @@ public class OSDPause : MonoBehaviour
 
     public virtual int CheckTouchText( Vector3 pos )
     {
-        int Ele = -1;
+        int iHitEle = -1;
 
         // Disabled entries are skipped before the hit test, so hidden buttons never react to
         // touches.
-        for( int i = 0; i < 4; i++ )
+        for( int i = 0; i < eleStatus.Length; i++ )
         {
             if( !eleStatus[i] )
             {
@@ -150,15 +150,14 @@ public class OSDPause : MonoBehaviour
             }
 
             if( PauseOSDImageEles[i] != null && PauseOSDImageEles[i].guiTexture.HitTest(pos, OSDCam) )
-                Ele = i;
+                iHitEle = i;
         }
-        return Ele;
+        return iHitEle;
     }
 
     public virtual void Update()
     {
-        Vector3 pos = new Vector3();
-        pos = inpMgr.InpMgr_GetTouchPos(0);
+        Vector3 pos = inpMgr.InpMgr_GetTouchPos(0);
 
         // The quit transition runs one frame after the Quit press, once Fennoro_Shutdown has already
         // run in that frame.
@@ -250,7 +249,7 @@ public class OSDPause : MonoBehaviour
     {
         int i;
 
-        for( i=0; i<4; i++)
+        for( i=0; i<PauseOSDImageEles.Length; i++)
         {
             if( PauseOSDImageEles[i] != null )
                 PauseOSDImageEles[i].go.active = false;
@@ -276,7 +275,7 @@ public class OSDPause : MonoBehaviour
             posX = 10;
 
         OSDEle.OSDMessage_Hide();
-        for( i=0; i<4; i++)
+        for( i=0; i<PauseOSDImageEles.Length; i++)
         {
             if( PauseOSDImageEles[i] != null )
                 PauseOSDImageEles[i].go.active = true;
