@@ -239,7 +239,7 @@ public class GUIOptionsScript : MonoBehaviour
 	/// have room, so callers size it first (15 on the main screen, 7 on the help menu) and reset
 	/// numOptionScreenButtons to 0.
 	/// </summary>
-	public virtual void AddOptionScreenButton(OptionsScreenType type, String name, ScreenCollection collectable)
+	public virtual void AddOptionScreenButton(OptionsScreenType type, String name, ScreenCollection collection)
 	{
 		optionScreenButtons[numOptionScreenButtons] = new OptionScreenButton();
 		float texWidth = (buttonPaperSlipTexture.width * TaskManagerScript.uiScaleFactor.x);
@@ -275,7 +275,7 @@ public class GUIOptionsScript : MonoBehaviour
 				optionScreenButtons[numOptionScreenButtons].button.m_textureObject.m_rotation = -1.319999f;
 		}
 		
-		collectable.AddItem(optionScreenButtons[numOptionScreenButtons].button);
+		collection.AddItem(optionScreenButtons[numOptionScreenButtons].button);
 		numOptionScreenButtons++;
 	}
 	
@@ -383,13 +383,13 @@ public class GUIOptionsScript : MonoBehaviour
 		//*	Update UI Objects
 		optionsScreenCollection.UpdateItems(uiInput);
 		
-		float sfxChecker = audioSettingsSFXOption.GetValue();
-		ProfileManager.SetPrefSFXVolume(sfxChecker);
-		audioSettingsSFXValueText.m_text = Convert.ToInt32(sfxChecker) + "%";
+		float sfxVolume = audioSettingsSFXOption.GetValue();
+		ProfileManager.SetPrefSFXVolume(sfxVolume);
+		audioSettingsSFXValueText.m_text = Convert.ToInt32(sfxVolume) + "%";
 		
-		float musicChecker = audioSettingsMusicOption.GetValue();
-		ProfileManager.SetPrefAudioVolume(musicChecker);
-		audioSettingsMusicValueText.m_text = Convert.ToInt32(musicChecker) + "%";
+		float musicVolume = audioSettingsMusicOption.GetValue();
+		ProfileManager.SetPrefAudioVolume(musicVolume);
+		audioSettingsMusicValueText.m_text = Convert.ToInt32(musicVolume) + "%";
 
 		//*	Check to see if options can be pressed
 		if (!optionsScreenCollection.GetScrolling())
@@ -497,20 +497,20 @@ public class GUIOptionsScript : MonoBehaviour
 		optionsScreenCollection.UpdateItems(uiInput);
 
 		// == Report Stats == //
-		bool reportStatsSliderChecker = onlineOptionsReportStatsSlider.GetValue();
-		bool reportStatsChecker = ProfileManager.GetReportStats();
-		if (reportStatsSliderChecker != reportStatsChecker)
+		bool reportStatsSliderValue = onlineOptionsReportStatsSlider.GetValue();
+		bool reportStatsSaved = ProfileManager.GetReportStats();
+		if (reportStatsSliderValue != reportStatsSaved)
 		{
-			ProfileManager.SetReportStats(reportStatsSliderChecker);
+			ProfileManager.SetReportStats(reportStatsSliderValue);
 		}
 
 		// == Submit Hi-Scores == //
-		bool submitHiScoresSliderChecker = onlineOptionsSubmitHiScoresSlider.GetValue();
-		bool submitHiScoresChecker = ProfileManager.GetReportOnlineScores();
+		bool submitHiScoresSliderValue = onlineOptionsSubmitHiScoresSlider.GetValue();
+		bool submitHiScoresSaved = ProfileManager.GetReportOnlineScores();
 		
-		if (submitHiScoresSliderChecker != submitHiScoresChecker) 
+		if (submitHiScoresSliderValue != submitHiScoresSaved) 
 		{
-			ProfileManager.SetReportOnlineScores(submitHiScoresSliderChecker);
+			ProfileManager.SetReportOnlineScores(submitHiScoresSliderValue);
 		}
 		
 		// The label is refreshed each frame because a login or logout started below finishes
@@ -897,7 +897,7 @@ public class GUIOptionsScript : MonoBehaviour
 		int zero = 0;
 		int uiWidth = taskMgrScript.UIWidth;
 		int uiHeight = taskMgrScript.UIHeight;
-		float offset11 = 0;
+		float lineSpacing = 0;
 		float numberLinesHeight = 45;
 		Rect mask = CreateRect(30, 330, taskMgrScript.paperMiddle.width - 4, (int)numberLinesHeight);
 		String[] creditsStrings = LoadCreditsList();
@@ -905,7 +905,7 @@ public class GUIOptionsScript : MonoBehaviour
 		// Number of paper middle sections needed for all credit lines plus one, each 45 units
 		// high. For example 40 lines with a 100 pixel middle texture give (45 × 41) / 100 = 18
 		// sections after truncation.
-		int creditsHeight = (int)((numberLinesHeight + offset11) * (creditsStrings.Length + 1) / taskMgrScript.paperMiddle.height);
+		int creditsHeight = (int)((numberLinesHeight + lineSpacing) * (creditsStrings.Length + 1) / taskMgrScript.paperMiddle.height);
 		Rect paperRect = CreateRect(26, 188, 590, 142);
 		Rect fennoroLogoRect = CreateRect(137, 47, fennoroLogoTexture.width, fennoroLogoTexture.height);
 		//Options back button - All Screens
@@ -943,7 +943,7 @@ public class GUIOptionsScript : MonoBehaviour
 		Rect screenRect = CreateRect(zero , zero , zero , (int) creditsInnerHeight );
 		screenRect.width = uiWidth;
 		
-		creditsList = new VerticalScrollList(screenRect, creditsStrings, TextStyle.DROP_SHADOW, TextAnchor.MiddleCenter, mask, offset11*TaskManagerScript.uiScaleFactor.y );
+		creditsList = new VerticalScrollList(screenRect, creditsStrings, TextStyle.DROP_SHADOW, TextAnchor.MiddleCenter, mask, lineSpacing*TaskManagerScript.uiScaleFactor.y );
 		creditsList.SetAllTextScale(new Vector2(0.92f,0.95f));
 
 
