@@ -843,8 +843,7 @@ public class GUIOptionsScript : MonoBehaviour
 	
 	public virtual void HelpScreenUpdate()
 	{
-		bool check = optionsScreenCollection.GetScrolling();
-		optionsBackButton.Update(uiInput, check);
+		optionsBackButton.Update(uiInput, optionsScreenCollection.GetScrolling());
 		
 		optionsBackButton.PerformShakeAnimation();
 		// Update UI Objects
