@@ -65,9 +65,9 @@ public class GUIPowerUpScript : MonoBehaviour
     public GUIPowerUpScript()
     {
         this.MAX_USER_POWERUP = 5;
-        this.center = new Vector2((float) 0, (float) 0);
-        this.linePosition = new Rect((float) 26, (float) 28, (float) 180, (float) 27);
-        this.position = new Rect((float) 26, (float) 28, (float) 180, (float) 27);
+        this.center = new Vector2(0, 0);
+        this.linePosition = new Rect(26, 28, 180, 27);
+        this.position = new Rect(26, 28, 180, 27);
         this.wildCardCost = 50;
         this.extraTimeCost = 100;
         this.doubleMultiplierCost = 150;
@@ -86,7 +86,7 @@ public class GUIPowerUpScript : MonoBehaviour
         // rather than through GUI events, so mouse and key events have nothing to do here.
         if (Event.current.type != EventType.Repaint && Event.current.type != EventType.Layout)
             return;
-        Texture2D texture2D = (Texture2D) null;
+        Texture2D texture2D = null;
         // The skin is reassigned every call because other OnGUI scripts may change GUI.skin
         // between frames.
         GUI.skin = this.taskMgrScript.fennoroSkin;
@@ -97,11 +97,11 @@ public class GUIPowerUpScript : MonoBehaviour
         this.position.y = (float) (22 * (double) TaskManagerScript.uiScaleFactor.y);
         this.position.width = (float) (this.stickerPig.width * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.height = (float) (this.stickerPig.height * (double) TaskManagerScript.uiScaleFactor.y);
-        Graphics.DrawTexture(this.position, (Texture) this.stickerPig);
+        Graphics.DrawTexture(this.position, this.stickerPig);
         this.position.x = (float) ((67 + this.taskMgrScript.GetUIPlatformOffsetX()) * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.width = (float) (this.buttonBoost.width * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.height = (float) (this.buttonBoost.height * (double) TaskManagerScript.uiScaleFactor.y);
-        Graphics.DrawTexture(this.position, (Texture) this.buttonBoost);
+        Graphics.DrawTexture(this.position, this.buttonBoost);
         // The coin count is placed relative to the boost button drawn just above. x and y are only
         // nudged here, so the width and height left from buttonBoost are reused for the text box.
         this.position.x = (float) ((double) this.position.x + 84 * (double) TaskManagerScript.uiScaleFactor.x);
@@ -128,7 +128,7 @@ public class GUIPowerUpScript : MonoBehaviour
         this.position.height = (float) (this.boostsWhiteBGBox.height * (double) TaskManagerScript.uiScaleFactor.y);
         // Row boxes pass through ConvertRectToScreenResolution. The stickers and coin icons above
         // and below are drawn with the rect as computed.
-        Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), (Texture) this.boostsWhiteBGBox);
+        Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), this.boostsWhiteBGBox);
         // The title is offset from the box just drawn: 136 units right and 56 up. It depends on
         // `position` still holding the box origin.
         this.position.x = (float) ((double) this.position.x + 136 * (double) TaskManagerScript.uiScaleFactor.x);
@@ -137,7 +137,7 @@ public class GUIPowerUpScript : MonoBehaviour
         this.descriptionText.m_style = TextStyle.DROP_SHADOW;
         this.descriptionText.SetPosition(this.position);
         this.descriptionText.m_anchor = TextAnchor.MiddleLeft;
-        this.descriptionText.m_text = (string) "Wildcard";
+        this.descriptionText.m_text = "Wildcard";
         this.descriptionText.Draw();
         this.position.x = (float) ((504 + this.taskMgrScript.GetUIPlatformOffsetX()) * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.y = (float) (211 * (double) TaskManagerScript.uiScaleFactor.y);
@@ -152,7 +152,7 @@ public class GUIPowerUpScript : MonoBehaviour
         this.position.y = (float) (262 * (double) TaskManagerScript.uiScaleFactor.y + (double) this.taskMgrScript.GetUIPositionOffsetY());
         this.position.width = (float) (this.coinTexture.width * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.height = (float) (this.coinTexture.height * (double) TaskManagerScript.uiScaleFactor.y);
-        Graphics.DrawTexture(this.position, (Texture) this.coinTexture);
+        Graphics.DrawTexture(this.position, this.coinTexture);
         this.position.x = (float) ((204 + this.taskMgrScript.GetUIPlatformOffsetX()) * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.y = (float) (244 * (double) TaskManagerScript.uiScaleFactor.y);
         this.position.width = (float) (500 * (double) TaskManagerScript.uiScaleFactor.x);
@@ -160,18 +160,18 @@ public class GUIPowerUpScript : MonoBehaviour
         this.descriptionText.m_style = TextStyle.BLACK;
         this.descriptionText.SetPosition(this.position);
         this.descriptionText.m_anchor = TextAnchor.MiddleLeft;
-        this.descriptionText.m_text = (string) "Can act as ANY";
+        this.descriptionText.m_text = "Can act as ANY";
         this.descriptionText.Draw();
         this.position.y = (float) ((double) this.position.y + 34 * (double) TaskManagerScript.uiScaleFactor.y);
         this.descriptionText.m_style = TextStyle.BLACK;
         this.descriptionText.SetPosition(this.position);
         this.descriptionText.m_anchor = TextAnchor.MiddleLeft;
-        this.descriptionText.m_text = (string) "color block!";
+        this.descriptionText.m_text = "color block!";
         this.descriptionText.Draw();
         this.linePosition.y = (float) (815 * (double) TaskManagerScript.uiScaleFactor.y);
         // Separator line between rows. Its x, width and height come from earlier values of
         // linePosition; only y changes for the first three lines.
-        Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.linePosition), (Texture) this.boostsWhiteBGBox, new Rect((float) 0, (float) 0, (float) 0, (float) 0), 0, 0, 0, 0);
+        Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.linePosition), this.boostsWhiteBGBox, new Rect(0, 0, 0, 0), 0, 0, 0, 0);
         // buttons[4] is the wildcard button. Indices are fixed in SetupScreen: 0 back, 1 rewind, 2
         // double multiplier, 3 extra time, 4 wildcard, 5 play, 6 play sticker.
         this.buttons[4].Draw();
@@ -186,19 +186,19 @@ public class GUIPowerUpScript : MonoBehaviour
             this.position.height = (float) (140 * (double) TaskManagerScript.uiScaleFactor.y);
             // Green means bought, grey means unaffordable. The grey colour's alpha is animated in
             // Update, so it fades in rather than popping.
-            Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), (Texture) this.boostsWhiteBGBox, new Rect(0.5f, 0.5f, (float) 0, (float) 0), 0, 0, 0, 0, this.numberWildCard <= 0 ? this.alphaGreyWildCard : this.alphaGreen);
+            Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), this.boostsWhiteBGBox, new Rect(0.5f, 0.5f, 0, 0), 0, 0, 0, 0, this.numberWildCard <= 0 ? this.alphaGreyWildCard : this.alphaGreen);
             if (this.numberWildCard > 0)
             {
                 // The matrix is saved before the rotate and scale below and restored after the
                 // stamp. Without the restore, every later row would be drawn rotated and scaled.
                 this.originalMatrix = GUI.matrix;
-                texture2D = ((Texture2D) this.soldTexture);
+                texture2D = this.soldTexture;
                 // Centres the "sold" stamp on design point (321, 326). A 200x100 stamp starts at
                 // (221, 276) before scaling.
-                this.position.x = (float) ((321 - 0.5f * (double) ((Texture) texture2D).width + this.taskMgrScript.GetUIPlatformOffsetX()) * (double) TaskManagerScript.uiScaleFactor.x);
-                this.position.y = (float) ((326 - 0.5f * (double) ((Texture) texture2D).height) * (double) TaskManagerScript.uiScaleFactor.y);
-                this.position.width = (float) (((Texture) texture2D).width * (double) TaskManagerScript.uiScaleFactor.x);
-                this.position.height = (float) (((Texture) texture2D).height * (double) TaskManagerScript.uiScaleFactor.y);
+                this.position.x = (float) ((321 - 0.5f * (double) texture2D.width + this.taskMgrScript.GetUIPlatformOffsetX()) * (double) TaskManagerScript.uiScaleFactor.x);
+                this.position.y = (float) ((326 - 0.5f * (double) texture2D.height) * (double) TaskManagerScript.uiScaleFactor.y);
+                this.position.width = (float) (texture2D.width * (double) TaskManagerScript.uiScaleFactor.x);
+                this.position.height = (float) (texture2D.height * (double) TaskManagerScript.uiScaleFactor.y);
                 // The pivot is the stamp centre, so rotation and the grow animation keep the stamp
                 // in place instead of swinging from its corner.
                 this.center.x = (float) ((double) this.position.x + (double) this.position.width / 2);
@@ -208,7 +208,7 @@ public class GUIPowerUpScript : MonoBehaviour
                 // scaleWildCard also drives the can't-afford pop-in. While that runs, the stamp
                 // grows from 0.01 to full size.
                 GUIUtility.ScaleAroundPivot(this.scaleWildCard, Controls.ConvertVectorToScreenResolution(this.center));
-                Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), (Texture) texture2D);
+                Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), texture2D);
                 GUI.matrix = this.originalMatrix;
             }
         }
@@ -216,14 +216,14 @@ public class GUIPowerUpScript : MonoBehaviour
         this.position.y = (float) (405 * (double) TaskManagerScript.uiScaleFactor.y);
         this.position.width = (float) (this.boostsWhiteBGBox.width * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.height = (float) (this.boostsWhiteBGBox.height * (double) TaskManagerScript.uiScaleFactor.y);
-        Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), (Texture) this.boostsWhiteBGBox);
+        Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), this.boostsWhiteBGBox);
         this.position.x = (float) ((double) this.position.x + 136 * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.y = (float) ((double) this.position.y + -58 * (double) TaskManagerScript.uiScaleFactor.y);
         this.position.width = (float) (500 * (double) TaskManagerScript.uiScaleFactor.x);
         this.descriptionText.m_style = TextStyle.DROP_SHADOW;
         this.descriptionText.SetPosition(this.position);
         this.descriptionText.m_anchor = TextAnchor.MiddleLeft;
-        this.descriptionText.m_text = (string) "Extra time";
+        this.descriptionText.m_text = "Extra time";
         this.descriptionText.Draw();
         this.position.x = (float) ((480 + this.taskMgrScript.GetUIPlatformOffsetX()) * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.y = (float) (354 * (double) TaskManagerScript.uiScaleFactor.y);
@@ -236,7 +236,7 @@ public class GUIPowerUpScript : MonoBehaviour
         this.position.y = (float) (406 * (double) TaskManagerScript.uiScaleFactor.y + (double) this.taskMgrScript.GetUIPositionOffsetY());
         this.position.width = (float) (this.coinTexture.width * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.height = (float) (this.coinTexture.height * (double) TaskManagerScript.uiScaleFactor.y);
-        Graphics.DrawTexture(this.position, (Texture) this.coinTexture);
+        Graphics.DrawTexture(this.position, this.coinTexture);
         this.position.x = (float) ((204 + this.taskMgrScript.GetUIPlatformOffsetX()) * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.y = (float) (381 * (double) TaskManagerScript.uiScaleFactor.y);
         this.position.width = (float) (500 * (double) TaskManagerScript.uiScaleFactor.x);
@@ -244,16 +244,16 @@ public class GUIPowerUpScript : MonoBehaviour
         this.descriptionText.m_style = TextStyle.BLACK;
         this.descriptionText.SetPosition(this.position);
         this.descriptionText.m_anchor = TextAnchor.MiddleLeft;
-        this.descriptionText.m_text = (string) "Add 30 seconds to";
+        this.descriptionText.m_text = "Add 30 seconds to";
         this.descriptionText.Draw();
         this.position.y = (float) ((double) this.position.y + 34 * (double) TaskManagerScript.uiScaleFactor.y);
         this.descriptionText.m_style = TextStyle.BLACK;
         this.descriptionText.SetPosition(this.position);
         this.descriptionText.m_anchor = TextAnchor.MiddleLeft;
-        this.descriptionText.m_text = (string) "your game time!";
+        this.descriptionText.m_text = "your game time!";
         this.descriptionText.Draw();
         this.linePosition.y = (float) (535 * (double) TaskManagerScript.uiScaleFactor.y);
-        Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.linePosition), (Texture) this.boostsWhiteBGBox, new Rect((float) 0, (float) 0, (float) 0, (float) 0), 0, 0, 0, 0);
+        Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.linePosition), this.boostsWhiteBGBox, new Rect(0, 0, 0, 0), 0, 0, 0, 0);
         this.buttons[3].Draw();
         // Same tint and stamp logic as the wildcard row, 140 units lower.
         if (this.numberExtraTime > 0 || this.userCoins < this.extraTimeCost)
@@ -262,20 +262,20 @@ public class GUIPowerUpScript : MonoBehaviour
             this.position.y = (float) (396 * (double) TaskManagerScript.uiScaleFactor.y);
             this.position.width = (float) (506 * (double) TaskManagerScript.uiScaleFactor.x);
             this.position.height = (float) (140 * (double) TaskManagerScript.uiScaleFactor.y);
-            Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), (Texture) this.boostsWhiteBGBox, new Rect(0.5f, 0.5f, (float) 0, (float) 0), 0, 0, 0, 0, this.numberExtraTime <= 0 ? this.alphaGreyExtraTime : this.alphaGreen);
+            Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), this.boostsWhiteBGBox, new Rect(0.5f, 0.5f, 0, 0), 0, 0, 0, 0, this.numberExtraTime <= 0 ? this.alphaGreyExtraTime : this.alphaGreen);
             if (this.numberExtraTime > 0)
             {
                 this.originalMatrix = GUI.matrix;
-                texture2D = ((Texture2D) this.soldTexture);
-                this.position.x = (float) ((321 - 0.5f * (double) ((Texture) texture2D).width + this.taskMgrScript.GetUIPlatformOffsetX()) * (double) TaskManagerScript.uiScaleFactor.x);
-                this.position.y = (float) ((466 - 0.5f * (double) ((Texture) texture2D).height) * (double) TaskManagerScript.uiScaleFactor.y);
-                this.position.width = (float) (((Texture) texture2D).width * (double) TaskManagerScript.uiScaleFactor.x);
-                this.position.height = (float) (((Texture) texture2D).height * (double) TaskManagerScript.uiScaleFactor.y);
+                texture2D = this.soldTexture;
+                this.position.x = (float) ((321 - 0.5f * (double) texture2D.width + this.taskMgrScript.GetUIPlatformOffsetX()) * (double) TaskManagerScript.uiScaleFactor.x);
+                this.position.y = (float) ((466 - 0.5f * (double) texture2D.height) * (double) TaskManagerScript.uiScaleFactor.y);
+                this.position.width = (float) (texture2D.width * (double) TaskManagerScript.uiScaleFactor.x);
+                this.position.height = (float) (texture2D.height * (double) TaskManagerScript.uiScaleFactor.y);
                 this.center.x = (float) ((double) this.position.x + (double) this.position.width / 2);
                 this.center.y = (float) ((double) this.position.y + (double) this.position.height / 2);
                 GUIUtility.RotateAroundPivot(-4.4f, Controls.ConvertVectorToScreenResolution(this.center));
                 GUIUtility.ScaleAroundPivot(this.scaleExtraTime, Controls.ConvertVectorToScreenResolution(this.center));
-                Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), (Texture) texture2D);
+                Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), texture2D);
                 GUI.matrix = this.originalMatrix;
             }
         }
@@ -283,14 +283,14 @@ public class GUIPowerUpScript : MonoBehaviour
         this.position.y = (float) (547 * (double) TaskManagerScript.uiScaleFactor.y);
         this.position.width = (float) (this.boostsWhiteBGBox.width * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.height = (float) (this.boostsWhiteBGBox.height * (double) TaskManagerScript.uiScaleFactor.y);
-        Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), (Texture) this.boostsWhiteBGBox);
+        Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), this.boostsWhiteBGBox);
         this.position.x = (float) ((double) this.position.x + 136 * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.y = (float) ((double) this.position.y + -58 * (double) TaskManagerScript.uiScaleFactor.y);
         this.position.width = (float) (500 * (double) TaskManagerScript.uiScaleFactor.x);
         this.descriptionText.m_style = TextStyle.DROP_SHADOW;
         this.descriptionText.SetPosition(this.position);
         this.descriptionText.m_anchor = TextAnchor.MiddleLeft;
-        this.descriptionText.m_text = (string) "Combo bonus";
+        this.descriptionText.m_text = "Combo bonus";
         this.descriptionText.Draw();
         this.position.x = (float) ((480 + this.taskMgrScript.GetUIPlatformOffsetX()) * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.y = (float) (494 * (double) TaskManagerScript.uiScaleFactor.y);
@@ -303,7 +303,7 @@ public class GUIPowerUpScript : MonoBehaviour
         this.position.y = (float) (545 * (double) TaskManagerScript.uiScaleFactor.y + (double) this.taskMgrScript.GetUIPositionOffsetY());
         this.position.width = (float) (this.coinTexture.width * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.height = (float) (this.coinTexture.height * (double) TaskManagerScript.uiScaleFactor.y);
-        Graphics.DrawTexture(this.position, (Texture) this.coinTexture);
+        Graphics.DrawTexture(this.position, this.coinTexture);
         this.position.x = (float) ((204 + this.taskMgrScript.GetUIPlatformOffsetX()) * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.y = (float) (523 * (double) TaskManagerScript.uiScaleFactor.y);
         this.position.width = (float) (500 * (double) TaskManagerScript.uiScaleFactor.x);
@@ -311,16 +311,16 @@ public class GUIPowerUpScript : MonoBehaviour
         this.descriptionText.m_style = TextStyle.BLACK;
         this.descriptionText.SetPosition(this.position);
         this.descriptionText.m_anchor = TextAnchor.MiddleLeft;
-        this.descriptionText.m_text = (string) "Increase your combo";
+        this.descriptionText.m_text = "Increase your combo";
         this.descriptionText.Draw();
         this.position.y = (float) ((double) this.position.y + 34 * (double) TaskManagerScript.uiScaleFactor.y);
         this.descriptionText.m_style = TextStyle.BLACK;
         this.descriptionText.SetPosition(this.position);
         this.descriptionText.m_anchor = TextAnchor.MiddleLeft;
-        this.descriptionText.m_text = (string) "by two!";
+        this.descriptionText.m_text = "by two!";
         this.descriptionText.Draw();
         this.linePosition.y = (float) (675 * (double) TaskManagerScript.uiScaleFactor.y);
-        Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.linePosition), (Texture) this.boostsWhiteBGBox, new Rect((float) 0, (float) 0, (float) 0, (float) 0), 0, 0, 0, 0);
+        Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.linePosition), this.boostsWhiteBGBox, new Rect(0, 0, 0, 0), 0, 0, 0, 0);
         this.buttons[2].Draw();
         // Same tint and stamp logic, for the double multiplier row.
         if (this.numberDoubleMultiplier > 0 || this.userCoins < this.doubleMultiplierCost)
@@ -329,20 +329,20 @@ public class GUIPowerUpScript : MonoBehaviour
             this.position.y = (float) (537 * (double) TaskManagerScript.uiScaleFactor.y);
             this.position.width = (float) (506 * (double) TaskManagerScript.uiScaleFactor.x);
             this.position.height = (float) (140 * (double) TaskManagerScript.uiScaleFactor.y);
-            Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), (Texture) this.boostsWhiteBGBox, new Rect(0.5f, 0.5f, (float) 0, (float) 0), 0, 0, 0, 0, this.numberDoubleMultiplier <= 0 ? this.alphaGreyDoubleMultiplier : this.alphaGreen);
+            Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), this.boostsWhiteBGBox, new Rect(0.5f, 0.5f, 0, 0), 0, 0, 0, 0, this.numberDoubleMultiplier <= 0 ? this.alphaGreyDoubleMultiplier : this.alphaGreen);
             if (this.numberDoubleMultiplier > 0)
             {
                 this.originalMatrix = GUI.matrix;
-                texture2D = ((Texture2D) this.soldTexture);
-                this.position.x = (float) ((321 - 0.5f * (double) ((Texture) texture2D).width + this.taskMgrScript.GetUIPlatformOffsetX()) * (double) TaskManagerScript.uiScaleFactor.x);
-                this.position.y = (float) ((606 - 0.5f * (double) ((Texture) texture2D).height) * (double) TaskManagerScript.uiScaleFactor.y);
-                this.position.width = (float) (((Texture) texture2D).width * (double) TaskManagerScript.uiScaleFactor.x);
-                this.position.height = (float) (((Texture) texture2D).height * (double) TaskManagerScript.uiScaleFactor.y);
+                texture2D = this.soldTexture;
+                this.position.x = (float) ((321 - 0.5f * (double) texture2D.width + this.taskMgrScript.GetUIPlatformOffsetX()) * (double) TaskManagerScript.uiScaleFactor.x);
+                this.position.y = (float) ((606 - 0.5f * (double) texture2D.height) * (double) TaskManagerScript.uiScaleFactor.y);
+                this.position.width = (float) (texture2D.width * (double) TaskManagerScript.uiScaleFactor.x);
+                this.position.height = (float) (texture2D.height * (double) TaskManagerScript.uiScaleFactor.y);
                 this.center.x = (float) ((double) this.position.x + (double) this.position.width / 2);
                 this.center.y = (float) ((double) this.position.y + (double) this.position.height / 2);
                 GUIUtility.RotateAroundPivot(-4.4f, Controls.ConvertVectorToScreenResolution(this.center));
                 GUIUtility.ScaleAroundPivot(this.scaleDoubleMultiplier, Controls.ConvertVectorToScreenResolution(this.center));
-                Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), (Texture) texture2D);
+                Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), texture2D);
                 GUI.matrix = this.originalMatrix;
             }
         }
@@ -350,14 +350,14 @@ public class GUIPowerUpScript : MonoBehaviour
         this.position.y = (float) (685 * (double) TaskManagerScript.uiScaleFactor.y);
         this.position.width = (float) (this.boostsWhiteBGBox.width * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.height = (float) (this.boostsWhiteBGBox.height * (double) TaskManagerScript.uiScaleFactor.y);
-        Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), (Texture) this.boostsWhiteBGBox);
+        Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), this.boostsWhiteBGBox);
         this.position.x = (float) ((double) this.position.x + 136 * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.y = (float) ((double) this.position.y + -56 * (double) TaskManagerScript.uiScaleFactor.y);
         this.position.width = (float) (500 * (double) TaskManagerScript.uiScaleFactor.x);
         this.descriptionText.m_style = TextStyle.DROP_SHADOW;
         this.descriptionText.SetPosition(this.position);
         this.descriptionText.m_anchor = TextAnchor.MiddleLeft;
-        this.descriptionText.m_text = (string) "Rewind";
+        this.descriptionText.m_text = "Rewind";
         this.descriptionText.Draw();
         this.position.x = (float) ((480 + this.taskMgrScript.GetUIPlatformOffsetX()) * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.y = (float) (633 * (double) TaskManagerScript.uiScaleFactor.y);
@@ -370,7 +370,7 @@ public class GUIPowerUpScript : MonoBehaviour
         this.position.y = (float) (685 * (double) TaskManagerScript.uiScaleFactor.y + (double) this.taskMgrScript.GetUIPositionOffsetY());
         this.position.width = (float) (this.coinTexture.width * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.height = (float) (this.coinTexture.height * (double) TaskManagerScript.uiScaleFactor.y);
-        Graphics.DrawTexture(this.position, (Texture) this.coinTexture);
+        Graphics.DrawTexture(this.position, this.coinTexture);
         this.position.x = (float) ((204 + this.taskMgrScript.GetUIPlatformOffsetX()) * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.y = (float) (663 * (double) TaskManagerScript.uiScaleFactor.y);
         this.position.width = (float) (500 * (double) TaskManagerScript.uiScaleFactor.x);
@@ -378,19 +378,19 @@ public class GUIPowerUpScript : MonoBehaviour
         this.descriptionText.m_style = TextStyle.BLACK;
         this.descriptionText.SetPosition(this.position);
         this.descriptionText.m_anchor = TextAnchor.MiddleLeft;
-        this.descriptionText.m_text = (string) "Tower collapsed?";
+        this.descriptionText.m_text = "Tower collapsed?";
         this.descriptionText.Draw();
         this.position.y = (float) ((double) this.position.y + 34 * (double) TaskManagerScript.uiScaleFactor.y);
         this.descriptionText.m_style = TextStyle.BLACK;
         this.descriptionText.SetPosition(this.position);
         this.descriptionText.m_anchor = TextAnchor.MiddleLeft;
-        this.descriptionText.m_text = (string) "Rewind time to";
+        this.descriptionText.m_text = "Rewind time to";
         this.descriptionText.Draw();
         this.position.y = (float) ((double) this.position.y + 34 * (double) TaskManagerScript.uiScaleFactor.y);
         this.descriptionText.m_style = TextStyle.BLACK;
         this.descriptionText.SetPosition(this.position);
         this.descriptionText.m_anchor = TextAnchor.MiddleLeft;
-        this.descriptionText.m_text = (string) "try again!";
+        this.descriptionText.m_text = "try again!";
         this.descriptionText.Draw();
         // Before the rewind row's line, linePosition is fully rebuilt. From here on its x, width
         // and height are set explicitly rather than inherited from the constructor values.
@@ -398,7 +398,7 @@ public class GUIPowerUpScript : MonoBehaviour
         this.linePosition.y = (float) (395 * (double) TaskManagerScript.uiScaleFactor.y);
         this.linePosition.width = (float) (506 * (double) TaskManagerScript.uiScaleFactor.x);
         this.linePosition.height = (float) (4 * (double) TaskManagerScript.uiScaleFactor.y);
-        Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.linePosition), (Texture) this.boostsWhiteBGBox, new Rect((float) 0, (float) 0, (float) 0, (float) 0), 0, 0, 0, 0);
+        Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.linePosition), this.boostsWhiteBGBox, new Rect(0, 0, 0, 0), 0, 0, 0, 0);
         this.buttons[1].Draw();
         // Same tint and stamp logic, for the rewind row.
         if (this.numberRewind > 0 || this.userCoins < this.rewindCost)
@@ -407,20 +407,20 @@ public class GUIPowerUpScript : MonoBehaviour
             this.position.y = (float) (676 * (double) TaskManagerScript.uiScaleFactor.y);
             this.position.width = (float) (506 * (double) TaskManagerScript.uiScaleFactor.x);
             this.position.height = (float) (140 * (double) TaskManagerScript.uiScaleFactor.y);
-            Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), (Texture) this.boostsWhiteBGBox, new Rect(0.5f, 0.5f, (float) 0, (float) 0), 0, 0, 0, 0, this.numberRewind <= 0 ? this.alphaGreyRewind : this.alphaGreen);
+            Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), this.boostsWhiteBGBox, new Rect(0.5f, 0.5f, 0, 0), 0, 0, 0, 0, this.numberRewind <= 0 ? this.alphaGreyRewind : this.alphaGreen);
             if (this.numberRewind > 0)
             {
                 this.originalMatrix = GUI.matrix;
-                texture2D = ((Texture2D) this.soldTexture);
-                this.position.x = (float) ((321 - 0.5f * (double) ((Texture) texture2D).width + this.taskMgrScript.GetUIPlatformOffsetX()) * (double) TaskManagerScript.uiScaleFactor.x);
-                this.position.y = (float) ((746 - 0.5f * (double) ((Texture) texture2D).height) * (double) TaskManagerScript.uiScaleFactor.y);
-                this.position.width = (float) (((Texture) texture2D).width * (double) TaskManagerScript.uiScaleFactor.x);
-                this.position.height = (float) (((Texture) texture2D).height * (double) TaskManagerScript.uiScaleFactor.y);
+                texture2D = this.soldTexture;
+                this.position.x = (float) ((321 - 0.5f * (double) texture2D.width + this.taskMgrScript.GetUIPlatformOffsetX()) * (double) TaskManagerScript.uiScaleFactor.x);
+                this.position.y = (float) ((746 - 0.5f * (double) texture2D.height) * (double) TaskManagerScript.uiScaleFactor.y);
+                this.position.width = (float) (texture2D.width * (double) TaskManagerScript.uiScaleFactor.x);
+                this.position.height = (float) (texture2D.height * (double) TaskManagerScript.uiScaleFactor.y);
                 this.center.x = (float) ((double) this.position.x + (double) this.position.width / 2);
                 this.center.y = (float) ((double) this.position.y + (double) this.position.height / 2);
                 GUIUtility.RotateAroundPivot(-4.4f, Controls.ConvertVectorToScreenResolution(this.center));
                 GUIUtility.ScaleAroundPivot(this.scaleRewind, Controls.ConvertVectorToScreenResolution(this.center));
-                Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), (Texture) texture2D);
+                Graphics.DrawTexture(Controls.ConvertRectToScreenResolution(this.position), texture2D);
                 GUI.matrix = this.originalMatrix;
             }
         }
@@ -768,7 +768,7 @@ public class GUIPowerUpScript : MonoBehaviour
         this.position.y = (float) (183 * (double) TaskManagerScript.uiScaleFactor.y);
         this.position.width = (float) (this.taskMgrScript.paperTop.width * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.height = (float) (this.taskMgrScript.paperTop.height * (double) TaskManagerScript.uiScaleFactor.y);
-        this.paperBG = new UIPaperObject(this.position, 3, (float) 0, this.taskMgrScript.paperTop, this.taskMgrScript.paperMiddle, this.taskMgrScript.paperBottom, true);
+        this.paperBG = new UIPaperObject(this.position, 3, 0, this.taskMgrScript.paperTop, this.taskMgrScript.paperMiddle, this.taskMgrScript.paperBottom, true);
         this.position.x = (float) ((152 + this.taskMgrScript.GetUIPlatformOffsetX()) * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.y = (float) (164 * (double) TaskManagerScript.uiScaleFactor.y);
         this.position.width = (float) (this.taskMgrScript.headerSticker.width * (double) TaskManagerScript.uiScaleFactor.x);
@@ -844,13 +844,13 @@ public class GUIPowerUpScript : MonoBehaviour
         this.position.width = (float) (this.stickerPlay.width * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.height = (float) (this.stickerPlay.height * (double) TaskManagerScript.uiScaleFactor.y);
         this.buttons[6] = new UIButtonObject(this.position, this.position, 0, string.Empty, TextStyle.WHITE, this.stickerPlay, animationAmount, 0.479f, buttonScale);
-        ((UIObject) this.buttons[6]).MoveTo(new Vector2((float) ((double) this.position.x + (double) this.taskMgrScript.GetUIPositionOffsetX() * 2), this.buttons[6].m_position.y));
+        this.buttons[6].MoveTo(new Vector2((float) ((double) this.position.x + (double) this.taskMgrScript.GetUIPositionOffsetX() * 2), this.buttons[6].m_position.y));
         this.position.x = (float) ((432 + this.taskMgrScript.GetUIPlatformOffsetX()) * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.y = (float) (834 * (double) TaskManagerScript.uiScaleFactor.y);
         this.position.width = (float) (this.buttonPlay.width * (double) TaskManagerScript.uiScaleFactor.x);
         this.position.height = (float) (this.buttonPlay.height * (double) TaskManagerScript.uiScaleFactor.y);
         this.buttons[5] = new UIButtonObject(this.position, this.position, 0, string.Empty, TextStyle.WHITE, this.buttonPlay, animationAmount, 0.479f, buttonScale);
-        ((UIObject) this.buttons[5]).MoveTo(new Vector2((float) ((double) this.position.x + (double) this.taskMgrScript.GetUIPositionOffsetX() * 2), this.buttons[5].m_position.y));
+        this.buttons[5].MoveTo(new Vector2((float) ((double) this.position.x + (double) this.taskMgrScript.GetUIPositionOffsetX() * 2), this.buttons[5].m_position.y));
         // Input is taken once here so the first Update before any transition has valid data.
         this.uiInput = this.parentScript.GetUIInputData();
         this.alphaGreen = new Color(0.0156f, 0.2314f, 0.0156f, 0.211764f);
@@ -889,14 +889,14 @@ public class GUIPowerUpScript : MonoBehaviour
     /// </summary>
     public virtual void EndScene()
     {
-        this.stickerPig = (Texture2D) null;
-        this.buttonBoost = (Texture2D) null;
-        this.boostsTexturePage = (Texture2D) null;
-        this.boostsWhiteBGBox = (Texture2D) null;
-        this.soldTexture = (Texture2D) null;
-        this.stickerPlay = (Texture2D) null;
-        this.coinTexture = (Texture2D) null;
-        Object.Destroy((Object) this);
+        this.stickerPig = null;
+        this.buttonBoost = null;
+        this.boostsTexturePage = null;
+        this.boostsWhiteBGBox = null;
+        this.soldTexture = null;
+        this.stickerPlay = null;
+        this.coinTexture = null;
+        Object.Destroy(this);
         Resources.UnloadUnusedAssets();
     }
 }
