@@ -205,8 +205,8 @@ public class GUIAchievementsScript : MonoBehaviour
 		
 		// The count of 28 must match the button arrays in SetupScreen and the achievement enum
 		// values cast from the index.
-		achievement_texture = new Texture2D[28];
-		for(int i = 0; i < 28; ++i)
+		achievement_texture = new Texture2D[(int)EProfileAchievement.ACHIEVEMENT_MAX];
+		for(int i = 0; i < (int)EProfileAchievement.ACHIEVEMENT_MAX; ++i)
 		{
 			resourceName = ProfileManager.GetAchievementResourceName((EProfileAchievement)i);
 			achievement_texture[i] = (Texture2D) Resources.Load(resourceName, typeof(Texture2D));		
@@ -229,7 +229,7 @@ public class GUIAchievementsScript : MonoBehaviour
 		sideBlocks = new UISideBlocks();
 		
 		// create the screen collection
-		achievementScreenCollection = new ScreenCollection(new Rect(0, 0, Screen.width, Screen.height*1.9f), 3+28);		
+		achievementScreenCollection = new ScreenCollection(new Rect(0, 0, Screen.width, Screen.height*1.9f), 3+(int)EProfileAchievement.ACHIEVEMENT_MAX);		
 		
 		int margin = 12;
 		Vector2 fontSize = new Vector2(0.1f,0.1f);
@@ -286,7 +286,7 @@ public class GUIAchievementsScript : MonoBehaviour
 		int j = 0;
 		int k = 0;
 		
-		int count = 28;
+		int count = (int)EProfileAchievement.ACHIEVEMENT_MAX;
 		achivementButtons = new UIButtonObject[count];
 		achivementAcquired = new bool[count];
 		
@@ -294,7 +294,7 @@ public class GUIAchievementsScript : MonoBehaviour
 		// flag stays false; every loop that dereferences a button must skip it the same way.
 		for(i = 0; i < count; ++i)
 		{
-			if(taskMgrScript.disableFacebook  && i == 17)
+			if(taskMgrScript.disableFacebook  && i == (int)EProfileAchievement.BLOGGER)
 			{
 				continue;
 			}
@@ -359,7 +359,7 @@ public class GUIAchievementsScript : MonoBehaviour
 			for(int i = 0; i < achivementButtons.Length; ++i)
 			{
 				//Disable the facebook thing
-				if(taskMgrScript.disableFacebook  && i == 17)
+				if(taskMgrScript.disableFacebook  && i == (int)EProfileAchievement.BLOGGER)
 				{
 					continue;
 				}
