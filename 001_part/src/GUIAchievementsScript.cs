@@ -381,12 +381,12 @@ public class GUIAchievementsScript : MonoBehaviour
 				// The selected badge is temporarily moved to the popup centre for drawing and
 				// restored at the end of this block, so the grid layout and later screen
 				// transitions see its real position.
-				Vector2 oldscale = new Vector2(achivementButtons[selectedIndex].m_position.x, achivementButtons[selectedIndex].m_position.y);
-				Vector2 scorepos = new Vector2();
-				scorepos.x =  (Screen.width * 0.5f) - (achivementButtons[selectedIndex].m_textureObject.m_position.width * 0.5f);
-				scorepos.y = (371 * TaskManagerScript.uiScaleFactor.y) + taskMgrScript.GetUIPositionOffsetY();
+				Vector2 oldPosition = new Vector2(achivementButtons[selectedIndex].m_position.x, achivementButtons[selectedIndex].m_position.y);
+				Vector2 popupPosition = new Vector2();
+				popupPosition.x =  (Screen.width * 0.5f) - (achivementButtons[selectedIndex].m_textureObject.m_position.width * 0.5f);
+				popupPosition.y = (371 * TaskManagerScript.uiScaleFactor.y) + taskMgrScript.GetUIPositionOffsetY();
 					
-				achivementButtons[selectedIndex].MoveTo(scorepos);
+				achivementButtons[selectedIndex].MoveTo(popupPosition);
 				
 				if(achivementAcquired[selectedIndex] == true)
 					achivementButtons[selectedIndex].Draw();
@@ -410,7 +410,7 @@ public class GUIAchievementsScript : MonoBehaviour
 				popupText.Draw();				
 
 				// once we are done with this, move it back to the old position ready for screen change, to stop clipping issues
-				achivementButtons[selectedIndex].MoveTo(oldscale);
+				achivementButtons[selectedIndex].MoveTo(oldPosition);
 			}			
 		}
 	}
