@@ -302,7 +302,7 @@ public class AudioManager : MonoBehaviour {
 	{
 		ambientVolumeMultiplier = GetMusicVolumeMultiplier();
 		
-		Play(AudioTag.AMBIENT, 1, 1, ambientVolumeMultiplier, false);
+		Play(AudioTag.AMBIENT, (int)AmbientEffectsIDs.AMBIENT_MUSIC, 1, ambientVolumeMultiplier, false);
 		playingAmbientMusic = true; 
 	}
 	
