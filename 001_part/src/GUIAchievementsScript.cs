@@ -154,8 +154,8 @@ public class GUIAchievementsScript : MonoBehaviour
 					
 					backButton.SetTransitioningOut(true);
 					
-					AudioManager.StopSoundEffect(1);			
-					AudioManager.Play(AudioTag.SOUNDFX, 1, 1.0f, 1.0f, false);		
+					AudioManager.StopSoundEffect((int)UISoundEffectsIDs.UI_CLICK);			
+					AudioManager.Play(AudioTag.SOUNDFX, (int)UISoundEffectsIDs.UI_CLICK, 1.0f, 1.0f, false);		
 				}
 				else
 				{

@@ -191,8 +191,8 @@ public class OSDPause : MonoBehaviour
                     {
                         case 0:	// Continue
                             gameFlow.ResumeFromPaused();
-                            AudioManager.StopSoundEffect( 1 );
-                            AudioManager.Play( AudioTag.SOUNDFX, 1, 1, 1, false );
+                            AudioManager.StopSoundEffect( (int)SoundEffectsIDs.CLICK );
+                            AudioManager.Play( AudioTag.SOUNDFX, (int)SoundEffectsIDs.CLICK, 1, 1, false );
                             // Clearing the press and release state stops the same touch from being
                             // read again by the game after resuming.
                             inpMgr.InpMgr_TouchClearPressedReleased(0);
@@ -202,8 +202,8 @@ public class OSDPause : MonoBehaviour
                         // and caution-seen profile flags, so the tutorial runs again.
                         case 2:
                             StatLog.LogStat(EStatItem.RESTART_GAME, 0);
-                            AudioManager.StopSoundEffect(1);
-                            AudioManager.Play( AudioTag.SOUNDFX, 1, 1, 1, false );
+                            AudioManager.StopSoundEffect((int)SoundEffectsIDs.CLICK);
+                            AudioManager.Play( AudioTag.SOUNDFX, (int)SoundEffectsIDs.CLICK, 1, 1, false );
                             gameFlow.ResumeFromPaused();
                             if( iReleasedEle == 2 )  // restart tutorial
                             {
@@ -229,8 +229,8 @@ public class OSDPause : MonoBehaviour
                             inpMgr.InpMgr_TouchClearPressedReleased(0);
                             break;
                         case 3:	// Quit
-                            AudioManager.StopSoundEffect( 1 );
-                            AudioManager.Play( AudioTag.SOUNDFX, 1, 1, 1, false );
+                            AudioManager.StopSoundEffect( (int)SoundEffectsIDs.CLICK );
+                            AudioManager.Play( AudioTag.SOUNDFX, (int)SoundEffectsIDs.CLICK, 1, 1, false );
                             gameFlow.Fennoro_Shutdown();
                             if( taskMgrScript.GetGameModeArcade() )
                                 arcadeScript.QuitGame();
