@@ -161,13 +161,13 @@ public class GUIOnlineLobbyScript : MonoBehaviour
 		string[] titles = { "Your Turn", "Their Turn", "Previous Games" };
 		float y = 590;
 		int row = 0;
-		listTitles = new UITextObject[3];
+		listTitles = new UITextObject[titles.Length];
 		gameRows = new FriendsListEntry[rowCount];
 		gameRowTypes = new OnlineGameType[rowCount];
 		gameRowIndices = new int[rowCount];
 		statusText = Text(R(x, y, 480, 60), rowCount == 0 ? "No games yet. Start one!" : string.Empty, TextStyle.DROP_SHADOW, TextAnchor.MiddleCenter);
 		lobbyScreenCollection.AddItem(statusText);
-		for (int type = 0; type < 3; type++)
+		for (int type = 0; type < titles.Length; type++)
 		{
 			if (info.m_numberGames[type] == 0)
 				continue;
