@@ -1018,19 +1018,18 @@ public class Leaderboard : UIObject
 	
 	public static string ConvertFloatStringToTimeString(string timeString)
 	{
-		float time = ConvertFloatStringToTimeFloat(timeString);
-		return ConvertTimeFloatToTimeString(time);
+		return ConvertTimeFloatToTimeString(ConvertFloatStringToTimeFloat(timeString));
 	}
 	
 	private static float ConvertFloatStringToTimeFloat(string timeString)
 	{
 		float intermediate = float.Parse(timeString, CultureInfo.InvariantCulture);
 		int seconds = (int)Mathf.Floor(intermediate);
-		float centiseconds = intermediate - seconds;
+		float fraction = intermediate - seconds;
 		// The fractional part is read as hundredths of a minute and turned into seconds in the
 		// same 0.01 unit. For example, 12.5 becomes 12 + 0.5*60*0.01 = 12.30, which then shows as
 		// "12:30".
-		intermediate = seconds + ((centiseconds * 60) * 0.01f);
+		intermediate = seconds + ((fraction * 60) * 0.01f);
 		intermediate = Mathf.Round((intermediate * 100)) * 0.01f;
 		return intermediate;
 	}
