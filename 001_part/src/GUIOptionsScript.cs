@@ -136,11 +136,11 @@ public class GUIOptionsScript : MonoBehaviour
 	//*PUBLIC METHODS
 	public virtual void Awake()
 	{
-		GameObject gameObject=null;
-		gameObject = GameObject.Find("ApplicationController");
-		if(gameObject)
+		GameObject applicationController=null;
+		applicationController = GameObject.Find("ApplicationController");
+		if(applicationController)
 		{
-			taskMgrScript = (TaskManagerScript)gameObject.GetComponent(typeof(TaskManagerScript));
+			taskMgrScript = (TaskManagerScript)applicationController.GetComponent(typeof(TaskManagerScript));
 		}
 		parentScript = (MenuControllerScript)this.GetComponent(typeof(MenuControllerScript));
 		
@@ -960,7 +960,7 @@ public class GUIOptionsScript : MonoBehaviour
 	{
 		// Load Credits From File
 		TextAsset fileData = (TextAsset) Resources.Load("Data/CreditsList", typeof(TextAsset));
-		int sizeOfString = fileData.bytes.Length;
+		int fileSize = fileData.bytes.Length;
 		
 		IOUtil.IOU_OpenMemoryFile( fileData.bytes, EIOUMode.INPUT );
 		byte[] strNumOfStrings = IOUtil.IOU_ReadBytes(5);
@@ -971,17 +971,17 @@ public class GUIOptionsScript : MonoBehaviour
 		String[] returnStrings = new String[numOfStrings];
 
 		int j=0;
-		byte[] theDataArray = IOUtil.IOU_ReadBytes(sizeOfString - 7);
+		byte[] theDataArray = IOUtil.IOU_ReadBytes(fileSize - 7);
 	    int startIndex = 0;
 
 		//Create an array of strings from the return carriage strings
-		for( int i=0; i < sizeOfString - 7; ++i )
+		for( int i=0; i < fileSize - 7; ++i )
 		{
 		    // The last byte of the data ends a final line with no CR LF, that byte included; after a
 		    // final CR LF no line is left.
-		    if( (i == (sizeOfString-8) && startIndex <= i) || (theDataArray[i] == '\x000D' && theDataArray[(i+1)] == '\x000A'))
+		    if( (i == (fileSize-8) && startIndex <= i) || (theDataArray[i] == '\x000D' && theDataArray[(i+1)] == '\x000A'))
 		    {
-		        returnStrings[ j ] = System.Text.Encoding.ASCII.GetString(theDataArray, startIndex, i-startIndex + (i == (sizeOfString-8) ? 1 : 0));
+		        returnStrings[ j ] = System.Text.Encoding.ASCII.GetString(theDataArray, startIndex, i-startIndex + (i == (fileSize-8) ? 1 : 0));
 		        j++;
 		        startIndex = i+2;
 
