@@ -23,10 +23,10 @@ public class ZoomCamera : MonoBehaviour
 	public virtual void Update()
 	{
 		float spread;
-		if (!(bool)inputMgr)
+		if (!inputMgr)
 		{
 			GameObject control = GameObject.Find("GameControlObj");
-			if (!(bool)control) return;
+			if (!control) return;
 			inputMgr = (InputMgr)control.GetComponent(typeof(InputMgr));
 		}
 		if (inputMgr.inpTouchedPos == null || inputMgr.InpMgr_GetTouchCount() != 2 || !inputMgr.InpMgr_GetTouch(0) || !inputMgr.InpMgr_GetTouch(1))
