@@ -118,7 +118,7 @@ public class Leaderboard : UIObject
 		
 		itemHeight = (60 + 0) * Controls.uiScaleFactor.y;
 
-		for(int k = 0;k < 2;k++)
+		for(int k = 0;k < leaderboardNameList.Length;k++)
 		{
 			//base position
 			float xPos = position.x;
@@ -187,7 +187,7 @@ public class Leaderboard : UIObject
 	{
 		yPositionOffset += offset.y;
 		
-		for(int i = 0;i < 2;i++)
+		for(int i = 0;i < leaderboardNameList.Length;i++)
 		{
 			leaderboardNameList[i].Move(offset);
 			leaderboardRankList[i].Move(offset);
@@ -223,7 +223,7 @@ public class Leaderboard : UIObject
 			numberThreeIcon.SetEnabled(false);
 		}
 		
-		for(int i = 0;i < 2;i++)
+		for(int i = 0;i < leaderboardNameList.Length;i++)
 		{
 			leaderboardNameList[i].Draw();
 			leaderboardRankList[i].Draw();
