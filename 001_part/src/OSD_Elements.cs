@@ -4,5 +4,5 @@ using System; // System.Serializable
 [System.Serializable]
 public class OSD_Elements{
 	//uv left, right, top, bottom
-	public UnityEngine.Vector2 uvBL, uvTR;
+	public Vector2 uvBL, uvTR;
 }
