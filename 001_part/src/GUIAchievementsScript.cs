@@ -154,8 +154,8 @@ public class GUIAchievementsScript : MonoBehaviour
 					
 					backButton.SetTransitioningOut(true);
 					
-					AudioManager.StopSoundEffect(1);			
-					AudioManager.Play(AudioTag.SOUNDFX, 1, 1.0f, 1.0f, false);		
+					AudioManager.StopSoundEffect((int)UISoundEffectsIDs.UI_CLICK);			
+					AudioManager.Play(AudioTag.SOUNDFX, (int)UISoundEffectsIDs.UI_CLICK, 1.0f, 1.0f, false);		
 				}
 				else
 				{
@@ -205,8 +205,8 @@ public class GUIAchievementsScript : MonoBehaviour
 		
 		// The count of 28 must match the button arrays in SetupScreen and the achievement enum
 		// values cast from the index.
-		achievement_texture = new Texture2D[28];
-		for(int i = 0; i < 28; ++i)
+		achievement_texture = new Texture2D[(int)EProfileAchievement.ACHIEVEMENT_MAX];
+		for(int i = 0; i < (int)EProfileAchievement.ACHIEVEMENT_MAX; ++i)
 		{
 			resourceName = ProfileManager.GetAchievementResourceName((EProfileAchievement)i);
 			achievement_texture[i] = (Texture2D) Resources.Load(resourceName, typeof(Texture2D));		
@@ -229,7 +229,7 @@ public class GUIAchievementsScript : MonoBehaviour
 		sideBlocks = new UISideBlocks();
 		
 		// create the screen collection
-		achievementScreenCollection = new ScreenCollection(new Rect(0, 0, Screen.width, Screen.height*1.9f), 3+28);		
+		achievementScreenCollection = new ScreenCollection(new Rect(0, 0, Screen.width, Screen.height*1.9f), 3+(int)EProfileAchievement.ACHIEVEMENT_MAX);		
 		
 		int margin = 12;
 		Vector2 fontSize = new Vector2(0.1f,0.1f);
@@ -286,7 +286,7 @@ public class GUIAchievementsScript : MonoBehaviour
 		int j = 0;
 		int k = 0;
 		
-		int count = 28;
+		int count = (int)EProfileAchievement.ACHIEVEMENT_MAX;
 		achivementButtons = new UIButtonObject[count];
 		achivementAcquired = new bool[count];
 		
@@ -294,7 +294,7 @@ public class GUIAchievementsScript : MonoBehaviour
 		// flag stays false; every loop that dereferences a button must skip it the same way.
 		for(i = 0; i < count; ++i)
 		{
-			if(taskMgrScript.disableFacebook  && i == 17)
+			if(taskMgrScript.disableFacebook  && i == (int)EProfileAchievement.BLOGGER)
 			{
 				continue;
 			}
@@ -359,7 +359,7 @@ public class GUIAchievementsScript : MonoBehaviour
 			for(int i = 0; i < achivementButtons.Length; ++i)
 			{
 				//Disable the facebook thing
-				if(taskMgrScript.disableFacebook  && i == 17)
+				if(taskMgrScript.disableFacebook  && i == (int)EProfileAchievement.BLOGGER)
 				{
 					continue;
 				}
@@ -381,12 +381,12 @@ public class GUIAchievementsScript : MonoBehaviour
 				// The selected badge is temporarily moved to the popup centre for drawing and
 				// restored at the end of this block, so the grid layout and later screen
 				// transitions see its real position.
-				Vector2 oldscale = new Vector2(achivementButtons[selectedIndex].m_position.x, achivementButtons[selectedIndex].m_position.y);
-				Vector2 scorepos = new Vector2();
-				scorepos.x =  (Screen.width * 0.5f) - (achivementButtons[selectedIndex].m_textureObject.m_position.width * 0.5f);
-				scorepos.y = (371 * TaskManagerScript.uiScaleFactor.y) + taskMgrScript.GetUIPositionOffsetY();
+				Vector2 oldPosition = new Vector2(achivementButtons[selectedIndex].m_position.x, achivementButtons[selectedIndex].m_position.y);
+				Vector2 popupPosition = new Vector2();
+				popupPosition.x =  (Screen.width * 0.5f) - (achivementButtons[selectedIndex].m_textureObject.m_position.width * 0.5f);
+				popupPosition.y = (371 * TaskManagerScript.uiScaleFactor.y) + taskMgrScript.GetUIPositionOffsetY();
 					
-				achivementButtons[selectedIndex].MoveTo(scorepos);
+				achivementButtons[selectedIndex].MoveTo(popupPosition);
 				
 				if(achivementAcquired[selectedIndex] == true)
 					achivementButtons[selectedIndex].Draw();
@@ -410,7 +410,7 @@ public class GUIAchievementsScript : MonoBehaviour
 				popupText.Draw();				
 
 				// once we are done with this, move it back to the old position ready for screen change, to stop clipping issues
-				achivementButtons[selectedIndex].MoveTo(oldscale);
+				achivementButtons[selectedIndex].MoveTo(oldPosition);
 			}			
 		}
 	}

@@ -118,7 +118,7 @@ public class Leaderboard : UIObject
 		
 		itemHeight = (60 + 0) * Controls.uiScaleFactor.y;
 
-		for(int k = 0;k < 2;k++)
+		for(int k = 0;k < leaderboardNameList.Length;k++)
 		{
 			//base position
 			float xPos = position.x;
@@ -187,7 +187,7 @@ public class Leaderboard : UIObject
 	{
 		yPositionOffset += offset.y;
 		
-		for(int i = 0;i < 2;i++)
+		for(int i = 0;i < leaderboardNameList.Length;i++)
 		{
 			leaderboardNameList[i].Move(offset);
 			leaderboardRankList[i].Move(offset);
@@ -223,7 +223,7 @@ public class Leaderboard : UIObject
 			numberThreeIcon.SetEnabled(false);
 		}
 		
-		for(int i = 0;i < 2;i++)
+		for(int i = 0;i < leaderboardNameList.Length;i++)
 		{
 			leaderboardNameList[i].Draw();
 			leaderboardRankList[i].Draw();
@@ -1018,19 +1018,18 @@ public class Leaderboard : UIObject
 	
 	public static string ConvertFloatStringToTimeString(string timeString)
 	{
-		float time = ConvertFloatStringToTimeFloat(timeString);
-		return ConvertTimeFloatToTimeString(time);
+		return ConvertTimeFloatToTimeString(ConvertFloatStringToTimeFloat(timeString));
 	}
 	
 	private static float ConvertFloatStringToTimeFloat(string timeString)
 	{
 		float intermediate = float.Parse(timeString, CultureInfo.InvariantCulture);
 		int seconds = (int)Mathf.Floor(intermediate);
-		float centiseconds = intermediate - seconds;
+		float fraction = intermediate - seconds;
 		// The fractional part is read as hundredths of a minute and turned into seconds in the
 		// same 0.01 unit. For example, 12.5 becomes 12 + 0.5*60*0.01 = 12.30, which then shows as
 		// "12:30".
-		intermediate = seconds + ((centiseconds * 60) * 0.01f);
+		intermediate = seconds + ((fraction * 60) * 0.01f);
 		intermediate = Mathf.Round((intermediate * 100)) * 0.01f;
 		return intermediate;
 	}

@@ -51,7 +51,7 @@ public class OSDPause : MonoBehaviour
 
         // Slots stay null for buttons this mode does not offer; Hide, Show and CheckTouchText skip
         // null slots.
-        for( i=0; i<4; ++i )
+        for( i=0; i<PauseOSDImageEles.Length; ++i )
         PauseOSDImageEles[i] = null;
 
         // Online play offers only Continue and Quit, so Restart and Tutorial textures are never
@@ -71,9 +71,9 @@ public class OSDPause : MonoBehaviour
             PauseOSDImageEles[3] = OSDMeshUtils.CreateImage(pauseMenuImage[3], OSDLayer, TaskManagerScript.uiScaleFactor);
 
             // position image in 320 x 480 space
-            width = (int)( !mac ? 115 : OSDEle.OSD_GetMacCenteredPosX((float)(pauseMenuImage[0].width)));
+            width = (int)( !mac ? 115 : OSDEle.OSD_GetMacCenteredPosX(pauseMenuImage[0].width));
             PauseOSDImageEles[0].go.transform.position = OSDMeshUtils.FontCoord(new Vector3(width , 292, 5 ));
-            width = (int)( !mac ? 140 : OSDEle.OSD_GetMacCenteredPosX((float)(pauseMenuImage[3].width)));
+            width = (int)( !mac ? 140 : OSDEle.OSD_GetMacCenteredPosX(pauseMenuImage[3].width));
             PauseOSDImageEles[3].go.transform.position = OSDMeshUtils.FontCoord(new Vector3(width , 232, 5 ));
         }
         else if( taskMgrScript.GetGameModePassNPlay() )
@@ -93,11 +93,11 @@ public class OSDPause : MonoBehaviour
             PauseOSDImageEles[3] = OSDMeshUtils.CreateImage(pauseMenuImage[3], OSDLayer, TaskManagerScript.uiScaleFactor);
 
             // position image in 320 x 480 space
-            width = (int)( !mac ? 115 : OSDEle.OSD_GetMacCenteredPosX((float)(pauseMenuImage[0].width)));
+            width = (int)( !mac ? 115 : OSDEle.OSD_GetMacCenteredPosX(pauseMenuImage[0].width));
             PauseOSDImageEles[0].go.transform.position = OSDMeshUtils.FontCoord(new Vector3(width , 312, 5 ));
-            width = (int)( !mac ? 125 : OSDEle.OSD_GetMacCenteredPosX((float)(pauseMenuImage[1].width)));
+            width = (int)( !mac ? 125 : OSDEle.OSD_GetMacCenteredPosX(pauseMenuImage[1].width));
             PauseOSDImageEles[1].go.transform.position = OSDMeshUtils.FontCoord(new Vector3(width , 252, 5 ));
-            width = (int)( !mac ? 140 : OSDEle.OSD_GetMacCenteredPosX((float)(pauseMenuImage[3].width)));
+            width = (int)( !mac ? 140 : OSDEle.OSD_GetMacCenteredPosX(pauseMenuImage[3].width));
             PauseOSDImageEles[3].go.transform.position = OSDMeshUtils.FontCoord(new Vector3(width , 202, 5 ));
         }
         else
@@ -120,13 +120,13 @@ public class OSDPause : MonoBehaviour
             PauseOSDImageEles[3] = OSDMeshUtils.CreateImage(pauseMenuImage[3], OSDLayer, TaskManagerScript.uiScaleFactor);
 
             // position image in 320 x 480 space
-            width = (int)( !mac ? 115 : OSDEle.OSD_GetMacCenteredPosX((float)(pauseMenuImage[0].width)));
+            width = (int)( !mac ? 115 : OSDEle.OSD_GetMacCenteredPosX(pauseMenuImage[0].width));
             PauseOSDImageEles[0].go.transform.position = OSDMeshUtils.FontCoord(new Vector3(width , 332, 5 ));
-            width = (int)( !mac ? 125 : OSDEle.OSD_GetMacCenteredPosX((float)(pauseMenuImage[1].width)));
+            width = (int)( !mac ? 125 : OSDEle.OSD_GetMacCenteredPosX(pauseMenuImage[1].width));
             PauseOSDImageEles[1].go.transform.position = OSDMeshUtils.FontCoord(new Vector3(width , 282, 5 ));
-            width = (int)( !mac ? 117 : OSDEle.OSD_GetMacCenteredPosX((float)(pauseMenuImage[2].width)));
+            width = (int)( !mac ? 117 : OSDEle.OSD_GetMacCenteredPosX(pauseMenuImage[2].width));
             PauseOSDImageEles[2].go.transform.position = OSDMeshUtils.FontCoord(new Vector3(width , 235, 5 ));
-            width = (int)( !mac ? 140 : OSDEle.OSD_GetMacCenteredPosX((float)(pauseMenuImage[3].width)));
+            width = (int)( !mac ? 140 : OSDEle.OSD_GetMacCenteredPosX(pauseMenuImage[3].width));
             PauseOSDImageEles[3].go.transform.position = OSDMeshUtils.FontCoord(new Vector3(width , 192, 5 ));
 
         }
@@ -138,11 +138,11 @@ public class OSDPause : MonoBehaviour
 
     public virtual int CheckTouchText( Vector3 pos )
     {
-        int Ele = -1;
+        int iHitEle = -1;
 
         // Disabled entries are skipped before the hit test, so hidden buttons never react to
         // touches.
-        for( int i = 0; i < 4; i++ )
+        for( int i = 0; i < eleStatus.Length; i++ )
         {
             if( !eleStatus[i] )
             {
@@ -150,15 +150,14 @@ public class OSDPause : MonoBehaviour
             }
 
             if( PauseOSDImageEles[i] != null && PauseOSDImageEles[i].guiTexture.HitTest(pos, OSDCam) )
-                Ele = i;
+                iHitEle = i;
         }
-        return Ele;
+        return iHitEle;
     }
 
     public virtual void Update()
     {
-        Vector3 pos = new Vector3();
-        pos = inpMgr.InpMgr_GetTouchPos(0);
+        Vector3 pos = inpMgr.InpMgr_GetTouchPos(0);
 
         // The quit transition runs one frame after the Quit press, once Fennoro_Shutdown has already
         // run in that frame.
@@ -192,8 +191,8 @@ public class OSDPause : MonoBehaviour
                     {
                         case 0:	// Continue
                             gameFlow.ResumeFromPaused();
-                            AudioManager.StopSoundEffect( 1 );
-                            AudioManager.Play( AudioTag.SOUNDFX, 1, 1, 1, false );
+                            AudioManager.StopSoundEffect( (int)SoundEffectsIDs.CLICK );
+                            AudioManager.Play( AudioTag.SOUNDFX, (int)SoundEffectsIDs.CLICK, 1, 1, false );
                             // Clearing the press and release state stops the same touch from being
                             // read again by the game after resuming.
                             inpMgr.InpMgr_TouchClearPressedReleased(0);
@@ -203,8 +202,8 @@ public class OSDPause : MonoBehaviour
                         // and caution-seen profile flags, so the tutorial runs again.
                         case 2:
                             StatLog.LogStat(EStatItem.RESTART_GAME, 0);
-                            AudioManager.StopSoundEffect(1);
-                            AudioManager.Play( AudioTag.SOUNDFX, 1, 1, 1, false );
+                            AudioManager.StopSoundEffect((int)SoundEffectsIDs.CLICK);
+                            AudioManager.Play( AudioTag.SOUNDFX, (int)SoundEffectsIDs.CLICK, 1, 1, false );
                             gameFlow.ResumeFromPaused();
                             if( iReleasedEle == 2 )  // restart tutorial
                             {
@@ -230,8 +229,8 @@ public class OSDPause : MonoBehaviour
                             inpMgr.InpMgr_TouchClearPressedReleased(0);
                             break;
                         case 3:	// Quit
-                            AudioManager.StopSoundEffect( 1 );
-                            AudioManager.Play( AudioTag.SOUNDFX, 1, 1, 1, false );
+                            AudioManager.StopSoundEffect( (int)SoundEffectsIDs.CLICK );
+                            AudioManager.Play( AudioTag.SOUNDFX, (int)SoundEffectsIDs.CLICK, 1, 1, false );
                             gameFlow.Fennoro_Shutdown();
                             if( taskMgrScript.GetGameModeArcade() )
                                 arcadeScript.QuitGame();
@@ -250,7 +249,7 @@ public class OSDPause : MonoBehaviour
     {
         int i;
 
-        for( i=0; i<4; i++)
+        for( i=0; i<PauseOSDImageEles.Length; i++)
         {
             if( PauseOSDImageEles[i] != null )
                 PauseOSDImageEles[i].go.active = false;
@@ -271,12 +270,12 @@ public class OSDPause : MonoBehaviour
         if( taskMgrScript.UIScreenSize == ScreenSize.GAME_SCREEN_IPAD )
             posX = 32;
         else if( taskMgrScript.UIScreenSize == ScreenSize.GAME_SCREEN_MAC )
-            posX = OSDEle.OSD_GetMacCenteredPosX((float)(taskMgrScript.paperTop.width));
+            posX = OSDEle.OSD_GetMacCenteredPosX(taskMgrScript.paperTop.width);
         else
             posX = 10;
 
         OSDEle.OSDMessage_Hide();
-        for( i=0; i<4; i++)
+        for( i=0; i<PauseOSDImageEles.Length; i++)
         {
             if( PauseOSDImageEles[i] != null )
                 PauseOSDImageEles[i].go.active = true;
