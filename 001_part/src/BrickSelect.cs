@@ -1,6 +1,4 @@
 using System;
-using Boo.Lang;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 /// <summary>
@@ -36,23 +34,23 @@ public class BrickSelect : MonoBehaviour
 
     public virtual void Awake()
     {
-        GameObject gameObject = null;
-        gameObject = GameObject.Find("ApplicationController");
-        if ((bool)gameObject)
+        GameObject appController = null;
+        appController = GameObject.Find("ApplicationController");
+        if (appController)
         {
-            taskMgr = (TaskManagerScript)gameObject.GetComponent(typeof(TaskManagerScript));
-            audioMgr = (AudioManager)gameObject.GetComponent(typeof(AudioManager));
+            taskMgr = (TaskManagerScript)appController.GetComponent(typeof(TaskManagerScript));
+            audioMgr = (AudioManager)appController.GetComponent(typeof(AudioManager));
         }
-        gameFlow = (GameFlow)((Component)this).gameObject.GetComponent(typeof(GameFlow));
-        arcadeScript = (ArcadeScript)((Component)this).GetComponent(typeof(ArcadeScript));
-        inputMgr = (InputMgr)((Component)this).gameObject.GetComponent(typeof(InputMgr));
-        towerSetUp = (TowerSetUp)((Component)this).gameObject.GetComponent(typeof(TowerSetUp));
-        approx = (Approx)((Component)this).gameObject.GetComponent(typeof(Approx));
-        replace = (Replace)((Component)this).gameObject.GetComponent(typeof(Replace));
-        camMaster = (MasterCamera)((Component)Camera.main).GetComponent(typeof(MasterCamera));
+        gameFlow = (GameFlow)gameObject.GetComponent(typeof(GameFlow));
+        arcadeScript = (ArcadeScript)GetComponent(typeof(ArcadeScript));
+        inputMgr = (InputMgr)gameObject.GetComponent(typeof(InputMgr));
+        towerSetUp = (TowerSetUp)gameObject.GetComponent(typeof(TowerSetUp));
+        approx = (Approx)gameObject.GetComponent(typeof(Approx));
+        replace = (Replace)gameObject.GetComponent(typeof(Replace));
+        camMaster = (MasterCamera)Camera.main.GetComponent(typeof(MasterCamera));
         // -10 is the "nothing selected" marker tested by the getters and Clear_Selected.
         brickSelectedID = -10;
-        ((Behaviour)this).enabled = false;
+        enabled = false;
     }
 
     /// <summary>
@@ -69,7 +67,7 @@ public class BrickSelect : MonoBehaviour
             BoxCollider boxCollider = null;
             TouchColliderScript touchColliderScript = null;
             brickTouchCollider[index] = (GameObject)UnityEngine.Object.Instantiate(TouchCollider, Vector3.zero, Quaternion.identity);
-            ((UnityEngine.Object)brickTouchCollider[index]).name = RuntimeServices.op_Addition("TC", (object)index);
+            brickTouchCollider[index].name = "TC" + index;
             touchColliderScript = (TouchColliderScript)brickTouchCollider[index].GetComponent(typeof(TouchColliderScript));
             touchColliderScript.id = index;
             touchColliderScript.brick = towerSetUp.newBricks[index];
@@ -112,7 +110,7 @@ public class BrickSelect : MonoBehaviour
     {
         if (brickSelectedID != -10)
         {
-            if ((bool)brickSelected.obj)
+            if (brickSelected.obj)
             {
                 if (brickSelected.row > 0)
                     towerSetUp.Layer_VisualiseLoad(towerSetUp.layers[checked(brickSelected.row - 1)]);
@@ -124,9 +122,9 @@ public class BrickSelect : MonoBehaviour
                 }
                 BrickSelectedScript brickSelectedScript = null;
                 brickSelectedScript = (BrickSelectedScript)brickSelected.obj.GetComponent(typeof(BrickSelectedScript));
-                if ((bool)brickSelectedScript) UnityEngine.Object.Destroy(brickSelectedScript);
+                if (brickSelectedScript) UnityEngine.Object.Destroy(brickSelectedScript);
             }
-            brickSelected = (BrickData)null;
+            brickSelected = null;
             brickSelectedID = -10;
             towerSetUp.selectedCornerObj.active = false;
             towerSetUp.selectedCornerObj.transform.parent = null;
@@ -138,7 +136,7 @@ public class BrickSelect : MonoBehaviour
     /// <summary>
     /// Returns null whenever the ID is -10, even if brickSelected still holds a value.
     /// </summary>
-    public virtual BrickData GetSelectedBrickData() => brickSelectedID == -10 ? (BrickData)null : brickSelected;
+    public virtual BrickData GetSelectedBrickData() => brickSelectedID == -10 ? null : brickSelected;
 
     public virtual int BrickSelect_GetFaceSelected() => brickSelectedID == -10 ? 0 : brickFaceSelected;
 
@@ -276,7 +274,7 @@ public class BrickSelect : MonoBehaviour
         brickSelectDistance = hit.distance;
 
         AudioManager audioManager = (AudioManager)Camera.main.GetComponent(typeof(AudioManager));
-        if ((bool)taskMgr)
+        if (taskMgr)
             if (taskMgr.GetGameModeArcade()) arcadeScript.SetSelectedBlockParameters(brickSelected);
     }
 
@@ -286,7 +284,7 @@ public class BrickSelect : MonoBehaviour
         // switching.
         Clear_Selected();
         brickSelected = brick;
-        if ((BrickData)brick != (BrickData)null)
+        if (brick != null)
         {
             brickSelectedID = brick.id;
             MoveRecorder.SetBrick(brickSelectedID);
@@ -302,7 +300,7 @@ public class BrickSelect : MonoBehaviour
     /// </summary>
     public virtual void SetBrickSelected(BrickData brick)
     {
-        if (brickSelected != (BrickData)null) Clear_Selected();
+        if (brickSelected != null) Clear_Selected();
         DebugRigidBody(brick);
         brickSelected = brick;
         brickSelectedID = brickSelected.id;
@@ -315,7 +313,7 @@ public class BrickSelect : MonoBehaviour
         // Parented so the corner marker moves with the brick while it is pulled.
         towerSetUp.selectedCornerObj.transform.parent = brick.obj.transform;
         towerSetUp.selectedCornerObj.transform.localScale = new Vector3(0.012f, 0.012f, 0.012f);
-        towerSetUp.selectedCornerObj.renderer.material.SetColor("_Color", (Color)BrickSelect.tightnessColors[brickSelected.load]);
+        towerSetUp.selectedCornerObj.renderer.material.SetColor("_Color", BrickSelect.tightnessColors[brickSelected.load]);
         // Adds the per-brick script that drives the sliding sound.
         brickSelected.obj.AddComponent(typeof(BrickSelectedScript));
     }
@@ -339,13 +337,13 @@ public class BrickSelect : MonoBehaviour
         BrickData brickData;
         if (Physics.Raycast(Camera.main.ScreenPointToRay(inputMgr.InpMgr_GetTouchPos(0)), out hit1, 100, layerMask))
         {
-            TouchColliderScript touchColliderScript = (TouchColliderScript)((Component)hit1.collider).gameObject.GetComponent(typeof(TouchColliderScript));
+            TouchColliderScript touchColliderScript = (TouchColliderScript)hit1.collider.gameObject.GetComponent(typeof(TouchColliderScript));
             brickSelectWorldPosition = hit1.point;
             brickSelectDistance = hit1.distance;
-            brickData = (BrickData)touchColliderScript.brick;
+            brickData = touchColliderScript.brick;
         }
         else
-            brickData = (BrickData)null;
+            brickData = null;
         return brickData;
     }
 
@@ -400,7 +398,7 @@ public class BrickSelect : MonoBehaviour
         boxCollider.center = Vector3.zero;
         boxCollider.size = size;
         position = inputMgr.InpMgr_GetTouchPos(0);
-        flag = ((Collider)boxCollider).Raycast(camera.ScreenPointToRay(position), out hitInfo, 100f);
+        flag = boxCollider.Raycast(camera.ScreenPointToRay(position), out hitInfo, 100f);
         if (!flag) return hitInfo;
         brickSelectWorldPosition = hitInfo.point;
         brickSelectPosition = brickSelected.obj.transform.InverseTransformPoint(hitInfo.point);
@@ -433,9 +431,9 @@ public class BrickSelect : MonoBehaviour
             flag2 = false;
             position = inputMgr.InpMgr_GetTouchPos(0);
             flag3 = false;
-            if ((BrickData)GetSelectedBrickData() != (BrickData)null)
+            if (GetSelectedBrickData() != null)
             {
-                flag1 = ((Collider)boxCollider).Raycast(camera.ScreenPointToRay(position), out hit, 100);
+                flag1 = boxCollider.Raycast(camera.ScreenPointToRay(position), out hit, 100);
                 if (flag1)
                 {
                     flag3 = true;
@@ -457,7 +455,7 @@ public class BrickSelect : MonoBehaviour
         }
     }
 
-    public virtual Camera FindCamera() => !(bool)camera ? Camera.main : camera;
+    public virtual Camera FindCamera() => !camera ? Camera.main : camera;
 
     public virtual void DebugRigidBody(BrickData brick)
     {
