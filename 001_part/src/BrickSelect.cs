@@ -145,100 +145,93 @@ public class BrickSelect : MonoBehaviour
     /// </summary>
     public virtual void BrickSelect_SetCamera()
     {
-        float heading = 0;
-        float num1 = 0;
-        Transform transform = null;
-        transform = brickSelected.obj.transform;
-        float x = 0;
-        Vector3 vector3;
-        float num2;
-        float num3;
-        vector3 = new Vector3(x, transform.position.y, 0);
-        vector3 = transform.InverseTransformPoint(vector3);
-        num1 = transform.rotation.eulerAngles.y;
+        float brickHeading = 0;
+        Transform brickTransform = null;
+        brickTransform = brickSelected.obj.transform;
+        Vector3 towerAxisLocal;
+        towerAxisLocal = new Vector3(0, brickTransform.position.y, 0);
+        towerAxisLocal = brickTransform.InverseTransformPoint(towerAxisLocal);
+        brickHeading = brickTransform.rotation.eulerAngles.y;
         camMaster.camDestPitch = 20;
-        camMaster.camDestPosition.y = transform.position.y;
-        camMaster.camDestFocalPoint = transform.position;
+        camMaster.camDestPosition.y = brickTransform.position.y;
+        camMaster.camDestFocalPoint = brickTransform.position;
     }
 
     public virtual void BrickSelect_SetCamera2()
     {
         float heading = 0;
-        float num1 = 0;
-        Transform transform = null;
-        transform = brickSelected.obj.transform;
-        float x = 0;
-        Vector3 vector3;
-        float num2;
-        float num3;
-        vector3 = new Vector3(x, transform.position.y, 0);
-        vector3 = transform.InverseTransformPoint(vector3);
-        num1 = transform.rotation.eulerAngles.y;
+        float brickHeading = 0;
+        Transform brickTransform = null;
+        brickTransform = brickSelected.obj.transform;
+        Vector3 towerAxisLocal;
+        float turnPlus;
+        float turnMinus;
+        towerAxisLocal = new Vector3(0, brickTransform.position.y, 0);
+        towerAxisLocal = brickTransform.InverseTransformPoint(towerAxisLocal);
+        brickHeading = brickTransform.rotation.eulerAngles.y;
         camMaster.camDestPitch = 20;
         // Faces 0 and 2 offset the heading by 60 or 120 degrees depending on which side of the
         // brick's local z the world axis lies.
         if (brickFaceSelected == 0)
-            if (!(vector3.z >= 0))
-                heading = num1 - 120;
+            if (!(towerAxisLocal.z >= 0))
+                heading = brickHeading - 120;
             else
-                heading = num1 - 60;
+                heading = brickHeading - 60;
         else if (brickFaceSelected == 2)
-            if (!(vector3.z <= 0))
-                heading = num1 + 60;
+            if (!(towerAxisLocal.z <= 0))
+                heading = brickHeading + 60;
             else
-                heading = num1 + 120;
+                heading = brickHeading + 120;
         else if (brickFaceSelected == 3)
         {
             // Faces 3 and others pick whichever of the two offsets needs the smaller turn from the
             // current heading.
-            num2 = camMaster.Cam_AngDiff(num1 + 45);
-            num3 = camMaster.Cam_AngDiff(num1 - 45);
-            if (!(Mathf.Abs(num2) >= Mathf.Abs(num3)))
-                heading = num1 + 45;
+            turnPlus = camMaster.Cam_AngDiff(brickHeading + 45);
+            turnMinus = camMaster.Cam_AngDiff(brickHeading - 45);
+            if (!(Mathf.Abs(turnPlus) >= Mathf.Abs(turnMinus)))
+                heading = brickHeading + 45;
             else
-                heading = num1 - 45;
+                heading = brickHeading - 45;
         }
         else
         {
-            num2 = camMaster.Cam_AngDiff(num1 + 235);
-            num3 = camMaster.Cam_AngDiff(num1 - 235);
-            if (!(Mathf.Abs(num2) >= Mathf.Abs(num3)))
-                heading = num1 + 235;
+            turnPlus = camMaster.Cam_AngDiff(brickHeading + 235);
+            turnMinus = camMaster.Cam_AngDiff(brickHeading - 235);
+            if (!(Mathf.Abs(turnPlus) >= Mathf.Abs(turnMinus)))
+                heading = brickHeading + 235;
             else
-                heading = num1 - 235;
+                heading = brickHeading - 235;
         }
         camMaster.camDestHeading = heading;
-        camMaster.camDestPosition.y = transform.position.y;
-        camMaster.camDestFocalPoint = transform.position;
+        camMaster.camDestPosition.y = brickTransform.position.y;
+        camMaster.camDestFocalPoint = brickTransform.position;
     }
 
     public virtual void BrickSelect_SetCamera3()
     {
         float heading = 0;
-        float num1 = 0;
-        Transform transform = null;
-        float num2 = 0;
-        float num3 = 0;
-        transform = brickSelected.obj.transform;
-        Vector3 vector3 = new Vector3();
-        vector3 = (Vector3)transform.localToWorldMatrix.GetColumn(0);
+        float brickHeading = 0;
+        Transform brickTransform = null;
+        brickTransform = brickSelected.obj.transform;
+        Vector3 brickXAxis = new Vector3();
+        brickXAxis = (Vector3)brickTransform.localToWorldMatrix.GetColumn(0);
         // Heading of the brick's local x axis in degrees, measured from world x toward -z.
-        num1 = Mathf.Atan2(-vector3.z, vector3.x) * 57.295776f;
+        brickHeading = Mathf.Atan2(-brickXAxis.z, brickXAxis.x) * 57.295776f;
         camMaster.camDestPitch = 30;
         if (brickFaceSelected == 0)
-            heading = num1 - 90;
+            heading = brickHeading - 90;
         else if (brickFaceSelected == 2)
-            heading = num1 + 90;
+            heading = brickHeading + 90;
         else if (brickFaceSelected == 3)
-            heading = num1;
+            heading = brickHeading;
         else
-            heading = num1 - 180;
+            heading = brickHeading - 180;
         // With the motion camera on, heading stays under sensor control; only height and focus
         // change.
         if (!ProfileManager.GetUseGyroCamera()) camMaster.camDestHeading = heading;
         // Camera and focus are both lowered 4 units below the brick centre.
-        camMaster.camDestPosition.y = transform.position.y - 4;
-        camMaster.camDestFocalPoint = transform.position;
+        camMaster.camDestPosition.y = brickTransform.position.y - 4;
+        camMaster.camDestFocalPoint = brickTransform.position;
         camMaster.camDestFocalPoint.y = camMaster.camDestFocalPoint.y - 4;
     }
 
@@ -250,16 +243,16 @@ public class BrickSelect : MonoBehaviour
     /// </summary>
     public virtual int GetSelectedFaceFromPos()
     {
-        int num = 0;
+        int face = 0;
         if (!(brickSelectPosition.x <= 1.3f))
-            num = 0;
+            face = 0;
         else if (!(brickSelectPosition.x >= -1.3f))
-            num = 2;
+            face = 2;
         else if (!(brickSelectPosition.z <= 0))
-            num = 1;
+            face = 1;
         else
-            num = 3;
-        return num;
+            face = 3;
+        return face;
     }
 
     /// <summary>
@@ -332,14 +325,14 @@ public class BrickSelect : MonoBehaviour
     /// </summary>
     public virtual BrickData BrickUnder(Vector3 pos)
     {
-        RaycastHit hit1 = new RaycastHit();
+        RaycastHit hit = new RaycastHit();
         int layerMask = 256;
         BrickData brickData;
-        if (Physics.Raycast(Camera.main.ScreenPointToRay(inputMgr.InpMgr_GetTouchPos(0)), out hit1, 100, layerMask))
+        if (Physics.Raycast(Camera.main.ScreenPointToRay(inputMgr.InpMgr_GetTouchPos(0)), out hit, 100, layerMask))
         {
-            TouchColliderScript touchColliderScript = (TouchColliderScript)hit1.collider.gameObject.GetComponent(typeof(TouchColliderScript));
-            brickSelectWorldPosition = hit1.point;
-            brickSelectDistance = hit1.distance;
+            TouchColliderScript touchColliderScript = (TouchColliderScript)hit.collider.gameObject.GetComponent(typeof(TouchColliderScript));
+            brickSelectWorldPosition = hit.point;
+            brickSelectDistance = hit.distance;
             brickData = touchColliderScript.brick;
         }
         else
@@ -386,9 +379,7 @@ public class BrickSelect : MonoBehaviour
     /// </summary>
     public virtual RaycastHit CheckForCurrentBrick2(Vector3 size)
     {
-        int num = 0;
         RaycastHit hitInfo = new RaycastHit();
-        bool flag = false;
         Vector3 position = new Vector3();
         Camera camera = FindCamera();
         BoxCollider boxCollider = null;
@@ -398,13 +389,11 @@ public class BrickSelect : MonoBehaviour
         boxCollider.center = Vector3.zero;
         boxCollider.size = size;
         position = inputMgr.InpMgr_GetTouchPos(0);
-        flag = boxCollider.Raycast(camera.ScreenPointToRay(position), out hitInfo, 100f);
-        if (!flag) return hitInfo;
+        if (!boxCollider.Raycast(camera.ScreenPointToRay(position), out hitInfo, 100f)) return hitInfo;
         brickSelectWorldPosition = hitInfo.point;
         brickSelectPosition = brickSelected.obj.transform.InverseTransformPoint(hitInfo.point);
         brickSelectDistance = hitInfo.distance;
-        num = GetSelectedFaceFromPos();
-        brickFaceTouched = num;
+        brickFaceTouched = GetSelectedFaceFromPos();
         return hitInfo;
     }
 
@@ -414,13 +403,12 @@ public class BrickSelect : MonoBehaviour
     public virtual void CheckForCurrentBrick()
     {
         Vector3 position = new Vector3();
-        int num1 = 0;
         RaycastHit hit = new RaycastHit();
-        bool flag1 = false;
-        bool flag2 = false;
+        bool hitSelected = false;
+        bool dragging = false;
         Camera camera = FindCamera();
         BoxCollider boxCollider = null;
-        bool flag3 = false;
+        bool reselect = false;
         boxCollider = towerSetUp.pivotCollider;
         transform.position = brickSelected.obj.transform.position;
         transform.rotation = brickSelected.obj.transform.rotation;
@@ -428,16 +416,16 @@ public class BrickSelect : MonoBehaviour
         boxCollider.size = new Vector3(3, 0.5f, 1);
         if (inputMgr.InpMgr_GetTouchPressed(0))
         {
-            flag2 = false;
+            dragging = false;
             position = inputMgr.InpMgr_GetTouchPos(0);
-            flag3 = false;
+            reselect = false;
             if (GetSelectedBrickData() != null)
             {
-                flag1 = boxCollider.Raycast(camera.ScreenPointToRay(position), out hit, 100);
-                if (flag1)
+                hitSelected = boxCollider.Raycast(camera.ScreenPointToRay(position), out hit, 100);
+                if (hitSelected)
                 {
-                    flag3 = true;
-                    if (flag3)
+                    reselect = true;
+                    if (reselect)
                     {
                         SetSelection(brickSelected, hit);
                         return;
@@ -447,11 +435,11 @@ public class BrickSelect : MonoBehaviour
         }
         if (inputMgr.InpMgr_GetTouchCount() == 1)
         {
-            Vector3 vector3 = new Vector3();
+            Vector3 dragOffset = new Vector3();
             // A single touch moving more than 12 pixels from the press position counts as a drag.
-            vector3 = inputMgr.InpMgr_GetTouchPos(0) - position;
-            if (!(vector3.magnitude <= 12))
-                flag2 = true;
+            dragOffset = inputMgr.InpMgr_GetTouchPos(0) - position;
+            if (!(dragOffset.magnitude <= 12))
+                dragging = true;
         }
     }
 
