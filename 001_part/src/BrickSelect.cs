@@ -62,7 +62,7 @@ public class BrickSelect : MonoBehaviour
         int index = 0;
         brickTouchCollider = new GameObject[54];
         index = 0;
-        for (; index < 54; index++)
+        for (; index < brickTouchCollider.Length; index++)
         {
             BoxCollider boxCollider = null;
             TouchColliderScript touchColliderScript = null;
@@ -85,7 +85,7 @@ public class BrickSelect : MonoBehaviour
     {
         int index = 0;
         index = 0;
-        for (; index < 54; index++)
+        for (; index < brickTouchCollider.Length; index++)
         {
             brickTouchCollider[index].active = true;
             brickTouchCollider[index].transform.position = towerSetUp.newBricks[index].obj.transform.position;
@@ -97,7 +97,7 @@ public class BrickSelect : MonoBehaviour
     {
         int index = 0;
         index = 0;
-        for (; index < 54; index++) brickTouchCollider[index].active = false;
+        for (; index < brickTouchCollider.Length; index++) brickTouchCollider[index].active = false;
     }
 
     public virtual void Start() => Clear_Selected();
@@ -216,7 +216,7 @@ public class BrickSelect : MonoBehaviour
         Vector3 brickXAxis = new Vector3();
         brickXAxis = (Vector3)brickTransform.localToWorldMatrix.GetColumn(0);
         // Heading of the brick's local x axis in degrees, measured from world x toward -z.
-        brickHeading = Mathf.Atan2(-brickXAxis.z, brickXAxis.x) * 57.295776f;
+        brickHeading = Mathf.Atan2(-brickXAxis.z, brickXAxis.x) * Mathf.Rad2Deg;
         camMaster.camDestPitch = 30;
         if (brickFaceSelected == 0)
             heading = brickHeading - 90;
