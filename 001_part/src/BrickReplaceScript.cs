@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 /// <summary>
@@ -26,7 +25,7 @@ public class BrickReplaceScript : MonoBehaviour
         dragger = (DragRigidbody)GameObject.Find("GameControlObj").GetComponent(typeof(DragRigidbody));
         replace = (Replace)GameObject.Find("GameControlObj").GetComponent(typeof(Replace));
         ground = GameObject.Find("GroundPlane");
-        brick = towerSetUp.BrickGetFromObj(((Component)this).gameObject);
+        brick = towerSetUp.BrickGetFromObj(gameObject);
         resetFlag = false;
     }
 
@@ -35,12 +34,12 @@ public class BrickReplaceScript : MonoBehaviour
         if (brickSelect.GetSelectedBrickData() == null) return;
         // A pending reset is only acted on once no brick is being dragged, so Replace_Start never
         // runs mid-drag.
-        if (resetFlag && RuntimeServices.EqualityOperator(DragRigidbody.brick, (BrickData)null))
+        if (resetFlag && DragRigidbody.brick == null)
         {
             resetFlag = false;
             replace.Replace_Start();
         }
-        else if (!(((Component)this).gameObject.rigidbody.position.y >= checked(towerSetUp.height - 3) * 0.58f))
+        else if (!(gameObject.rigidbody.position.y >= checked(towerSetUp.height - 3) * 0.58f))
         {
             if (DragRigidbody.brick != null)
             {
@@ -48,7 +47,7 @@ public class BrickReplaceScript : MonoBehaviour
                 dragger.Terminate();
             }
         }
-        else if (!(((Component)this).gameObject.rigidbody.position.y <= towerSetUp.height * 0.58f + 5f))
+        else if (!(gameObject.rigidbody.position.y <= towerSetUp.height * 0.58f + 5f))
         {
             resetFlag = true;
             if (DragRigidbody.brick != null) dragger.Terminate();
@@ -69,15 +68,15 @@ public class BrickReplaceScript : MonoBehaviour
             // While dragging, touching the top row with the centre more than half a brick below
             // that row's first brick ends the drag.
             if (num == towerSetUp.height)
-                if (!(((Component)this).gameObject.transform.position.y >= transform1.position.y - towerSetUp.brickHeight * 0.5f))
+                if (!(gameObject.transform.position.y >= transform1.position.y - towerSetUp.brickHeight * 0.5f))
                     dragger.Terminate();
         }
         else if (num == checked(towerSetUp.height - 1))
-            if (!(((Component)this).gameObject.transform.position.y <= transform1.position.y))
+            if (!(gameObject.transform.position.y <= transform1.position.y))
             {
                 // 0.05235988 rad is 3 degrees; the brick must sit above the row below the top and
                 // be nearly upright against it before this script removes itself.
-                float num1 = towerSetUp.UpVec_Diff((Vector3)transform1.localToWorldMatrix.GetColumn(1), (Vector3)((Component)this).gameObject.transform.localToWorldMatrix.GetColumn(1));
+                float num1 = towerSetUp.UpVec_Diff((Vector3)transform1.localToWorldMatrix.GetColumn(1), (Vector3)gameObject.transform.localToWorldMatrix.GetColumn(1));
                 if (!(Mathf.Abs(num1) >= 0.05235988f)) if (towerSetUp._CheckPivotBrick(brick, towerSetUp.layers[checked(towerSetUp.height - 1)])) UnityEngine.Object.Destroy(this);
             }
     }
@@ -92,7 +91,7 @@ public class BrickReplaceScript : MonoBehaviour
             if (brickData != null) num = brickData.row;
             Transform transform1 = towerSetUp.layers[num].bricks[0].obj.transform;
             if (num == towerSetUp.height)
-                if (!(((Component)this).gameObject.transform.position.y >= transform1.position.y - towerSetUp.brickHeight * 0.5f))
+                if (!(gameObject.transform.position.y >= transform1.position.y - towerSetUp.brickHeight * 0.5f))
                     dragger.Terminate();
         }
         // Impact speed 0.5 to 5 maps to loudness 0 to 0.65; pitch is randomised 0.8 to 1.2 so
