@@ -57,27 +57,27 @@ public class BrickReplaceScript : MonoBehaviour
     public virtual void OnCollisionStay(Collision collisionInfo)
     {
         BrickData brickData = null;
-        int num = 0;
+        int row = 0;
         // Contacts with non-brick objects such as the ground fall back to row 0, so layers[0] is
         // used as the reference.
         brickData = towerSetUp.BrickGetFromObj(collisionInfo.gameObject);
-        if (brickData != null) num = brickData.row;
-        Transform transform1 = towerSetUp.layers[num].bricks[0].obj.transform;
+        if (brickData != null) row = brickData.row;
+        Transform rowTransform = towerSetUp.layers[row].bricks[0].obj.transform;
         if (DragRigidbody.brick != null)
         {
             // While dragging, touching the top row with the centre more than half a brick below
             // that row's first brick ends the drag.
-            if (num == towerSetUp.height)
-                if (!(gameObject.transform.position.y >= transform1.position.y - towerSetUp.brickHeight * 0.5f))
+            if (row == towerSetUp.height)
+                if (!(gameObject.transform.position.y >= rowTransform.position.y - towerSetUp.brickHeight * 0.5f))
                     dragger.Terminate();
         }
-        else if (num == checked(towerSetUp.height - 1))
-            if (!(gameObject.transform.position.y <= transform1.position.y))
+        else if (row == checked(towerSetUp.height - 1))
+            if (!(gameObject.transform.position.y <= rowTransform.position.y))
             {
                 // 0.05235988 rad is 3 degrees; the brick must sit above the row below the top and
                 // be nearly upright against it before this script removes itself.
-                float num1 = towerSetUp.UpVec_Diff((Vector3)transform1.localToWorldMatrix.GetColumn(1), (Vector3)gameObject.transform.localToWorldMatrix.GetColumn(1));
-                if (!(Mathf.Abs(num1) >= 0.05235988f)) if (towerSetUp._CheckPivotBrick(brick, towerSetUp.layers[checked(towerSetUp.height - 1)])) UnityEngine.Object.Destroy(this);
+                float tilt = towerSetUp.UpVec_Diff((Vector3)rowTransform.localToWorldMatrix.GetColumn(1), (Vector3)gameObject.transform.localToWorldMatrix.GetColumn(1));
+                if (!(Mathf.Abs(tilt) >= 0.05235988f)) if (towerSetUp._CheckPivotBrick(brick, towerSetUp.layers[checked(towerSetUp.height - 1)])) UnityEngine.Object.Destroy(this);
             }
     }
 
@@ -86,12 +86,12 @@ public class BrickReplaceScript : MonoBehaviour
         if (DragRigidbody.brick != null)
         {
             BrickData brickData = null;
-            int num = 0;
+            int row = 0;
             brickData = towerSetUp.BrickGetFromObj(collisionInfo.gameObject);
-            if (brickData != null) num = brickData.row;
-            Transform transform1 = towerSetUp.layers[num].bricks[0].obj.transform;
-            if (num == towerSetUp.height)
-                if (!(gameObject.transform.position.y >= transform1.position.y - towerSetUp.brickHeight * 0.5f))
+            if (brickData != null) row = brickData.row;
+            Transform rowTransform = towerSetUp.layers[row].bricks[0].obj.transform;
+            if (row == towerSetUp.height)
+                if (!(gameObject.transform.position.y >= rowTransform.position.y - towerSetUp.brickHeight * 0.5f))
                     dragger.Terminate();
         }
         // Impact speed 0.5 to 5 maps to loudness 0 to 0.65; pitch is randomised 0.8 to 1.2 so
