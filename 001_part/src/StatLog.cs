@@ -165,7 +165,7 @@ public class StatLog : MonoBehaviour {
 			
 		case EStatItem.PLACED_BLOCK:
 			{
-				iInGameCountList[0]++; //overall placed block count
+				iInGameCountList[(int)EStatCountItem.BLOCK]++; //overall placed block count
 				
 				// Progress is checked before the pivot count, so the tower is not scanned once the
 				// achievement is held. The thresholds are 5 and 10 pivots.
