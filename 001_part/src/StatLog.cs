@@ -442,17 +442,17 @@ public class StatLog : MonoBehaviour {
 						// conversion. For example, 37 / 3 gives 12.
 						float fAverage = ProfileManager.GetTrackerValue(EProfileTrackers.RUNNING_CLASSIC_SCORE) / ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_CLASSIC_X_TIMES);
 						// Rounds the average down to a multiple of 3, so 14 reports as 12.
-						int iLowed3 = (int)(fAverage / 3);
-						iLowed3 *= 3;
+						int iRoundedAverage = (int)(fAverage / 3);
+						iRoundedAverage *= 3;
 						
-						if(iGameCount == 1) MetricLog("1st Classic Game", "Score|"+iLowed3, 0);
-						else if(iGameCount == 2) MetricLog("2nd Classic Game", "Score|"+iLowed3, 0);
-						else if(iGameCount == 3) MetricLog("3rd Classic Game", "Score|"+iLowed3, 0);
-						else if(iGameCount == 4) MetricLog("4th Classic Game", "Score|"+iLowed3, 0);
-						else if(iGameCount == 5) MetricLog("5th Classic Game", "Score|"+iLowed3, 0);
-						else if(iGameCount == 10) MetricLog("10th Classic Game", "Score|"+iLowed3, 0);
-						else if(iGameCount == 25) MetricLog("25th Classic Game", "Score|"+iLowed3, 0);
-						else if(iGameCount == 50) MetricLog("50th Classic Game", "Score|"+iLowed3, 0);
+						if(iGameCount == 1) MetricLog("1st Classic Game", "Score|"+iRoundedAverage, 0);
+						else if(iGameCount == 2) MetricLog("2nd Classic Game", "Score|"+iRoundedAverage, 0);
+						else if(iGameCount == 3) MetricLog("3rd Classic Game", "Score|"+iRoundedAverage, 0);
+						else if(iGameCount == 4) MetricLog("4th Classic Game", "Score|"+iRoundedAverage, 0);
+						else if(iGameCount == 5) MetricLog("5th Classic Game", "Score|"+iRoundedAverage, 0);
+						else if(iGameCount == 10) MetricLog("10th Classic Game", "Score|"+iRoundedAverage, 0);
+						else if(iGameCount == 25) MetricLog("25th Classic Game", "Score|"+iRoundedAverage, 0);
+						else if(iGameCount == 50) MetricLog("50th Classic Game", "Score|"+iRoundedAverage, 0);
 					}
 					
 					if(ProfileManager.GetAchievementProgress(EProfileAchievement.PLAY_CLASSIC_X_TIMES) != 1)
@@ -475,17 +475,17 @@ public class StatLog : MonoBehaviour {
 						float fAverage = ProfileManager.GetTrackerValue(EProfileTrackers.RUNNING_ARCADE_SCORE) / ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE_X_TIMES);
 						// Rounds down to a multiple of 50000. For example, an average of 73000
 						// reports as 50000 and 42000 reports as 0.
-						int iLowed3 = (int)(fAverage / 50000);
-						iLowed3 *= 50000;
+						int iRoundedAverage = (int)(fAverage / 50000);
+						iRoundedAverage *= 50000;
 						
-						if(iGameCount == 1) MetricLog("1st Arcade Game", "Score|"+iLowed3, 0);
-						else if(iGameCount == 2) MetricLog("2nd Arcade Game", "Score|"+iLowed3, 0);
-						else if(iGameCount == 3) MetricLog("3rd Arcade Game", "Score|"+iLowed3, 0);
-						else if(iGameCount == 4) MetricLog("4th Arcade Game", "Score|"+iLowed3, 0);
-						else if(iGameCount == 5) MetricLog("5th Arcade Game", "Score|"+iLowed3, 0);
-						else if(iGameCount == 10) MetricLog("10th Arcade Game", "Score|"+iLowed3, 0);
-						else if(iGameCount == 25) MetricLog("25th Arcade Game", "Score|"+iLowed3, 0);
-						else if(iGameCount == 50) MetricLog("50th Arcade Game", "Score|"+iLowed3, 0);
+						if(iGameCount == 1) MetricLog("1st Arcade Game", "Score|"+iRoundedAverage, 0);
+						else if(iGameCount == 2) MetricLog("2nd Arcade Game", "Score|"+iRoundedAverage, 0);
+						else if(iGameCount == 3) MetricLog("3rd Arcade Game", "Score|"+iRoundedAverage, 0);
+						else if(iGameCount == 4) MetricLog("4th Arcade Game", "Score|"+iRoundedAverage, 0);
+						else if(iGameCount == 5) MetricLog("5th Arcade Game", "Score|"+iRoundedAverage, 0);
+						else if(iGameCount == 10) MetricLog("10th Arcade Game", "Score|"+iRoundedAverage, 0);
+						else if(iGameCount == 25) MetricLog("25th Arcade Game", "Score|"+iRoundedAverage, 0);
+						else if(iGameCount == 50) MetricLog("50th Arcade Game", "Score|"+iRoundedAverage, 0);
 					}
 					
 					if(ProfileManager.GetAchievementProgress(EProfileAchievement.PLAY_ARCADE_X_TIMES) != 1)
