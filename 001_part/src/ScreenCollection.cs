@@ -86,8 +86,8 @@ public class ScreenCollection
             float fItemBottomEdge = fItemTopEdge + pItemPosition.height;
             // An item is drawn if either edge test passes, so items fully off-screen are still
             // drawn when one test holds.
-            bool bTopCheckOk = (float)fItemTopEdge <= (float)Screen.height;
-            bool bBottomCheckOk = fItemBottomEdge >= (float)0;
+            bool bTopCheckOk = fItemTopEdge <= Screen.height;
+            bool bBottomCheckOk = fItemBottomEdge >= 0;
             if ((bTopCheckOk
                         || bBottomCheckOk))
             {
