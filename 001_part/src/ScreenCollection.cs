@@ -148,12 +148,9 @@ public class ScreenCollection
         float clampRange = 400;
         float velocityClampRange = 80;
 
-        Vector3 delta;
-
         if ( inputData.m_touching )
         {
-            delta = inputData.m_pointerDelta;
-            m_screenVelocity.y = Mathf.Clamp(delta.y, -velocityClampRange, velocityClampRange);
+            m_screenVelocity.y = Mathf.Clamp(inputData.m_pointerDelta.y, -velocityClampRange, velocityClampRange);
         }
         else
         {
