@@ -917,7 +917,7 @@ public class GUILeaderboadScript : MonoBehaviour
 			break;
 		}
 		
-		return result = number.ToString() + result;
+		return number.ToString() + result;
 	}
 	
 	public virtual void QueueNewScreen(bool navigateBack)
