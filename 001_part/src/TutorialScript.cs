@@ -36,7 +36,7 @@ public class TutorialScript : MonoBehaviour
 
         int rand = 0;
         // Only the Mac screen size adds a fifth choice, the touch tip, to the random pick below.
-        bool ipad = (taskMgrScript.UIScreenSize==ScreenSize.GAME_SCREEN_MAC);
+        bool macScreen = (taskMgrScript.UIScreenSize==ScreenSize.GAME_SCREEN_MAC);
 
         unlicensed = false;
 
@@ -57,7 +57,7 @@ public class TutorialScript : MonoBehaviour
             {
                 // Range with int bounds excludes the maximum, so this yields 0 to 3, or 0 to 4 on
                 // Mac.
-                rand = UnityEngine.Random.Range(0,ipad?5:4);
+                rand = UnityEngine.Random.Range(0,macScreen?5:4);
                 if(rand==0) tutorialTexture = (Texture2D)Resources.Load("Textures/Help_Classic", typeof(Texture2D));          
                 else if(rand==1) tutorialTexture = (Texture2D)Resources.Load("Textures/Tips_Classic1", typeof(Texture2D));          
                 else if(rand==2) tutorialTexture = (Texture2D)Resources.Load("Textures/Tips_Classic2", typeof(Texture2D));          
@@ -74,7 +74,7 @@ public class TutorialScript : MonoBehaviour
             }
             else
             {
-                rand = UnityEngine.Random.Range(0,ipad?5:4);
+                rand = UnityEngine.Random.Range(0,macScreen?5:4);
                 if(rand==0) tutorialTexture = (Texture2D)Resources.Load("Textures/Help_Arcade", typeof(Texture2D));          
                 else if(rand==1) tutorialTexture = (Texture2D)Resources.Load("Textures/Tips_Arcade1", typeof(Texture2D));          
                 else if(rand==2) tutorialTexture = (Texture2D)Resources.Load("Textures/Tips_Arcade2", typeof(Texture2D));          
