@@ -83,10 +83,10 @@ public class GUILeaderboadScript : MonoBehaviour
 
 	public virtual void Awake ()
 	{
-		GameObject foundSettingsManager = null;
-		foundSettingsManager = GameObject.Find("ApplicationController");
-		if (foundSettingsManager)
-			taskMgrScript = (TaskManagerScript)foundSettingsManager.GetComponent(typeof(TaskManagerScript));
+		GameObject appController = null;
+		appController = GameObject.Find("ApplicationController");
+		if (appController)
+			taskMgrScript = (TaskManagerScript)appController.GetComponent(typeof(TaskManagerScript));
 
 
 		// Update and SetupScreen read input through this parent script. They assume it is on the
@@ -167,7 +167,7 @@ public class GUILeaderboadScript : MonoBehaviour
 			leaderboardScreenCollection.Update(uiInput);
 			leaderboardScreenCollection.Move(uiInput);
 
-			int tempRank = leaderboard.GetUserRank();
+			int rank = leaderboard.GetUserRank();
 			float time = leaderboard.GetUserTime();
 			int score = leaderboard.GetUserScore();
 			
@@ -384,11 +384,11 @@ public class GUILeaderboadScript : MonoBehaviour
 			//update my long name
 			userName.SetTextWithinBounds(leaderboard.GetUserName());
 			userScore.SetTextWithinBounds(scoreString);
-			userRank.SetTextWithinBounds(GUILeaderboadScript.ConvertToOrdinalNumber(tempRank));
+			userRank.SetTextWithinBounds(GUILeaderboadScript.ConvertToOrdinalNumber(rank));
 			
 			// A rank of zero or less means the player has no entry, so the rank, score and divider
 			// line are hidden. The name is still shown.
-			if (tempRank > 0)
+			if (rank > 0)
 			{
 				userScore.SetEnabled(true);
 				userRank.SetEnabled(true);
@@ -699,7 +699,7 @@ public class GUILeaderboadScript : MonoBehaviour
 
 
 		// leaderboard
-		Rect collisionRectTest = Controls.CreateRect(0, 500, 300, 600);
+		Rect listRect = Controls.CreateRect(0, 500, 300, 600);
 		LeaderboardType startingLeaderboardType = LeaderboardType.GLOBAL; 
 		// If the stored mode is neither arcade nor classic, the list starts with the enum's
 		// default value and index 0.
@@ -724,8 +724,8 @@ public class GUILeaderboadScript : MonoBehaviour
 		
 		// The list's hit area is shifted left by the platform offset, scaled to the UI, so touches
 		// line up with where the list is drawn.
-		collisionRectTest.x = collisionRectTest.x - taskMgrScript.GetUIPlatformOffsetX()*TaskManagerScript.uiScaleFactor.x;
-		leaderboard = new Leaderboard(collisionRectTest, startingGameMode, startingLeaderboardType, numberOneTexture, numberTwoTexture, numberThreeTexture);
+		listRect.x = listRect.x - taskMgrScript.GetUIPlatformOffsetX()*TaskManagerScript.uiScaleFactor.x;
+		leaderboard = new Leaderboard(listRect, startingGameMode, startingLeaderboardType, numberOneTexture, numberTwoTexture, numberThreeTexture);
 		// This runs after the list exists, because SetLeaderboardMode forwards the type to it. It
 		// also styles the tab labels, so the global tab starts selected.
 		SetLeaderboardMode(startingLeaderboardType);
@@ -857,7 +857,7 @@ public class GUILeaderboadScript : MonoBehaviour
 		// True when the last two digits are outside 10..20, which is the only case where 1, 2 and
 		// 3 take "st", "nd" and "rd". For 11, 12 and 13 it is false, so they get "th", while 21,
 		// 22 and 23 get the short suffixes.
-		bool n10to20 = (lastTwoDigits < 10 || lastTwoDigits > 20);
+		bool outside10to20 = (lastTwoDigits < 10 || lastTwoDigits > 20);
 		
 		switch (number % 10)
 		{
@@ -865,7 +865,7 @@ public class GUILeaderboadScript : MonoBehaviour
         	result = "th";
 			break;
 		case 1:
-			if (n10to20)
+			if (outside10to20)
 			{
 				result = "st";
 			} else
@@ -875,7 +875,7 @@ public class GUILeaderboadScript : MonoBehaviour
 			}
 			break;
 		case 2:
-			if (n10to20)
+			if (outside10to20)
 			{
 				result = "nd";
 			} else
@@ -885,7 +885,7 @@ public class GUILeaderboadScript : MonoBehaviour
 			}
 			break;
 		case 3:
-			if (n10to20)
+			if (outside10to20)
 			{
 				result = "rd";
 			} else
