@@ -17,8 +17,8 @@ public class OSDManager : MonoBehaviour {
 	/// </summary>
 	public static void Init()
 	{
-		GameObject obj = null;
-		obj = GameObject.Find("ApplicationController");
+		GameObject appController = null;
+		appController = GameObject.Find("ApplicationController");
 		Camera cam = (Camera)GameObject.Find("OSDCamera").GetComponent(typeof(Camera));
 		
 		// The ortho width scales with the aspect ratio. At a 1.5 aspect this gives 360 wide, so
@@ -26,8 +26,8 @@ public class OSDManager : MonoBehaviour {
 		OSDMeshUtils.orthoWidth = 240.0f * cam.aspect;
 		OSDMeshUtils.orthoScale = OSDMeshUtils.orthoWidth/160.0f;
 
-		if( obj )
-			taskMgr = (TaskManagerScript)obj.GetComponent(typeof(TaskManagerScript));
+		if( appController )
+			taskMgr = (TaskManagerScript)appController.GetComponent(typeof(TaskManagerScript));
 		
 		OSD = (OSDElements)GameObject.Find("OSDCamera").GetComponent(typeof(OSDElements));
 
