@@ -191,7 +191,7 @@ public class FlowTests : GameTest
 		Assert.Equal(2, HighScoreNames().Count(n => n == "Zoe"));
 	}
 
-	static string[] HighScoreNames() => Enumerable.Range(0, 10).Select(i => ProfileManager.GetLocalLeaderboardItemName(EProfileLeaderboard.CLASSIC_37, i)).ToArray();
+	static string[] HighScoreNames() => Enumerable.Range(0, 10).Select(i => ProfileManager.GetLocalLeaderboardItemName(EProfileLeaderboard.CLASSIC, i)).ToArray();
 
 	static void EnterHighScoreName(string name)
 	{
@@ -289,7 +289,7 @@ public class FlowTests : GameTest
 		// the 60 starting coins and the screen's first-score coins check) has moved on.
 		Assert.True(arcade.totalCoinsEarned > 60);
 		Assert.Equal(arcade.totalCoinsEarned, ProfileManager.GetCurrency());
-		Assert.Equal(1, ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE_X_TIMES));
+		Assert.Equal(1, ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE));
 		string log = System.IO.File.ReadAllText(System.IO.Path.Combine(EngineHost.Settings["dataDir"], "phone.log"));
 		Assert.Contains("Finished Game [Mode|Arcade]", log);
 		Assert.Contains("1st Arcade Game", log);
@@ -439,7 +439,7 @@ public class FlowTests : GameTest
 	{
 		EngineHost.Settings["rateMe"] = "rate";
 		Play(t => t.SetGameModeClassic());
-		ProfileManager.SetTrackerValue(EProfileTrackers.Trackers_ClassicGamesPlayed, 4);
+		ProfileManager.SetTrackerValue(EProfileTrackers.PLAYED_CLASSIC, 4);
 		DropToGameOver();
 		int coins = ProfileManager.GetCurrency();
 		TapDrawn("Quit");

@@ -331,8 +331,8 @@ public class LobbyTests : GameTest
 		string log = File.ReadAllText(Path.Combine(EngineHost.Settings["dataDir"], "phone.log"));
 		Assert.DoesNotContain("to=pal0@", log);
 		Assert.Contains("mail saved to=pal5@mail.example subject=Ann invites you to play online!", log);
-		Assert.Equal(5, ProfileManager.GetTrackerValue(EProfileTrackers.INVITED_PLAYER_COUNT));
-		Assert.Equal(1, ProfileManager.GetAchievementProgress(EProfileAchievement.INVITED_5_PLAYERS));
+		Assert.Equal(5, ProfileManager.GetTrackerValue(EProfileTrackers.PLAYER_INVITES));
+		Assert.Equal(1, ProfileManager.GetAchievementProgress(EProfileAchievement.RSVP));
 	}
 
 	[Fact]

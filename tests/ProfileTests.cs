@@ -72,7 +72,7 @@ public class ProfileTests : GameTest
 	public void ClassicHighScoreGoesInOrderAndALowerOneAfterAFullTableDoesNot()
 	{
 		Begin();
-		EProfileLeaderboard board = EProfileLeaderboard.CLASSIC_37;
+		EProfileLeaderboard board = EProfileLeaderboard.CLASSIC;
 		Assert.Equal(4, ProfileManager.IsHighScore(board, 25, 6.5f));
 		ProfileManager.SubmitScore(board, "Ann", 25, 6.5f);
 		Assert.Equal(new[] { 30, 27, 25, 24, 21, 18, 15, 12, 9, 6 }, Scores(board));
@@ -117,10 +117,10 @@ public class ProfileTests : GameTest
 		FlowTests.Play(t =>
 		{
 			t.SetGameModeClassic();
-			ProfileManager.SetTrackerValue(EProfileTrackers.COLLAPSED_TOWER_X_TIMES, 14);
+			ProfileManager.SetTrackerValue(EProfileTrackers.COLLAPSED_TOWER, 14);
 		});
 		FlowTests.DropToGameOver();						// the 15th collapse
-		Assert.Equal(1, ProfileManager.GetAchievementProgress(EProfileAchievement.COLLAPSED_THE_TOWER_X_TIMES));
+		Assert.Equal(1, ProfileManager.GetAchievementProgress(EProfileAchievement.LUMBERJACK));
 		FlowTests.TapDrawn("Quit");
 		EngineHost.Frames(150);							// the popup shows and goes
 		Tap(Menu<GUIEvironmentGameOptionsScript>().buttons[0]);
@@ -141,7 +141,7 @@ public class ProfileTests : GameTest
 	{
 		Boot(NewDir());		// the boot registers the boards and badges and signs in
 		ProfileManager.SubmitScore(EProfileLeaderboard.ARCADE, "Ann", 9000, 2f);
-		StatLog.TriggerGotAchievement(EProfileAchievement.GOT_5_FRIENDS);
+		StatLog.TriggerGotAchievement(EProfileAchievement.FRIENDS_IN_HIGH_PLACES);
 		string log = File.ReadAllText(Path.Combine(EngineHost.Settings["dataDir"], "phone.log"));
 		Assert.Contains("game center score 9000 submitted to board 1", log);
 		Assert.Contains("game center achievement 25 submitted at 100%", log);	// Friends in High Places, the 26th badge
@@ -153,11 +153,11 @@ public class ProfileTests : GameTest
 		Begin();
 		ProfileManager.SubmitScore(EProfileLeaderboard.CLASSIC, "Fay", 22, 4f);
 		StatLog.LogStat(EStatItem.GOT_LOCAL_LEADERBOARD_ENTRY, 0);
-		Assert.Equal(0, ProfileManager.GetAchievementProgress(EProfileAchievement.GOT_SAME_ENTRY_TWICE_ON_LEADERBOARD));
+		Assert.Equal(0, ProfileManager.GetAchievementProgress(EProfileAchievement.RECORD_BREAKER));
 		ProfileManager.SubmitScore(EProfileLeaderboard.ARCADE, "Fay", 19000, 0);
 		StatLog.LogStat(EStatItem.GOT_LOCAL_LEADERBOARD_ENTRY, 0);
-		Assert.Equal(1, ProfileManager.GetAchievementProgress(EProfileAchievement.GOT_SAME_ENTRY_TWICE_ON_LEADERBOARD));
-		Assert.Equal(0, ProfileManager.GetAchievementProgress(EProfileAchievement.GOT_TOP_TIME_ARCADE_SCORE));
+		Assert.Equal(1, ProfileManager.GetAchievementProgress(EProfileAchievement.RECORD_BREAKER));
+		Assert.Equal(0, ProfileManager.GetAchievementProgress(EProfileAchievement.VICTORIOUS));
 	}
 
 	[Fact]

@@ -122,7 +122,7 @@ public class ArcadeScript : MonoBehaviour
 		totalCoinsEarned = ProfileManager.GetCurrency();
 		// A first-time arcade player with no currency is given 60 coins to start with. This only
 		// happens while the ARCADE_PLAY tracker is 0 and the saved currency is 0.
-		if(ProfileManager.GetTrackerValue(EProfileTrackers.ARCADE_PLAY) == 0 && totalCoinsEarned == 0)
+		if(ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE) == 0 && totalCoinsEarned == 0)
 			totalCoinsEarned = 60;
 		arcadeOSDScript.SetCoins(totalCoinsEarned);
 		coinsForRemoval = 0;
@@ -970,7 +970,7 @@ public class ArcadeScript : MonoBehaviour
 		playerScore = 0;
 		
 		totalCoinsEarned = ProfileManager.GetCurrency();
-		if(ProfileManager.GetTrackerValue(EProfileTrackers.ARCADE_PLAY) == 0 && totalCoinsEarned == 0)
+		if(ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE) == 0 && totalCoinsEarned == 0)
 			totalCoinsEarned = 60;
 		arcadeOSDScript.SetCoins(totalCoinsEarned);
 		coinsForRemoval = 0;

@@ -622,10 +622,10 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 		if ( !taskMgrScript.GetGameModePassNPlay() )
 		{
 			EProfileLeaderboard boardType;
-			boardType				= EProfileLeaderboard.CLASSIC_37;
+			boardType				= EProfileLeaderboard.CLASSIC;
 			
 			if ( taskMgrScript.GetGameModeArcade() )
-				boardType			= EProfileLeaderboard.ARCADE_24;
+				boardType			= EProfileLeaderboard.ARCADE;
 			
 			userName 				= GetBestNameToSubmit ( boardType );
 			userScore				= ProfileManager.GetBestScoreForLeaderboard( boardType );
@@ -842,7 +842,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 		//setup leaderboardID
 		taskMgrScript.SetLastViewedLeaderboard( LeaderboardViewMode.VIEW_ARCADE );
 		
-		arcadeHighScoreType	= ProfileManager.IsHighScore ( EProfileLeaderboard.ARCADE_24, taskMgrScript.GetLastArcadeGameScore(), taskMgrScript.GetLastArcadeGameTime() );
+		arcadeHighScoreType	= ProfileManager.IsHighScore ( EProfileLeaderboard.ARCADE, taskMgrScript.GetLastArcadeGameScore(), taskMgrScript.GetLastArcadeGameTime() );
 		
 		if ( SysInfoLibPlugin.SI_AppIsDemo() == true ) // Demo game mode
 			arcadeHighScore		=	false;
@@ -916,7 +916,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 		//setup leaderboardID
 		taskMgrScript.SetLastViewedLeaderboard( LeaderboardViewMode.VIEW_CLASSIC );
 		
-		classicHighScoreType	= ProfileManager.IsHighScore ( EProfileLeaderboard.CLASSIC_37, taskMgrScript.GetLastClassicGameScore(), taskMgrScript.GetLastClassicGameTime() );
+		classicHighScoreType	= ProfileManager.IsHighScore ( EProfileLeaderboard.CLASSIC, taskMgrScript.GetLastClassicGameScore(), taskMgrScript.GetLastClassicGameTime() );
 		
 		if ( SysInfoLibPlugin.SI_AppIsDemo() == true ) // Demo game mode
 			classicHighScore	= false;
@@ -1057,9 +1057,9 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 		// Posting must come before the last-game score and time are zeroed below, because the post
 		// reads those values.
 		if ( classicHighScore )
-			PerformPostToLeaderboard ( EProfileLeaderboard.CLASSIC_37 );
+			PerformPostToLeaderboard ( EProfileLeaderboard.CLASSIC );
 		else if ( arcadeHighScore )
-			PerformPostToLeaderboard ( EProfileLeaderboard.ARCADE_24 );
+			PerformPostToLeaderboard ( EProfileLeaderboard.ARCADE );
 		
 		taskMgrScript.ResetRecentlyUnlockedItem();
 		
@@ -1120,7 +1120,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 		if ( arcadeHighScore )
 		{
 			//submit new score to the profile
-			ProfileManager.SubmitScore ( EProfileLeaderboard.ARCADE_24, editUserNameForHighScore, taskMgrScript.GetLastArcadeGameScore(), taskMgrScript.GetLastArcadeGameTime() );
+			ProfileManager.SubmitScore ( EProfileLeaderboard.ARCADE, editUserNameForHighScore, taskMgrScript.GetLastArcadeGameScore(), taskMgrScript.GetLastArcadeGameTime() );
 			
 			// Only result types 2 and 4 from IsHighScore are logged as a local leaderboard entry.
 			if ( arcadeHighScoreType == 2 || arcadeHighScoreType == 4)
@@ -1129,7 +1129,7 @@ public class GUIEvironmentGameOptionsScript : MonoBehaviour
 		else if ( classicHighScore )
 		{
 			//submit new score to the profile
-			ProfileManager.SubmitScore ( EProfileLeaderboard.CLASSIC_37, editUserNameForHighScore, taskMgrScript.GetLastClassicGameScore(), taskMgrScript.GetLastClassicGameTime() );
+			ProfileManager.SubmitScore ( EProfileLeaderboard.CLASSIC, editUserNameForHighScore, taskMgrScript.GetLastClassicGameScore(), taskMgrScript.GetLastClassicGameTime() );
 			
 			if ( classicHighScoreType == 2 || classicHighScoreType == 4)
 				StatLog.LogStat( EStatItem.GOT_LOCAL_LEADERBOARD_ENTRY, 0);

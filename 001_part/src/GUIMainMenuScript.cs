@@ -358,7 +358,7 @@ public class GUIMainMenuScript : MonoBehaviour
 				else if( !parentScript.GetDisplayPopup() )
 				{
 					int offlineGamesRun;
-					offlineGamesRun = ( ProfileManager.GetTrackerValue( EProfileTrackers.RAN_PNP ) + ProfileManager.GetTrackerValue( EProfileTrackers.RAN_CLASSIC ) + ProfileManager.GetTrackerValue( EProfileTrackers.RAN_ARCADE ) );
+					offlineGamesRun = ( ProfileManager.GetTrackerValue( EProfileTrackers.PLAYED_PNP ) + ProfileManager.GetTrackerValue( EProfileTrackers.PLAYED_CLASSIC ) + ProfileManager.GetTrackerValue( EProfileTrackers.PLAYED_ARCADE ) );
 					checkRandomOpponentTimer -= Time.deltaTime;
 					if( ( checkRandomOpponentTimer <= 0 ) && ( ProfileManager.GetTrackerValue( EProfileTrackers.RAN_FENNORO_ONLINE ) < 1 ) && ( offlineGamesRun > 2 ) )
 					{

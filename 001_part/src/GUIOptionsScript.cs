@@ -962,7 +962,7 @@ public class GUIOptionsScript : MonoBehaviour
 		TextAsset fileData = (TextAsset) Resources.Load("Data/CreditsList", typeof(TextAsset));
 		int fileSize = fileData.bytes.Length;
 		
-		IOUtil.IOU_OpenMemoryFile( fileData.bytes, EIOUMode.INPUT );
+		IOUtil.IOU_OpenMemoryFile( fileData.bytes, EIOUMode.IO_READMEMFILE );
 		byte[] strNumOfStrings = IOUtil.IOU_ReadBytes(5);
 		IOUtil.IOU_ReadBytes(2);
 		// If the header count is smaller than the number of lines the array overflows; a larger

@@ -71,7 +71,7 @@ public class MoveRecorder : MonoBehaviour
 	/// </summary>
 	public static void SaveMove(string name)
 	{
-		IOUtil.IOU_OpenFile(ProfileManager.GetPersistentPath() + name, EIOUMode.IOUMODE_WRITE);
+		IOUtil.IOU_OpenFile(ProfileManager.GetPersistentPath() + name, EIOUMode.IO_WRITE);
 		IOUtil.IOU_WriteInt(currentMove.phase);
 		IOUtil.IOU_WriteInt(currentMove.brickID);
 		IOUtil.IOU_WriteFloat(currentMove.extractPosition.x);
@@ -91,7 +91,7 @@ public class MoveRecorder : MonoBehaviour
 	/// </summary>
 	public static void LoadMove(string name)
 	{
-		IOUtil.IOU_OpenFile(ProfileManager.GetPersistentPath() + name, EIOUMode.IOUMODE_READ);
+		IOUtil.IOU_OpenFile(ProfileManager.GetPersistentPath() + name, EIOUMode.IO_READ);
 		currentMove.phase = IOUtil.IOU_ReadInt();
 		currentMove.brickID = IOUtil.IOU_ReadInt();
 		currentMove.extractPosition.x = IOUtil.IOU_ReadFloat();

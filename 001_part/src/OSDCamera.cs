@@ -259,7 +259,7 @@ public class OSDCamera : MonoBehaviour
 				sLocalFilename = SysInfoLibPlugin.SI_GetLastScreenshotFilename();
 				
 				iLocalFileSize = IOUtil.IOU_FileSize(sLocalFilename);
-				IOUtil.IOU_OpenFile(sLocalFilename, EIOUMode.ReadBinary);
+				IOUtil.IOU_OpenFile(sLocalFilename, EIOUMode.IO_READ);
 				vLocalImageBytes = IOUtil.IOU_ReadBytes(iLocalFileSize);
 				IOUtil.IOU_CloseFile();
 				

@@ -450,7 +450,7 @@ public class OSDClassic : MonoBehaviour
                         if (!(this.iReleasedEle != 0 && !(this.iReleasedEle >= 3 && this.iReleasedEle <= 7)))
                         {   // height or brick, show ghost if available
                             if (this.gameFlow.GetGamePhase() == GamePhases.iEXTRACT &&
-                                !this.gameFlow.IsPaused() && !this.gameFlow.IsInTutorial() && !this.gameFlow.IsInCameraMode() && ProfileManager.HaveFriendTargetScores(EProfileLeaderboard.EPROFILE_LEADERBOARD_CLASSIC) == true)
+                                !this.gameFlow.IsPaused() && !this.gameFlow.IsInTutorial() && !this.gameFlow.IsInCameraMode() && ProfileManager.HaveFriendTargetScores(EProfileLeaderboard.CLASSIC) == true)
                             {
                                 friendTower = (FriendTower)GameObject.Find("GameControlObj").
                                                      GetComponent(typeof(FriendTower));
@@ -461,9 +461,9 @@ public class OSDClassic : MonoBehaviour
                                 {
                                     if (friendTower.enabled == false)
                                     {
-                                        friendTower.Show(ProfileManager.GetFriendTargetScore(EProfileLeaderboard.EPROFILE_LEADERBOARD_CLASSIC,
+                                        friendTower.Show(ProfileManager.GetFriendTargetScore(EProfileLeaderboard.CLASSIC,
                                             this.towerSetUpScript.height),
-                                            ProfileManager.GetFriendTargetName(EProfileLeaderboard.EPROFILE_LEADERBOARD_CLASSIC,
+                                            ProfileManager.GetFriendTargetName(EProfileLeaderboard.CLASSIC,
                                             this.towerSetUpScript.height));
                                         StatLog.LogStat(EStatItem.USED_FRIEND_COMPARISON, 0);
                                     }
@@ -929,7 +929,7 @@ public class OSDClassic : MonoBehaviour
                                 if (Event.current.mousePosition.y >= (box.y))
                                     if (Event.current.mousePosition.x < (box.x + box.width))
                                         if (Event.current.mousePosition.y < (box.y + box.height))
-                                            SysInfoLibPlugin.SI_TriggerOnScreenKeyboard(this.pMessengerText, ESIOSKeyboardType.ANY, this.pMessengerPlaceHolderText, true, false, false, false);
+                                            SysInfoLibPlugin.SI_TriggerOnScreenKeyboard(this.pMessengerText, ESIOSKeyboardType.Default, this.pMessengerPlaceHolderText, true, false, false, false);
                         }
                     }
                     // remove newlines now
@@ -1241,7 +1241,7 @@ public class OSDClassic : MonoBehaviour
             }
             else if (this.pMessengerChatElement.guiTexture.HitTest(vTouchPos, OSDCam))
             {
-                SysInfoLibPlugin.SI_TriggerOnScreenKeyboard(this.pMessengerText, ESIOSKeyboardType.ANY, this.pMessengerPlaceHolderText, true, false, false, false);
+                SysInfoLibPlugin.SI_TriggerOnScreenKeyboard(this.pMessengerText, ESIOSKeyboardType.Default, this.pMessengerPlaceHolderText, true, false, false, false);
             }
             else if (this.pMessengerSkipElement.guiTexture.HitTest(vTouchPos, OSDCam))
             {

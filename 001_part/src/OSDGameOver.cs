@@ -219,7 +219,7 @@ public class OSDGameOver : MonoBehaviour {
 					// 25 coins are awarded when a best name already exists for the board or the
 					// mode tracker is still 0.
 					if((ProfileManager.GetBestNameForLeaderboard(EProfileLeaderboard.ARCADE) != string.Empty) ||
-					   (ProfileManager.GetTrackerValue(EProfileTrackers.ARCADE) == 0))
+					   (ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE) == 0))
 					{
 						coinsEarned += 25;
 					}
@@ -227,7 +227,7 @@ public class OSDGameOver : MonoBehaviour {
 				else if(taskMgrScript.GetGameModeClassic() == true)
 				{
 					if((ProfileManager.GetBestNameForLeaderboard(EProfileLeaderboard.CLASSIC) != string.Empty) ||
-					   (ProfileManager.GetTrackerValue(EProfileTrackers.CLASSIC) == 0))
+					   (ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_CLASSIC) == 0))
 					{
 						coinsEarned += 25;
 					}

@@ -169,15 +169,15 @@ public class StatLog : MonoBehaviour {
 				
 				// Progress is checked before the pivot count, so the tower is not scanned once the
 				// achievement is held. The thresholds are 5 and 10 pivots.
-				if(eStateGameMode == EStatGameMode.MODE_CLASSIC && ProfileManager.GetAchievementProgress(EProfileAchievement.BUILT_X_PIVOTS_IN_X_MOVES_IN_CLASSIC_GAME) != 1 && theTowerScript.Tower_FindPivotCount() >= 5)
-					TriggerGotAchievement(EProfileAchievement.BUILT_X_PIVOTS_IN_X_MOVES_IN_CLASSIC_GAME);
-				if(eStateGameMode == EStatGameMode.MODE_CLASSIC && ProfileManager.GetAchievementProgress(EProfileAchievement.BUILT_X_PIVOTS_IN_X_MOVES_IN_CLASSIC_GAME_II) != 1 && theTowerScript.Tower_FindPivotCount() >= 10)
-					TriggerGotAchievement(EProfileAchievement.BUILT_X_PIVOTS_IN_X_MOVES_IN_CLASSIC_GAME_II);
+				if(eStateGameMode == EStatGameMode.MODE_CLASSIC && ProfileManager.GetAchievementProgress(EProfileAchievement.STYLE_OVER_SUBSTANCE) != 1 && theTowerScript.Tower_FindPivotCount() >= 5)
+					TriggerGotAchievement(EProfileAchievement.STYLE_OVER_SUBSTANCE);
+				if(eStateGameMode == EStatGameMode.MODE_CLASSIC && ProfileManager.GetAchievementProgress(EProfileAchievement.UNDERMINED) != 1 && theTowerScript.Tower_FindPivotCount() >= 10)
+					TriggerGotAchievement(EProfileAchievement.UNDERMINED);
 				
-				if(eStateGameMode == EStatGameMode.MODE_ARCADE && theArcadeScript.layerColourMatchedBonusCount >= 3 && ProfileManager.GetAchievementProgress(EProfileAchievement.MATCHED_X_BLOCKS_IN_SEQUENCE) != 1)
-					TriggerGotAchievement(EProfileAchievement.MATCHED_X_BLOCKS_IN_SEQUENCE);
+				if(eStateGameMode == EStatGameMode.MODE_ARCADE && theArcadeScript.layerColourMatchedBonusCount >= 3 && ProfileManager.GetAchievementProgress(EProfileAchievement.HES_ON_FIRE) != 1)
+					TriggerGotAchievement(EProfileAchievement.HES_ON_FIRE);
 				
-				if(ProfileManager.GetAchievementProgress(EProfileAchievement.BUILT_X_SLABS_IN_A_GAME) != 1)
+				if(ProfileManager.GetAchievementProgress(EProfileAchievement.HOUSE_PROUD) != 1)
 				{
 					GameTimer theGameTimeScript = null;
 					
@@ -185,7 +185,7 @@ public class StatLog : MonoBehaviour {
 					// minutes, in any mode.
 					theGameTimeScript = (GameTimer)GameObject.Find("GameControlObj").GetComponent(typeof(GameTimer));
 					if(theGameTimeScript.GetFloatMinutes() >= 10)
-						TriggerGotAchievement(EProfileAchievement.BUILT_X_SLABS_IN_A_GAME);
+						TriggerGotAchievement(EProfileAchievement.HOUSE_PROUD);
 				}
 				break;
 			}
@@ -196,31 +196,31 @@ public class StatLog : MonoBehaviour {
 				
 				if(eStateGameMode == EStatGameMode.MODE_CLASSIC)
 				{
-					if(iHeight >= 24 && !ProfileManager.IsItemUnlocked((int)EProfileUnlockable.LOCK_SILVER_SKIN))
+					if(iHeight >= 24 && !ProfileManager.IsItemUnlocked((int)EProfileUnlockable.ENVIRONMENT_B))
 					{
-						ProfileManager.SetItemUnlocked((int)EProfileUnlockable.LOCK_SILVER_SKIN, true);
-						tTaskMgrScript.SetRecentlyUnlockedItem(EProfileUnlockable.LOCK_SILVER_SKIN);
+						ProfileManager.SetItemUnlocked((int)EProfileUnlockable.ENVIRONMENT_B, true);
+						tTaskMgrScript.SetRecentlyUnlockedItem(EProfileUnlockable.ENVIRONMENT_B);
 						AudioManager.Play(AudioTag.SOUNDFX, (int)EAudioGameFX.WELL_DONE, 1, 1, false);
 						
-						AchievementPopup.CreateNewCustom((int)EProfileUnlockable.LOCK_SILVER_SKIN);
+						AchievementPopup.CreateNewCustom((int)EProfileUnlockable.ENVIRONMENT_B);
 					}
 					
 					// Only the highest unearned tier is awarded per call. For example, at height
 					// 41 with nothing earned, only the layer-40 achievement fires, and the lower
 					// tiers stay unearned until later calls.
-					if(iHeight >= 41 && ProfileManager.GetAchievementProgress(EProfileAchievement.BUILT_LAYER_40_IN_CLASSIC_GAME) != 1)
-						TriggerGotAchievement(EProfileAchievement.BUILT_LAYER_40_IN_CLASSIC_GAME);
-					else if(iHeight >= 31 && ProfileManager.GetAchievementProgress(EProfileAchievement.BUILT_LAYER_30_IN_CLASSIC_GAME) != 1)
-						TriggerGotAchievement(EProfileAchievement.BUILT_LAYER_30_IN_CLASSIC_GAME);
-					else if(iHeight >= 24 && ProfileManager.GetAchievementProgress(EProfileAchievement.BUILT_LAYER_23_AND_WON_CLASSIC_GAME) != 1)
-						TriggerGotAchievement(EProfileAchievement.BUILT_LAYER_23_AND_WON_CLASSIC_GAME);
-					else if(iHeight >= 21 && ProfileManager.GetAchievementProgress(EProfileAchievement.BUILT_LAYER_20_AND_WON_CLASSIC_GAME) != 1)
-						TriggerGotAchievement(EProfileAchievement.BUILT_LAYER_20_AND_WON_CLASSIC_GAME);
+					if(iHeight >= 41 && ProfileManager.GetAchievementProgress(EProfileAchievement.ARCHITECT) != 1)
+						TriggerGotAchievement(EProfileAchievement.ARCHITECT);
+					else if(iHeight >= 31 && ProfileManager.GetAchievementProgress(EProfileAchievement.HIGH_FLYER) != 1)
+						TriggerGotAchievement(EProfileAchievement.HIGH_FLYER);
+					else if(iHeight >= 24 && ProfileManager.GetAchievementProgress(EProfileAchievement.MASTER_CRAFTSMAN) != 1)
+						TriggerGotAchievement(EProfileAchievement.MASTER_CRAFTSMAN);
+					else if(iHeight >= 21 && ProfileManager.GetAchievementProgress(EProfileAchievement.CARPENTER) != 1)
+						TriggerGotAchievement(EProfileAchievement.CARPENTER);
 				}
 				else if(eStateGameMode == EStatGameMode.MODE_MULTI)
 				{
-					if(iHeight >= 22 && ProfileManager.GetAchievementProgress(EProfileAchievement.WON_IN_TIME_MULTIPLAYER) != 1)
-						TriggerGotAchievement(EProfileAchievement.WON_IN_TIME_MULTIPLAYER);
+					if(iHeight >= 22 && ProfileManager.GetAchievementProgress(EProfileAchievement.NERVES_OF_STEEL) != 1)
+						TriggerGotAchievement(EProfileAchievement.NERVES_OF_STEEL);
 				}
 				
 				// iLastScore holds tower height after a layer event, except in arcade, where it
@@ -262,23 +262,23 @@ public class StatLog : MonoBehaviour {
 					// This is one of three routes to the silver skin. The others are classic
 					// height 24 and 10 total games. The unlock check makes every route fire only
 					// once.
-					if(iScore >= 5000 && !ProfileManager.IsItemUnlocked((int)EProfileUnlockable.LOCK_SILVER_SKIN))
+					if(iScore >= 5000 && !ProfileManager.IsItemUnlocked((int)EProfileUnlockable.ENVIRONMENT_B))
 					{
-						ProfileManager.SetItemUnlocked((int)EProfileUnlockable.LOCK_SILVER_SKIN, true);
-						tTaskMgrScript.SetRecentlyUnlockedItem(EProfileUnlockable.LOCK_SILVER_SKIN);
+						ProfileManager.SetItemUnlocked((int)EProfileUnlockable.ENVIRONMENT_B, true);
+						tTaskMgrScript.SetRecentlyUnlockedItem(EProfileUnlockable.ENVIRONMENT_B);
 						AudioManager.Play(AudioTag.SOUNDFX, (int)EAudioGameFX.WELL_DONE, 1, 1, false);
 						
-						AchievementPopup.CreateNewCustom((int)EProfileUnlockable.LOCK_SILVER_SKIN);
+						AchievementPopup.CreateNewCustom((int)EProfileUnlockable.ENVIRONMENT_B);
 					}
 					
 					// As with the height tiers, only the highest newly crossed score tier is
 					// awarded per call.
-					if(iLastScore < 100000 && iScore >= 100000 && ProfileManager.GetAchievementProgress(EProfileAchievement.GOT_100k_SCORE) != 1)
-						TriggerGotAchievement(EProfileAchievement.GOT_100k_SCORE);
-					else if(iLastScore < 40000 && iScore >= 40000 && ProfileManager.GetAchievementProgress(EProfileAchievement.GOT_40k_SCORE) != 1)
-						TriggerGotAchievement(EProfileAchievement.GOT_40k_SCORE);
-					else if(iLastScore < 10000 && iScore >= 10000 && ProfileManager.GetAchievementProgress(EProfileAchievement.GOT_10k_SCORE) != 1)
-						TriggerGotAchievement(EProfileAchievement.GOT_10k_SCORE);
+					if(iLastScore < 100000 && iScore >= 100000 && ProfileManager.GetAchievementProgress(EProfileAchievement.ADRENALINE_JUNKIE) != 1)
+						TriggerGotAchievement(EProfileAchievement.ADRENALINE_JUNKIE);
+					else if(iLastScore < 40000 && iScore >= 40000 && ProfileManager.GetAchievementProgress(EProfileAchievement.DEMOLITION_MAN) != 1)
+						TriggerGotAchievement(EProfileAchievement.DEMOLITION_MAN);
+					else if(iLastScore < 10000 && iScore >= 10000 && ProfileManager.GetAchievementProgress(EProfileAchievement.BIG_HITTER) != 1)
+						TriggerGotAchievement(EProfileAchievement.BIG_HITTER);
 					
 					// Later calls compare against this value, so a threshold is never logged twice
 					// within one game.
@@ -315,8 +315,8 @@ public class StatLog : MonoBehaviour {
 			{
 				MetricLog("Posted Score to Facebook", "Mode|" + sStateLastGameModeText, 0);
 				
-				if(ProfileManager.GetAchievementProgress(EProfileAchievement.POSTED_SCORE_TO_FACEBOOK) != 1)
-					TriggerGotAchievement(EProfileAchievement.POSTED_SCORE_TO_FACEBOOK);
+				if(ProfileManager.GetAchievementProgress(EProfileAchievement.BLOGGER) != 1)
+					TriggerGotAchievement(EProfileAchievement.BLOGGER);
 				
 				break;
 				}
@@ -327,11 +327,11 @@ public class StatLog : MonoBehaviour {
 
 				// The invite tracker is persistent across sessions. The achievement fires once it
 				// reaches 5.
-				ProfileManager.SetTrackerValue(EProfileTrackers.INVITED_PLAYER_COUNT, ProfileManager.GetTrackerValue(EProfileTrackers.INVITED_PLAYER_COUNT) + 1);
+				ProfileManager.SetTrackerValue(EProfileTrackers.PLAYER_INVITES, ProfileManager.GetTrackerValue(EProfileTrackers.PLAYER_INVITES) + 1);
 				
-				if(ProfileManager.GetAchievementProgress(EProfileAchievement.INVITED_5_PLAYERS) != 1)
-					if(ProfileManager.GetTrackerValue(EProfileTrackers.INVITED_PLAYER_COUNT) >= 5)
-						TriggerGotAchievement(EProfileAchievement.INVITED_5_PLAYERS);
+				if(ProfileManager.GetAchievementProgress(EProfileAchievement.RSVP) != 1)
+					if(ProfileManager.GetTrackerValue(EProfileTrackers.PLAYER_INVITES) >= 5)
+						TriggerGotAchievement(EProfileAchievement.RSVP);
 				
 				break;
 				}
@@ -348,8 +348,8 @@ public class StatLog : MonoBehaviour {
 					MetricLog("Got 10 Friends", null, 0);
 				
 				if(ProfileManager.GetFriendCount() >= 5) 
-					if(ProfileManager.GetAchievementProgress(EProfileAchievement.GOT_5_FRIENDS) != 1)
-						TriggerGotAchievement(EProfileAchievement.GOT_5_FRIENDS);
+					if(ProfileManager.GetAchievementProgress(EProfileAchievement.FRIENDS_IN_HIGH_PLACES) != 1)
+						TriggerGotAchievement(EProfileAchievement.FRIENDS_IN_HIGH_PLACES);
 				
 				break;
 				}
@@ -382,12 +382,12 @@ public class StatLog : MonoBehaviour {
 			{
 				if(eStateGameMode == EStatGameMode.MODE_MULTI)
 				{
-					ProfileManager.SetTrackerValue(EProfileTrackers.STARTED_ONLINE_TURN_COUNT, ProfileManager.GetTrackerValue(EProfileTrackers.STARTED_ONLINE_TURN_COUNT) + 1);
+					ProfileManager.SetTrackerValue(EProfileTrackers.ONLINE_TURNS, ProfileManager.GetTrackerValue(EProfileTrackers.ONLINE_TURNS) + 1);
 					
 					// This is the same height-22 achievement as in GOT_LAYER, re-checked when an
 					// online turn starts.
-					if(theTowerScript.height >= 22 && ProfileManager.GetAchievementProgress(EProfileAchievement.WON_IN_TIME_MULTIPLAYER) != 1)
-							TriggerGotAchievement(EProfileAchievement.WON_IN_TIME_MULTIPLAYER);
+					if(theTowerScript.height >= 22 && ProfileManager.GetAchievementProgress(EProfileAchievement.NERVES_OF_STEEL) != 1)
+							TriggerGotAchievement(EProfileAchievement.NERVES_OF_STEEL);
 				}
 				break;
 			}
@@ -425,22 +425,22 @@ public class StatLog : MonoBehaviour {
 					
 				if(eStateGameMode == EStatGameMode.MODE_CLASSIC)
 				{
-					ProfileManager.SetTrackerValue(EProfileTrackers.PLAYED_CLASSIC_X_TIMES, ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_CLASSIC_X_TIMES) + 1);
+					ProfileManager.SetTrackerValue(EProfileTrackers.PLAYED_CLASSIC, ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_CLASSIC) + 1);
 					
 					// A running total of 0 is treated as unseeded. It is seeded with height ×
 					// games played, so the average starts at the current height. For example,
 					// height 12 on the 3rd game gives 36, which averages to 12.
-					if(ProfileManager.GetTrackerValue(EProfileTrackers.RUNNING_CLASSIC_SCORE) == 0)
-						ProfileManager.SetTrackerValue(EProfileTrackers.RUNNING_CLASSIC_SCORE, theTowerScript.height * ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_CLASSIC_X_TIMES));
+					if(ProfileManager.GetTrackerValue(EProfileTrackers.TOTAL_HEIGHT_CLASSIC) == 0)
+						ProfileManager.SetTrackerValue(EProfileTrackers.TOTAL_HEIGHT_CLASSIC, theTowerScript.height * ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_CLASSIC));
 					else
-						ProfileManager.SetTrackerValue(EProfileTrackers.RUNNING_CLASSIC_SCORE, ProfileManager.GetTrackerValue(EProfileTrackers.RUNNING_CLASSIC_SCORE) + theTowerScript.height);
+						ProfileManager.SetTrackerValue(EProfileTrackers.TOTAL_HEIGHT_CLASSIC, ProfileManager.GetTrackerValue(EProfileTrackers.TOTAL_HEIGHT_CLASSIC) + theTowerScript.height);
 					
-					int iGameCount = ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_CLASSIC_X_TIMES);
+					int iGameCount = ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_CLASSIC);
 					if(iGameCount <= 5 || iGameCount == 10 || iGameCount == 25 || iGameCount == 50)
 					{
 						// Both operands are ints, so the division truncates before the float
 						// conversion. For example, 37 / 3 gives 12.
-						float fAverage = ProfileManager.GetTrackerValue(EProfileTrackers.RUNNING_CLASSIC_SCORE) / ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_CLASSIC_X_TIMES);
+						float fAverage = ProfileManager.GetTrackerValue(EProfileTrackers.TOTAL_HEIGHT_CLASSIC) / ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_CLASSIC);
 						// Rounds the average down to a multiple of 3, so 14 reports as 12.
 						int iRoundedAverage = (int)(fAverage / 3);
 						iRoundedAverage *= 3;
@@ -455,24 +455,24 @@ public class StatLog : MonoBehaviour {
 						else if(iGameCount == 50) MetricLog("50th Classic Game", "Score|"+iRoundedAverage, 0);
 					}
 					
-					if(ProfileManager.GetAchievementProgress(EProfileAchievement.PLAY_CLASSIC_X_TIMES) != 1)
-						if(ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_CLASSIC_X_TIMES) >= 50)
-							TriggerGotAchievement(EProfileAchievement.PLAY_CLASSIC_X_TIMES);
+					if(ProfileManager.GetAchievementProgress(EProfileAchievement.PRACTICE_MAKES_PERFECT) != 1)
+						if(ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_CLASSIC) >= 50)
+							TriggerGotAchievement(EProfileAchievement.PRACTICE_MAKES_PERFECT);
 				}
 				else if(eStateGameMode == EStatGameMode.MODE_ARCADE)
 				{
-					ProfileManager.SetTrackerValue(EProfileTrackers.PLAYED_ARCADE_X_TIMES, ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE_X_TIMES) + 1);
+					ProfileManager.SetTrackerValue(EProfileTrackers.PLAYED_ARCADE, ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE) + 1);
 					
 					// Same seeding rule as classic, applied to the arcade score.
-					if(ProfileManager.GetTrackerValue(EProfileTrackers.RUNNING_ARCADE_SCORE) == 0)
-						ProfileManager.SetTrackerValue(EProfileTrackers.RUNNING_ARCADE_SCORE, theArcadeScript.GetPlayerScore() * ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE_X_TIMES));
+					if(ProfileManager.GetTrackerValue(EProfileTrackers.TOTAL_SCORE_ARCADE) == 0)
+						ProfileManager.SetTrackerValue(EProfileTrackers.TOTAL_SCORE_ARCADE, theArcadeScript.GetPlayerScore() * ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE));
 					else
-						ProfileManager.SetTrackerValue(EProfileTrackers.RUNNING_ARCADE_SCORE, ProfileManager.GetTrackerValue(EProfileTrackers.RUNNING_ARCADE_SCORE) + theArcadeScript.GetPlayerScore());
+						ProfileManager.SetTrackerValue(EProfileTrackers.TOTAL_SCORE_ARCADE, ProfileManager.GetTrackerValue(EProfileTrackers.TOTAL_SCORE_ARCADE) + theArcadeScript.GetPlayerScore());
 					
-					int iGameCount = ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE_X_TIMES);
+					int iGameCount = ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE);
 					if(iGameCount <= 5 || iGameCount == 10 || iGameCount == 25 || iGameCount == 50)
 					{
-						float fAverage = ProfileManager.GetTrackerValue(EProfileTrackers.RUNNING_ARCADE_SCORE) / ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE_X_TIMES);
+						float fAverage = ProfileManager.GetTrackerValue(EProfileTrackers.TOTAL_SCORE_ARCADE) / ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE);
 						// Rounds down to a multiple of 50000. For example, an average of 73000
 						// reports as 50000 and 42000 reports as 0.
 						int iRoundedAverage = (int)(fAverage / 50000);
@@ -488,20 +488,20 @@ public class StatLog : MonoBehaviour {
 						else if(iGameCount == 50) MetricLog("50th Arcade Game", "Score|"+iRoundedAverage, 0);
 					}
 					
-					if(ProfileManager.GetAchievementProgress(EProfileAchievement.PLAY_ARCADE_X_TIMES) != 1)
-						if(ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE_X_TIMES) >= 50)
-							TriggerGotAchievement(EProfileAchievement.PLAY_ARCADE_X_TIMES);
+					if(ProfileManager.GetAchievementProgress(EProfileAchievement.ACTION_HERO) != 1)
+						if(ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE) >= 50)
+							TriggerGotAchievement(EProfileAchievement.ACTION_HERO);
 				}
 				else if(eStateGameMode == EStatGameMode.MODE_PNP)
 				{
-					ProfileManager.SetTrackerValue(EProfileTrackers.PLAYED_PNP_X_TIMES, ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_PNP_X_TIMES) + 1);
+					ProfileManager.SetTrackerValue(EProfileTrackers.PLAYED_PNP, ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_PNP) + 1);
 				}
 				
 				// Pass and play counts toward the overall milestones below, but gets no average
 				// log or achievement of its own.
-				int iMatchesCount = ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_CLASSIC_X_TIMES) + 
-						ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE_X_TIMES) +
-						ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_PNP_X_TIMES);
+				int iMatchesCount = ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_CLASSIC) + 
+						ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE) +
+						ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_PNP);
 				if(iMatchesCount <= 5 || iMatchesCount == 10 || iMatchesCount == 25 || iMatchesCount == 50)
 				{
 					if(iMatchesCount == 1) MetricLog("1st Game was "+sStateGameModeText, null, 0);
@@ -517,9 +517,9 @@ public class StatLog : MonoBehaviour {
 				// The move count comes from the in-game list, so it needs an active game.
 				MetricLog("Collapsed the Tower", "Total Move Count|"+iInGameCountList[(int)EStatCountItem.BLOCK]+"", 0);
 					
-				ProfileManager.SetTrackerValue(EProfileTrackers.COLLAPSED_TOWER_X_TIMES, ProfileManager.GetTrackerValue(EProfileTrackers.COLLAPSED_TOWER_X_TIMES) + 1);
+				ProfileManager.SetTrackerValue(EProfileTrackers.COLLAPSED_TOWER, ProfileManager.GetTrackerValue(EProfileTrackers.COLLAPSED_TOWER) + 1);
 				
-				int iCollapseCount = ProfileManager.GetTrackerValue(EProfileTrackers.COLLAPSED_TOWER_X_TIMES);
+				int iCollapseCount = ProfileManager.GetTrackerValue(EProfileTrackers.COLLAPSED_TOWER);
 				if(iCollapseCount == 1) MetricLog("Collapsed 1 Tower","Mode|"+sStateGameModeText, 0);
 				else if(iCollapseCount == 2) MetricLog("Collapsed 2 Towers","Mode|"+sStateGameModeText, 0);
 				else if(iCollapseCount == 3) MetricLog("Collapsed 3 Towers","Mode|"+sStateGameModeText, 0);
@@ -529,19 +529,19 @@ public class StatLog : MonoBehaviour {
 				else if(iCollapseCount == 25) MetricLog("Collapsed 25 Towers","Mode|"+sStateGameModeText, 0);
 				else if(iCollapseCount == 50) MetricLog("Collapsed 50 Towers","Mode|"+sStateGameModeText, 0);
 				
-				if(ProfileManager.GetAchievementProgress(EProfileAchievement.COLLAPSED_THE_TOWER_X_TIMES) != 1)
-					if(ProfileManager.GetTrackerValue(EProfileTrackers.COLLAPSED_TOWER_X_TIMES) >= 15)
-						TriggerGotAchievement(EProfileAchievement.COLLAPSED_THE_TOWER_X_TIMES);
+				if(ProfileManager.GetAchievementProgress(EProfileAchievement.LUMBERJACK) != 1)
+					if(ProfileManager.GetTrackerValue(EProfileTrackers.COLLAPSED_TOWER) >= 15)
+						TriggerGotAchievement(EProfileAchievement.LUMBERJACK);
 				
-				int iTotalGamesPlayedCount = ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_CLASSIC_X_TIMES) + ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE_X_TIMES) + ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_PNP_X_TIMES);
+				int iTotalGamesPlayedCount = ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_CLASSIC) + ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE) + ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_PNP);
 				
-				if(iTotalGamesPlayedCount >= 10 && !ProfileManager.IsItemUnlocked((int)EProfileUnlockable.LOCK_SILVER_SKIN))
+				if(iTotalGamesPlayedCount >= 10 && !ProfileManager.IsItemUnlocked((int)EProfileUnlockable.ENVIRONMENT_B))
 				{
-					ProfileManager.SetItemUnlocked((int)EProfileUnlockable.LOCK_SILVER_SKIN, true);
-					tTaskMgrScript.SetRecentlyUnlockedItem(EProfileUnlockable.LOCK_SILVER_SKIN);
+					ProfileManager.SetItemUnlocked((int)EProfileUnlockable.ENVIRONMENT_B, true);
+					tTaskMgrScript.SetRecentlyUnlockedItem(EProfileUnlockable.ENVIRONMENT_B);
 					AudioManager.Play(AudioTag.SOUNDFX, (int)EAudioGameFX.WELL_DONE, 1, 1, false);
 					
-					AchievementPopup.CreateNewCustom((int)EProfileUnlockable.LOCK_SILVER_SKIN);
+					AchievementPopup.CreateNewCustom((int)EProfileUnlockable.ENVIRONMENT_B);
 				}
 				
 				break;
@@ -549,21 +549,21 @@ public class StatLog : MonoBehaviour {
 				
 				case EStatItem.WIN_MULTIPLAYER_GAME:
 				{
-				ProfileManager.SetTrackerValue(EProfileTrackers.PLAYED_MULTIPLAYER_X_TIMES, ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_MULTIPLAYER_X_TIMES) + 1);
+				ProfileManager.SetTrackerValue(EProfileTrackers.PLAYED_MULTI, ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_MULTI) + 1);
 				
-				if(ProfileManager.GetAchievementProgress(EProfileAchievement.FINISHED_X_MULTIPLAYER_MATCHES) != 1)
-					if(ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_MULTIPLAYER_X_TIMES) >= 10)
-						TriggerGotAchievement(EProfileAchievement.FINISHED_X_MULTIPLAYER_MATCHES);
+				if(ProfileManager.GetAchievementProgress(EProfileAchievement.MIND_OVER_MATTER) != 1)
+					if(ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_MULTI) >= 10)
+						TriggerGotAchievement(EProfileAchievement.MIND_OVER_MATTER);
 					
-				ProfileManager.SetTrackerValue(EProfileTrackers.PLAYED_MULTIPLAYER_COUNT_WIN, ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_MULTIPLAYER_COUNT_WIN) + 1);
+				ProfileManager.SetTrackerValue(EProfileTrackers.ONLINE_WINS, ProfileManager.GetTrackerValue(EProfileTrackers.ONLINE_WINS) + 1);
 				
 				// The streak is signed: positive values count consecutive wins and negative values
 				// count consecutive losses. A win after losses restarts at 1; for example, -3
 				// becomes 1.
-				if(ProfileManager.GetTrackerValue(EProfileTrackers.CURRENT_MULTIPLAYER_WIN_STREAK) < 0)
-					ProfileManager.SetTrackerValue(EProfileTrackers.CURRENT_MULTIPLAYER_WIN_STREAK, 0);
+				if(ProfileManager.GetTrackerValue(EProfileTrackers.ONLINE_STREAK) < 0)
+					ProfileManager.SetTrackerValue(EProfileTrackers.ONLINE_STREAK, 0);
 				
-				ProfileManager.SetTrackerValue(EProfileTrackers.CURRENT_MULTIPLAYER_WIN_STREAK, ProfileManager.GetTrackerValue(EProfileTrackers.CURRENT_MULTIPLAYER_WIN_STREAK) + 1);
+				ProfileManager.SetTrackerValue(EProfileTrackers.ONLINE_STREAK, ProfileManager.GetTrackerValue(EProfileTrackers.ONLINE_STREAK) + 1);
 				
 				// The friend record uses the opponent of the current online game. The achievement
 				// counts wins plus losses against that one friend, reaching 5.
@@ -571,43 +571,43 @@ public class StatLog : MonoBehaviour {
 				{
 					ProfileManager.RecordWinAgainstFriendID(tOnlineMgrScript.userOnlineGames.m_currentGameOpponentID);
 					
-					if(ProfileManager.GetAchievementProgress(EProfileAchievement.PLAY_FRIEND_X_TIMES) != 1)
+					if(ProfileManager.GetAchievementProgress(EProfileAchievement.FUN_FOR_ALL) != 1)
 						if((ProfileManager.GetRecordedWinsAgainstFriendID(tOnlineMgrScript.userOnlineGames.m_currentGameOpponentID) + ProfileManager.GetRecordedLossesAgainstFriendID(tOnlineMgrScript.userOnlineGames.m_currentGameOpponentID)) >= 5)
-							TriggerGotAchievement(EProfileAchievement.PLAY_FRIEND_X_TIMES);
+							TriggerGotAchievement(EProfileAchievement.FUN_FOR_ALL);
 				}
 				
-				if(ProfileManager.GetTrackerValue(EProfileTrackers.CURRENT_MULTIPLAYER_WIN_STREAK) >= 5)
-					if(ProfileManager.GetAchievementProgress(EProfileAchievement.WON_5_PLAYER_GAMES_IN_A_ROW) != 1)
-						TriggerGotAchievement(EProfileAchievement.WON_5_PLAYER_GAMES_IN_A_ROW);
+				if(ProfileManager.GetTrackerValue(EProfileTrackers.ONLINE_STREAK) >= 5)
+					if(ProfileManager.GetAchievementProgress(EProfileAchievement.UNBEATABLE) != 1)
+						TriggerGotAchievement(EProfileAchievement.UNBEATABLE);
 					
-				if(ProfileManager.GetAchievementProgress(EProfileAchievement.WON_MULTIPLAYER_GAME) != 1)
-						TriggerGotAchievement(EProfileAchievement.WON_MULTIPLAYER_GAME);
+				if(ProfileManager.GetAchievementProgress(EProfileAchievement.BRAGGING_RIGHTS) != 1)
+						TriggerGotAchievement(EProfileAchievement.BRAGGING_RIGHTS);
 				
 				break;
 				}
 				
 				case EStatItem.LOSE_MULTIPLAYER_GAME:
 				{
-				ProfileManager.SetTrackerValue(EProfileTrackers.PLAYED_MULTIPLAYER_X_TIMES, ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_MULTIPLAYER_X_TIMES) + 1);
+				ProfileManager.SetTrackerValue(EProfileTrackers.PLAYED_MULTI, ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_MULTI) + 1);
 				
-				if(ProfileManager.GetAchievementProgress(EProfileAchievement.FINISHED_X_MULTIPLAYER_MATCHES) != 1)
-					if(ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_MULTIPLAYER_X_TIMES) >= 10)
-						TriggerGotAchievement(EProfileAchievement.FINISHED_X_MULTIPLAYER_MATCHES);
+				if(ProfileManager.GetAchievementProgress(EProfileAchievement.MIND_OVER_MATTER) != 1)
+					if(ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_MULTI) >= 10)
+						TriggerGotAchievement(EProfileAchievement.MIND_OVER_MATTER);
 				
-				ProfileManager.SetTrackerValue(EProfileTrackers.PLAYED_MULTIPLAYER_COUNT_LOSE, ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_MULTIPLAYER_COUNT_LOSE) + 1);
+				ProfileManager.SetTrackerValue(EProfileTrackers.ONLINE_LOSSES, ProfileManager.GetTrackerValue(EProfileTrackers.ONLINE_LOSSES) + 1);
 					
 				// Mirrors the win path: a loss after wins restarts the streak at -1.
-				if(ProfileManager.GetTrackerValue(EProfileTrackers.CURRENT_MULTIPLAYER_WIN_STREAK) > 0)
-						ProfileManager.SetTrackerValue(EProfileTrackers.CURRENT_MULTIPLAYER_WIN_STREAK, 0);
+				if(ProfileManager.GetTrackerValue(EProfileTrackers.ONLINE_STREAK) > 0)
+						ProfileManager.SetTrackerValue(EProfileTrackers.ONLINE_STREAK, 0);
 					
-				ProfileManager.SetTrackerValue(EProfileTrackers.CURRENT_MULTIPLAYER_WIN_STREAK, ProfileManager.GetTrackerValue(EProfileTrackers.CURRENT_MULTIPLAYER_WIN_STREAK) - 1);
+				ProfileManager.SetTrackerValue(EProfileTrackers.ONLINE_STREAK, ProfileManager.GetTrackerValue(EProfileTrackers.ONLINE_STREAK) - 1);
 				
 				if(ProfileManager.HaveFriendID(tOnlineMgrScript.userOnlineGames.m_currentGameOpponentID))
 				{
 					ProfileManager.RecordLossAgainstFriendID(tOnlineMgrScript.userOnlineGames.m_currentGameOpponentID);
-					if(ProfileManager.GetAchievementProgress(EProfileAchievement.PLAY_FRIEND_X_TIMES) != 1)
+					if(ProfileManager.GetAchievementProgress(EProfileAchievement.FUN_FOR_ALL) != 1)
 						if((ProfileManager.GetRecordedWinsAgainstFriendID(tOnlineMgrScript.userOnlineGames.m_currentGameOpponentID) + ProfileManager.GetRecordedLossesAgainstFriendID(tOnlineMgrScript.userOnlineGames.m_currentGameOpponentID)) >= 5)
-							TriggerGotAchievement(EProfileAchievement.PLAY_FRIEND_X_TIMES);
+							TriggerGotAchievement(EProfileAchievement.FUN_FOR_ALL);
 				}
 				
 				break;
@@ -622,12 +622,12 @@ public class StatLog : MonoBehaviour {
 				
 				MetricLog("Resign a Multiplayer Game", null, 0);
 				
-				ProfileManager.SetTrackerValue(EProfileTrackers.PLAYED_MULTIPLAYER_COUNT_LOSE, ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_MULTIPLAYER_COUNT_LOSE) + 1);
+				ProfileManager.SetTrackerValue(EProfileTrackers.ONLINE_LOSSES, ProfileManager.GetTrackerValue(EProfileTrackers.ONLINE_LOSSES) + 1);
 					
-				if(ProfileManager.GetTrackerValue(EProfileTrackers.CURRENT_MULTIPLAYER_WIN_STREAK) > 0)
-						ProfileManager.SetTrackerValue(EProfileTrackers.CURRENT_MULTIPLAYER_WIN_STREAK, 0);
+				if(ProfileManager.GetTrackerValue(EProfileTrackers.ONLINE_STREAK) > 0)
+						ProfileManager.SetTrackerValue(EProfileTrackers.ONLINE_STREAK, 0);
 					
-				ProfileManager.SetTrackerValue(EProfileTrackers.CURRENT_MULTIPLAYER_WIN_STREAK, ProfileManager.GetTrackerValue(EProfileTrackers.CURRENT_MULTIPLAYER_WIN_STREAK) - 1);
+				ProfileManager.SetTrackerValue(EProfileTrackers.ONLINE_STREAK, ProfileManager.GetTrackerValue(EProfileTrackers.ONLINE_STREAK) - 1);
 				
 				if(ProfileManager.HaveFriendID(iOpponentFriendID))
 					ProfileManager.RecordLossAgainstFriendID(iOpponentFriendID);
@@ -637,7 +637,7 @@ public class StatLog : MonoBehaviour {
 			
 			case EStatItem.GOT_LOCAL_LEADERBOARD_ENTRY:
 				{
-				if(ProfileManager.GetAchievementProgress(EProfileAchievement.GOT_SAME_ENTRY_TWICE_ON_LEADERBOARD) != 1)
+				if(ProfileManager.GetAchievementProgress(EProfileAchievement.RECORD_BREAKER) != 1)
 				{
 					int i;
 					bool bScore = false;
@@ -650,17 +650,17 @@ public class StatLog : MonoBehaviour {
 					{
 						if(!bScore)
 						{
-							if(ProfileManager.GetLocalLeaderboardItemScore(EProfileLeaderboard.TOP_SCORE, i) != 
-								ProfileManager.GetDefaultLocalLeaderboardEntryScore(EProfileLeaderboard.TOP_SCORE, i) || 
-								ProfileManager.GetLocalLeaderboardItemTime(EProfileLeaderboard.TOP_SCORE, i) != 
-								ProfileManager.GetDefaultLocalLeaderboardEntryTime(EProfileLeaderboard.TOP_SCORE, i))
+							if(ProfileManager.GetLocalLeaderboardItemScore(EProfileLeaderboard.CLASSIC, i) != 
+								ProfileManager.GetDefaultLocalLeaderboardEntryScore(EProfileLeaderboard.CLASSIC, i) || 
+								ProfileManager.GetLocalLeaderboardItemTime(EProfileLeaderboard.CLASSIC, i) != 
+								ProfileManager.GetDefaultLocalLeaderboardEntryTime(EProfileLeaderboard.CLASSIC, i))
 									bScore = true;
 						}
 						
 						if(!bTime)
 						{
-							if(ProfileManager.GetLocalLeaderboardItemScore(EProfileLeaderboard.TOP_SCORE_ARCADE, i) != 
-								ProfileManager.GetDefaultLocalLeaderboardEntryScore(EProfileLeaderboard.TOP_SCORE_ARCADE, i))
+							if(ProfileManager.GetLocalLeaderboardItemScore(EProfileLeaderboard.ARCADE, i) != 
+								ProfileManager.GetDefaultLocalLeaderboardEntryScore(EProfileLeaderboard.ARCADE, i))
 									bTime = true;
 						}
 					}
@@ -669,21 +669,21 @@ public class StatLog : MonoBehaviour {
 					{
 						if(bTime)
 						{
-							TriggerGotAchievement(EProfileAchievement.GOT_SAME_ENTRY_TWICE_ON_LEADERBOARD);
+							TriggerGotAchievement(EProfileAchievement.RECORD_BREAKER);
 						}
 					}
 				}
 				
-				if(ProfileManager.GetAchievementProgress(EProfileAchievement.GOT_TOP_TIME_ARCADE_SCORE) != 1)
+				if(ProfileManager.GetAchievementProgress(EProfileAchievement.VICTORIOUS) != 1)
 				{
 					// Same test as above, but only on the top entry (index 0) of each board.
-					if(ProfileManager.GetLocalLeaderboardItemScore(EProfileLeaderboard.TOP_SCORE, 0) != 
-						ProfileManager.GetDefaultLocalLeaderboardEntryScore(EProfileLeaderboard.TOP_SCORE, 0) || 
-						ProfileManager.GetLocalLeaderboardItemTime(EProfileLeaderboard.TOP_SCORE, 0) != 
-						ProfileManager.GetDefaultLocalLeaderboardEntryTime(EProfileLeaderboard.TOP_SCORE, 0))
-							if(ProfileManager.GetLocalLeaderboardItemScore(EProfileLeaderboard.TOP_SCORE_ARCADE, 0) != 
-								ProfileManager.GetDefaultLocalLeaderboardEntryScore(EProfileLeaderboard.TOP_SCORE_ARCADE, 0))
-									TriggerGotAchievement(EProfileAchievement.GOT_TOP_TIME_ARCADE_SCORE);
+					if(ProfileManager.GetLocalLeaderboardItemScore(EProfileLeaderboard.CLASSIC, 0) != 
+						ProfileManager.GetDefaultLocalLeaderboardEntryScore(EProfileLeaderboard.CLASSIC, 0) || 
+						ProfileManager.GetLocalLeaderboardItemTime(EProfileLeaderboard.CLASSIC, 0) != 
+						ProfileManager.GetDefaultLocalLeaderboardEntryTime(EProfileLeaderboard.CLASSIC, 0))
+							if(ProfileManager.GetLocalLeaderboardItemScore(EProfileLeaderboard.ARCADE, 0) != 
+								ProfileManager.GetDefaultLocalLeaderboardEntryScore(EProfileLeaderboard.ARCADE, 0))
+									TriggerGotAchievement(EProfileAchievement.VICTORIOUS);
 				}
 				
 				break;

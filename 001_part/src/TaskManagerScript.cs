@@ -592,13 +592,13 @@ public class TaskManagerScript : MonoBehaviour
 			// The rating dialog is offered at 5 total games played while it has never been shown,
 			// and again at 30 after one showing.
 			if( (SocialLibPlugin.SL_GetRankMeDialogShowCount() == 0 &&
-					ProfileManager.GetTrackerValue(EProfileTrackers.Trackers_ClassicGamesPlayed) + ProfileManager.GetTrackerValue(EProfileTrackers.Trackers_ArcadeGamesPlayed) +
-					ProfileManager.GetTrackerValue(EProfileTrackers.Trackers_PassNPlayGamesPlayed) + ProfileManager.GetTrackerValue(EProfileTrackers.Trackers_OnlineGamesPlayed) +
-					ProfileManager.GetTrackerValue(EProfileTrackers.Trackers_ChallengeGamesPlayed) >= 5) || 
+					ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_CLASSIC) + ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE) +
+					ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_PNP) + ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_MULTI) +
+					ProfileManager.GetTrackerValue(EProfileTrackers.CHALLENGE_EMAIL) >= 5) || 
 					(SocialLibPlugin.SL_GetRankMeDialogShowCount() == 1 &&
-					ProfileManager.GetTrackerValue(EProfileTrackers.Trackers_ClassicGamesPlayed) + ProfileManager.GetTrackerValue(EProfileTrackers.Trackers_ArcadeGamesPlayed) +
-					ProfileManager.GetTrackerValue(EProfileTrackers.Trackers_PassNPlayGamesPlayed) + ProfileManager.GetTrackerValue(EProfileTrackers.Trackers_OnlineGamesPlayed) +
-					ProfileManager.GetTrackerValue(EProfileTrackers.Trackers_ChallengeGamesPlayed) >= 30) )
+					ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_CLASSIC) + ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE) +
+					ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_PNP) + ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_MULTI) +
+					ProfileManager.GetTrackerValue(EProfileTrackers.CHALLENGE_EMAIL) >= 30) )
 				SocialLibPlugin.SL_ShowRankMeDialog();
 		}
 		
@@ -896,7 +896,7 @@ public class TaskManagerScript : MonoBehaviour
 	
 	public virtual void ResetRecentlyUnlockedItem()
 	{
-		recentlyUnlockedItem = EProfileUnlockable.Unlockables_NONE;
+		recentlyUnlockedItem = EProfileUnlockable.INVALID;
 	}
 	
 	public virtual EProfileUnlockable GetRecentlyUnlockedItem()

@@ -46,7 +46,7 @@ public class TutorialScript : MonoBehaviour
         {
             // Classic, pass-and-play and online matches all count against the classic play
             // tracker.
-            numberGamesPlayed = ProfileManager.GetTrackerValue(EProfileTrackers.TRK_CLASSIC_PLAYS);
+            numberGamesPlayed = ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_CLASSIC);
             // With the default threshold of 3, the first three plays always show the help screen
             // and later plays pick randomly.
             if(numberGamesPlayed < threshHold)
@@ -67,7 +67,7 @@ public class TutorialScript : MonoBehaviour
         }
         else if(taskMgrScript.GetGameModeArcade())
         {
-            numberGamesPlayed = ProfileManager.GetTrackerValue(EProfileTrackers.TRK_ARCADE_PLAYS);
+            numberGamesPlayed = ProfileManager.GetTrackerValue(EProfileTrackers.PLAYED_ARCADE);
             if(numberGamesPlayed < threshHold)
             {
                 tutorialTexture = (Texture2D)Resources.Load("Textures/Help_Arcade", typeof(Texture2D));          
