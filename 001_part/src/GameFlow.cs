@@ -381,7 +381,7 @@ public class GameFlow : MonoBehaviour
 				NextTurn();
 				break;
 			case GamePhases.iMOVEREPLAY:
-				ReplayMove.cr();
+				ReplayMove.ReplayFrame();
 				break;
 			case GamePhases.iREPLAYSHOULDTOPPLE:
 				// The replayed move brought the tower down; without bricks reaching the ground first

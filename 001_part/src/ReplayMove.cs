@@ -259,7 +259,7 @@ public class ReplayMove : MonoBehaviour
 		return nextPhase;
 	}
 
-	public static void cr (){
+	public static void ReplayFrame (){
 		ReplayUpdate();
 		// While touched, a second update runs in the same frame, doubling replay speed.
 		if(phase != EReplayPhase.FINISHED && inpMgr.touchCount > 0){
